@@ -1,0 +1,105 @@
+using UnityEngine;
+
+using Model;
+
+using System;
+
+/// <summary>
+/// Shows how the player's stats would change if the current item were swapped for a new one.
+/// </summary>
+public class ControlShopItemComparer : MonoBehaviour
+{
+    public StatsCompare statsComparerPrefab;
+	public SpriteText nameOfNewItem;
+
+    private StatsCompare statsCompare;
+
+    private Stats stats;
+
+    private GoodsProvider.Item item;
+
+    /// <summary>
+    /// The compare widget is created on the first call only and reused after that.
+    /// </summary>
+    public void Init(GoodsProvider.Item item, GoodsProvider.Item newItem, bool isShop = true)
+    {
+        if (statsCompare == null)
+        {
+            statsCompare = MonoBeahaviourExtension.Instantiate<StatsCompare>(statsComparerPrefab);
+            statsCompare.transform.parent = transform;
+            statsCompare.transform.localPosition = new Vector3(107f, 59f, -3f);
+        }
+
+        this.item = newItem;
+
+        InitStatsCompare(statsCompare, CompareItems(item, newItem));
+
+        Layout ll = statsCompare.GetComponent<Layout>();
+        if(ll != null)  ll.Refresh();
+
+        statsCompare.Level.transform.localPosition = new Vector3(-1000f, 5.6f, -2f);   // hiding of level
+    }
+    
+    /// <summary>
+    /// Builds a fake item whose stats are the differences. A null current item counts as an empty
+    /// slot, so the new item's full stats are shown.
+    /// </summary>
+    private GoodsProvider.Item CompareItems(GoodsProvider.Item item, GoodsProvider.Item newItem)
+    {
+        GoodsProvider.Item i = new GoodsProvider.Item();
+
+        i.armor = new Armor();
+
+        i.armor.armorSet = newItem.armor.armorSet;
+        i.armor.armorType = newItem.armor.armorType;
+        i.armor.career = newItem.armor.career;
+        
+        if (item == null)
+        {
+            item = new GoodsProvider.Item();
+            item.armor = new Armor();
+        }
+        
+        i.armor.level = newItem.armor.level - item.armor.level;
+
+        // Takes the set-bonus percentage off the player's attack, swaps the two items' raw attack,
+        // then applies the bonus again. Example: bonus 10%, min+max 44, old item 10+10, new 12+14.
+        // Base is 40, new base 46, delta (46-40)*1.1/2 = 3.3, which rounds to 3.
+        float setBonusAttackMod = 1f + CD.player.stats.setBonus.attack/100f;
+
+        float oldAttack = CD.player.stats.attackMax + CD.player.stats.attackMin;
+        oldAttack = oldAttack / setBonusAttackMod;
+
+        float newBonusAttack = oldAttack - item.armor.attackMax - item.armor.attackMin + newItem.armor.attackMax + newItem.armor.attackMin;
+        var ats = setBonusAttackMod * (newBonusAttack - oldAttack)/2f;
+        var ats_rounded = Convert.ToInt32(Math.Round(ats, 0, MidpointRounding.AwayFromZero));
+
+        i.armor.attackMin = 0;
+        // attackMin is 0, so InitStatsCompare's max-min gives the rounded delta as it is.
+        i.armor.attackMax = ats_rounded;
+
+        float setBonusHP = 1f + CD.player.stats.setBonus.hp / 100f;
+        // Example: hp bonus 20% and hp 50 to 60 gives 10*1.2 = 12.
+        var hp = (newItem.armor.hpBonus - item.armor.hpBonus) * setBonusHP;
+
+        i.armor.hpBonus = Convert.ToInt32(Math.Round(hp, 0, MidpointRounding.AwayFromZero));
+        i.armor.durability = newItem.armor.durability - item.armor.durability;
+        i.armor.endurance = newItem.armor.endurance - item.armor.endurance;
+        i.armor.block = newItem.armor.block - item.armor.block;
+        i.armor.crit = newItem.armor.crit - item.armor.crit;
+
+        return i;
+    }
+    
+    private void InitStatsCompare(StatsCompare stats, GoodsProvider.Item item)
+    {
+        stats.level = item.armor.level;
+
+        stats.attack = item.armor.attackMax - item.armor.attackMin;
+        stats.hp = (int)item.armor.hpBonus;
+        stats.durability = 0;
+        stats.Durability.gameObject.SetActiveRecursively(false);
+        stats.block = (int)item.armor.block;
+        stats.crit  = (int)item.armor.crit;
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+
+
+using UnityEngine;
+
+public class DialogBestShopItemBuyNotification : DialogIngameNotification {	
+	
+	protected Sprite sprite;
+	protected MeshFilter mesh;
+	
+	private Vector3 iconScale = new Vector3(0.7f, 0.7f, 0.7f);
+	
+	public void Init(string msg, string iurl, IngameNotification.Action a, Model.MagicShopProvider.Item item) 
+	{			
+		magicItem = item;
+		// Newlines are flattened so the message fits on one line.
+		label.Text = msg.Replace("\n", " ");
+		imgUrl = iurl;
+		action = a;
+		
+		// The effect prefab path is built from the ability name, so a prefab must exist under that
+		// name.
+		var prefabStr = "Prefabs/Effects/" + item.ability;
+		GameObject obj = (GameObject)Instantiate((GameObject)Resources.Load(prefabStr));
+		obj.transform.localScale = iconScale;
+		Utils.SetParent(obj.transform, this.transform);
+		obj.transform.position = this.defaultImage.transform.position;
+		
+		sprite = obj.transform.GetComponent<Sprite>();	
+		mesh = obj.GetComponent<MeshFilter>();
+		
+		if(sprite) {
+			// Forces an update so the sprite is drawn correctly before the first frame.
+			sprite.LateUpdate();
+		}
+		
+		// The effect replaces the default image, so no URL image is loaded for this item type.
+		defaultImage.SetActive(false);
+		
+		Animate();
+	}
+	
+	public void Init(string msg, string iurl, IngameNotification.Action a, ServerShopProvider.Item item) 
+	{		
+		amuletItem = item;
+		label.Text = msg.Replace("\n", " ");
+		imgUrl = iurl;
+		action = a;
+				
+		LoadImg();
+		Animate();
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+
+public class HeadMesh : BodyMesh
+{
+	bool helmOn = true;
+		
+	public HeadMesh(): base()
+	{
+	}
+
+
+	public override void WearArmor(bool b)
+	{
+		helmOn = b;
+		// Refreshes the mesh right away so the new texture shows.
+		UpdateBody(knight);
+	}
+
+	protected override string GetTextureName()
+	{
+		String texture = "faces/" + knight.face.ToString();
+		// Only faces ordered before F10 get the "_on" variant, and only while the helmet is off.
+		if (!helmOn && knight.face < Face.F10)
+			texture += "_on";
+		return texture;
+	}
+}

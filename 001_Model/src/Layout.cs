@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class Layout : MonoBehaviour
+{
+	private void Start()
+	{
+		Refresh();
+	}
+
+	public virtual void Refresh()
+	{
+	}
+
+	public virtual void Clear()
+	{
+	}
+
+	public virtual void OnEnable()
+	{
+		foreach (Transform child in transform)
+		{
+			child.gameObject.active = true;
+		}
+		Refresh();
+	}
+
+	public virtual void OnDisable()
+	{
+		foreach (Transform child in transform)
+		{
+			child.gameObject.active = false;
+		}
+	}
+}

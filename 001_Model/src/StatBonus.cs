@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class StatBonus : MonoBehaviour {
+	public int bonus {
+		set {
+			// Without both child labels the setter does nothing, including leaving the icon as it
+			// is.
+			if(transform.Find("(") == null || transform.Find("val)") == null)
+				return;
+				
+			
+			
+			var l = transform.Find("(").GetComponent<SpriteLabel>();
+			var lVal = transform.Find("val)").GetComponent<SpriteLabel>();
+			var icon = transform.Find("icon").gameObject;
+			icon.SetActiveRecursively(false);
+			// The condition is always false, so the labels are always cleared.
+			if( false && value != 0) {
+				l.Text = " (";
+				string s = value > 0 ? "+" : "";
+				lVal.Text = s + value.ToString() + "%)";
+			} else {
+				l.Text = string.Empty;
+				lVal.Text = string.Empty;
+			}
+		}
+	}
+	
+	void Awake()
+	{
+		// Runs at Awake so the bonus labels start empty.
+		bonus = 0;
+	}
+}

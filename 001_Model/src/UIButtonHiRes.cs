@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class UIButtonHiRes : UIButton
+{
+	public bool disableOnStart;
+
+	/// <summary>
+	/// The click sound and the disabled state are set in Awake, so they already hold before any
+	/// Start runs.
+	/// </summary>
+	protected override void Awake ()
+	{
+		base.Awake();
+		if (!soundOnClick && Application.isPlaying)
+		{
+			GameObject go = GameObject.Find("Click");
+			if (go && go.audio)
+				soundOnClick = go.audio;
+		}
+		if (Application.isPlaying && disableOnStart)
+		{
+			controlIsEnabled = false;
+		}
+	}
+}

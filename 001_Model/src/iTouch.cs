@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class iTouch : MonoBehaviour
+{
+	public static void ResetTouch ()
+	{
+	}
+}
