@@ -1,0 +1,11 @@
+using UnityEngine;
+using Xunit;
+
+public class EngineTests
+{
+	[Fact]
+	public void MonoBehaviourIsThere()
+	{
+		Assert.NotNull(typeof(MonoBehaviour));
+	}
+}
