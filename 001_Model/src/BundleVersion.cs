@@ -1,0 +1,7 @@
+/// <summary>
+/// Version of the application bundle.
+/// </summary>
+public static class BundleVersion
+{
+	public const string Version = "1.0";
+}

@@ -1,0 +1,98 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Full-screen fade to black and back, run on real time, used around screen changes. Input is
+/// blocked while the screen is not clear. Made on first use and kept across levels.
+/// </summary>
+public class CameraFade : MonoBehaviour
+{
+	const float fadeTime = 0.5f;
+
+	static CameraFade instance;
+
+	public Color color = Color.black;
+	public event Action OnUnblocked;
+
+	protected float alpha;
+	protected float targetAlpha;
+	protected float speed;
+	protected float lastTime;
+	protected Action onDone;
+
+	public static CameraFade Instance
+	{
+		get {
+			if (instance == null)
+			{
+				GameObject go = new GameObject("CameraFade");
+				DontDestroyOnLoad(go);
+				instance = go.AddComponent<CameraFade>();
+			}
+			return instance;
+		}
+	}
+
+	/// <summary>
+	/// Fades out, calls onFadedOut while the screen is black, then fades in.
+	/// </summary>
+	public void FadeOutIn(Action onFadedOut)
+	{
+		FadeOutTime(fadeTime, () => {
+			onFadedOut();
+			FadeInTime(fadeTime, null);
+		});
+	}
+
+	public void FadeOutTime(float time, Action onDone)
+	{
+		Fade(1f, time, onDone);
+	}
+
+	public void FadeInTime(float time, Action onDone)
+	{
+		Fade(0f, time, onDone);
+	}
+
+	public bool IsInputBlocked()
+	{
+		return alpha > 0f || targetAlpha > 0f;
+	}
+
+	/// <summary>
+	/// A new fade takes the place of one under way; onDone runs when the new one ends.
+	/// </summary>
+	protected void Fade(float target, float time, Action onDone)
+	{
+		targetAlpha = target;
+		speed = time > 0f ? 1f / time : float.MaxValue;
+		this.onDone = onDone;
+		lastTime = Time.realtimeSinceStartup;
+	}
+
+	void Update()
+	{
+		if (alpha == targetAlpha && onDone == null)
+		{
+			return;
+		}
+		float now = Time.realtimeSinceStartup;
+		float step = speed * (now - lastTime);
+		lastTime = now;
+		alpha = targetAlpha > alpha ? Mathf.Min(alpha + step, targetAlpha) : Mathf.Max(alpha - step, targetAlpha);
+		if (alpha != targetAlpha)
+		{
+			return;
+		}
+		Action done = onDone;
+		onDone = null;
+		if (done != null)
+		{
+			done();
+		}
+		if (!IsInputBlocked() && OnUnblocked != null)
+		{
+			OnUnblocked();
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Switch that says the player's touches are to be ignored. Made on first use and kept across
+/// levels.
+/// </summary>
+public class UserInputBlocker : MonoBehaviour
+{
+	static UserInputBlocker instance;
+
+	public bool blocked;
+
+	public static UserInputBlocker Instance
+	{
+		get {
+			if (instance == null)
+			{
+				GameObject go = new GameObject("UserInputBlocker");
+				DontDestroyOnLoad(go);
+				instance = go.AddComponent<UserInputBlocker>();
+			}
+			return instance;
+		}
+	}
+}
