@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Model;
-using Model.Abilities;
+using static Model.Abilities;
 
 
 /// <summary>

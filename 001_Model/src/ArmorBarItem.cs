@@ -16,14 +16,14 @@ public class ArmorBarItem : MonoBehaviour {
 	public UIButtonCustom bear;
 	public GameObject handler;
 
-	public Armor armor;
-	public Armor.Type armorType;
+	public Model.Armor armor;
+	public Model.Armor.Type armorType;
 
 	/// <summary>
 	/// A null armor leaves the slot unchanged. ShowIcon runs before armorType is updated, so it can
 	/// compare against the previous type.
 	/// </summary>
-	public void UpdateArmor(Armor armor, bool isActive = true) {
+	public void UpdateArmor(Model.Armor armor, bool isActive = true) {
 		if(armor == null) return;
 
 		ShowIcon(armor.armorType, isActive);
@@ -74,9 +74,9 @@ public class ArmorBarItem : MonoBehaviour {
 
 		// Exactly one of the wolf, turtle and bear badges is enabled, matching the set; any other
 		// set disables all three.
-		bool w = armor.armorSet == Armor.ArmorSet.Attack;
-		bool t = armor.armorSet == Armor.ArmorSet.Armor;
-		bool b = armor.armorSet == Armor.ArmorSet.Hp;
+		bool w = armor.armorSet == Model.Armor.ArmorSet.Attack;
+		bool t = armor.armorSet == Model.Armor.ArmorSet.Armor;
+		bool b = armor.armorSet == Model.Armor.ArmorSet.Hp;
 		wolf.SetControlState(w ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
 		wolf.defaultControlState = w ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED;
 		turtle.SetControlState(t ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
@@ -92,7 +92,7 @@ public class ArmorBarItem : MonoBehaviour {
 		}
 	}
 
-	void ShowIcon(Armor.Type armorType, bool isActive = true) {
+	void ShowIcon(Model.Armor.Type armorType, bool isActive = true) {
 		// The icon is rebuilt only when the armor type changes.
 		if(icon != null && armorType == this.armorType) return;
 
@@ -107,9 +107,9 @@ public class ArmorBarItem : MonoBehaviour {
 		icon = ((GameObject)Instantiate(ico)).GetComponent<UIButtonCustom>();
 		icon.methodToInvoke = "OnItemPressed";
 		icon.transform.localScale = new Vector3(1.25f, 1.25f, 1.25f);
-		if(armorType == Armor.Type.Horse) icon.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
-		if(armorType == Armor.Type.Helmet) icon.transform.localScale = new Vector3(1.4f, 1.4f, 1.4f);
-		if(armorType == Armor.Type.Lance) icon.transform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
+		if(armorType == Model.Armor.Type.Horse) icon.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
+		if(armorType == Model.Armor.Type.Helmet) icon.transform.localScale = new Vector3(1.4f, 1.4f, 1.4f);
+		if(armorType == Model.Armor.Type.Lance) icon.transform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
 		icon.transform.localPosition = new Vector3(0, 2, -0.1f);;
 		icon.scriptWithMethodToInvoke = this;
 		icon.defaultControlState = isActive ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED;

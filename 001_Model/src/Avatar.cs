@@ -13,21 +13,21 @@ public class Avatar : MonoBehaviour
 		// the order of parts must match the enum order; a missing child leaves the slot null.
 		for(int i = 0; i < parts.Length; i++)
 		{
-			Armor.Type type = (Armor.Type)i;
+			Model.Armor.Type type = (Model.Armor.Type)i;
 			Transform t = transform.FindChild(type.ToString());
 			if(t != null)
 				parts[i] = t.GetComponent<MeshFilter>();
 		}
 	}
 	
-	public void ResetDamage(Armor.Type armor)
+	public void ResetDamage(Model.Armor.Type armor)
 	{	
 		MeshFilter partMesh = parts[(int)armor];
 		if(partMesh == null) return;		
 		Utils.SetMaterialColor(partMesh.gameObject, Color.white, false);
 	}
 	
-	public void SetDamageLevel(Armor.Type armor, float val, bool armorBroken)
+	public void SetDamageLevel(Model.Armor.Type armor, float val, bool armorBroken)
 	{	
 		MeshFilter partMesh = parts[(int)armor];
 		if(partMesh == null) return;
@@ -46,14 +46,14 @@ public class Avatar : MonoBehaviour
 		Utils.SetMaterialColor(partMesh.gameObject, c, false);
 		
 		// Chest damage is also painted on slot 5, and that slot is not checked for null.
-		if (armor == Armor.Type.Chest)
+		if (armor == Model.Armor.Type.Chest)
 		{
 			partMesh = parts[5];
 			Utils.SetMaterialColor(partMesh.gameObject, c, false);
 		}
 	}
 	
-	public void Shake(Armor.Type armor)
+	public void Shake(Model.Armor.Type armor)
 	{
 		MeshFilter partMesh = parts[(int)armor];
 		if(partMesh == null) return;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Model.GoodsProvider;
+using static Model.GoodsProvider;
 using UnityEngine;
 
 /// <summary>

@@ -9,9 +9,9 @@ public class ControlArmorShopSelectors : MonoBehaviour
 	public UIButtonCustom hpPrefab;
 	public UIButtonCustom attackPrefab;
 
-	public void SetArmorType(Armor item) {
-		Armor.Type type = item.armorType;
-		Armor.ArmorSet set = item.armorSet;
+	public void SetArmorType(Model.Armor item) {
+		Model.Armor.Type type = item.armorType;
+		Model.Armor.ArmorSet set = item.armorSet;
 		Transform parent = null;
 		// The index is set but never read; only the matched parent is used.
 		int selectorIndex = selectors.Length;
@@ -30,13 +30,13 @@ public class ControlArmorShopSelectors : MonoBehaviour
 
 		UIButtonCustom prefab = null;
 		switch(set) {
-			case Armor.ArmorSet.Armor:
+			case Model.Armor.ArmorSet.Armor:
 				prefab = armorPrefab;
 				break;
-			case Armor.ArmorSet.Hp:
+			case Model.Armor.ArmorSet.Hp:
 				prefab = hpPrefab;
 				break;
-			case Armor.ArmorSet.Attack:
+			case Model.Armor.ArmorSet.Attack:
 				prefab = attackPrefab;
 				break;
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Model;
-using Model.Abilities;
-using DarkTonic.MasterAudio;
+using static Model.Abilities;
 
 public class ControlButtonAbility : ControlButtonDialogEvent
 {

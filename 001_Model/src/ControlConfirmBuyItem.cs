@@ -1,4 +1,4 @@
-using Model.GoodsProvider;
+using static Model.GoodsProvider;
 using UnityEngine;
 
 public class ControlConfirmBuyItem : ControlDialog {

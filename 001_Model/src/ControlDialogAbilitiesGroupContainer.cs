@@ -1,9 +1,7 @@
 using UnityEngine;
 
 using Model;
-using Core;
-using Valdavio;
-using Model.Abilities;
+using static Model.Abilities;
 
 /// <summary>
 /// Magic shop dialog: one AbilitiesGroup per ability type, laid out side by side one screen width

@@ -16,11 +16,11 @@ public class ControlDialogArmorShop : ControlDialog
 	public AudioClip buySound;
 	public UIButton changeClassButton;
 	
-	protected Price armorPrice;
+	protected Model.Price armorPrice;
 	protected KnightMesh mesh;
 	protected bool isLevelCapReached; 
 		
-	protected Knight knight;
+	protected Model.Knight knight;
 	private int level;
 	private string career;
 	private bool isHelmHidden;
@@ -36,7 +36,7 @@ public class ControlDialogArmorShop : ControlDialog
 	/// Shows the level after the knight's current one, capped at 20.
 	/// </summary>
 	protected void Init() {
-		knight = Knight.GetKnight();
+		knight = Model.Knight.GetKnight();
 		level = knight.knightLevel + 1;
 		Debug.Log("[ControlDialogArmorShop]: " + level);
 		isLevelCapReached = level > 20;
@@ -54,7 +54,7 @@ public class ControlDialogArmorShop : ControlDialog
 	protected void InitControls() {
 		topMenu.Init(transform, transform.parent.parent, TopMenuMODE.Armor, Locale.T("armor_shop__title"));
 		armorTitle.Text = Locale.T("armor_shop__armor_title", level);
-		armorPrice = Knight.GetArmorPrice(level);
+		armorPrice = Model.Knight.GetArmorPrice(level);
 		price.Text = armorPrice.gold.ToString("N0");
 		priceCrystals.Text = armorPrice.crystals.ToString("N0");
 		// The crystal price is hidden when the armor costs no crystals.
@@ -128,7 +128,7 @@ public class ControlDialogArmorShop : ControlDialog
 	public void OnBuyArmor() {
         Debug.LogError("DEPRECATED!");
 		PlayerProfile profile = CD.player;
-		bool success = Price.checkEnoughMoney(profile, armorPrice, -65f);
+		bool success = Model.Price.checkEnoughMoney(profile, armorPrice, -65f);
 		if(success) {
 			AudioSourceWithFilts.PlayClipAtPoint(buySound, Vector3.zero);
 			Debug.LogError("TODO update knight");

@@ -5,7 +5,6 @@ using System.Linq;
 using Model;
 using UnityEngine;
 using Action = System.Action;
-using Armor = Model.Armor;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 using Time = UnityEngine.Time;
@@ -30,7 +29,7 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 	public KnightView knightView;
 	public SpriteLabel remainTimeInfo;
 	private DateTime endTime;
-	private Armor.Type currentArmor;
+	private Model.Armor.Type currentArmor;
 
 	public ControlArmorShopSelectors selectorButtons;
 	private TopMenuMODE shopType = TopMenuMODE.Armor;
@@ -55,7 +54,7 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 	private GoodsProvider provider;
 	private bool currentShop = true;
 	float maxt;
-	List<Armor> currArmors;
+	List<Model.Armor> currArmors;
 	public Price price;
 	
 	public SpriteText setInfo;
@@ -71,7 +70,7 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 		btnEquip.SetActiveRecursively(false);
 		btnRefresh.SetActiveRecursively(false);
 		FetchRoutine();
-		currArmors = new List<Armor>(CD.player.knight.armors);
+		currArmors = new List<Model.Armor>(CD.player.knight.armors);
 		foreach(var item in currArmors)
 			selectorButtons.SetArmorType(item);
 
@@ -169,9 +168,9 @@ public class ControlDialogArmorShopModal : ControlDialogModal
         }
 	}
 
-	void AnnounceSetItem(Armor item)
+	void AnnounceSetItem(Model.Armor item)
 	{
-		if(item == null || item.armorSet == Armor.ArmorSet.None || !shop)
+		if(item == null || item.armorSet == Model.Armor.ArmorSet.None || !shop)
 		{
 			setInfo.Text = string.Empty;
 			return;
@@ -193,11 +192,11 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 		// returns for an empty key.
 		switch(item.armorSet)
 		{
-			case Armor.ArmorSet.Attack: 	key = "full_set_bonus_damage";
+			case Model.Armor.ArmorSet.Attack: 	key = "full_set_bonus_damage";
 				break;
-			case Armor.ArmorSet.Hp: 		key = "full_set_bonus_hp";
+			case Model.Armor.ArmorSet.Hp: 		key = "full_set_bonus_hp";
 				break;
-			case Armor.ArmorSet.Armor: 		key = "full_set_bonus_armor";
+			case Model.Armor.ArmorSet.Armor: 		key = "full_set_bonus_armor";
 				break;
 		}
 		setInfo.Text = text + Locale.T(key, bonis);
@@ -472,7 +471,7 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 		remainTimeInfo.Text = Locale.T("armor_shop__refresh") +":  \n" + text;
 	}
 
-	void ShowShelf(Armor.Type armor)
+	void ShowShelf(Model.Armor.Type armor)
 	{
 	
 		title.SetCharacterSize(shop? 15: 10);
@@ -510,10 +509,10 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 		// that order.
 		if(armorType == Model.Armor.Type.Helm)
 		{
-			items.AddRange(source.FindAll(item =>item.armor.armorType == Armor.Type.Helm));
-			items.AddRange(source.FindAll(item =>item.armor.armorType == Armor.Type.Legs));
-			items.AddRange(source.FindAll(item =>item.armor.armorType == Armor.Type.Shoulder));
-			items.AddRange(source.FindAll(item =>item.armor.armorType == Armor.Type.Chest));
+			items.AddRange(source.FindAll(item =>item.armor.armorType == Model.Armor.Type.Helm));
+			items.AddRange(source.FindAll(item =>item.armor.armorType == Model.Armor.Type.Legs));
+			items.AddRange(source.FindAll(item =>item.armor.armorType == Model.Armor.Type.Shoulder));
+			items.AddRange(source.FindAll(item =>item.armor.armorType == Model.Armor.Type.Chest));
 		}
 		else
 		{

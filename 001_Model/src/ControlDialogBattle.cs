@@ -158,7 +158,7 @@ public class ControlDialogBattle : ControlDialog
 				questObjectivesChecker.updateObjective(QuestObjectives.BattleWinWithHpPercentRemaining, 1);
 			}
 		}
-		Armor.Type[] armorParts = Armor.armorParts;
+		Model.Armor.Type[] armorParts = Model.Armor.armorParts;
 		// Only the first six entries of Armor.armorParts are checked.
 		int partsCount = 6;
 		int rightRemovedCount = 0;
@@ -166,19 +166,19 @@ public class ControlDialogBattle : ControlDialog
 		bool shieldBroken = false;
 		for (int i = 0; i < partsCount; i++)
 		{
-			Armor.Type type = armorParts[i];
+			Model.Armor.Type type = armorParts[i];
 			if (rightKnight.isArmorRemoved(type))
 			{
 				rightRemovedCount++;
 				switch (type)
 				{
-				case Armor.Type.Helm:
+				case Model.Armor.Type.Helm:
 					if (!helmBroken)
 					{
 						helmBroken = true;
 					}
 					break;
-				case Armor.Type.Shield:
+				case Model.Armor.Type.Shield:
 					if (!shieldBroken)
 					{
 						shieldBroken = true;
@@ -190,7 +190,7 @@ public class ControlDialogBattle : ControlDialog
 		int leftRemovedCount = 0;
 		for (int j = 0; j < partsCount; j++)
 		{
-			Armor.Type leftType = armorParts[j];
+			Model.Armor.Type leftType = armorParts[j];
 			if (leftKnight.isArmorRemoved(leftType))
 			{
 				leftRemovedCount++;

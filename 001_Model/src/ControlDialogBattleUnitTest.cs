@@ -66,9 +66,9 @@ public class ControlDialogBattleUnitTest : ControlDialogBattle
 		Init(GenerateLeftKnight(), GenereteRightKnight(), background, 1, 0);
 	}
 
-	public virtual Knight GenerateLeftKnight()
+	public virtual Model.Knight GenerateLeftKnight()
 	{
-		Knight knight = new Knight(leftKnightCareer, lvl);
+		Model.Knight knight = new Model.Knight(leftKnightCareer, lvl);
 		// Fixed attack plus huge durability and block make the left knight's armor practically
 		// unbreakable in tests.
 		knight.armors[5].attackMax = 10;
@@ -78,10 +78,10 @@ public class ControlDialogBattleUnitTest : ControlDialogBattle
 		knight.armors[0].durability = 10000000;
 		knight.armors[4].durability = 10000000;
 		knight.armors[1].durability = 10000000;
-		knight.armors[1].armorSet = Armor.ArmorSet.Wind;
-		knight.armors[6].armorSet = Armor.ArmorSet.Wind;
-		knight.armors[3].armorSet = Armor.ArmorSet.Snow;
-		knight.armors[2].armorSet = Armor.ArmorSet.Snow;
+		knight.armors[1].armorSet = Model.Armor.ArmorSet.Wind;
+		knight.armors[6].armorSet = Model.Armor.ArmorSet.Wind;
+		knight.armors[3].armorSet = Model.Armor.ArmorSet.Snow;
+		knight.armors[2].armorSet = Model.Armor.ArmorSet.Snow;
 		knight.armors[3].block = 10000;
 		knight.armors[2].block = 10000;
 		knight.armors[0].block = 10000;
@@ -114,9 +114,9 @@ public class ControlDialogBattleUnitTest : ControlDialogBattle
 		}
 	}
 
-	public virtual Knight GenereteRightKnight()
+	public virtual Model.Knight GenereteRightKnight()
 	{
-		Knight knight = new Knight(rightKnightCareer, lvl, isFutureRival);
+		Model.Knight knight = new Model.Knight(rightKnightCareer, lvl, isFutureRival);
 		List<Abilities.Ability> list = new List<Abilities.Ability>();
 		list.Add(new Abilities.Ability("ExplodeLance", 1, 4));
 		list.Add(new Abilities.Ability("HeavyShield", 1, 2));

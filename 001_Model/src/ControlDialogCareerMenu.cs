@@ -162,13 +162,13 @@ public class ControlDialogCareerMenu : ControlDialog
 		dialogMessageBox.eventName = string.Empty;
 		dialogMessageBox.eventNameCancel = string.Empty;
 		dialogMessageBox.transform.position = new Vector3(0f, 0f, -50f);
-		Knight knight = Knight.GetKnight();
-		Armor.Type[] array = Armor.armorParts;
-		foreach (Armor.Type type in array)
+		Model.Knight knight = Model.Knight.GetKnight();
+		Model.Armor.Type[] array = Model.Armor.armorParts;
+		foreach (Model.Armor.Type type in array)
 		{
-			Armor armor = knight.armors[(int)type];
+			Model.Armor armor = knight.armors[(int)type];
 			// Swaps each armor piece for the chosen career's piece at the same level.
-			knight.armors[(int)type] = Armor.Find(career, type, armor.level);
+			knight.armors[(int)type] = Model.Armor.Find(career, type, armor.level);
 		}
 		Debug.LogError("TODO update knight");
 		RaiseEvent(this, "OnArmorShop");

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Model;
-using Model.Abilities;
+using static Model.Abilities;
 
 /// <summary>
 /// Multiplayer fight dialog: local actions are sent through the shared round state, and the base

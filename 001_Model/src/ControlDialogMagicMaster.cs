@@ -1,8 +1,7 @@
 using Model;
 using UnityEngine;
-using Model.Abilities;
+using static Model.Abilities;
 using Model.Effects;
-using Model.Effects.Weathers;
 using System;
 
 /// <summary>
@@ -37,7 +36,7 @@ public class ControlDialogMagicMaster : ControlDialogMaster
 		base.Init(leftKnight, rightKnight, background, tournamentLevel, battleIndex);
     }
 
-	private Knight PrepareTutorialAbilities(Knight knight)
+	private Model.Knight PrepareTutorialAbilities(Model.Knight knight)
 	{
 		// The player's real ability limit is kept here and restored only when round 2 ends.
 		// Leaving the duel earlier leaves maxAbilities at 4.

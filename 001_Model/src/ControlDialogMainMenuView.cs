@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Network;
 
 /// <summary>
 /// Start screen view with login and play buttons, the info and Game Center toolbars, and credits.

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using Model;
-using Model.Abilities;
+using static Model.Abilities;
 
 public class ControlDialogMapView : ControlDialog
 {

@@ -235,7 +235,7 @@ public class ControlDialogProfileView : ControlDialog
 
     }
 
-    protected void TryOnArmor(Armor armor)
+    protected void TryOnArmor(Model.Armor armor)
     {
         Model.Knight knight = CD.player.GetKnight();
         knight.knightLevel = CD.player.experience.level;

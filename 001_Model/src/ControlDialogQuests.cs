@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ServerQuery;
+using static ServerQuery;
 
 public class QuestPrize
 {

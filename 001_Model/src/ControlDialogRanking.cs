@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Chop;
-using DarkTonic.MasterAudio;
-using DG.Tweening;
 
 public class ControlDialogRanking : ControlDialog {
     public UIScrollList scroll;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using Newtonsoft.Json;
 
 public class ControlDialogRegisterAndRecovery : ControlDialog

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Model;
-using Tutorial;
 
 public class ControlDialogSurvivalBattle : ControlDialogBattle
 {

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Model;
-using Model.Shop;
-using Lobby;
+using static Lobby;
 
 /// <summary>
 /// Lists the player's titles one rarity tab at a time, and equips or removes them through the

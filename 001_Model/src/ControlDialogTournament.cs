@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Model;
-using Model.Abilities;
+using static Model.Abilities;
 using Model.Statistic;
 using UnityEngine;
 
@@ -18,7 +18,7 @@ public class ControlDialogTournament : ControlDialog
 
     protected Tournament tournament;
     protected int battleIndex;
-    protected Knight rivalKnight;
+    protected Model.Knight rivalKnight;
     protected Achievement[] achievements;
     protected TournamentResultsServerGame tournamentResults;
     protected TournamentResults localResults;

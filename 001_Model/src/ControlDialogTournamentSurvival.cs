@@ -116,7 +116,7 @@ public class ControlDialogTournamentSurvival : ControlDialog
 			LoadDialogLevel("survivalBattle", delegate(ControlDialog d) {
 				battle = (ControlDialogBattle)d;
 				Model.Knight knight = Model.Knight.GetKnight();
-				TournamentCareer career = tournament.GetCareer();
+				string career = tournament.GetCareer();
 				Background background = new Background(career, null);
 				battle.Init(knight, rivalKnight, background, tournament.GetLevel(), battleIndex);
 			}, true);

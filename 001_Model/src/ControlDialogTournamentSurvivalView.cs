@@ -1,5 +1,4 @@
 using Model;
-using Model.Shop;
 using Model.Statistic;
 using UnityEngine;
 

@@ -19,7 +19,7 @@ public class ControlDialogTournamentView : ControlDialog
 	public SpriteText prize;
 	public SpriteText prizeShadow;
 	public SpriteText titleDescription;
-    protected Knight selectedKnight;
+    protected Model.Knight selectedKnight;
     protected int selectedKnightIndex;
 	
 	public ControlDialogRanking rankingPrefab;
@@ -244,7 +244,7 @@ public class ControlDialogTournamentView : ControlDialog
 		CD.RefillEnergy(StaminaType.PVE, true);
 	}
 
-    public Knight GetSelected() {
+    public Model.Knight GetSelected() {
         return selectedKnight;
     }
 	

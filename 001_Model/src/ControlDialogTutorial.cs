@@ -10,7 +10,7 @@ public class ControlDialogTutorial: ControlDialogBattle
 	public TutorialBase[] startTutorials;
 	public TutorialBase[] endTutorials;
 	
-	public override void Init (Knight leftKnight, Knight rightKnight, Background background, int tournamentLevel, int battleIndex) {
+	public override void Init (Model.Knight leftKnight, Model.Knight rightKnight, Background background, int tournamentLevel, int battleIndex) {
 		// Rival hit points scale with the battle: 0.15 at battle 0, 0.43 at battle 4.
 		rightKnight.SetBaseHitPointsKoef(0.07f*battleIndex + 0.15f);
 		
@@ -22,7 +22,7 @@ public class ControlDialogTutorial: ControlDialogBattle
 		base.Init (leftKnight, rightKnight, background, tournamentLevel, battleIndex);
 	}
 	
-	protected static Knight PrepareTutorialAbilities(Knight leftKnight) {
+	protected static Model.Knight PrepareTutorialAbilities(Model.Knight leftKnight) {
 		var abilities = new Model.Abilities(CD.player.career, new string[]{"Gallop"});
 		leftKnight.SetAbilities(abilities);
 		return leftKnight;
@@ -94,8 +94,8 @@ public class ControlDialogTutorialUnitTest: ControlDialogTutorial
 		
 		var background = new Background("normal", new Weather());
 		
-		var leftKnight = new Knight("normal", 1);
-        var rightKnight = new Knight("normal", 1);
+		var leftKnight = new Model.Knight("normal", 1);
+        var rightKnight = new Model.Knight("normal", 1);
 		
 		leftKnight.SetAbilities(new string[]{});
         rightKnight.SetAbilities(new string[]{});

@@ -19,7 +19,7 @@ public class ControlShieldButton : Control
 	public GameObject lavre;
 	public Animation windAnimation;
 
-	public void Init(Knight knight, int stars, int rivalNo, int rivalsTotal, int price) {
+	public void Init(Model.Knight knight, int stars, int rivalNo, int rivalsTotal, int price) {
 		this.price.Text = price.ToString("N0");
 		// Relies on SetEnabled being called before Init, as the tournament view does.
 		this.price.gameObject.SetActiveRecursively(isEnabled);
@@ -92,7 +92,7 @@ public class ControlShieldButton : Control
 		fighButton.gameObject.SetActiveRecursively(b);
 	}
 	
-	public static Texture GetShieldTexture(Knight knight) {
+	public static Texture GetShieldTexture(Model.Knight knight) {
         var level = knight.knightLevel;
         var path = knight.career.name;
         // Cycles through four shield textures, changing every five levels: level 1 to 5 gives 1, 6

@@ -206,7 +206,7 @@ public class ControlShopItem : MonoBehaviour
 	/// Shared by other screens to place an armour model under any parent, on the EZGui layer so the
 	/// UI camera renders it.
 	/// </summary>
-	public static Transform CreateArmorModelWithParent(Armor armor, Transform parent)
+	public static Transform CreateArmorModelWithParent(Model.Armor armor, Transform parent)
 	{
         Transform armorTransform = KnightMesh.CreateArmorModel(armor, parent);
 
@@ -230,53 +230,53 @@ public class ControlShopItem : MonoBehaviour
         }
     }
 	
-	private static Vector3 GetRotation(Armor armor)
+	private static Vector3 GetRotation(Model.Armor armor)
 	{
 		switch (armor.armorType) 
         {
-            case Armor.Type.Lance:
+            case Model.Armor.Type.Lance:
                 return new Vector3(345, 90, 0);
-            case Armor.Type.Horse:
+            case Model.Armor.Type.Horse:
                 return new Vector3(0, 0, 27);
-            case Armor.Type.Shield:
+            case Model.Armor.Type.Shield:
                 return new Vector3(0, 90, 0);
-            case Armor.Type.Legs:
+            case Model.Armor.Type.Legs:
                 return new Vector3(0, 0, 260);
             default:
                 return new Vector3(0, 0, 90);
         }
 	}
 	
-	private static Vector3 GetScale(Armor armor)
+	private static Vector3 GetScale(Model.Armor armor)
 	{
         // Negative X mirrors every model. Ninja chests and samurai chests above level 4 use a
         // different scale and, in GetPosition, a raised offset; the two switches must change
         // together.
         switch (armor.armorType)
         {
-            case Armor.Type.Lance:
+            case Model.Armor.Type.Lance:
                 return new Vector3(-6, 6, 5);
 
-            case Armor.Type.Legs:
+            case Model.Armor.Type.Legs:
                 return new Vector3(-14, 14, 14);
 
-            case Armor.Type.Horse:
+            case Model.Armor.Type.Horse:
                 return new Vector3(-3.5f, 3.5f, 3.5f);
 
-            case Armor.Type.Shield:
+            case Model.Armor.Type.Shield:
                 return new Vector3(-12, 12, 12);
 
-            case Armor.Type.Helm:
+            case Model.Armor.Type.Helm:
                 return new Vector3(-16, 16, 16);
 
-            case Armor.Type.Chest:
+            case Model.Armor.Type.Chest:
                 if (armor.career == "ninja" || (armor.career == "samurai" && armor.level > 4))
                 {
                     return new Vector3(-10, 11, 14);
                 }
                 return new Vector3(-16, 16, 16);
 
-            case Armor.Type.Shoulder:
+            case Model.Armor.Type.Shoulder:
                 return new Vector3(-19, 19, 19);
 
             default:
@@ -284,37 +284,37 @@ public class ControlShopItem : MonoBehaviour
         }
 	}
 	
-	private static Vector3 GetPosition(Armor armor)
+	private static Vector3 GetPosition(Model.Armor armor)
 	{
 		switch (armor.armorType) 
         {
-            case Armor.Type.Horse:
+            case Model.Armor.Type.Horse:
                 return new Vector3(1, 4, 0);
 
-            case Armor.Type.Lance:
+            case Model.Armor.Type.Lance:
                 return new Vector3(-17, -8, 3);
 
-            case Armor.Type.Helm:
+            case Model.Armor.Type.Helm:
                 if (armor.career == "normal" && armor.level < 5)
                 {
                     return new Vector3(9f, -4, 3.8f);
                 }
                 return new Vector3(0, -4, 3.8f);
 
-            case Armor.Type.Legs:
+            case Model.Armor.Type.Legs:
                 return new Vector3(-5, 17, -4);
 
-            case Armor.Type.Shield:
+            case Model.Armor.Type.Shield:
                 return new Vector3(0, 1, 1.1f);
 
-            case Armor.Type.Chest:
+            case Model.Armor.Type.Chest:
                 if (armor.career == "ninja" || (armor.career == "samurai" && armor.level > 4))
                 {
                     return new Vector3(0, 7f, -1);
                 }
                 return new Vector3(0, -7f, -1);
 
-            case Armor.Type.Shoulder:
+            case Model.Armor.Type.Shoulder:
                 return new Vector3(-5, 4, 20);
 
             default:
@@ -357,7 +357,7 @@ public class ControlShopItem : MonoBehaviour
 		}
 
 		// Until the first armour purchase, a selected lance points the tutorial at the buy button.
-		if (!TutorialManager.IsArmorBougthOnce() && item.armor.armorType == Armor.Type.Lance)
+		if (!TutorialManager.IsArmorBougthOnce() && item.armor.armorType == Model.Armor.Type.Lance)
 		{
 			var button_tutorial = GetComponentInChildren<TutorialTarget>();
 

@@ -48,7 +48,7 @@ public class ControlShopItemComparer : MonoBehaviour
     {
         GoodsProvider.Item i = new GoodsProvider.Item();
 
-        i.armor = new Armor();
+        i.armor = new Model.Armor();
 
         i.armor.armorSet = newItem.armor.armorSet;
         i.armor.armorType = newItem.armor.armorType;
@@ -57,7 +57,7 @@ public class ControlShopItemComparer : MonoBehaviour
         if (item == null)
         {
             item = new GoodsProvider.Item();
-            item.armor = new Armor();
+            item.armor = new Model.Armor();
         }
         
         i.armor.level = newItem.armor.level - item.armor.level;

@@ -265,7 +265,7 @@ public class DialogServerShopModal : ControlDialogModal
 			var player = CD.player;
 			// The gold and crystal check must pass before a confirmation appears. If it fails,
 			// nothing happens here.
-			var playerEnoughMoney = Price.checkEnoughMoney(player, new Price(currentItem.priceGold, currentItem.priceCrystals), -85f);
+			var playerEnoughMoney = Model.Price.checkEnoughMoney(player, new Model.Price(currentItem.priceGold, currentItem.priceCrystals), -85f);
 			if(playerEnoughMoney)
 			{
 				var confirmationDialog = DialogMessageBox.ShowConfirmation(gameObject, Locale.T("armor_confirm_buy_item"));
@@ -305,7 +305,7 @@ public class DialogServerShopModal : ControlDialogModal
 		else
 		{
 			var player = CD.player;
-			var playerEnoughMoney = Price.checkEnoughMoney(player, new Price(currentItem.priceGold, currentItem.priceCrystals), -85f);
+			var playerEnoughMoney = Model.Price.checkEnoughMoney(player, new Model.Price(currentItem.priceGold, currentItem.priceCrystals), -85f);
 			if(playerEnoughMoney)
 			{
 				var confirmationDialog = DialogMessageBox.ShowConfirmation(gameObject, 

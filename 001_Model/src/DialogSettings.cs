@@ -1,6 +1,5 @@
 using UnityEngine;
 using Model;
-using Gui.Dialogs;
 
 public class DialogSettings : ControlDialog 
 {	

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using System.Text;
 using System.Text.RegularExpressions;
 using System;

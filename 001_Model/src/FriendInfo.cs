@@ -1,5 +1,4 @@
 using UnityEngine;
-using LineSDK;
 
 /// <summary>
 /// Friend entry for the friend list; numeric fields start at zero and strings at empty.

@@ -85,7 +85,7 @@ public class GoodsAdviser : MonoBehaviour
     private IngameNotification GetArmorAdvise()
     {
         PlayerProfile player = CD.player;
-		GoodsProviderServerShop provider = Model.ShopProviders.armorShop(Armor.Type.Count, player.knight.career, player.knight.level) as GoodsProviderServerShop;
+		GoodsProviderServerShop provider = Model.ShopProviders.armorShop(Model.Armor.Type.Count, player.knight.career, player.knight.level) as GoodsProviderServerShop;
 
         if (!provider.IsExpired())
         {

@@ -20,7 +20,7 @@ public class HeadMesh : BodyMesh
 	{
 		String texture = "faces/" + knight.face.ToString();
 		// Only faces ordered before F10 get the "_on" variant, and only while the helmet is off.
-		if (!helmOn && knight.face < Face.F10)
+		if (!helmOn && knight.face < KnightHead.FaceType.end_player_face)
 			texture += "_on";
 		return texture;
 	}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Model;
-using LineSDK;
 
 public class Line : MonoBehaviour
 {
@@ -169,7 +168,7 @@ public class Line : MonoBehaviour
             if(response.gold != 0 && !CD.HasBattleScene()) {
 				DialogMessageBox dialog = DialogMessageBox.ShowRewardMessage(this.gameObject, 
 				                                                             Locale.T("prize_reward_caption"), 
-				                                                             new Price(response.gold, response.crystals), 
+				                                                             new Model.Price(response.gold, response.crystals), 
 				                                                             Locale.T("prize_reward_caption"));
                 dialog.eventName = string.Empty;
                 dialog.eventNameCancel = string.Empty;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Model;
-using LineSDK;
 
 /// <summary>
 /// Template for a social message; the static list holds one entry per message type.

@@ -1,5 +1,5 @@
 using Model;
-using Model.Abilities;
+using static Model.Abilities;
 using UnityEngine;
 
 public class MapCastle : MonoBehaviour

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Model.Abilities;
+using static Model.Abilities;
 
 public class OnlineBattleHandler
 {

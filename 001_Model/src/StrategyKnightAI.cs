@@ -244,7 +244,7 @@ public class StrategyKnightAI : StrategyKnight
 
     protected void AttackAvoidShield()
     {
-        Vector3 rivShield = knight.rival.mesh.GetTransform(Armor.Type.Shield).position;
+        Vector3 rivShield = knight.rival.mesh.GetTransform(Model.Armor.Type.Shield).position;
         Vector3 lanceTip = knight.lanceTip.position;
 
         // Against a rival with HeavyShield active on us, aim for the helm.
@@ -298,12 +298,12 @@ public class StrategyKnightAI : StrategyKnight
             BattleKnight rivKnight = knight.rival.knight;
             for (int i = 0; i != 4; i++)
             {
-                Armor.Type armorType = (Armor.Type)i;
-                if (rivKnight.isArmorRemoved(armorType) && armorType!= Armor.Type.Shield)
+                Model.Armor.Type armorType = (Model.Armor.Type)i;
+                if (rivKnight.isArmorRemoved(armorType) && armorType!= Model.Armor.Type.Shield)
                 {
                     // With HeavyShield, exposed legs are only targeted once the rival's shield is
                     // also gone.
-                    if (!KnightUsed<HeavyShield>() || armorType != Armor.Type.Legs || rivKnight.isArmorRemoved(Armor.Type.Shield))
+                    if (!KnightUsed<HeavyShield>() || armorType != Model.Armor.Type.Legs || rivKnight.isArmorRemoved(Model.Armor.Type.Shield))
                     {
                         MoveLance(attackPoints[i]);
                         return true;
@@ -344,7 +344,7 @@ public class StrategyKnightAI : StrategyKnight
             BattleKnight ourKnight = knight.knight;
             for (int i = 0; i != 4; i++)
             {
-                Armor.Type armorType = (Armor.Type)i;
+                Model.Armor.Type armorType = (Model.Armor.Type)i;
                 if (ourKnight.isArmorRemoved(armorType))
                 {
                     counter++;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Model.Opponent;
+using static Model.Opponent;
 
 /// <summary>
 /// Bot whose decision timing comes from an AISkill, with a 0.1 higher chance to allow combos.

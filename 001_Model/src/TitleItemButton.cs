@@ -1,7 +1,6 @@
 using Model;
-using Model.Shop;
 using UnityEngine;
-using Lobby;
+using static Lobby;
 
 /// <summary>
 /// One row in the title list. It shows the icon, stat bonuses, progress toward unlocking, and a use
@@ -251,7 +250,7 @@ public class TitleItemButton : Control
             {
                 DialogMessageBox mess = DialogMessageBox.ShowRewardMessage(CD.Get.gameObject, 
                     Locale.T("title_reward_message"), 
-                    new Price(response.reward.gold, response.reward.crystals),
+                    new Model.Price(response.reward.gold, response.reward.crystals),
                     Locale.T("prize_reward_caption"));
                 mess.transform.position = new Vector3(mess.transform.position.x, mess.transform.position.y, -70);
                 iTween.ScaleFrom(mess.gameObject, new Vector3(0.01f, 0.01f, 0.01f), 1);

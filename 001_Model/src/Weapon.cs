@@ -32,7 +32,7 @@ public class Weapon : MonoBehaviour {
 		// Once collided is set, later contacts are ignored, and contact with the weapon's own
 		// knight's armor never counts.
 		if(collided == false && knight != armor.GetKnight()) {
-			if(Model.Armor.GetTypeByName(armor.name) == ArmorTypes.Shield)  {
+			if(Model.Armor.GetTypeByName(armor.name) == Model.Armor.Type.Shield)  {
 					// Shields go to the front so they are tested before body armor and block
 					// first.
 					armors.Insert(0, armor);

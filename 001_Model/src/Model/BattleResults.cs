@@ -27,11 +27,11 @@ namespace Model {
             rightRoundCalculators.Add(right);
             round++;
             Statistics.Instance.CountThisRound(left);
-            if (left.target == RoundTarget.Miss) {
+            if (left.target == Armor.Type.None) {
                 everMissed = true;
             }
             // This flag is set when the right side's round was not a miss.
-            if (right.target != RoundTarget.Miss) {
+            if (right.target != Armor.Type.None) {
                 everSkiped = true;
             }
         }

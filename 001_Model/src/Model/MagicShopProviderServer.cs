@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Model;
-using Model.Abilities;
+using static Model.Abilities;
 
 namespace Model
 {

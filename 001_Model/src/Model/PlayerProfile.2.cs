@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Model.Effects;
 using Model;
-using Abilities;
-using Lobby;
+using static Model.Abilities;
+using static Lobby;
 
 namespace Model {
 	/// <summary>

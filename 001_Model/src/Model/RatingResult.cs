@@ -1,5 +1,5 @@
 using System;
-using Model.Abilities;
+using static Model.Abilities;
 
 namespace Model
 {

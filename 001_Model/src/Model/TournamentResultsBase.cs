@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Model.Abilities;
+using static Model.Abilities;
 using Model.Statistic;
 
 namespace Model

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Model.Abilities;
+using static Model.Abilities;
 
 namespace Model
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Model.Provider.TournamentLogicProvider;
-using BattleStateMachine;
 
 namespace Model.Statistic
 {
