@@ -1,0 +1,287 @@
+// Stand-in for the Unity engine's GameObject: components, active state, find by name, messages by name.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal List<Component> components = new List<Component>();
+		internal Transform transform_;
+		internal bool isAsset;
+		internal bool keepOnLoad;
+
+		public GameObject() : this("New Game Object")
+		{
+		}
+
+		public GameObject(string name) : this(name, null)
+		{
+			AddComponent(typeof(Transform));
+		}
+
+		internal GameObject(string name, Transform unused)
+		{
+			this.name = name;
+			Engine.objects.Add(this);
+		}
+
+		public Transform transform { get { return transform_; } }
+		public GameObject gameObject { get { return this; } }
+		public int layer { get; set; }
+		public string tag { get; set; } = "Untagged";
+		public bool activeSelf { get; internal set; } = true;
+
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (destroyed || isAsset || !activeSelf)
+					return false;
+				Transform parent = transform_ != null ? transform_.parent_ : null;
+				return parent == null || parent.gameObject.activeInHierarchy;
+			}
+		}
+
+		public bool active
+		{
+			get { return activeInHierarchy; }
+			set { SetActive(value); }
+		}
+
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
+		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+
+		public void SetActive(bool value)
+		{
+			ChangeActive(() => activeSelf = value);
+		}
+
+		public void SetActiveRecursively(bool state)
+		{
+			ChangeActive(() => SetAll(transform_, state));
+		}
+
+		static void SetAll(Transform t, bool state)
+		{
+			t.gameObject.activeSelf = state;
+			foreach (Transform child in t.children)
+				SetAll(child, state);
+		}
+
+		// Runs a change of active state or parent and sends OnEnable/OnDisable (and a first Awake) where it changed.
+		internal void ChangeActive(Action change)
+		{
+			var all = new List<GameObject>();
+			Collect(transform_, all);
+			bool[] before = all.Select(g => g.activeInHierarchy).ToArray();
+			change();
+			for (int i = 0; i < all.Count; i++)
+			{
+				bool now = all[i].activeInHierarchy;
+				if (now && !before[i])
+					all[i].Activated();
+				else if (!now && before[i])
+					all[i].Deactivated();
+			}
+		}
+
+		internal static void Collect(Transform t, List<GameObject> all)
+		{
+			all.Add(t.gameObject);
+			foreach (Transform child in t.children)
+				Collect(child, all);
+		}
+
+		internal void Activated()
+		{
+			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
+			{
+				if (!activeInHierarchy)
+					return;
+				mb.Activated();
+			}
+		}
+
+		internal void Deactivated()
+		{
+			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
+				mb.Deactivated();
+		}
+
+		internal override void DestroyNow()
+		{
+			if (destroyed)
+				return;
+			if (activeInHierarchy)
+				ChangeActive(() => activeSelf = false);
+			var all = new List<GameObject>();
+			Collect(transform_, all);
+			foreach (GameObject go in all)
+			{
+				foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
+					mb.Destroyed();
+				foreach (Component c in go.components)
+					c.destroyed = true;
+				go.destroyed = true;
+				Engine.objects.Remove(go);
+			}
+			Transform parent = transform_.parent_;
+			if (parent != null)
+				parent.children.Remove(transform_);
+		}
+
+		public static GameObject Find(string name)
+		{
+			if (name.Contains("/"))
+			{
+				string path = name.TrimStart('/');
+				int slash = path.IndexOf('/');
+				string first = slash < 0 ? path : path.Substring(0, slash);
+				foreach (GameObject go in Engine.objects.ToArray())
+				{
+					if (go.transform_.parent_ != null || go.name != first || !go.activeInHierarchy)
+						continue;
+					Transform found = slash < 0 ? go.transform_ : go.transform_.Find(path.Substring(slash + 1));
+					if (found != null && found.gameObject.activeInHierarchy)
+						return found.gameObject;
+				}
+				return null;
+			}
+			return Engine.objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+		}
+
+		public Component AddComponent(Type componentType)
+		{
+			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+					if (t != null && GetComponent(t) == null)
+						AddComponent(t);
+			var c = (Component)Activator.CreateInstance(componentType, true);
+			c.gameObject = this;
+			components.Add(c);
+			if (c is Transform t0 && transform_ == null)
+				transform_ = t0;
+			if (c is MonoBehaviour mb && activeInHierarchy)
+				mb.Activated();
+			return c;
+		}
+
+		public T AddComponent<T>() where T : Component
+		{
+			return (T)AddComponent(typeof(T));
+		}
+
+		public Component AddComponent(string className)
+		{
+			return AddComponent(Engine.FindType(className));
+		}
+
+		public Component GetComponent(Type type)
+		{
+			return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+		}
+
+		public T GetComponent<T>()
+		{
+			return (T)(object)GetComponent(typeof(T));
+		}
+
+		public Component GetComponent(string type)
+		{
+			return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
+		}
+
+		public Component[] GetComponents(Type type)
+		{
+			return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+		}
+
+		public Component GetComponentInChildren(Type type)
+		{
+			return GetComponentsInChildren(type, false).FirstOrDefault();
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			return (T)(object)GetComponentInChildren(typeof(T));
+		}
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			var all = new List<GameObject>();
+			Collect(transform_, all);
+			return all.Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents(type)).ToArray();
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+		}
+
+		public void SendMessage(string methodName)
+		{
+			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+		}
+
+		public void SendMessage(string methodName, object value)
+		{
+			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			SendMessage(methodName, null, options);
+		}
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			if (activeInHierarchy)
+				foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
+					received |= !mb.destroyed && Engine.Call(mb, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		public void BroadcastMessage(string methodName)
+		{
+			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+		}
+
+		public void BroadcastMessage(string methodName, object parameter)
+		{
+			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
+		}
+
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
+		{
+			BroadcastMessage(methodName, null, options);
+		}
+
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			var all = new List<GameObject>();
+			Collect(transform_, all);
+			bool received = false;
+			foreach (GameObject go in all)
+				if (go.activeInHierarchy)
+					foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
+						received |= !mb.destroyed && Engine.Call(mb, methodName, parameter);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+	}
+
+	public enum SendMessageOptions
+	{
+		RequireReceiver,
+		DontRequireReceiver
+	}
+}
