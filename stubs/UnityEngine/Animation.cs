@@ -105,6 +105,7 @@ namespace UnityEngine
 		}
 	}
 
+	[System.Serializable]
 	public sealed class AnimationState : TrackedReference
 	{
 		public string name { get; set; }

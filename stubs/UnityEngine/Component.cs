@@ -29,15 +29,8 @@ namespace UnityEngine
 			set { gameObject_.active = value; }
 		}
 
-		public string tag
-		{
-			get { return gameObject_.tag; }
-			set { gameObject_.tag = value; }
-		}
-
 		public Component GetComponent(Type type) { return gameObject_.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
-		public Component GetComponent(string type) { return gameObject_.GetComponent(type); }
 		public Component[] GetComponents(Type type) { return gameObject_.GetComponents(type); }
 		public Component GetComponentInChildren(Type t) { return gameObject_.GetComponentInChildren(t); }
 		public T GetComponentInChildren<T>() { return gameObject_.GetComponentInChildren<T>(); }

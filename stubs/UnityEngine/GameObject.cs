@@ -30,7 +30,6 @@ namespace UnityEngine
 		public Transform transform { get { return transform_; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
 		public bool activeSelf { get; internal set; } = true;
 
 		public bool activeInHierarchy
@@ -137,24 +136,23 @@ namespace UnityEngine
 				parent.children.Remove(transform_);
 		}
 
+		// A name with '/' is a path through the tree (from a root object when it starts with '/').
 		public static GameObject Find(string name)
 		{
-			if (name.Contains("/"))
+			if (!name.Contains("/"))
+				return Engine.objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+			string path = name.TrimStart('/');
+			int slash = path.IndexOf('/');
+			string first = slash < 0 ? path : path.Substring(0, slash);
+			foreach (GameObject go in Engine.objects)
 			{
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string first = slash < 0 ? path : path.Substring(0, slash);
-				foreach (GameObject go in Engine.objects.ToArray())
-				{
-					if (go.transform_.parent_ != null || go.name != first || !go.activeInHierarchy)
-						continue;
-					Transform found = slash < 0 ? go.transform_ : go.transform_.Find(path.Substring(slash + 1));
-					if (found != null && found.gameObject.activeInHierarchy)
-						return found.gameObject;
-				}
-				return null;
+				if (go.name != first || name.StartsWith("/") && go.transform_.parent_ != null)
+					continue;
+				Transform found = slash < 0 ? go.transform_ : go.transform_.Find(path.Substring(slash + 1));
+				if (found != null && found.gameObject.activeInHierarchy)
+					return found.gameObject;
 			}
-			return Engine.objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+			return null;
 		}
 
 		public Component AddComponent(Type componentType)
@@ -178,11 +176,6 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		public Component AddComponent(string className)
-		{
-			return AddComponent(Engine.FindType(className));
-		}
-
 		public Component GetComponent(Type type)
 		{
 			return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
@@ -191,11 +184,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return (T)(object)GetComponent(typeof(T));
-		}
-
-		public Component GetComponent(string type)
-		{
-			return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		}
 
 		public Component[] GetComponents(Type type)

@@ -67,7 +67,7 @@ namespace UnityEngine
 		{
 			if (!gameObject_.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			var c = new Coroutine { owner = this, routine = routine, methodName = methodName };

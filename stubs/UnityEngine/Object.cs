@@ -128,18 +128,21 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Instantiate(original);
-			if (copy is GameObject || copy is Component)
+			return Instantiate(original, t =>
 			{
-				Transform t = (copy as GameObject ?? ((Component)copy).gameObject).transform;
 				t.position = position;
 				t.rotation = rotation;
-			}
-			return copy;
+			});
+		}
+
+		public static Object Instantiate(Object original)
+		{
+			return Instantiate(original, null);
 		}
 
 		// Clones the object tree and its components; references to objects inside the tree point at the copies.
-		public static Object Instantiate(Object original)
+		// The copy is placed before its Awake runs.
+		static Object Instantiate(Object original, Action<Transform> place)
 		{
 			if (IsNull(original))
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -158,6 +161,8 @@ namespace UnityEngine
 				for (int i = 0; i < pair.Key.components.Count; i++)
 					CopyFields(pair.Key.components[i], pair.Value.components[i], map, 0);
 			root.name = source.name + "(Clone)";
+			if (place != null)
+				place(root.transform);
 			foreach (var pair in pairs)
 				if (pair.Value.activeInHierarchy)
 					pair.Value.Activated();
@@ -169,7 +174,6 @@ namespace UnityEngine
 			var go = new GameObject(source.name, null);
 			map[source] = go;
 			go.layer = source.layer;
-			go.tag = source.tag;
 			go.activeSelf = source.activeSelf;
 			pairs.Add(new KeyValuePair<GameObject, GameObject>(source, go));
 			foreach (Component c in source.components)
@@ -178,6 +182,8 @@ namespace UnityEngine
 				copy.gameObject = go;
 				go.components.Add(copy);
 				map[c] = copy;
+				if (copy is Transform t0 && go.transform_ == null)
+					go.transform_ = t0;
 			}
 			Transform t = go.transform;
 			t.parent_ = parent;

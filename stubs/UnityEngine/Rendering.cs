@@ -7,7 +7,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material shared;
-		bool instanced;
+		[NonSerialized] bool instanced;
 
 		public bool enabled { get; set; } = true;
 
@@ -172,7 +172,7 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh shared;
-		bool instanced;
+		[NonSerialized] bool instanced;
 
 		public Mesh sharedMesh
 		{
@@ -229,14 +229,7 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			float unit = orthographicSize * 2 / Screen.height;
-			return transform.TransformPoint(Vector3.zero) + transform.rotation * new Vector3((position.x - Screen.width / 2f) * unit, (position.y - Screen.height / 2f) * unit, position.z);
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			float unit = orthographicSize * 2 / Screen.height;
-			Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			return new Vector3(p.x / unit + Screen.width / 2f, p.y / unit + Screen.height / 2f, p.z);
+			return transform.position + transform.rotation * new Vector3((position.x - Screen.width / 2f) * unit, (position.y - Screen.height / 2f) * unit, position.z);
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)

@@ -52,9 +52,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		}
 
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
 		public Vector3 TransformPoint(Vector3 position)
 		{
 			Vector3 p = localPosition_ + localRotation_ * Vector3.Scale(localScale_, position);
@@ -82,11 +79,6 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulerAngles)
 		{
 			localRotation_ = localRotation_ * Quaternion.Euler(eulerAngles);
-		}
-
-		public void LookAt(Transform target)
-		{
-			rotation = Quaternion.LookRotation(target.position - position, Vector3.up);
 		}
 
 		public Transform parent
