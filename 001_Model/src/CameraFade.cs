@@ -2,8 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Full-screen fade to black and back, run on real time, used around screen changes. Input is
-/// blocked while the screen is not clear. Made on first use and kept across levels.
+/// Fade of the whole screen to color and back (alpha 1 is fully covered), run on real time,
+/// used around screen changes. Input is blocked while the screen is not clear. Made on first use
+/// and kept across levels.
 /// </summary>
 public class CameraFade : MonoBehaviour
 {
@@ -17,7 +18,6 @@ public class CameraFade : MonoBehaviour
 	protected float alpha;
 	protected float targetAlpha;
 	protected float speed;
-	protected float lastTime;
 	protected Action onDone;
 
 	public static CameraFade Instance
@@ -67,7 +67,6 @@ public class CameraFade : MonoBehaviour
 		targetAlpha = target;
 		speed = time > 0f ? 1f / time : float.MaxValue;
 		this.onDone = onDone;
-		lastTime = Time.realtimeSinceStartup;
 	}
 
 	void Update()
@@ -76,9 +75,7 @@ public class CameraFade : MonoBehaviour
 		{
 			return;
 		}
-		float now = Time.realtimeSinceStartup;
-		float step = speed * (now - lastTime);
-		lastTime = now;
+		float step = speed * Time.unscaledDeltaTime;
 		alpha = targetAlpha > alpha ? Mathf.Min(alpha + step, targetAlpha) : Mathf.Max(alpha - step, targetAlpha);
 		if (alpha != targetAlpha)
 		{

@@ -7,7 +7,6 @@ public class SmoothDampAngle
 {
 	protected float smoothTime;
 	protected float velocity;
-	protected float lastTime = -1f;
 
 	public SmoothDampAngle(float smoothTime)
 	{
@@ -16,6 +15,7 @@ public class SmoothDampAngle
 
 	public float MoveIgnoringTimeScale(float current, float target)
 	{
-		return Mathf.SmoothDampAngle(current, target, ref velocity, smoothTime, Mathf.Infinity, SmoothDamp.RealDeltaTime(ref lastTime));
+		float delta = Mathf.Repeat(target - current + 180f, 360f) - 180f;
+		return Mathf.SmoothDamp(current, current + delta, ref velocity, smoothTime, Mathf.Infinity, Time.unscaledDeltaTime);
 	}
 }

@@ -10,7 +10,6 @@ public class SmoothFrictionVector3
 
 	protected float friction1;
 	protected float friction2;
-	protected float lastTime = -1f;
 
 	public SmoothFrictionVector3(float friction1, float friction2)
 	{
@@ -20,7 +19,7 @@ public class SmoothFrictionVector3
 
 	public Vector3 Move(Vector3 current)
 	{
-		float deltaTime = SmoothDamp.RealDeltaTime(ref lastTime);
+		float deltaTime = Time.unscaledDeltaTime;
 		current += velocity * deltaTime;
 		float speed = velocity.magnitude;
 		float slowed = Mathf.Max(0f, speed - speed * friction1 * deltaTime - friction2 * deltaTime);
