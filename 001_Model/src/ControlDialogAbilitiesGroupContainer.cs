@@ -18,7 +18,7 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 	public GameObject groupsContainer;
 	
 	int activeGroup = 0;
-	string[] typesOfAbility = Ability.GetAbilitiesTypes();
+	string[] typesOfAbility = Abilities.GetAbilitiesTypes();
 	string[] []abilityNames;
 	
 	MagicShopProvider magicShopProvider;
@@ -93,9 +93,9 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 			
 			// Types with no names leave abilityNames[i] null and their group uninitialised;
 			// SelectAbility on such a tab would fail.
-			if(Ability.GetAbilityNamesByType(typesOfAbility[i])!=null)
+			if(Abilities.GetAbilityNamesByType(typesOfAbility[i])!=null)
 			{
-				abilityNames[i] = Ability.GetAbilityNamesByType(typesOfAbility[i]);
+				abilityNames[i] = Abilities.GetAbilityNamesByType(typesOfAbility[i]);
 				abilitiesGroup.Init(abilityNames[i], magicShopProvider);
 			}
 		}
@@ -121,7 +121,7 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 		title.Text = Locale.T("magic_shop__"+typesOfAbility[GetActiveGroup()]);
 		SetVisible(IsActive());
 		
-		ShowAbility(Ability.GetAbilityNamesByType(typesOfAbility[GetActiveGroup()])[0]);
+		ShowAbility(Abilities.GetAbilityNamesByType(typesOfAbility[GetActiveGroup()])[0]);
         CD.SceneChange(ScreenType.magicShop);
 	}
 	
@@ -171,22 +171,22 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 	{
 		data = abilityNames[activeGroup][i];
 		groups[GetActiveGroup()].SelectAbility(i);
-		ShowAbility(Ability.GetAbilityNamesByType(typesOfAbility[GetActiveGroup()])[i]);
+		ShowAbility(Abilities.GetAbilityNamesByType(typesOfAbility[GetActiveGroup()])[i]);
 		RaiseEvent(this, "SelectAbility");
 	}
 	
 	public void SelectAbilityByName(string name)
 	{	
 		data = name;
-		SetActiveGroup(GetPositionOfGroup(Ability.GetAbilityTypeByName(name)));
-		groups[GetActiveGroup()].SelectAbility(Ability.GetAbilityPositionByName(name));
+		SetActiveGroup(GetPositionOfGroup(Abilities.GetAbilityTypeByName(name)));
+		groups[GetActiveGroup()].SelectAbility(Abilities.GetAbilityPositionByName(name));
 		ShowAbility(name);
 		RaiseEvent(this, "SelectAbility");
 	}
 	
 	public void SelectAbilityByNameColored(string name)
 	{	
-		groups[GetActiveGroup()].SelectAbility(Ability.GetAbilityPositionByName(name));
+		groups[GetActiveGroup()].SelectAbility(Abilities.GetAbilityPositionByName(name));
 	}
 	
 	
@@ -302,7 +302,7 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 	{	
 		SetActiveGroup(int.Parse(ctr.data));
 		title.Text = Locale.T("magic_shop__"+typesOfAbility[GetActiveGroup()]);
-		ShowAbility(Ability.GetAbilityNamesByType(typesOfAbility[GetActiveGroup()])[0]);
+		ShowAbility(Abilities.GetAbilityNamesByType(typesOfAbility[GetActiveGroup()])[0]);
 	}
 	
 	public void ShowAbility (string name)
@@ -318,7 +318,7 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
             ability = new Ability(abilityName,0,-1);
         }
 
-		int packSize = Ability.GetAbilityPackSize(ability.name);
+		int packSize = Abilities.GetAbilityPackSize(ability.name);
 		// The quantity starts at one pack; the shown price is per-unit price times that pack size.
 		currentAmount = packSize;
 		abilityPackSize.Text = "" + packSize;
@@ -369,7 +369,7 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 
 	Vector3 GetScale(string name)
 	{
-		if(Ability.GetAbilityCareerByName(name)=="samurai" || Ability.GetAbilityCareerByName(name)=="ninja")
+		if(Abilities.GetAbilityCareerByName(name)=="samurai" || Abilities.GetAbilityCareerByName(name)=="ninja")
 		{
 			return new Vector3(.7f,.7f,.7f);
 		}	
@@ -380,7 +380,7 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 	{
 		if (item == null)
 			return;
-        int packSize=Ability.GetAbilityPackSize(ability.name);
+        int packSize=Abilities.GetAbilityPackSize(ability.name);
 
         bool ok = Model.Price.checkEnoughMoney(new Model.Price(magicShopProvider.Gold, magicShopProvider.Crystals), 
                                 new Model.Price(item.priceGold*currentAmount, item.priceCrystals*currentAmount), -65);

@@ -92,6 +92,11 @@ namespace Model
 			}
 		}
 
+		public Abilities (string career)
+		{
+			this.career = career;
+		}
+
 		public Abilities (string career, List<Ability> abilities)
 		{
 			this.career = career;
@@ -160,6 +165,11 @@ namespace Model
 			return 1;
 		}
 
+		public static class Position
+		{
+			public const int InventoryIndex = 8;
+		}
+
 		public class Ability
 		{
 			public string name;
@@ -171,7 +181,7 @@ namespace Model
 			{
 			}
 
-			public Ability (string _name, int _amount, int _position)
+			public Ability (string _name, int _amount, int _position = -1)
 			{
 				this.name = _name;
 				this.amount = _amount;

@@ -20,7 +20,14 @@ namespace Model
 			/// <summary>
 			/// None shares Count's value, so it is not a valid index into armorHitsCoefs.
 			/// </summary>
-			None = Count
+			None = Count,
+			Body
+		}
+
+		public enum Slot
+		{
+			MELEE = (int)Type.Lance,
+			RANGE = (int)Type.Shield
 		}
 
 

@@ -1,0 +1,7 @@
+public interface IMatchState
+{
+	void Enter();
+	void Update();
+	void Exit();
+	bool ReceivedMessage(string packet);
+}

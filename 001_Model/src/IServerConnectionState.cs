@@ -1,0 +1,6 @@
+public interface IServerConnectionState
+{
+	void Enter(IProtocolBinary protocol);
+	void Update();
+	void Exit();
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Model
+{
+	public interface IGetNotifications
+	{
+		List<NotificationParams> GetFetchedNotifications();
+	}
+}
