@@ -1,1 +1,0 @@
-// placeholder until the plug-in stand-ins land
