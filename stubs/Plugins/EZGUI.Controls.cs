@@ -188,7 +188,8 @@ public class UIButton : AutoSpriteControlBase
 		{
 			if (soundOnClick != null)
 			{
-				soundOnClick.PlayOneShot(soundOnClick.clip, GetSoundBoost());
+				soundOnClick.volume = GetSoundBoost();
+				soundOnClick.Play();
 			}
 			if (scriptWithMethodToInvoke != null)
 			{

@@ -78,7 +78,7 @@ public class SpriteRoot : MonoBehaviour
 		}
 		if (GetComponent<Renderer>() == null)
 		{
-			gameObject.AddComponent<MeshRenderer>();
+			gameObject.AddComponent<Renderer>().sharedMaterial = new Material((Shader)null);
 		}
 		m_spriteMesh = new SpriteMesh();
 		GetComponent<MeshFilter>().sharedMesh = m_spriteMesh.mesh;
