@@ -16,7 +16,19 @@ public class ControlDialogEventNotification : DialogMessageBox
 		SetText(gameEvent.text);
 	}
 
-	protected override void OnDialogClose()
+	public override void OnDialogOk()
+	{
+		base.OnDialogOk();
+		OnSeen();
+	}
+
+	public override void OnDialogCancel()
+	{
+		base.OnDialogCancel();
+		OnSeen();
+	}
+
+	void OnSeen()
 	{
 		CD.player.SaveEventNotice(gameEvent.id);
 		CD.serverGame.PopDialog(this);

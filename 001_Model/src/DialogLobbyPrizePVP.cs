@@ -1,6 +1,6 @@
 /// <summary>
-/// Popup for a league prize; closing it pops it from the handler's popups and drops the prize
-/// from the player's cache.
+/// Popup for a league prize; OK pops it from the handler's popups and drops the prize from the
+/// player's cache.
 /// </summary>
 public class DialogLobbyPrizePVP : DialogMessageBox
 {
@@ -25,8 +25,9 @@ public class DialogLobbyPrizePVP : DialogMessageBox
 		return prize;
 	}
 
-	protected override void OnDialogClose()
+	public override void OnDialogOk()
 	{
 		CD.player.RemovePrize(prize.givenPrizeId);
+		base.OnDialogOk();
 	}
 }
