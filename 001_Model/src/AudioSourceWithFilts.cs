@@ -14,7 +14,7 @@ public class AudioSourceWithFilts : MonoBehaviour
     /// Plays a one-shot clip with a slightly randomised pitch (±2%) and scales it by the global
     /// music volume. A null clip returns null.
     /// </summary>
-    public static AudioSource PlayClipAtPointWithFilts(AudioClip clip, Vector3 position, float volume)
+    public static AudioSource PlayClipAtPointWithFilts(AudioClip clip, Vector3 position, float volume = 1f)
     {
         if (clip == null)
         {

@@ -567,7 +567,7 @@ public class CD: ControlDialogMainMenu
 		}
 	}
 
-	public static void RefillEnergy(StaminaType type, bool isEmpty)
+	public static void RefillEnergy(StaminaType type, bool isEmpty = true)
 	{
 		Stamina stamina = type == StaminaType.PVE ? CD.player.staminaPve : CD.player.staminaPvp;
 		DialogConfirmBuyServer dialog = (DialogConfirmBuyServer)Instantiate(Get.confirmBuyPrefab);

@@ -104,6 +104,11 @@ public class ControlDialog : Control
 		return dialog;
 	}
 
+    public T CreateInstance<T>(GameObject eventHandler) where T : ControlDialog
+    {
+        return (T)CreateInstance(eventHandler);
+    }
+
     public static ControlDialog CreateInstance(ControlDialog prefab)
     {
         return CreateInstance(prefab, null);

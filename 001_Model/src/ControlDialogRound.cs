@@ -89,7 +89,16 @@ public class ControlDialogRound : ControlDialog
 
     protected IEnumerator SetupAmulets(List<string> playerAmulets, List<string> opponentAmulets)
     {
-        foreach (var pl in playerAmulets)
+        yield return StartCoroutine(SetupAmulets(this, amulets, amuletPrefab, playerAmulets));
+        yield return StartCoroutine(SetupAmulets(this, amuletsOpponenta, amuletPrefab, opponentAmulets));
+    }
+
+    /// <summary>
+    /// Lays the amulets into the layout, run by owner, as copies of amuletPrefab.
+    /// </summary>
+    public static IEnumerator SetupAmulets(MonoBehaviour owner, Layout layout, Sprite amuletPrefab, List<string> amulets)
+    {
+        foreach (var pl in amulets)
         {
             // Each entry is a ';'-separated string whose second field is the icon; an entry
             // without ';' throws here.
@@ -104,23 +113,8 @@ public class ControlDialogRound : ControlDialog
             // Amulets are added one by one, each after its image finishes loading.
             yield return url.Load(Utils.SmallestSpriteSize);
             control.block = url;
-            yield return StartCoroutine(control.Load());
-            amulets.AddControl(obj);
-        }
-        foreach (var pl in opponentAmulets)
-        {
-            var strs = pl.Split(';');
-            string icon = strs[1];
-            var sprite = ResourcesCache.instance.Load(icon);
-
-            var obj = (GameObject)GameObject.Instantiate(amuletPrefab.gameObject);
-            var control = obj.GetComponent<Sprite>();
-            control.SetTexture((Texture)sprite);
-            var url = new CachedUrl(icon);
-            yield return url.Load(Utils.SmallestSpriteSize);
-            control.block = url;
-            yield return StartCoroutine(control.Load());
-            amuletsOpponenta.AddControl(obj);
+            yield return owner.StartCoroutine(control.Load());
+            layout.AddControl(obj);
         }
     }
     

@@ -49,11 +49,11 @@ public class GatchaTimer : Control
         }
     }
 
-    public static Sprite GetCubeIconSprite()
+    public static UnityEngine.Sprite GetCubeIconSprite()
     {
         // Cycles through six icon sets by play count. Example: count 7 loads cubes_2.
         string gatchaSpriteName = "Textures/Icons/Gatcha/cubes_" + (CD.player.gatchaInfo.playingCount % 6 + 1).ToString();
-        Sprite[] s = Resources.LoadAll<Sprite>(gatchaSpriteName);
+        UnityEngine.Sprite[] s = Resources.LoadAll<UnityEngine.Sprite>(gatchaSpriteName);
         return s[0];
     }
 

@@ -15,6 +15,12 @@ public class Layout : MonoBehaviour
 	{
 	}
 
+	public void AddControl(GameObject control)
+	{
+		Utils.SetParent(control.transform, transform);
+		Refresh();
+	}
+
 	public virtual void OnEnable()
 	{
 		foreach (Transform child in transform)

@@ -104,7 +104,7 @@ public class Music : MonoBehaviour
     /// <param name="clip">clip for playing</param>
     /// <param name="isLooped">repeats melody?</param>
     /// <param name="time">time melody started from in seconds</param>
-    public void Play(AudioClip clip, bool isLooped, float time = 0)
+    public void Play(AudioClip clip, bool isLooped = false, float time = 0)
     {
         if (Utils.IsOldDevice())
             return;

@@ -75,7 +75,7 @@ public class TutorialBase : ControlDialog
     /// <summary>
     /// Runs steps one after another; each step starts only after the previous coroutine ends.
     /// </summary>
-    protected IEnumerator Wizard(TutorialWizard[] steps)
+    protected IEnumerator Wizard(params TutorialWizard[] steps)
     {
         foreach (var step in steps)
         {

@@ -1,0 +1,10 @@
+using System.Collections;
+
+public partial class FriendStatsBar
+{
+	private IEnumerator ShowAmulets(Model.Opponent knight)
+	{
+		amulets.Clear();
+		return ControlDialogRound.SetupAmulets(this, amulets, amuletPrefab, knight.amulets);
+	}
+}

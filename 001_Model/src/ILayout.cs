@@ -1,0 +1,7 @@
+/// <summary>
+/// Places its items.
+/// </summary>
+public interface ILayout
+{
+	void Refresh();
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The light drawn around a highlighted tutorial target, sized like the frame around it.
+/// </summary>
+public class LightAreaSprite : SpriteTiledCenter
+{
+}
