@@ -1,11 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// A label over the SpriteText on its object: its text and tint, in the hieroglyph font in the
-/// locales that need one.
+/// A label over the SpriteText on its object: its text, tinted by tintColor, in the hieroglyph
+/// font in the locales that need one.
 /// </summary>
 public class SpriteLabel : ISpriteLabel
 {
+	public Color tintColor = Color.white;
 	public TextAsset fontNormal;
 	public Material materialNormal;
 	public TextAsset fontHier;
@@ -26,9 +27,8 @@ public class SpriteLabel : ISpriteLabel
 		set { spriteText.Text = value; }
 	}
 
-	public Color tintColor
+	void LateUpdate()
 	{
-		get { return spriteText.color; }
-		set { spriteText.color = value; }
+		spriteText.color = tintColor;
 	}
 }
