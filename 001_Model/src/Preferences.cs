@@ -4,33 +4,44 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Tree of settings. Each slot (a member number, or "Settings" for what all slots share) is kept
-/// in PlayerPrefs as one JSON string under the slot name; nodes are made on first use. Save on any
-/// node writes its whole slot.
+/// Tree of settings. Each slot (a member number, or "Settings" for what all slots share) is one
+/// JSON string in PlayerPrefs under the slot name, written on every change; nodes are made on
+/// first use. Save on any node saves PlayerPrefs.
 /// </summary>
 public class Preferences
 {
 	static Dictionary<string, Preferences> slots = new Dictionary<string, Preferences>();
 
+	protected Preferences root;
 	protected string slot;
+	protected string json;
 	protected Hashtable values;
 
-	protected Preferences(string slot, Hashtable values)
+	protected Preferences(string slot, string json)
 	{
+		root = this;
 		this.slot = slot;
+		this.json = json;
+		values = MiniJSON.JsonDecode(json) as Hashtable ?? new Hashtable();
+	}
+
+	protected Preferences(Preferences root, Hashtable values)
+	{
+		this.root = root;
 		this.values = values;
 	}
 
 	/// <summary>
-	/// The same slot object is handed out on every call, so unsaved values are seen by all users.
+	/// Every caller gets the same slot object, so all see its values at once, until PlayerPrefs
+	/// holds other text for the slot (read again from the file, say); then the slot is read anew.
 	/// </summary>
 	public static Preferences GetSlot(string name)
 	{
 		Preferences prefs;
-		if (!slots.TryGetValue(name, out prefs))
+		string json = PlayerPrefs.GetString(name);
+		if (!slots.TryGetValue(name, out prefs) || prefs.json != json)
 		{
-			Hashtable values = PlayerPrefs.HasKey(name) ? MiniJSON.JsonDecode(PlayerPrefs.GetString(name)) as Hashtable : null;
-			prefs = new Preferences(name, values ?? new Hashtable());
+			prefs = new Preferences(name, json);
 			slots[name] = prefs;
 		}
 		return prefs;
@@ -44,7 +55,7 @@ public class Preferences
 			node = new Hashtable();
 			values[name] = node;
 		}
-		return new Preferences(slot, node);
+		return new Preferences(root, node);
 	}
 
 	public int GetInt(string key)
@@ -80,21 +91,25 @@ public class Preferences
 	public void SetInt(string key, int value)
 	{
 		values[key] = value;
+		root.Write();
 	}
 
 	public void SetFloat(string key, float value)
 	{
 		values[key] = value;
+		root.Write();
 	}
 
 	public void SetString(string key, string value)
 	{
 		values[key] = value;
+		root.Write();
 	}
 
 	public void SetBool(string key, bool value)
 	{
 		values[key] = value;
+		root.Write();
 	}
 
 	/// <summary>
@@ -103,11 +118,17 @@ public class Preferences
 	public void Clear()
 	{
 		values.Clear();
+		root.Write();
 	}
 
 	public void Save()
 	{
-		PlayerPrefs.SetString(slot, MiniJSON.JsonEncode(slots[slot].values));
 		PlayerPrefs.Save();
+	}
+
+	protected void Write()
+	{
+		json = MiniJSON.JsonEncode(values);
+		PlayerPrefs.SetString(slot, json);
 	}
 }
