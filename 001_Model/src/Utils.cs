@@ -143,14 +143,9 @@ public static class Utils
 		UpdateSpriteFromTexture(sprite, url.texture);
 	}
 
-	/// <summary>
-	/// The sprite gets its own copy of its material, so other sprites keep their texture.
-	/// </summary>
 	public static void UpdateSpriteFromTexture(Sprite sprite, Texture2D texture)
 	{
-		sprite.material = (Material)Object.Instantiate(sprite.material);
-		sprite.material.mainTexture = texture;
-		sprite.LateUpdate();
+		sprite.SetTexture(texture);
 	}
 
 	public static void UpdateColor(Mesh mesh, Color color)
