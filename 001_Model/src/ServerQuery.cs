@@ -31,7 +31,8 @@ public class ServerQuery : MonoBehaviour
 
 	/// <summary>
 	/// showDialog shows the waiting screen while the request runs; an error is reported through
-	/// the request's waiting handler either way, and onSuccess is not called.
+	/// the request's waiting handler either way, and onSuccess is not called. The waiting screen
+	/// belongs to that handler, so onSuccess gets no async dialog.
 	/// </summary>
 	public IEnumerator GetResponse<T>(string url, SuccessAction<T> onSuccess, string postData = "", bool showDialog = true) where T : class, new()
 	{
