@@ -108,7 +108,7 @@ public class ArmorBarItem : MonoBehaviour {
 		icon.methodToInvoke = "OnItemPressed";
 		icon.transform.localScale = new Vector3(1.25f, 1.25f, 1.25f);
 		if(armorType == Model.Armor.Type.Horse) icon.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
-		if(armorType == Model.Armor.Type.Helmet) icon.transform.localScale = new Vector3(1.4f, 1.4f, 1.4f);
+		if(armorType == Model.Armor.Type.Helm) icon.transform.localScale = new Vector3(1.4f, 1.4f, 1.4f);
 		if(armorType == Model.Armor.Type.Lance) icon.transform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
 		icon.transform.localPosition = new Vector3(0, 2, -0.1f);;
 		icon.scriptWithMethodToInvoke = this;

@@ -170,14 +170,14 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 
 	void AnnounceSetItem(Model.Armor item)
 	{
-		if(item == null || item.armorSet == Model.Armor.ArmorSet.None || !shop)
+		if(item == null || item.armorSet == Model.Armor.ArmorSet.NoSet || !shop)
 		{
 			setInfo.Text = string.Empty;
 			return;
 		}
 
 		// fullSetBonuses is indexed by the ArmorSet value, so the list has to hold one entry per
-		// set, including None at index 0 if None is the zero value.
+		// set, including NoSet at index 0.
 		int bonis = provider.fullSetBonuses[(int)item.armorSet];
 		int count = provider.inventory.FindAll((t)=>{
 			return t.armor.armorSet == item.armorSet && t.isEquipped;
