@@ -7,6 +7,8 @@ using UnityEngine;
 /// width in scene units; the quad is xy_width wide (0 hides it) and uv_height pixels high. Its
 /// image can also come from a URL (block).
 /// </summary>
+[RequireComponent(typeof(MeshFilter))]
+[RequireComponent(typeof(MeshRenderer))]
 public class Sprite : MonoBehaviour
 {
 	public float xy_width;
@@ -19,8 +21,8 @@ public class Sprite : MonoBehaviour
 
 	public Material material
 	{
-		get { return renderer.sharedMaterial; }
-		set { renderer.sharedMaterial = value; }
+		get { return renderer.material; }
+		set { renderer.material = value; }
 	}
 
 	public void LateUpdate()
@@ -51,12 +53,8 @@ public class Sprite : MonoBehaviour
 		mesh.RecalculateBounds();
 	}
 
-	/// <summary>
-	/// The sprite gets its own copy of its material, so other sprites keep their texture.
-	/// </summary>
 	public void SetTexture(Texture texture)
 	{
-		material = (Material)Instantiate(material);
 		material.mainTexture = texture;
 		LateUpdate();
 	}
