@@ -8,7 +8,7 @@ using UnityEngine;
 /// image can also come from a URL (block).
 /// </summary>
 [RequireComponent(typeof(MeshFilter))]
-[RequireComponent(typeof(MeshRenderer))]
+[RequireComponent(typeof(Renderer))]
 public class Sprite : MonoBehaviour
 {
 	public float xy_width;
