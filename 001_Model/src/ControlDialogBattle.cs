@@ -56,7 +56,7 @@ public class ControlDialogBattle : ControlDialog
 	/// Sets up results, weather and the first round; weather must exist before ShowRoundDialog
 	/// because the strategies read weatherEffect.Weather.
 	/// </summary>
-	public virtual void Init(Model.Knight leftKnight, Model.Knight rightKnight, Background background, int tournamentLevel, int battleIndex)
+	public virtual void Init(Model.Knight leftKnight, Model.Knight rightKnight, Background background, int tournamentLevel = 0, int battleIndex = 0)
 	{
 		this.battleIndex = battleIndex;
 		results = new BattleResults(tournamentLevel);

@@ -58,7 +58,7 @@ public class ControlPrizeOfflineItem : Control {
 
     Model.Price reward = res.GetPrize();
     Model.Price bonusReward = res.GetBonusPrize();
-    int goldBonus = res.GetGoldBoost();
+    int goldBonus = (int)res.GetGoldBoost();
 
     prize.SetPrice(reward);
 

@@ -29,11 +29,28 @@ namespace UnityEngine
 			Debug.Log("Application.OpenURL: " + url);
 		}
 
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		internal static LogCallback logCallback;
+
+		public static void RegisterLogCallback(LogCallback handler)
+		{
+			logCallback = handler;
+		}
+
 		// The player ends at the end of the frame, after PlayerPrefs are written.
 		public static void Quit()
 		{
 			Engine.quit = true;
 		}
+	}
+
+	public enum LogType
+	{
+		Error = 0,
+		Assert = 1,
+		Warning = 2,
+		Log = 3,
+		Exception = 4
 	}
 
 	public enum RuntimePlatform
@@ -74,24 +91,34 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild { get { return false; } }
 
+		static void Logged(object message, LogType type)
+		{
+			if (Application.logCallback != null)
+				Application.logCallback(message == null ? "Null" : message.ToString(), Environment.StackTrace, type);
+		}
+
 		public static void Log(object message)
 		{
 			Console.WriteLine(message);
+			Logged(message, LogType.Log);
 		}
 
 		public static void LogWarning(object message)
 		{
 			Console.WriteLine("Warning: " + message);
+			Logged(message, LogType.Warning);
 		}
 
 		public static void LogError(object message)
 		{
 			Console.Error.WriteLine("Error: " + message);
+			Logged(message, LogType.Error);
 		}
 
 		public static void LogException(Exception exception)
 		{
 			Console.Error.WriteLine(exception);
+			Logged(exception, LogType.Exception);
 		}
 	}
 }

@@ -138,6 +138,11 @@ namespace UnityEngine
 	{
 	}
 
+	public class TextMesh : Component
+	{
+		public string text;
+	}
+
 	public class TextAsset : Object
 	{
 		public string text { get { return ""; } }
