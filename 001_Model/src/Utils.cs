@@ -25,9 +25,9 @@ public static class Utils
 	/// <summary>
 	/// Width and height of the screen in scene units.
 	/// </summary>
-	public static float[] screenSizeInUnits
+	public static Vector2 screenSizeInUnits
 	{
-		get { return new float[] { Screen.width / unitSize, Screen.height / unitSize }; }
+		get { return new Vector2(Screen.width / unitSize, Screen.height / unitSize); }
 	}
 
 	/// <summary>
