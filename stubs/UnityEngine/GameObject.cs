@@ -10,6 +10,8 @@ namespace UnityEngine
 		internal List<Component> components = new List<Component>();
 		internal Transform transform_;
 		internal bool isAsset;
+		// Stands for a missing prefab (or a part of one): it holds whatever component the code asks of it.
+		internal bool placeholder;
 		internal bool keepOnLoad;
 
 		public GameObject() : this("New Game Object")
@@ -166,6 +168,8 @@ namespace UnityEngine
 			components.Add(c);
 			if (c is Transform t0 && transform_ == null)
 				transform_ = t0;
+			if (placeholder)
+				Placeholder.Fill(c);
 			if (c is MonoBehaviour mb && activeInHierarchy)
 				mb.Activated();
 			return c;
@@ -178,7 +182,10 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type)
 		{
-			return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+			Component found = components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+			if (found == null && placeholder && !destroyed && type.IsSubclassOf(typeof(Component)) && Placeholder.Concrete(type) != null)
+				found = AddComponent(Placeholder.Concrete(type));
+			return found;
 		}
 
 		public T GetComponent<T>()
@@ -193,7 +200,7 @@ namespace UnityEngine
 
 		public Component GetComponentInChildren(Type type)
 		{
-			return GetComponentsInChildren(type, false).FirstOrDefault();
+			return GetComponentsInChildren(type, false).FirstOrDefault() ?? (placeholder ? GetComponent(type) : null);
 		}
 
 		public T GetComponentInChildren<T>()

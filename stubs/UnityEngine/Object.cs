@@ -175,6 +175,7 @@ namespace UnityEngine
 			map[source] = go;
 			go.layer = source.layer;
 			go.activeSelf = source.activeSelf;
+			go.placeholder = source.placeholder;
 			pairs.Add(new KeyValuePair<GameObject, GameObject>(source, go));
 			foreach (Component c in source.components)
 			{

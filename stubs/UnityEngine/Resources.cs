@@ -38,6 +38,7 @@ namespace UnityEngine
 				var go = new GameObject(file);
 				Engine.objects.Remove(go);
 				go.isAsset = true;
+				go.placeholder = true;
 				Type component = Engine.FindType(file);
 				if (component != null && component.IsSubclassOf(typeof(MonoBehaviour)) && !component.IsAbstract)
 					go.AddComponent(component);
