@@ -84,15 +84,17 @@ public class EffectsTests
 		Assert.True(Hit(Rider("ArmorBreaking"), Rider(), Shield).IsArmorBroken(Shield));
 	}
 
-	[Theory]
-	[InlineData(null)]
-	[InlineData("ArmorBreaking")]
-	public void StoneArmorTakesNoDamage(string attacker)
+	[Fact]
+	public void StoneArmorTakesNoFurtherDamage()
 	{
-		BattleKnight stone = Rider("StoneArmor");
-		Hit(Rider(attacker), stone, Chest);
-		Assert.Equal(knight.GetHitPoints(), stone.GetHitPoints());
-		Assert.False(stone.isArmorRemoved(Chest));
+		BattleKnight stone = Rider();
+		Hit(Rider(), stone, Shield);
+		float hitPoints = stone.GetHitPoints();
+		Use(stone, "StoneArmor");
+		Hit(Rider("ArmorBreaking"), stone, Shield);
+		Hit(Rider(), stone, Chest);
+		Assert.Equal(hitPoints, stone.GetHitPoints());
+		Assert.False(stone.isArmorRemoved(Shield));
 	}
 
 	[Fact]

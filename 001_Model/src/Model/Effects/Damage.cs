@@ -96,6 +96,12 @@ namespace Model.Effects {
         }
 
         public override Effect CombineWith(Effect effect) {
+            if (knight.GetEffects<StoneArmor>().Length > 0) {
+                // StoneArmor cancels incoming armour damage, before an older Damage (listed first)
+                // can absorb it.
+                amount = 0;
+                return effect;
+            }
             if (effect is Damage) {
                 Damage e = (Damage)effect;
                 if (e.armor == armor) {
@@ -105,11 +111,6 @@ namespace Model.Effects {
                     amount = 0;
                 }
                 return e;
-            }
-            if (effect is StoneArmor) {
-                // StoneArmor cancels incoming armour damage.
-                amount = 0;
-                return effect;
             }
             return base.CombineWith(effect);
         }

@@ -57,6 +57,10 @@ namespace Model.Effects {
         }
 
         public override Effect CombineWith(Effect effect) {
+            if (knight.GetEffects<StoneArmor>().Length > 0) {
+                amount = 0;
+                return effect;
+            }
             if (effect is KnightDamage) {
                 KnightDamage e = (KnightDamage)effect;
                 e.amount += amount;
@@ -65,10 +69,6 @@ namespace Model.Effects {
                 e.critical = critical;
                 amount = 0;
                 return e;
-            }
-            if (effect is StoneArmor) {
-                amount = 0;
-                return effect;
             }
             return base.CombineWith(effect);
         }
