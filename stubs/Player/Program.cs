@@ -1,4 +1,4 @@
-// The start: plays the engine's part for the game's first scene, then runs frames until stopped.
+// The start: runs the lobby server's stand-in, plays the engine's part for the game's first scene, then runs frames until stopped.
 using System;
 using System.Threading;
 using UnityEngine;
@@ -7,9 +7,15 @@ namespace Player
 {
 	public static class Program
 	{
+		/// <summary>
+		/// Arguments: the number of frames to run (all until Ctrl+C when left out) and the server's port.
+		/// </summary>
 		public static void Main(string[] args)
 		{
 			int frames = args.Length > 0 ? int.Parse(args[0]) : -1;
+			GameServer.LobbyServer server = new GameServer.LobbyServer(args.Length > 1 ? int.Parse(args[1]) : 10006);
+			server.Start();
+			DalroLiaLauncher.CONNECT_DOMAIN = "localhost:" + server.Port;
 			bool stop = false;
 			System.Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop = true; };
 			FirstScene.Create();
@@ -18,6 +24,7 @@ namespace Player
 				Engine.RunFrame();
 				Thread.Sleep(30);
 			}
+			server.Stop();
 		}
 	}
 }

@@ -1,0 +1,163 @@
+// Stands in for the lobby server's record of one player: the profile it sends, the armour shop and inventory, quests, friends' invitations and battle results.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public class Member
+	{
+		static readonly string[] armorNames = { "Shield", "Legs", "Chest", "Helm", "Shoulder", "Lance", "Horse" };
+		public static readonly Dictionary<string, string[]> abilities = new Dictionary<string, string[]>
+		{
+			{ "normal_player", new[] { "Gallop", "MagicShield", "Disarm", "ArmorBreaking" } },
+			{ "paropank", new[] { "RepairAll", "Magnet", "ExplodeLance", "LaserTarget" } },
+			{ "warlock", new[] { "Steal", "Ghost", "HeavyShield", "TimeRevert" } },
+			{ "alchemist", new[] { "LargeShield", "LongLance", "StoneArmor", "FlashBomb" } },
+			{ "samurai", new[] { "FastLance", "NoMagic", "Samurai", "Kamikaze" } },
+			{ "ninja", new[] { "FakeLance", "Teleport", "HideMagic", "Invisible" } },
+		};
+
+		public string uniqueId;
+		public long memberNo;
+		public string country = "";
+		public string mail;
+		public string dailyPrizeDay;
+		public int dailyPrizeCount;
+		public int connections;
+		public long lastOpponent;
+		public JObject profile;
+		public JArray shop;
+		public JArray inventory = new JArray();
+		public JArray quests = new JArray();
+		public JArray offlineResults = new JArray();
+		public JArray onlineResults = new JArray();
+		public JObject statistics = new JObject();
+		public List<long> invitedBy = new List<long>();
+		public List<long> invited = new List<long>();
+		int nextQuest = 1;
+
+		public Member(string uniqueId, long memberNo)
+		{
+			this.uniqueId = uniqueId;
+			this.memberNo = memberNo;
+			JObject tournament = Tournament(1, "Duel league");
+			profile = JObject.FromObject(new
+			{
+				name = "Incognito", title = (object)null, gold = 1000, maxGold = 100000, crystals = 10, premium = false,
+				experience = new { current = 0, level = 1, total = 100 },
+				gatchaInfo = new { gatchaPrice = new { gold = 0, crystals = 5 }, nextTimeFree = 0, playingCount = 0 },
+				gatchaPrice = new { gold = 0, crystals = 5 },
+				staminaPve = Stamina("stamina_pve"),
+				staminaPvp = Stamina("stamina_pvp"),
+				sync = new
+				{
+					campaign = new { rewards = new object[0], titles = new object[0], level = 0, stars = new string[0] },
+					friends = new { friends = new object[0], rating = 0, wins = 0, loses = 0, tournament = Tournament(2, "Friends league"), inviteRewardsDescriptions = new string[0], inviteReward = new { gold = 0, crystals = 0 }, inviteRewards = new object[0], invited = 0 },
+					events = new { events = new object[0] },
+					notifies = new { n = new object[0] },
+					stats = new { },
+					knight = new { id = memberNo, memberNo, name = "Incognito", rank = "Knight", career = "normal_player", hp = 100, damage = 0, rating = 1000, level = 1, maxAbilities = 1, armors = new object[0], abilities = new[] { new { name = "Gallop", amount = 1, position = 0 } }, isBot = false, amulets = new string[0], face = 0, hair = 0 },
+					league = new { tournament, prizes = new object[0] },
+				},
+			});
+			foreach (int type in new[] { 3, 0, 1, 2, 4, 5, 6 })
+			{
+				JObject item = Item(type, 1);
+				item["isEquipped"] = true;
+				inventory.Add(item);
+			}
+			shop = Shop();
+			for (int i = 0; i < 3; i++)
+				quests.Add(Quest());
+			Refresh();
+		}
+
+		public JObject knight { get { return (JObject)profile["sync"]["knight"]; } }
+		public int level { get { return (int)profile["experience"]["level"]; } }
+		public string name { get { return (string)profile["name"]; } }
+
+		static object Stamina(string product)
+		{
+			return new { endurance = 10, used = 0, restorationPeriod = 600, timeLeft = 0, refillProduct = new { productId = product, amount = 10, priceGold = 100, priceCrystals = 0, description = "", imageUrl = "" } };
+		}
+
+		static JObject Tournament(long id, string name)
+		{
+			return JObject.FromObject(new
+			{
+				tournament = new { id, start = "", end = "", tournamentDescriptionId = id },
+				description = new { id, active = true, name, image = "", description = "", tournamentEndsInSec = 7 * 24 * 3600, league = 1, prizes = new object[0], leagueInfos = new object[0] },
+			});
+		}
+
+		/// <summary>
+		/// An armour part of a level: blocks and lasts by its level, the lance hits.
+		/// </summary>
+		public JObject Item(int type, int level)
+		{
+			string career = (string)knight?["career"] ?? "normal_player";
+			bool lance = armorNames[type] == "Lance";
+			return JObject.FromObject(new
+			{
+				priceGold = 100 * level, priceCrystals = 0, isEquipped = false, name = armorNames[type] + " " + level, quality = 2,
+				armor = new { armorType = type, armorSet = 0, career, level, block = lance ? 0 : 10 * level, durability = lance ? 0 : 20 * level, attackMin = lance ? 10 * level : 0, attackMax = lance ? 15 * level : 0, endurance = 0, hpBonus = 0, crit = 0, colorMode = 0, color = "", locked = "", materialName = career + "1_" + armorNames[type] },
+			});
+		}
+
+		public JArray Shop()
+		{
+			return new JArray(new[] { 3, 0, 1, 2, 4, 5, 6 }.Select(type => Item(type, level + 1)));
+		}
+
+		public JObject Quest()
+		{
+			return JObject.FromObject(new { id = nextQuest, description = "Win " + (nextQuest + 2) + " battles", progressVal = 0, progressMax = nextQuest++ + 2, seen = false, active = true, abandoned = false, exchanged = false, exchangeCooldown = 0, imgUrl = "", prize = new { money = new { gold = 100, crystals = 1 } } });
+		}
+
+		/// <summary>
+		/// The knight wears the equipped parts of the inventory; its stats are their sums.
+		/// </summary>
+		public void Refresh()
+		{
+			JArray armors = new JArray(inventory.Where(i => (bool)i["isEquipped"]).Select(i => i["armor"].DeepClone()));
+			knight["armors"] = armors;
+			knight["name"] = profile["name"];
+			profile["sync"]["stats"] = JObject.FromObject(new
+			{
+				attackMin = armors.Sum(a => (int)a["attackMin"]), attackMax = armors.Sum(a => (int)a["attackMax"]),
+				armor = armors.Sum(a => (int)a["block"]), hp = (int)knight["hp"], armorSet = 0,
+				durability = armors.Sum(a => (int)a["durability"]), crit = 0, setBonus = new { crit = 0, attack = 100, hp = 100, armor = 100 }, nextAbilityLevel = 5,
+			});
+		}
+
+		/// <summary>
+		/// Takes a price; false, and nothing taken, when the player has not enough.
+		/// </summary>
+		public bool Pay(int gold, int crystals)
+		{
+			if ((int)profile["gold"] < gold || (int)profile["crystals"] < crystals)
+				return false;
+			profile["gold"] = (int)profile["gold"] - gold;
+			profile["crystals"] = (int)profile["crystals"] - crystals;
+			return true;
+		}
+
+		public void Earn(int gold, int crystals)
+		{
+			profile["gold"] = Math.Min((int)profile["gold"] + gold, (int)profile["maxGold"]);
+			profile["crystals"] = (int)profile["crystals"] + crystals;
+		}
+
+		public JObject FriendInfo(bool online)
+		{
+			return JObject.FromObject(new { name, id = uniqueId, country, career = knight["career"], rank = knight["rank"], level, color = "", position = 0, rating = knight["rating"], wins = profile["sync"]["friends"]["wins"], loses = profile["sync"]["friends"]["loses"], memberNo, remainTime = 0, isPlayer = false, isOnline = online, readyToBattle = true, league = 1, face = knight["face"], hair = knight["hair"] });
+		}
+
+		public JObject PlayerInfo(int position)
+		{
+			return JObject.FromObject(new { name, memberNo, level, position, rating = knight["rating"], country, career = knight["career"], rank = knight["rank"], color = "" });
+		}
+	}
+}
