@@ -35,7 +35,7 @@ namespace GameServer
 		TcpListener listener;
 		List<TcpClient> clients = new List<TcpClient>();
 		Dictionary<string, Member> members = new Dictionary<string, Member>();
-		long nextMemberNo = 1000;
+		static long lastMemberNo = 1000;
 
 		public LobbyServer(int port = 0)
 		{
@@ -141,7 +141,7 @@ namespace GameServer
 		{
 			Member member;
 			if (!members.TryGetValue(uniqueId, out member))
-				members[uniqueId] = member = new Member(uniqueId, nextMemberNo++);
+				members[uniqueId] = member = new Member(uniqueId, Interlocked.Increment(ref lastMemberNo));
 			return member;
 		}
 

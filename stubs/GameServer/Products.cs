@@ -1,4 +1,4 @@
-// Stands in for the lobby server's own goods: the bank, the amulets, the classes and the stamina and armour-shop services, bought through buff-buy.
+// Stands in for the lobby server's own goods: the bank, the amulets, the classes ("normal" is the player's normal_player) and the stamina and armour-shop services, bought through buff-buy.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -17,7 +17,7 @@ namespace GameServer
 			Item("amulet_attack", 1, 300, 0, null, "Amulet of attack"),
 			Item("amulet_armor", 1, 300, 0, null, "Amulet of armour"),
 		});
-		public static readonly JArray careers = JArray.FromObject(Member.abilities.Keys.Where(c => c != "normal_player").Select(c => Item(c, 1, 0, 50, null, c + "\nLevel 1")));
+		public static readonly JArray careers = JArray.FromObject(Member.abilities.Keys.Select(c => Item(c.Replace("_player", ""), 1, 500, 0, null, c + "\nLevel 1")));
 		public static readonly JObject refresh = JObject.FromObject(Item("refresh_shop", 1, 0, 2, null, "New goods"));
 		public static readonly JObject upgrade = JObject.FromObject(Item("upgrade_shop", 1, 0, 5, null, "Goods of the next level"));
 
@@ -50,7 +50,7 @@ namespace GameServer
 				m.shop = m.Shop();
 			else
 			{
-				m.knight["career"] = productId;
+				m.knight["career"] = productId == "normal" ? "normal_player" : productId;
 				m.shop = m.Shop();
 			}
 		}

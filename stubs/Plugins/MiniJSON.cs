@@ -155,12 +155,16 @@ public static class MiniJSON
 			}
 			return array;
 		}
-		if (list != null && type.IsGenericType && typeof(IList).IsAssignableFrom(type))
+		// A list class of the project (Tabs : List<ShopTab>) takes its items' type from List<T>.
+		Type listType = type;
+		while (listType != null && !(listType.IsGenericType && listType.GetGenericTypeDefinition() == typeof(List<>)))
+			listType = listType.BaseType;
+		if (list != null && listType != null)
 		{
 			IList result = (IList)Activator.CreateInstance(type);
 			foreach (object item in list)
 			{
-				result.Add(Convert(item, type.GetGenericArguments()[0]));
+				result.Add(Convert(item, listType.GetGenericArguments()[0]));
 			}
 			return result;
 		}

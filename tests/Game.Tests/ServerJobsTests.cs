@@ -1,0 +1,263 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Model;
+using Player;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The jobs that talk to the game's server, each from the first scene logged in to the lobby
+/// server's stand-in on a free localhost port.
+/// </summary>
+public class ServerJobsTests : IDisposable
+{
+	readonly LobbyServer server = new LobbyServer();
+
+	public ServerJobsTests()
+	{
+		Engine.Reset();
+		ServerGameSettings.ResetUnigueId();
+		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "server-jobs-" + Guid.NewGuid(), "PlayerPrefs.txt");
+		server.Start();
+		DalroLiaLauncher.CONNECT_DOMAIN = "localhost:" + server.Port;
+		FirstScene.Create();
+		Assert.True(Frames.RunUntil(() => CD.isAuthenticated() && Find<ControlDialogMenuLine>() != null));
+	}
+
+	// What a restart of the game clears: the shops' caches and the server's name.
+	public void Dispose()
+	{
+		ShopProviders.magicShop().Reset();
+		ShopProviders.armorShop(Model.Armor.Type.Count, string.Empty, 0).Reset();
+		ServerGameSettings.SetDomainName(null);
+		server.Stop();
+		Engine.Reset();
+	}
+
+	static T Find<T>() where T : Object
+	{
+		return (T)Object.FindObjectOfType(typeof(T));
+	}
+
+	static T Open<T>() where T : Component
+	{
+		return ((GameObject)Object.Instantiate(Resources.Load("Prefabs/" + typeof(T).Name))).GetComponent<T>();
+	}
+
+	static bool Shown(string key)
+	{
+		return Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().Any(box => box.label != null && box.label.Text == Locale.T(key));
+	}
+
+	// What the player typed into a message box's text field.
+	static Control Typed(string text)
+	{
+		GameObject box = new GameObject("box");
+		GameObject field = new GameObject("field");
+		field.transform.parent = box.transform;
+		field.AddComponent<UITextField>().Text = text;
+		return box.AddComponent<DialogMessageBox>();
+	}
+
+	static void Await(Action<Action> job)
+	{
+		bool done = false;
+		job(() => done = true);
+		Assert.True(Frames.RunUntil(() => done));
+	}
+
+	// A request as the game's own code sends it, and its reply.
+	static T Ask<T>(string url, string body = "") where T : class, new()
+	{
+		T reply = null;
+		CD.Get.StartCoroutine(CD.serverQuery.GetResponse<T>(url, (r, a) => reply = r, body));
+		Assert.True(Frames.RunUntil(() => reply != null));
+		return reply;
+	}
+
+	// Logs in as the player of that uniqueId (a new one when null), as a fresh start of the game would.
+	static void LogInAs(string uniqueId)
+	{
+		if (uniqueId == null)
+			PlayerPrefs.DeleteKey("UniqueID");
+		else
+			PlayerPrefs.SetString("UniqueID", uniqueId);
+		ServerGameSettings.ResetUnigueId();
+		long before = CD.core.memberNo;
+		CD.Get.SSLogin();
+		Assert.True(Frames.RunUntil(() => CD.core.memberNo != before && CD.isAuthenticated()));
+	}
+
+	[Fact]
+	public void LogInReachesTheMenuWithTheServersProfile()
+	{
+		Assert.Equal("Incognito", CD.player.name);
+		Assert.Equal(1000, CD.player.gold);
+		Assert.Equal("normal_player", CD.player.career);
+		Assert.Equal(server.matchPort, CD.serverGame.port);
+	}
+
+	[Fact]
+	public void ALostConnectionLogsInAgainAsTheSameMember()
+	{
+		long memberNo = CD.core.memberNo;
+		server.Disconnect();
+		Assert.True(Frames.RunUntil(() => ServerSocketConnector.Get.isDisconnected()));
+
+		CD.Get.ToOnConnectionLost();
+
+		Assert.True(Frames.RunUntil(() => ServerSocketConnector.Get.isConected() && CD.isAuthenticated() && Find<ControlDialogMenuLine>() != null));
+		Assert.Equal(memberNo, CD.core.memberNo);
+	}
+
+	[Fact]
+	public void TheArmourShopSellsAnItemIntoTheInventory()
+	{
+		GoodsProvider shop = ShopProviders.armorShop(Model.Armor.Type.Helm, CD.player.career, 1);
+		Await(done => shop.Fetch(done));
+		GoodsProvider.Item helm = shop.goods.First(i => i.armor.armorType == Model.Armor.Type.Helm);
+
+		Await(done => shop.Buy(helm, done));
+
+		Assert.Contains(shop.inventory, i => i.name == helm.name);
+		Assert.DoesNotContain(shop.goods, i => i.name == helm.name);
+		Assert.Equal(1000 - helm.priceGold, CD.player.gold);
+	}
+
+	[Fact]
+	public void TheMagicShopSellsAnAbilityAndEquipsIt()
+	{
+		MagicShopProvider shop = ShopProviders.magicShop();
+		Await(done => shop.Fetch(done));
+		MagicShopProvider.Item shield = shop.abilitiesToBuy.First(i => i.ability == "MagicShield");
+
+		Await(done => shop.Buy(shield, 2, done));
+		Assert.Equal(2, CD.player.knight.abilities.First(a => a.name == "MagicShield").amount);
+		Assert.Equal(1000 - 2 * shield.priceGold, CD.player.gold);
+
+		CD.player.abilities.First(a => a.name == "Gallop").position = 1;
+		CD.player.abilities.First(a => a.name == "MagicShield").position = 0;
+		Await(done => shop.Equip(done));
+		Assert.Equal(0, CD.player.knight.abilities.First(a => a.name == "MagicShield").position);
+	}
+
+	[Fact]
+	public void TheAmuletShopSellsAnAmulet()
+	{
+		ServerShopProvider shop = ShopProviders.ServerProvider;
+		Await(done => shop.Fetch(ServerGameSettings.getBuffShopUrl(), done));
+		ServerShopProvider.Item amulet = shop.tabs[0].items[0];
+
+		Await(done => shop.Buy(amulet, done));
+
+		Assert.Contains(CD.player.knight.amulets, a => a.StartsWith(amulet.productId + ";"));
+		Assert.Equal(1000 - amulet.priceGold, CD.player.gold);
+	}
+
+	[Fact]
+	public void ARealMoneyItemOfTheGoldShopEndsUnpaidAndGrantsNothing()
+	{
+		ServerShopProvider shop = ShopProviders.ServerProvider;
+		Await(done => shop.Fetch(ServerGameSettings.getBankShopUrl(), done));
+		ServerShopProvider.Item crystals = shop.tabs.SelectMany(t => t.items).First(i => !string.IsNullOrEmpty(i.priceReal));
+		bool bought = false;
+
+		shop.Buy(crystals, () => bought = true);
+		// The receipts went to the server before this request, which is answered after them.
+		Await(done => CD.RequestPlayer(done));
+
+		Assert.False(bought);
+		Assert.Equal(10, CD.player.crystals);
+		Assert.Equal(1000, CD.player.gold);
+	}
+
+	[Fact]
+	public void RefillingStaminaBuysTheUsedPointsThroughBuffBuy()
+	{
+		Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":2}");
+		Assert.Equal(1, CD.player.staminaPvp.used);
+		int gold = CD.player.gold;
+
+		CD.RefillEnergy(StaminaType.PVP);
+		CD.Get.GetComponentInChildren<DialogConfirmBuyServer>().OnDialogOk();
+
+		Assert.True(Frames.RunUntil(() => CD.player.staminaPvp.used == 0));
+		Assert.Equal(gold - CD.player.staminaPvp.refillProduct.priceGold / CD.player.staminaPvp.refillProduct.amount, CD.player.gold);
+	}
+
+	// The career menu shows the knight's model, which is not here; its OnBuy sends the same buff-buy.
+	[Fact]
+	public void AClassIsBoughtFromTheCareerShop()
+	{
+		ServerShopProvider.Item paropank = Ask<ControlDialogCareerMenuServer.Response>(ServerGameSettings.getCareerShopUrl()).items.First(i => i.productId == "paropank");
+
+		Await(done => ShopProviders.ServerProvider.Buy(paropank, done));
+
+		Assert.Equal("paropank", CD.player.career);
+		Assert.Equal(1000 - paropank.priceGold, CD.player.gold);
+	}
+
+	[Fact]
+	public void ChangingTheServerLogsInToTheTypedHost()
+	{
+		LobbyServer other = new LobbyServer();
+		other.Start();
+		try
+		{
+			ChangeServer change = Open<ChangeServer>();
+			change.textField.Text = "localhost:" + other.Port;
+			long memberNo = CD.core.memberNo;
+
+			change.SendMessage("PickOwnServerOrMemberNo");
+
+			Assert.Equal("localhost:" + other.Port, DalroLiaLauncher.CONNECT_DOMAIN);
+			Assert.True(Frames.RunUntil(() => CD.core.memberNo != memberNo && CD.isAuthenticated()));
+		}
+		finally
+		{
+			other.Stop();
+		}
+	}
+
+	[Fact]
+	public void TheNickAndTheFaceAreChangedOnTheServer()
+	{
+		DialogEditNick nick = (DialogEditNick)Object.Instantiate(CD.Get.editNickPrefab);
+		nick.OnEditNickConfirm(Typed("Percival"));
+		Assert.True(Frames.RunUntil(() => CD.player.name == "Percival"));
+
+		// The face picker shows the knight's head, which is not here; it sends this request.
+		Ask<PlayerProfile>(ServerGameSettings.getFaceUpdateUrl((int)KnightHead.FaceType.man2, (int)KnightHead.HairType.hair));
+		Assert.Equal((int)KnightHead.FaceType.man2, CD.player.knight.face);
+	}
+
+	[Fact]
+	public void AMailIsRegisteredAndRecoveredAndAnInvalidOneRefused()
+	{
+		Open<DialogSettingsMailRegister>().OnEnterEmailConfirm(Typed("knight@example.org"));
+		Assert.True(Frames.RunUntil(() => Shown("mail__confirmation_mail_sent")));
+
+		DialogSettingsMailRecovery recovery = Open<DialogSettingsMailRecovery>();
+		recovery.OnEnterEmailConfirm(Typed("knight@example.org"));
+		Assert.True(Frames.RunUntil(() => Shown("mail__recovery_code")));
+
+		recovery.OnEnterEmailConfirm(Typed("knight at example"));
+		Assert.True(Shown("mail__invalid_mail_address"));
+	}
+
+	[Fact]
+	public void TheGatchaBoxGivesAnItemIntoTheInventory()
+	{
+		ControlDialogGatchaSelector gatcha = Open<ControlDialogGatchaSelector>();
+		gatcha.SendMessage("OnSelectCategoriesArmor");
+		gatcha.SendMessage("GeneratePrize", (object)0);
+
+		GoodsProvider shop = ShopProviders.armorShop(Model.Armor.Type.Helm, CD.player.career, 1);
+		Assert.True(Frames.RunUntil(() => CD.player.gatchaInfo.playingCount == 1));
+		Await(done => shop.Fetch(done));
+		Assert.Equal(8, shop.inventory.Count);
+	}
+}
