@@ -51,9 +51,7 @@ public class ControlDialogServerGameBase : ControlDialogSingleDialogController
         Match.Instance.RematchState.OnDeclined += new Action(OnRematchDeclined);
         Match.Instance.RematchState.OnInvitation += new Action(OnRematchInvitation);
         Match.Instance.RematchState.OnAccepted += new Action(OnRematchAccepted);
-        // This line removes OnOpponentLeavesGame rather than adding it, so that handler is never
-        // attached by Init.
-        Match.Instance.RematchState.OnOpponentLeavesGame -= new Action(OnOpponentLeavesGame);
+        Match.Instance.RematchState.OnOpponentLeavesGame += new Action(OnOpponentLeavesGame);
         Match.Instance.ReadyState.OnStarting += new Action(OnStarting);
     }
 

@@ -18,6 +18,7 @@ public class ControlDialogSurvivalBattle : ControlDialogBattle
 		career = background.career;
 		
 		SetHitPointPercent(this.leftKnight, temp);
+		CreateWeather(background.weather);
 		ShowRoundDialog();
 	}
 	

@@ -233,12 +233,12 @@ public class ControlDialogTournament : ControlDialog
             if (careerName != null)
             {
                 // The career-to-objective map is built lazily once and shared by all instances;
-                // "normal" and "player_normal" share the knight objective.
+                // "normal" and "normal_player" share the knight objective.
                 if (normalizedCareerObjective == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(5);
                     dictionary.Add("normal", 0);
-                    dictionary.Add("player_normal", 0);
+                    dictionary.Add("normal_player", 0);
                     dictionary.Add("paropank", 1);
                     dictionary.Add("alchemist", 2);
                     dictionary.Add("warlock", 3);

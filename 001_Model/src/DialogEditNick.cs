@@ -47,7 +47,7 @@ public class DialogEditNick : ControlDialog {
     // the typed text.
     if (textField.Text == string.Empty || textField.Text.Length < 2) {
       DialogMessageBox dlg = DialogMessageBox.ShowMessage(gameObject, Locale.T("settings_edit_nickname_symbols"));
-      dlg.eventName = "ShowEnterNickNameDialog";
+      dlg.eventName = "TryShowEnterNicknameDialog";
       name = textField.Text;
     } else {
       name = textField.Text;
@@ -55,7 +55,7 @@ public class DialogEditNick : ControlDialog {
       if (response.used) {
         DialogMessageBox dlg = DialogMessageBox.ShowMessage(gameObject, Locale.T("server__settings_name_is_used"));
         dlg.transform.localPosition += new Vector3(0, 0, -10);
-        dlg.eventName = "ShowEnterNickNameDialog";
+        dlg.eventName = "TryShowEnterNicknameDialog";
       } else {
         RaiseEvent();
         CloseDialog();

@@ -19,7 +19,7 @@ public class StoreKitListener : MonoBehaviour
 		StoreKit.OnSendVerificationDataToServer += OnSendVerificationDataToServer;
 	}
 
-	void OnDisabled()
+	void OnDisable()
 	{
 		StoreKit.OnProvideContent -= OnProvideContent;
 		StoreKit.OnFailedTransaction -= OnFailedTransaction;

@@ -29,8 +29,5 @@ public class StrategyKnightServerAI : StrategyKnightAI {
 	
 	protected override float minLanceDecisionDelay { get { return skill.minLanceDecisionPeriod; } }
 	protected override float minAbilityDecisionDelay { get { return skill.minAbilityDecisionPeriod; } }
-	/// <summary>
-	/// The shield floor reuses the ability floor from the skill.
-	/// </summary>
-	protected override float minShieldDecisionDelay { get { return skill.minAbilityDecisionPeriod; } }
+	protected override float minShieldDecisionDelay { get { return skill.minShieldDecisionPeriod; } }
 }
