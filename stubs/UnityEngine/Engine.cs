@@ -107,6 +107,7 @@ namespace UnityEngine
 			levelToLoad = null;
 			Application.loadedLevelName = "";
 			Time.timeScale = 1;
+			Time.captureFramerate = 0;
 			Resources.cache.Clear();
 			PlayerPrefs.values = null;
 		}
@@ -173,11 +174,13 @@ namespace UnityEngine
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
+		// As in the engine, a capture frame rate makes each frame last 1/captureFramerate of game time, however long it really takes.
+		public static int captureFramerate { get; set; }
 
 		internal static void Advance()
 		{
 			double now = clock.Elapsed.TotalSeconds;
-			unscaledDeltaTime = (float)Math.Min(now - lastFrame, maximumDeltaTime);
+			unscaledDeltaTime = captureFramerate > 0 ? 1f / captureFramerate : (float)Math.Min(now - lastFrame, maximumDeltaTime);
 			lastFrame = now;
 			deltaTime = unscaledDeltaTime * timeScale;
 			time += deltaTime;
