@@ -112,6 +112,14 @@ namespace UnityEngine
 			PlayerPrefs.values = null;
 		}
 
+		// Stands for an asset file that isn't here: Resources.Load of the path gives this object, kept out of the scene, until Reset.
+		public static void AddAsset(string path, GameObject asset)
+		{
+			objects.Remove(asset);
+			asset.isAsset = true;
+			Resources.cache[(path, typeof(GameObject))] = asset;
+		}
+
 		public static string playerPrefsPath
 		{
 			get { return PlayerPrefs.path; }
