@@ -13,8 +13,10 @@ namespace UnityEngine
 		internal static void Fill(Component component)
 		{
 			int depth = 0;
-			for (Transform t = component.gameObject.transform; t != null && t.parent_ != null && t.gameObject.placeholder; t = t.parent_)
+			Transform root = component.gameObject.transform;
+			for (; root.parent_ != null && root.gameObject.placeholder; root = root.parent_)
 				depth++;
+			depth += root.gameObject.placeholderDepth;
 			for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t.IsSubclassOf(typeof(MonoBehaviour)); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -56,8 +58,18 @@ namespace UnityEngine
 				return null;
 			var child = new GameObject(f.Name);
 			child.placeholder = true;
-			child.transform.parent_ = owner.transform;
-			owner.transform.children.Add(child.transform);
+			if (f.Name.EndsWith("Prefab"))
+			{
+				// A prefab field names another prefab, not a part of this one, so a copy of this one doesn't carry it.
+				Engine.objects.Remove(child);
+				child.isAsset = true;
+				child.placeholderDepth = depth + 1;
+			}
+			else
+			{
+				child.transform.parent_ = owner.transform;
+				owner.transform.children.Add(child.transform);
+			}
 			if (type == typeof(GameObject))
 				return child;
 			if (type == typeof(Transform))
