@@ -12,6 +12,7 @@ namespace Player
 		public static GameObject Create()
 		{
 			GameObject camera = new GameObject("Camera");
+			UnityEngine.Object.DontDestroyOnLoad(camera);
 			GameObject main = Build("Main", typeof(Camera));
 			main.transform.parent = camera.transform;
 			Build("Match", typeof(Match));
@@ -26,6 +27,8 @@ namespace Player
 		static GameObject Build(string name, params Type[] components)
 		{
 			GameObject go = new GameObject(name);
+			// Levels load empty here, so what the code finds in every level (the camera, the services, CD with the screens under it) stays.
+			UnityEngine.Object.DontDestroyOnLoad(go);
 			go.SetActive(false);
 			foreach (Type type in components)
 				Fill(go, go.AddComponent(type));
