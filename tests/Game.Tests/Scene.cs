@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Model;
+using UnityEngine;
+
+/// <summary>
+/// A fresh start of the program for each test: the engine stand-in reset, player prefs in a new
+/// file, the first scene built, and the art that a job needs and that no file here holds.
+/// </summary>
+public static class Scene
+{
+	static long memberNo;
+
+	public static GameObject Start()
+	{
+		Engine.Reset();
+		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid() + ".txt");
+		UnityEngine.Random.seed = 1;
+		Time.captureFramerate = 20;
+		GameObject cd = Player.FirstScene.Create();
+		Frames.Run(1);
+		return cd;
+	}
+
+	/// <summary>
+	/// The profile the login would bring: a knight of the player's class at this level in its
+	/// default armour.
+	/// </summary>
+	public static PlayerProfile Profile(int level, params string[] abilities)
+	{
+		Model.Knight knight = new Model.Knight("normal_player", level);
+		CD.core.memberNo = ++memberNo;
+		PlayerProfile player = new PlayerProfile();
+		player.sync.league = new PlayerProfile.League();
+		player.sync.campaign = new CampaignInfo { stars = new List<string>() };
+		player.sync.knight = new Opponent { career = "normal_player", level = level, hp = (int)knight.GetHitPoints(), maxAbilities = abilities.Length, armors = new List<Model.Armor>(knight.armors) };
+		for (int i = 0; i < abilities.Length; i++)
+			player.sync.knight.abilities.Add(new Abilities.Ability(abilities[i], 1, i));
+		player.staminaPve = new Stamina { endurance = 10 };
+		player.staminaPvp = new Stamina();
+		CD.OnUpdatePlayer(player);
+		return CD.player;
+	}
+
+	public static T Dialog<T>() where T : Component
+	{
+		return ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/" + typeof(T).Name))).GetComponent<T>();
+	}
+
+	public static T Prefab<T>() where T : Component
+	{
+		return ((GameObject)Resources.Load("Prefabs/" + typeof(T).Name)).GetComponent<T>();
+	}
+
+	/// <summary>
+	/// What a battle prefab holds beyond blanks: the knights' art, and the riders' screen telling
+	/// the round screen when both have ridden.
+	/// </summary>
+	public static void BattleArt(ControlDialogBattle battle)
+	{
+		battle.roundPrefab.fightersPrefab.eventName = "OnRoundFinished";
+		KnightArt(battle.roundPrefab.fightersPrefab.knightPrefab);
+	}
+
+	/// <summary>
+	/// The knight model's art: a mesh for every armour piece and body part under the joints the
+	/// code finds by name, the hit colliders, and the clips the riders and their sounds play.
+	/// </summary>
+	static void KnightArt(Knight prefab)
+	{
+		GameObject model = new GameObject("knight2");
+		Engine.AddAsset("Prefabs/Knights/commonModel/knight2", model);
+		Clips(model, "dismount0", "dismount1", "dismount2", "dismount_run");
+		Clips(model, Enum.GetNames(typeof(KnightViewClip)));
+		Transform body = Child(model.transform, "joint_MAN_Bodi");
+		for (Model.Armor.Type t = 0; t < Model.Armor.Type.Count; t++)
+		{
+			Transform hand = Child(Child(Child(body, "joint_" + t), "arm"), "hand");
+			Transform mesh = Child(hand, t.ToString());
+			mesh.gameObject.AddComponent<ArmorMesh>().armorType = t;
+			Child(mesh, "tip");
+		}
+		foreach (BodyType t in Enum.GetValues(typeof(BodyType)))
+			Child(body, "MAN_" + t).gameObject.AddComponent<BodyMesh>().type = t;
+		foreach (string part in new[] { "Body", "Head", "Legs", "Shield", "Shoulder" })
+			Child(body, part).gameObject.AddComponent<Armor>().gameObject.AddComponent<SphereCollider>();
+		GameObject lanceHead = Child(body.Find("joint_Lance/arm/hand/Lance"), "LanceHead").gameObject;
+		lanceHead.AddComponent<Weapon>();
+		lanceHead.AddComponent<SphereCollider>();
+		foreach (FieldInfo f in typeof(Knight).GetFields())
+		{
+			if (f.FieldType == typeof(GameObject))
+				f.SetValue(prefab, Clips(Asset(f.Name), "knightDismountAudio", "horseRunAudio", "horseStopAudio", "horseIdleAudio", "knightSaluteAudio"));
+			else if (f.FieldType == typeof(Transform))
+			{
+				Transform effect = Asset(f.Name).transform;
+				GameObject frames = Child(effect, "frames").gameObject;
+				frames.AddComponent<AnimatedTexture>();
+				if (f.Name.StartsWith("remove"))
+					Clips(frames).AddComponent<ArmorMesh>();
+				f.SetValue(prefab, effect);
+			}
+			else if (f.FieldType.IsSubclassOf(typeof(Component)))
+				f.SetValue(prefab, Asset(f.Name).GetComponent(f.FieldType));
+		}
+	}
+
+	static GameObject Asset(string name)
+	{
+		return (GameObject)Resources.Load("Prefabs/Art/" + name);
+	}
+
+	static Transform Child(Transform parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent;
+		return child.transform;
+	}
+
+	static GameObject Clips(GameObject go, params string[] names)
+	{
+		Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+		foreach (string name in names)
+			animation.AddClip(new AnimationClip(), name);
+		return go;
+	}
+}
