@@ -425,7 +425,7 @@ namespace GameServer
 				new { name = "Squire", amount = 0, bonus = 1, rarity = 0 },
 				new { name = "Jouster", amount = 0, bonus = 2, rarity = 1 },
 				new { name = "Champion", amount = 10, bonus = 5, rarity = 2 },
-			}.Select(t => new { t.name, caption = t.name, icon = "", t.amount, currentAmount = wins, t.bonus, statBonus = new { crit = 0, attack = 100 + t.bonus, hp = 100, armor = 100 }, description = t.name, lockedDescription = "Win " + t.amount + " duels", t.rarity, isAccessible = wins >= t.amount, isUsed = (string)m.profile["title"]?["name"] == t.name }));
+			}.Select(t => new { t.name, caption = t.name, icon = "", t.amount, currentAmount = wins, t.bonus, statBonus = new { crit = 0, attack = 100 + t.bonus, hp = 100, armor = 100 }, description = t.name, lockedDescription = "Win " + t.amount + " duels", t.rarity, isAccessible = wins >= t.amount, isUsed = (string)(m.profile["title"] as JObject)?["name"] == t.name }));
 			return titles;
 		}
 
@@ -442,7 +442,7 @@ namespace GameServer
 		static object Stats(Member o)
 		{
 			JToken friends = o.profile["sync"]["friends"];
-			return new { knight = o.knight, attributes = o.profile["sync"]["stats"], title = (string)o.profile["title"]?["name"] ?? "", wins = friends["wins"], loses = friends["loses"], campaignStars = 0, ratingPVP = o.knight["rating"], league = "1" };
+			return new { knight = o.knight, attributes = o.profile["sync"]["stats"], title = (string)(o.profile["title"] as JObject)?["name"] ?? "", wins = friends["wins"], loses = friends["loses"], campaignStars = 0, ratingPVP = o.knight["rating"], league = "1" };
 		}
 
 		object Ranking(Member m)

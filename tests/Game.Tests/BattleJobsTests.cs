@@ -26,7 +26,7 @@ public class BattleJobsTests
 	/// Rides the rounds: where the riders meet, the left lance strikes the rival's given part,
 	/// until the battle is over.
 	/// </summary>
-	static void Ride(ControlDialogBattle battle, string part)
+	internal static void Ride(ControlDialogBattle battle, string part)
 	{
 		while (!battle.GetResults().IsBattleFinished())
 		{

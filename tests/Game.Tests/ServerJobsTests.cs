@@ -21,6 +21,8 @@ public class ServerJobsTests : IDisposable
 		Engine.Reset();
 		ServerGameSettings.ResetUnigueId();
 		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "server-jobs-" + Guid.NewGuid(), "PlayerPrefs.txt");
+		UnityEngine.Random.seed = 1;
+		Time.captureFramerate = 20;
 		server.Start();
 		DalroLiaLauncher.CONNECT_DOMAIN = "localhost:" + server.Port;
 		FirstScene.Create();
@@ -76,6 +78,23 @@ public class ServerJobsTests : IDisposable
 		CD.Get.StartCoroutine(CD.serverQuery.GetResponse<T>(url, (r, a) => reply = r, body));
 		Assert.True(Frames.RunUntil(() => reply != null));
 		return reply;
+	}
+
+	// The art of a knight's head, which the friends' rows show.
+	static void HeadArt()
+	{
+		GameObject head = new GameObject("KnightHead");
+		new GameObject("face").transform.parent = head.transform;
+		head.transform.Find("face").gameObject.AddComponent<UIStateToggleBtn>();
+		head.AddComponent<KnightHead>();
+		Engine.AddAsset("Models/Knights/faces/KnightHead", head);
+	}
+
+	// The battle's art, and the ability buttons of the player's slots.
+	static void BattleArt(ControlDialogBattle prefab)
+	{
+		Scene.BattleArt(prefab);
+		prefab.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Scene.Prefab<ControlButtonAbility>();
 	}
 
 	// Logs in as the player of that uniqueId (a new one when null), as a fresh start of the game would.
@@ -259,5 +278,121 @@ public class ServerJobsTests : IDisposable
 		Assert.True(Frames.RunUntil(() => CD.player.gatchaInfo.playingCount == 1));
 		Await(done => shop.Fetch(done));
 		Assert.Equal(8, shop.inventory.Count);
+	}
+
+	[Fact]
+	public void ATitleIsChosenFromTheServersList()
+	{
+		Title squire = Ask<ControlDialogTitles.Response>(ServerGameSettings.getTitlesUrl()).titles.First(t => t.isAccessible);
+		TitleItemButton button = Open<TitleItemButton>();
+		button.title = squire;
+
+		button.OnUseTitle();
+
+		Assert.True(Frames.RunUntil(() => CD.player.title != null));
+		Assert.Equal(squire.name, CD.player.title.name);
+		Assert.True(squire.isUsed);
+	}
+
+	[Fact]
+	public void AFriendIsFoundInvitedAndAccepted()
+	{
+		string first = PlayerPrefs.GetString("UniqueID");
+		long firstNo = CD.core.memberNo;
+		LogInAs(null);
+		long secondNo = CD.core.memberNo;
+
+		HeadArt();
+		ControlDialogAddFriends search = Open<ControlDialogAddFriends>();
+		search.textField.Text = "Incog";
+		search.SendMessage("OnSearchFriends");
+		Assert.True(Frames.RunUntil(() => search.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == firstNo)));
+		ControlDialogAddFriendCell found = search.GetComponentsInChildren<ControlDialogAddFriendCell>().First(c => c.friend.memberNo == firstNo);
+		search.SendMessage("OnSendRequest", found);
+		Assert.True(Frames.RunUntil(() => found.addButton == null));
+
+		LogInAs(first);
+		ControlDialogFriendsRequests requests = Open<ControlDialogFriendsRequests>();
+		Assert.True(Frames.RunUntil(() => requests.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == secondNo && c.friend.canInvite)));
+		requests.SendMessage("OnAcceptInvitation", requests.GetComponentsInChildren<ControlDialogAddFriendCell>().First(c => c.friend.memberNo == secondNo));
+
+		Assert.True(Frames.RunUntil(() => CD.player.friends.friends.Any(f => f.memberNo == secondNo)));
+	}
+
+	[Fact]
+	public void QuestsAreFetchedMarkedSeenAndAbandoned()
+	{
+		QuestsResponse quests = Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl());
+		Assert.Equal(3, quests.quests.Count);
+		Assert.All(quests.quests, q => Assert.False(q.seen));
+
+		Assert.True(Ask<MarkSeenResponse>(ServerGameSettings.getQuestsMarkSeenUrl()).ok);
+		Assert.All(Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl()).quests, q => Assert.True(q.seen));
+
+		AbandonResponse abandon = Ask<AbandonResponse>(ServerGameSettings.getQuestAbandonUrl(quests.quests[0].id));
+		Assert.True(abandon.ok);
+		Assert.True(abandon.newQuest.exchanged);
+		Assert.DoesNotContain(Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl()).quests, q => q.id == quests.quests[0].id);
+	}
+
+	[Fact]
+	public void TheHistoryListsAFinishedBattle()
+	{
+		Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
+
+		ControlDialogPrizeOfflineList.Response history = Ask<ControlDialogPrizeOfflineList.Response>(ServerGameSettings.getHistoryUrl());
+
+		Assert.Equal("WON", history.onlineResults.Single().result.result);
+		Assert.Contains(history.leaderboard.trophies, p => p.memberNo == CD.core.memberNo);
+	}
+
+	[Fact]
+	public void TheFirstBattleOfADayOpensTheDailyPrize()
+	{
+		ServerGameMessages.BattleFinishResponse first = Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
+		ServerGameMessages.BattleFinishResponse second = Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
+		Assert.False(second.results.bonus.hasDailyPrize);
+
+		CD.serverGame.SendMessage("OnOfflineBattleFinished", new TournamentResultsServerGame((BattleResults)null, first.results));
+
+		Assert.NotNull(Find<DialogDailyPrize>());
+	}
+
+	[Fact]
+	public void AnAsynchronousBattleIsFoughtAgainstTheServersBot()
+	{
+		BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
+		HeadArt();
+		int gold = CD.player.gold;
+
+		Assert.True(CD.serverGame.OnNonSyncBotBattle(CD.player.league.tournament));
+		Assert.True(Frames.RunUntil(() => Application.loadedLevelName == "battleOffline"));
+		ControlDialogOfflineBattle battle = Scene.Dialog<ControlDialogOfflineBattle>();
+		BattleJobsTests.Ride(battle, "Body");
+
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeGameServer>() != null));
+		Assert.True(battle.GetResults().IsLeftKnightWin());
+		Assert.True(CD.player.gold > gold);
+		Assert.Equal(1, CD.player.staminaPvp.used);
+	}
+
+	[Fact]
+	public void ACampaignBattleWonIsReportedAndItsStarsKept()
+	{
+		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
+		tournament.transform.parent = CD.Get.transform;
+		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
+		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
+		BattleArt(Scene.Prefab<ControlDialogBattle>());
+		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
+		Frames.Run(1);
+		ControlDialogBattle battle = Scene.Dialog<ControlDialogBattle>();
+		int gold = CD.player.gold;
+
+		BattleJobsTests.Ride(battle, "Body");
+
+		Assert.True(Frames.RunUntil(() => CD.player.campaign.stars.Count == 3));
+		Assert.Equal(battle.GetResults().GetStars().ToString(), CD.player.campaign.stars[2]);
+		Assert.True(CD.player.gold > gold);
 	}
 }
