@@ -27,10 +27,15 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The match server that the login and the match makers name (it is not part of this server).
+		/// The match server (MatchServer) that the login and the match makers name.
 		/// </summary>
 		public string matchHost = "localhost";
 		public int matchPort = 10007;
+
+		/// <summary>
+		/// The daily tournament ends at midnight; a duel of it finished later ends it and pays its prize.
+		/// </summary>
+		public DateTime dailyEnd = DateTime.Today.AddDays(1);
 
 		TcpListener listener;
 		List<TcpClient> clients = new List<TcpClient>();
@@ -145,6 +150,15 @@ namespace GameServer
 			return member;
 		}
 
+		/// <summary>
+		/// A member's knight, as the match server hands it to the players.
+		/// </summary>
+		public JObject Knight(long memberNo)
+		{
+			lock (members)
+				return (JObject)FindByNo(memberNo).knight.DeepClone();
+		}
+
 		Member FindByNo(long memberNo)
 		{
 			Member member = members.Values.FirstOrDefault(m => m.memberNo == memberNo);
@@ -185,6 +199,7 @@ namespace GameServer
 				if (member == null)
 					return name + "##" + "illegal_session" + "####";
 			}
+			member.profile["sync"]["league"]["dailyTournament"]["description"]["tournamentEndsInSec"] = (long)Math.Max(0, (dailyEnd - DateTime.Now).TotalSeconds);
 			string before = member.profile.ToString(Formatting.None);
 			object data;
 			try
@@ -363,6 +378,7 @@ namespace GameServer
 				// Nothing is mailed: the stand-in only tells whether an account has that address.
 				return new { message = "", sent = members.Values.Any(o => o.mail != null && o.mail == (string)request["mail"]) };
 			case "offlineBattle_create":
+				m.lastTournament = long.Parse(args[0]);
 				return OfflineBattle(m, long.Parse(args[1]));
 			case "offlineBattle_battleFinish":
 			case "battle_battleFinish":
@@ -372,6 +388,9 @@ namespace GameServer
 			case "matchFind_create":
 				return new { playerId = m.memberNo, friendId = 0, serverHost = matchHost, serverPort = matchPort, matching = false };
 			case "battle_create":
+				m.lastTournament = long.Parse(args[0]);
+				m.lastOpponent = long.Parse(args[1]);
+				return null;
 			case "battle_newRound":
 			case "battle_battleDisconnect":
 			case "battle_lobbyDisconnect":
@@ -538,6 +557,13 @@ namespace GameServer
 			JObject result = Reward(m, won, spent, 50, true);
 			Member rival = m.lastOpponent == 0 ? null : FindByNo(m.lastOpponent);
 			long id = m.onlineResults.Count + m.offlineResults.Count + 1;
+			JObject daily = (JObject)m.profile["sync"]["league"]["dailyTournament"];
+			if (m.lastTournament == (long)daily["tournament"]["id"] && DateTime.Now >= dailyEnd && m.dailyRewarded != dailyEnd)
+			{
+				m.dailyRewarded = dailyEnd;
+				m.Earn((int)daily["description"]["prizes"][0]["gold"], (int)daily["description"]["prizes"][0]["crystals"]);
+				result["tournamentFinished"] = true;
+			}
 			m.onlineResults.Add(JObject.FromObject(new { result, opponent = rival?.knight, battleRecordId = id, handled = true, memberNo = m.lastOpponent, playerId = rival?.uniqueId ?? "", tournamentId = 1 }));
 			if (rival != null)
 				rival.offlineResults.Add(JObject.FromObject(new { result = new { result = won ? "LOSE" : "WON", bonus = new { } }, opponent = m.knight, battleRecordId = id, handled = false, m.memberNo, playerId = m.uniqueId, tournamentId = 1 }));

@@ -27,6 +27,8 @@ namespace GameServer
 		public int dailyPrizeCount;
 		public int connections;
 		public long lastOpponent;
+		public long lastTournament;
+		public DateTime dailyRewarded;
 		public JObject profile;
 		public JArray shop;
 		public JArray inventory = new JArray();
@@ -59,7 +61,7 @@ namespace GameServer
 					notifies = new { n = new object[0] },
 					stats = new { },
 					knight = new { id = memberNo, memberNo, name = "Incognito", rank = "Knight", career = "normal_player", hp = 100, damage = 0, rating = 1000, level = 1, maxAbilities = 1, armors = new object[0], abilities = new[] { new { name = "Gallop", amount = 1, position = 0 } }, isBot = false, amulets = new string[0], face = 0, hair = 0 },
-					league = new { tournament, prizes = new object[0] },
+					league = new { tournament, dailyTournament = Tournament(3, "Daily tournament", new { topPosition = 1, gold = 500, crystals = 5 }), prizes = new object[0] },
 				},
 			});
 			foreach (int type in new[] { 3, 0, 1, 2, 4, 5, 6 })
@@ -83,12 +85,12 @@ namespace GameServer
 			return new { endurance = 10, used = 0, restorationPeriod = 600, timeLeft = 0, refillProduct = new { productId = product, amount = 10, priceGold = 100, priceCrystals = 0, description = "", imageUrl = "" } };
 		}
 
-		static JObject Tournament(long id, string name)
+		static JObject Tournament(long id, string name, params object[] prizes)
 		{
 			return JObject.FromObject(new
 			{
 				tournament = new { id, start = "", end = "", tournamentDescriptionId = id },
-				description = new { id, active = true, name, image = "", description = "", tournamentEndsInSec = 7 * 24 * 3600, league = 1, prizes = new object[0], leagueInfos = new object[0] },
+				description = new { id, active = true, name, image = "", description = "", tournamentEndsInSec = 7 * 24 * 3600, league = 1, prizes, leagueInfos = new object[0] },
 			});
 		}
 

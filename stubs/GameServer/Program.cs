@@ -1,4 +1,4 @@
-// Runs the stand-in of the game's lobby server alone: dotnet run --project stubs/GameServer [-- port]
+// Runs the stand-ins of the game's lobby and match servers alone: dotnet run --project stubs/GameServer [-- port]
 using System;
 using System.Threading;
 
@@ -10,10 +10,14 @@ namespace GameServer
 		{
 			LobbyServer server = new LobbyServer(args.Length > 0 ? int.Parse(args[0]) : 10006);
 			server.Start();
-			Console.WriteLine("[server] lobby on localhost:" + server.Port + ", Ctrl+C stops it");
+			MatchServer match = new MatchServer(server, server.Port + 1);
+			match.Start();
+			server.matchPort = match.Port;
+			Console.WriteLine("[server] lobby on localhost:" + server.Port + ", match server on localhost:" + match.Port + ", Ctrl+C stops it");
 			ManualResetEvent stop = new ManualResetEvent(false);
 			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
 			stop.WaitOne();
+			match.Stop();
 			server.Stop();
 		}
 	}

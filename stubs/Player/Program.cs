@@ -1,4 +1,4 @@
-// The start: runs the lobby server's stand-in, plays the engine's part for the game's first scene, then runs frames until stopped.
+// The start: runs the lobby and match servers' stand-ins, plays the engine's part for the game's first scene, then runs frames until stopped.
 using System;
 using System.Threading;
 using UnityEngine;
@@ -15,6 +15,9 @@ namespace Player
 			int frames = args.Length > 0 ? int.Parse(args[0]) : -1;
 			GameServer.LobbyServer server = new GameServer.LobbyServer(args.Length > 1 ? int.Parse(args[1]) : 10006);
 			server.Start();
+			GameServer.MatchServer match = new GameServer.MatchServer(server, server.Port + 1);
+			match.Start();
+			server.matchPort = match.Port;
 			DalroLiaLauncher.CONNECT_DOMAIN = "localhost:" + server.Port;
 			bool stop = false;
 			System.Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop = true; };
@@ -24,6 +27,7 @@ namespace Player
 				Engine.RunFrame();
 				Thread.Sleep(30);
 			}
+			match.Stop();
 			server.Stop();
 		}
 	}

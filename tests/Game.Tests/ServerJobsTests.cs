@@ -10,11 +10,12 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The jobs that talk to the game's server, each from the first scene logged in to the lobby
-/// server's stand-in on a free localhost port.
+/// server's stand-in on a free localhost port, its match server beside it.
 /// </summary>
-public class ServerJobsTests : IDisposable
+public partial class ServerJobsTests : IDisposable
 {
 	readonly LobbyServer server = new LobbyServer();
+	readonly MatchServer match;
 
 	public ServerJobsTests()
 	{
@@ -24,6 +25,9 @@ public class ServerJobsTests : IDisposable
 		UnityEngine.Random.seed = 1;
 		Time.captureFramerate = 20;
 		server.Start();
+		match = new MatchServer(server);
+		match.Start();
+		server.matchPort = match.Port;
 		DalroLiaLauncher.CONNECT_DOMAIN = "localhost:" + server.Port;
 		FirstScene.Create();
 		Assert.True(Frames.RunUntil(() => CD.isAuthenticated() && Find<ControlDialogMenuLine>() != null));
@@ -35,6 +39,7 @@ public class ServerJobsTests : IDisposable
 		ShopProviders.magicShop().Reset();
 		ShopProviders.armorShop(Model.Armor.Type.Count, string.Empty, 0).Reset();
 		ServerGameSettings.SetDomainName(null);
+		match.Stop();
 		server.Stop();
 		Engine.Reset();
 	}
