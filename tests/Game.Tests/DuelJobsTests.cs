@@ -1,6 +1,9 @@
+using System;
+using System.Linq;
 using Model;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Duels on the match server's stand-in, through Match and its states as the pvp screen starts
@@ -40,5 +43,47 @@ public partial class ServerJobsTests
 		Assert.Equal(Match.Instance.RematchState, Match.Instance.state);
 		Assert.True(CD.player.gold > gold);
 		Assert.Equal(1, CD.player.staminaPvp.used);
+	}
+
+	[Fact]
+	public void ClosingTheDuelsPrizeDeclinesTheRematch()
+	{
+		CD.serverGame.prizePrefab.eventName = "OnDialogPrizeClosing";
+		ControlDialogPrizeGameServer prize = Duel(CD.player.league.tournament);
+
+		prize.SendMessage("OnDialogPrizeClosing");
+
+		Assert.True(Match.Instance.IsDisconected);
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeGameServer>() == null));
+	}
+
+	[Fact]
+	public void TheOpponentLeavingDuringTheRematchOfferClosesTheWait()
+	{
+		ControlDialogPrizeGameServer prize = Duel(CD.player.league.tournament);
+
+		prize.SendMessage("OnRematch");
+		Assert.True(Shown("pvp_waiting_for_opponent"));
+
+		Assert.True(Frames.RunUntil(() => !Shown("pvp_waiting_for_opponent")));
+		Assert.True(Match.Instance.IsDisconected);
+		Assert.Equal(Locale.T("opponent_has_left_the_game", "Bot"), prize.rematchLabel.Text);
+	}
+
+	[Fact]
+	public void TheDailyTournamentsEndShowsItsRewardAfterTheDuel()
+	{
+		Lobby.Tournament daily = CD.player.league.dailyTournament;
+		server.dailyEnd = DateTime.Now;
+		CD.serverGame.prizePrefab.eventName = "OnDialogPrizeClosing";
+		ControlDialogPrizeGameServer prize = Duel(daily);
+
+		prize.SendMessage("OnDialogPrizeClosing");
+		Find<DialogDailyPrize>().OnDialogOk();
+
+		DialogMessageBox reward = Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().Single(box => box.label.Text == Locale.T("daily_tournament_end", daily.description.name));
+		Assert.Equal(daily.description.prizes[0].gold, reward.GetComponentInChildren<Price>().price.gold);
+		reward.OnDialogOk();
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogBattleServerGame>() == null));
 	}
 }
