@@ -456,9 +456,11 @@ namespace Model
 				return null;
 			}
 			
-			return new Knight(career, level) {
+			Knight rival = new Knight(career, level) {
 				boss = boss
 			};
+			rival.SetAbilities(Abilities.GetAbilityNamesByCareerAndLevel(career, level, boss));
+			return rival;
 		}
 		
 		/// <summary>

@@ -72,6 +72,7 @@ namespace Model
                 string bossCareer = Tournament.Careers[((this.level - 1) / 5) % 4];
                 Knight boss = new Knight(bossCareer, level);
                 boss.boss = true;
+                boss.SetAbilities(Abilities.GetAbilityNamesByCareerAndLevel(bossCareer, level, true));
                 rivals[rivals.Length - 1] = boss;
                 numKnights--;
             }
@@ -129,6 +130,7 @@ namespace Model
                 int rivalLevel = level + plusLevel;
                 rivalLevel = rivalLevel < 1 ? 1 : rivalLevel;
                 rivals[i] = new Knight(careers[i], rivalLevel);
+                rivals[i].SetAbilities(Abilities.GetAbilityNamesByCareerAndLevel(careers[i], rivalLevel));
             }
         }
 
