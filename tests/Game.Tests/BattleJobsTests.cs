@@ -11,32 +11,34 @@ public class BattleJobsTests
 {
 	readonly GameObject cd = Scene.Start();
 
-	/// <summary>
-	/// The battle level's root dialog, as the level would hold it, once a dialog asked for that
-	/// level.
-	/// </summary>
-	static T LoadLevel<T>() where T : ControlDialogBattle
+	static T Battle<T>(string level) where T : ControlDialogBattle
 	{
 		Scene.BattleArt(Scene.Prefab<T>());
-		Frames.Run(1);
-		return Scene.Dialog<T>();
+		return Scene.Level<T>(level);
 	}
 
 	/// <summary>
-	/// Rides the rounds: where the riders meet, the left lance strikes the rival's given part,
-	/// until the battle is over.
+	/// Rides the rounds until the battle is over: where the riders meet, the player's lance
+	/// strikes the rival's given part, and the rival's lance the player's shield when asked.
 	/// </summary>
-	static void Ride(ControlDialogBattle battle, string part)
+	static void Ride(ControlDialogBattle battle, string part, bool struck = false)
 	{
 		while (!battle.GetResults().IsBattleFinished())
 		{
 			int rounds = battle.GetResults().GetRoundsCount();
 			ControlDialogFighters fighters = battle.GetComponentInChildren<ControlDialogFighters>();
 			Assert.True(Frames.RunUntil(() => fighters.GetDistanceBettwenKnights() < 150));
-			Armor armor = fighters.GetRightKnight().GetComponentsInChildren<Armor>().First(a => a.name == part);
-			armor.OnTriggerEnter(fighters.GetLeftKnight().GetComponentInChildren<Weapon>().collider);
+			Strike(fighters.GetLeftKnight(), fighters.GetRightKnight(), part);
+			if (struck)
+				Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), "Shield");
 			Assert.True(Frames.RunUntil(() => battle.GetResults().GetRoundsCount() > rounds));
 		}
+	}
+
+	static void Strike(Knight attacker, Knight defender, string part)
+	{
+		Armor armor = defender.GetComponentsInChildren<Armor>().First(a => a.name == part);
+		armor.OnTriggerEnter(attacker.GetComponentInChildren<Weapon>().collider);
 	}
 
 	[Fact]
@@ -48,12 +50,32 @@ public class BattleJobsTests
 		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
 		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
 		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
-		ControlDialogBattle battle = LoadLevel<ControlDialogBattle>();
+		ControlDialogBattle battle = Battle<ControlDialogBattle>("battle");
 		Ride(battle, "Body");
 		BattleResults results = battle.GetResults();
 		Assert.True(results.IsLeftKnightWin());
 		Assert.True(results.GetRoundsCount() > 1);
 		Assert.Equal(0, player.personalSettings.GetBattleWin(3));
 		Assert.Equal(results.GetStars(), player.personalSettings.GetBattleStars(3, 0));
+	}
+
+	[Fact]
+	public void SurvivalWaveIsWonAndTheRunGoesOnWithItsHealth()
+	{
+		PlayerProfile player = Scene.Profile(5);
+		ControlDialogSurvival survival = Scene.Dialog<ControlDialogSurvival>();
+		survival.transform.parent = cd.transform;
+		ControlDialogTournamentSurvivalView view = Scene.Prefab<ControlDialogTournamentSurvival>().tournamentViewPrefab;
+		Scene.KnightArt(view.knightPrefab);
+		ControlDialogTournamentSurvival tournament = Scene.Level<ControlDialogTournamentSurvival>("tournamentSurvival");
+		Scene.Level<ControlDialog>("battle");
+		tournament.OnRivalSelected();
+		ControlDialogSurvivalBattle battle = Battle<ControlDialogSurvivalBattle>("survivalBattle");
+		Ride(battle, "Body", true);
+		float health = battle.GetPlayerHitPointsPerCent();
+		Assert.True(health < 1);
+		Assert.Equal(2, player.personalSettings.GetTournamentSurvival());
+		Assert.Equal(0, player.personalSettings.GetBattleWinSurvival(1));
+		Assert.True(player.personalSettings.GetHitPointPercent() >= health);
 	}
 }

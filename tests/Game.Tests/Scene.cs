@@ -12,12 +12,19 @@ using UnityEngine;
 public static class Scene
 {
 	static long memberNo;
+	static bool levelAsked;
+
+	static Scene()
+	{
+		ControlDialog.onStartLoadLevel += () => levelAsked = true;
+	}
 
 	public static GameObject Start()
 	{
 		Engine.Reset();
 		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid() + ".txt");
 		UnityEngine.Random.seed = 1;
+		levelAsked = false;
 		Time.captureFramerate = 20;
 		GameObject cd = Player.FirstScene.Create();
 		Frames.Run(1);
@@ -34,6 +41,7 @@ public static class Scene
 		CD.core.memberNo = ++memberNo;
 		PlayerProfile player = new PlayerProfile();
 		player.sync.league = new PlayerProfile.League();
+		player.sync.friends = new PlayerProfile.Friends();
 		player.sync.campaign = new CampaignInfo { stars = new List<string>() };
 		player.sync.knight = new Opponent { career = "normal_player", level = level, hp = (int)knight.GetHitPoints(), maxAbilities = abilities.Length, armors = new List<Model.Armor>(knight.armors) };
 		for (int i = 0; i < abilities.Length; i++)
@@ -47,6 +55,19 @@ public static class Scene
 	public static T Dialog<T>() where T : Component
 	{
 		return ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/" + typeof(T).Name))).GetComponent<T>();
+	}
+
+	/// <summary>
+	/// Once a dialog has asked for a whole-screen level, the level's root dialog, as the level
+	/// file would hold it.
+	/// </summary>
+	public static T Level<T>(string name) where T : ControlDialog
+	{
+		Xunit.Assert.True(Frames.RunUntil(() => levelAsked));
+		levelAsked = false;
+		Frames.Run(1);
+		Xunit.Assert.Equal(name, Application.loadedLevelName);
+		return Dialog<T>();
 	}
 
 	public static T Prefab<T>() where T : Component
@@ -68,7 +89,7 @@ public static class Scene
 	/// The knight model's art: a mesh for every armour piece and body part under the joints the
 	/// code finds by name, the hit colliders, and the clips the riders and their sounds play.
 	/// </summary>
-	static void KnightArt(Knight prefab)
+	public static void KnightArt(Knight prefab)
 	{
 		GameObject model = new GameObject("knight2");
 		Engine.AddAsset("Prefabs/Knights/commonModel/knight2", model);
