@@ -18,6 +18,30 @@ public class BattleJobsTests
 	}
 
 	/// <summary>
+	/// A battle against the first rival of a tournament, set up as the tournament sets it up.
+	/// </summary>
+	static ControlDialogBattle Fight(int level, Weather weather)
+	{
+		Tournament tournament = Tournament.GetTournament(level);
+		Scene.BattleArt(Scene.Prefab<ControlDialogBattle>());
+		ControlDialogBattle battle = Scene.Dialog<ControlDialogBattle>();
+		battle.Init(Model.Knight.GetKnight(), tournament.GetRivals()[0], new Background(tournament.GetCareer(), weather), level, 0);
+		return battle;
+	}
+
+	static ControlDialogFighters Meet(ControlDialogBattle battle)
+	{
+		ControlDialogFighters fighters = battle.GetComponentInChildren<ControlDialogFighters>();
+		Assert.True(Frames.RunUntil(() => fighters.GetDistanceBettwenKnights() < 150));
+		return fighters;
+	}
+
+	static void EndRound(ControlDialogBattle battle, int rounds)
+	{
+		Assert.True(Frames.RunUntil(() => battle.GetResults().GetRoundsCount() > rounds || battle == null));
+	}
+
+	/// <summary>
 	/// Rides the rounds until the battle is over: where the riders meet, the player's lance
 	/// strikes the rival's given part, and the rival's lance the player's shield when asked.
 	/// </summary>
@@ -26,12 +50,11 @@ public class BattleJobsTests
 		while (!battle.GetResults().IsBattleFinished())
 		{
 			int rounds = battle.GetResults().GetRoundsCount();
-			ControlDialogFighters fighters = battle.GetComponentInChildren<ControlDialogFighters>();
-			Assert.True(Frames.RunUntil(() => fighters.GetDistanceBettwenKnights() < 150));
+			ControlDialogFighters fighters = Meet(battle);
 			Strike(fighters.GetLeftKnight(), fighters.GetRightKnight(), part);
 			if (struck)
 				Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), "Shield");
-			Assert.True(Frames.RunUntil(() => battle.GetResults().GetRoundsCount() > rounds));
+			EndRound(battle, rounds);
 		}
 	}
 
@@ -77,5 +100,51 @@ public class BattleJobsTests
 		Assert.Equal(2, player.personalSettings.GetTournamentSurvival());
 		Assert.Equal(0, player.personalSettings.GetBattleWinSurvival(1));
 		Assert.True(player.personalSettings.GetHitPointPercent() >= health);
+	}
+
+	[Fact]
+	public void AbilityUsedFromTheBarTurnsTheRivalsHitBack()
+	{
+		Scene.Profile(5, "MagicShield");
+		ControlDialogBattle battle = Fight(3, new Weather());
+		ControlDialogAbilitiesBattle bar = battle.GetComponentInChildren<ControlDialogAbilitiesBattle>();
+		bar.SendMessage("OnUseAbility", bar.abilityButtons[0]);
+		ControlDialogFighters fighters = Meet(battle);
+		Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), "Shield");
+		EndRound(battle, 0);
+		RoundCalculator next = Meet(battle).GetLeftRoundCalculator();
+		Assert.Equal(1, next.attacker.GetHitPointsPerCent());
+		Assert.True(next.defender.GetHitPointsPerCent() < 1);
+	}
+
+	[Fact]
+	public void SnowHurtsBothRidersFromTheSecondRound()
+	{
+		Scene.Profile(5);
+		Weather weather = Weather.GenerateWeather("warlock");
+		while (weather.weatherType != Weather.WeatherType.Snow)
+			weather = Weather.GenerateWeather("warlock");
+		ControlDialogBattle battle = Fight(16, weather);
+		RoundCalculator first = Meet(battle).GetLeftRoundCalculator();
+		Assert.Equal(1, first.attacker.GetHitPointsPerCent());
+		Assert.Equal(1, first.defender.GetHitPointsPerCent());
+		EndRound(battle, 0);
+		RoundCalculator second = Meet(battle).GetLeftRoundCalculator();
+		Assert.True(second.attacker.GetHitPointsPerCent() < 1);
+		Assert.True(second.defender.GetHitPointsPerCent() < 1);
+	}
+
+	[Fact]
+	public void StatisticsCountTheBattleAndItsHits()
+	{
+		PlayerProfile player = Scene.Profile(5);
+		Statistics statistics = Statistics.Instance;
+		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits;
+		ControlDialogBattle battle = Fight(3, new Weather());
+		Ride(battle, "Body");
+		Assert.Equal(battles + 1, statistics.battlesCount);
+		Assert.Equal(wins + 1, statistics.winsCount);
+		Assert.Equal(hits + battle.GetResults().GetRoundsCount(), statistics.hits);
+		Assert.Equal(battles + 1, player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
 	}
 }

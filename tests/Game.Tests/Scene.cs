@@ -76,12 +76,13 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// What a battle prefab holds beyond blanks: the knights' art, and the riders' screen telling
-	/// the round screen when both have ridden.
+	/// What a battle prefab holds beyond blanks: the knights' art, the riders' screen telling the
+	/// round screen when both have ridden, and the ability bar's button.
 	/// </summary>
 	public static void BattleArt(ControlDialogBattle battle)
 	{
 		battle.roundPrefab.fightersPrefab.eventName = "OnRoundFinished";
+		battle.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Prefab<ControlButtonAbility>();
 		KnightArt(battle.roundPrefab.fightersPrefab.knightPrefab);
 	}
 
