@@ -123,7 +123,10 @@ namespace UnityEngine
 					found.Add(go);
 				found.AddRange(go.components.Where(c => type.IsInstanceOfType(c)));
 			}
-			return found.ToArray();
+			// As in the engine, the array is of the type asked for, so a caller may cast it to that type's array.
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
