@@ -47,7 +47,7 @@ namespace Player
 				if (type == typeof(GameObject))
 					field.SetValue(component, Resources.Load("Prefabs/" + field.Name));
 				else if (type.IsSubclassOf(typeof(MonoBehaviour)))
-					field.SetValue(component, ((GameObject)Resources.Load("Prefabs/" + type.Name)).GetComponent(type));
+					field.SetValue(component, ((GameObject)Resources.Load("Prefabs/" + field.Name)).GetComponent(type));
 				else if (type.IsSubclassOf(typeof(Component)))
 				{
 					GameObject child = new GameObject(field.Name);
