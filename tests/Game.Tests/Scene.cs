@@ -32,23 +32,32 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// The profile the login would bring: a knight of the player's class at this level in its
-	/// default armour.
+	/// The profile the login would bring, and the login's waiting screen gone: a knight of the
+	/// player's class at this level in its default armour.
 	/// </summary>
 	public static PlayerProfile Profile(int level, params string[] abilities)
 	{
 		Model.Knight knight = new Model.Knight("normal_player", level);
 		CD.core.memberNo = ++memberNo;
 		PlayerProfile player = new PlayerProfile();
+		player.experience.level = level;
 		player.sync.league = new PlayerProfile.League();
 		player.sync.friends = new PlayerProfile.Friends();
-		player.sync.campaign = new CampaignInfo { stars = new List<string>() };
+		player.sync.campaign = new CampaignInfo { stars = new List<string>(), rewards = new List<Abilities.Ability>(), titles = new List<Title>() };
+		for (int i = 0; i < Tournament.NumberOfTournaments; i++)
+		{
+			player.sync.campaign.rewards.Add(new Abilities.Ability("", 0));
+			player.sync.campaign.titles.Add(new Title { name = "" });
+		}
 		player.sync.knight = new Opponent { career = "normal_player", level = level, hp = (int)knight.GetHitPoints(), maxAbilities = abilities.Length, armors = new List<Model.Armor>(knight.armors) };
 		for (int i = 0; i < abilities.Length; i++)
 			player.sync.knight.abilities.Add(new Abilities.Ability(abilities[i], 1, i));
 		player.staminaPve = new Stamina { endurance = 10 };
 		player.staminaPvp = new Stamina();
 		CD.OnUpdatePlayer(player);
+		foreach (ControlDialogAsync waiting in UnityEngine.Object.FindObjectsOfType(typeof(ControlDialogAsync)))
+			waiting.CloseDialog();
+		Frames.Run(1);
 		return CD.player;
 	}
 

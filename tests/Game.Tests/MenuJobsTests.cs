@@ -1,0 +1,76 @@
+using System.Linq;
+using Model;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The menu's jobs: screens, the campaign map, tutorials, notices, restart, ads.
+/// </summary>
+public class MenuJobsTests
+{
+	readonly GameObject cd = Scene.Start();
+
+	static ControlNavigationDialogItem Screen(GameObject cd, ScreenType type)
+	{
+		return cd.GetComponentsInChildren<ControlNavigationDialogItem>().Single(s => s.data == type.ToString());
+	}
+
+	[Fact]
+	public void NavigationKeepsOneScreenPerTypeAndShowsIt()
+	{
+		Scene.Profile(5);
+		CD.OnMenu();
+		cd.GetComponentInChildren<ControlDialogMenuLine>().SendMessage("OnProfile");
+		ControlNavigationDialogItem profile = Screen(cd, ScreenType.profile);
+		CD.OnSurvival();
+		ControlNavigationDialogItem survival = Screen(cd, ScreenType.survival);
+		Assert.Equal(-10000, profile.transform.position.z);
+		Assert.Equal(-10, survival.transform.position.z);
+		cd.GetComponentInChildren<ControlDialogMenuLine>().SendMessage("OnProfile");
+		Assert.Same(profile, Screen(cd, ScreenType.profile));
+		Assert.Equal(-10, profile.transform.position.z);
+		Assert.Equal(-10000, survival.transform.position.z);
+		Assert.Equal(ScreenType.profile, cd.GetComponent<ControlNavigationDialog>().GetActiveScene());
+	}
+
+	[Fact]
+	public void CampaignMapShowsThePlayersTournamentStarsAndCapturedCastles()
+	{
+		PlayerProfile player = Scene.Profile(5);
+		Model.Player settings = player.personalSettings;
+		player.campaign.level = 2;
+		settings.SetTournament(3);
+		settings.SetIntroPlayed();
+		TutorialManager.SetBattleTutorialShown();
+		for (int i = 0; i < Tournament.GetTournament(2).GetRivals().Length; i++)
+			settings.SetBattleStars(2, i, 3);
+		CaptureStatusHelper.Instance.SetCaptureStatus(33, false);
+		Scene.Prefab<ControlDialogMapView>().mapAreaPrefabs = Enumerable.Repeat(Scene.Prefab<UIButtonCustom>(), 12).ToArray();
+		CD.OnPve();
+		Scene.Level<ControlDialogMap>("root");
+		ControlDialogMapView map = Scene.Level<ControlDialogMapView>("mapView");
+		Assert.True(Frames.RunUntil(() => map.GetCastles()[40] != null));
+		Assert.Equal(3, map.GetTournamentIndex());
+		Assert.Equal("Stars3", map.GetCastles()[2].starsIndicator.StateName);
+		Assert.Equal("Stars0", map.GetCastles()[3].starsIndicator.StateName);
+		Assert.Null(map.GetCastles()[33].transform.Find("castleCapturedPrefab(Clone)"));
+		Assert.NotNull(map.GetCastles()[34].transform.Find("castleCapturedPrefab(Clone)"));
+	}
+
+	[Fact]
+	public void ScreenTutorialIsShownOnceAndRecorded()
+	{
+		Scene.Profile(2);
+		TutorialManager tutorials = TutorialManager.GetInstance();
+		tutorials.friendRewardTutorPrefab.tutorKeys = new[] { "friendReward" };
+		CD.OnMenu();
+		TutorialBase tutorial = tutorials.activeTutorial;
+		Assert.NotNull(tutorial);
+		Assert.NotNull(tutorial.transform.parent.GetComponent<ControlDialogMenuLine>());
+		tutorial.ShowMessage(string.Empty);
+		Assert.True(TutorialBase.IsTutorialShown("friendReward"));
+		Assert.True(TutorialManager.IsDialogVisited(typeof(ControlDialogMenuLine).ToString()));
+		CD.OnMenu();
+		Assert.Null(Object.FindObjectOfType(typeof(TutorialBase)));
+	}
+}
