@@ -45,7 +45,7 @@ public class BattleJobsTests
 	/// Rides the rounds until the battle is over: where the riders meet, the player's lance
 	/// strikes the rival's given part, and the rival's lance the player's shield when asked.
 	/// </summary>
-	static void Ride(ControlDialogBattle battle, string part, bool struck = false)
+	internal static void Ride(ControlDialogBattle battle, string part, bool struck = false)
 	{
 		while (!battle.GetResults().IsBattleFinished())
 		{
