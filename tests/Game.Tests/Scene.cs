@@ -12,12 +12,19 @@ using UnityEngine;
 public static class Scene
 {
 	static long memberNo;
+	static bool levelAsked;
+
+	static Scene()
+	{
+		ControlDialog.onStartLoadLevel += () => levelAsked = true;
+	}
 
 	public static GameObject Start()
 	{
 		Engine.Reset();
 		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid() + ".txt");
 		UnityEngine.Random.seed = 1;
+		levelAsked = false;
 		Time.captureFramerate = 20;
 		GameObject cd = Player.FirstScene.Create();
 		Frames.Run(1);
@@ -25,22 +32,32 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// The profile the login would bring: a knight of the player's class at this level in its
-	/// default armour.
+	/// The profile the login would bring, and the login's waiting screen gone: a knight of the
+	/// player's class at this level in its default armour.
 	/// </summary>
 	public static PlayerProfile Profile(int level, params string[] abilities)
 	{
 		Model.Knight knight = new Model.Knight("normal_player", level);
 		CD.core.memberNo = ++memberNo;
 		PlayerProfile player = new PlayerProfile();
+		player.experience.level = level;
 		player.sync.league = new PlayerProfile.League();
-		player.sync.campaign = new CampaignInfo { stars = new List<string>() };
+		player.sync.friends = new PlayerProfile.Friends();
+		player.sync.campaign = new CampaignInfo { stars = new List<string>(), rewards = new List<Abilities.Ability>(), titles = new List<Title>() };
+		for (int i = 0; i < Tournament.NumberOfTournaments; i++)
+		{
+			player.sync.campaign.rewards.Add(new Abilities.Ability("", 0));
+			player.sync.campaign.titles.Add(new Title { name = "" });
+		}
 		player.sync.knight = new Opponent { career = "normal_player", level = level, hp = (int)knight.GetHitPoints(), maxAbilities = abilities.Length, armors = new List<Model.Armor>(knight.armors) };
 		for (int i = 0; i < abilities.Length; i++)
 			player.sync.knight.abilities.Add(new Abilities.Ability(abilities[i], 1, i));
 		player.staminaPve = new Stamina { endurance = 10 };
 		player.staminaPvp = new Stamina();
 		CD.OnUpdatePlayer(player);
+		foreach (ControlDialogAsync waiting in UnityEngine.Object.FindObjectsOfType(typeof(ControlDialogAsync)))
+			waiting.CloseDialog();
+		Frames.Run(1);
 		return CD.player;
 	}
 
@@ -49,18 +66,32 @@ public static class Scene
 		return ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/" + typeof(T).Name))).GetComponent<T>();
 	}
 
+	/// <summary>
+	/// Once a dialog has asked for a whole-screen level, the level's root dialog, as the level
+	/// file would hold it.
+	/// </summary>
+	public static T Level<T>(string name) where T : ControlDialog
+	{
+		Xunit.Assert.True(Frames.RunUntil(() => levelAsked));
+		levelAsked = false;
+		Frames.Run(1);
+		Xunit.Assert.Equal(name, Application.loadedLevelName);
+		return Dialog<T>();
+	}
+
 	public static T Prefab<T>() where T : Component
 	{
 		return ((GameObject)Resources.Load("Prefabs/" + typeof(T).Name)).GetComponent<T>();
 	}
 
 	/// <summary>
-	/// What a battle prefab holds beyond blanks: the knights' art, and the riders' screen telling
-	/// the round screen when both have ridden.
+	/// What a battle prefab holds beyond blanks: the knights' art, the riders' screen telling the
+	/// round screen when both have ridden, and the ability bar's button.
 	/// </summary>
 	public static void BattleArt(ControlDialogBattle battle)
 	{
 		battle.roundPrefab.fightersPrefab.eventName = "OnRoundFinished";
+		battle.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Prefab<ControlButtonAbility>();
 		KnightArt(battle.roundPrefab.fightersPrefab.knightPrefab);
 	}
 
@@ -68,7 +99,7 @@ public static class Scene
 	/// The knight model's art: a mesh for every armour piece and body part under the joints the
 	/// code finds by name, the hit colliders, and the clips the riders and their sounds play.
 	/// </summary>
-	static void KnightArt(Knight prefab)
+	public static void KnightArt(Knight prefab)
 	{
 		GameObject model = new GameObject("knight2");
 		Engine.AddAsset("Prefabs/Knights/commonModel/knight2", model);
