@@ -163,6 +163,7 @@ public class MatchReadyState : MatchStateBase
     void StartBattle() {
         CheckCurrentState();
         meStarting = true;
+        startingTime = Time.realtimeSinceStartup;
 
         match.protocol.SendMessage("STARTING", null, true);
 
@@ -189,7 +190,6 @@ public class MatchReadyState : MatchStateBase
     }
 
     public override void Update() {
-        // startingTime stays 0 in everything shown, so this timeout never fires at present.
         if (meStarting && !otherStarting && startingTime != 0 && Time.realtimeSinceStartup - startingTime > kStartingTimeout) {
             match.DisconnectedState.ForceDisconnect();
         }
