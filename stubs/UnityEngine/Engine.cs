@@ -106,6 +106,7 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			levelToLoad = null;
 			Application.loadedLevelName = "";
+			Application.platform = RuntimePlatform.LinuxPlayer;
 			Time.timeScale = 1;
 			Time.captureFramerate = 0;
 			Resources.cache.Clear();
