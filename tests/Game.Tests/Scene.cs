@@ -26,6 +26,7 @@ public static class Scene
 		UnityEngine.Random.seed = 1;
 		levelAsked = false;
 		Time.captureFramerate = 20;
+		KnightModel();
 		GameObject cd = Player.FirstScene.Create();
 		Frames.Run(1);
 		return cd;
@@ -90,6 +91,7 @@ public static class Scene
 	/// </summary>
 	public static void BattleArt(ControlDialogBattle battle)
 	{
+		KnightModel();
 		battle.roundPrefab.fightersPrefab.eventName = "OnRoundFinished";
 		battle.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Prefab<ControlButtonAbility>();
 		KnightArt(battle.roundPrefab.fightersPrefab.knightPrefab);
@@ -97,9 +99,9 @@ public static class Scene
 
 	/// <summary>
 	/// The knight model's art: a mesh for every armour piece and body part under the joints the
-	/// code finds by name, the hit colliders, and the clips the riders and their sounds play.
+	/// code finds by name, the hit colliders, and the clips the riders play.
 	/// </summary>
-	public static void KnightArt(Knight prefab)
+	static void KnightModel()
 	{
 		GameObject model = new GameObject("knight2");
 		Engine.AddAsset("Prefabs/Knights/commonModel/knight2", model);
@@ -120,6 +122,13 @@ public static class Scene
 		GameObject lanceHead = Child(body.Find("joint_Lance/arm/hand/Lance"), "LanceHead").gameObject;
 		lanceHead.AddComponent<Weapon>();
 		lanceHead.AddComponent<SphereCollider>();
+	}
+
+	/// <summary>
+	/// A rider prefab's art: its sounds and the effects it shows.
+	/// </summary>
+	public static void KnightArt(Knight prefab)
+	{
 		foreach (FieldInfo f in typeof(Knight).GetFields())
 		{
 			if (f.FieldType == typeof(GameObject))
