@@ -19,7 +19,7 @@ namespace Player
 			Build("SocketConnection", typeof(ServerSocketConnector));
 			Build("Music", typeof(Music));
 			Build("Services", typeof(TutorialManager), typeof(Analytics), typeof(AppRating), typeof(KeyboardInput), typeof(MouseInput),
-				typeof(StoreKitListener), typeof(NotificationsServerListener), typeof(LocalNotificationsListener), typeof(Advertisement));
+				typeof(StoreKitListener), typeof(NotificationsServerListener), typeof(LineServerNotificationListener), typeof(Advertisement));
 			Build("DalroLiaLauncher", typeof(DalroLiaLauncher));
 			return Build("CD", typeof(CD), typeof(Line), typeof(ControlNavigationDialog), typeof(ControlDialogServerGameRoot), typeof(ProtocolTCPClient));
 		}
