@@ -38,7 +38,7 @@ public class BattleJobsTests
 
 	static void EndRound(ControlDialogBattle battle, int rounds)
 	{
-		Assert.True(Frames.RunUntil(() => battle.GetResults().GetRoundsCount() > rounds || battle == null));
+		Assert.True(Frames.RunUntil(() => battle.GetResults().GetRoundsCount() > rounds));
 	}
 
 	/// <summary>
