@@ -60,7 +60,7 @@ public partial class ServerJobsTests : IDisposable
 	}
 
 	// What the player typed into a message box's text field.
-	static Control Typed(string text)
+	internal static Control Typed(string text)
 	{
 		GameObject box = new GameObject("box");
 		GameObject field = new GameObject("field");
@@ -398,6 +398,7 @@ public partial class ServerJobsTests : IDisposable
 
 		Assert.True(Frames.RunUntil(() => CD.player.campaign.stars.Count == 3));
 		Assert.Equal(battle.GetResults().GetStars().ToString(), CD.player.campaign.stars[2]);
+		Assert.Contains(battle.objectives, o => o.id == QuestObjectives.AsKnightWinCount);
 		Assert.True(CD.player.gold > gold);
 	}
 }
