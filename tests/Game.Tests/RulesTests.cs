@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Model;
+using Model.Statistic;
 using UnityEngine;
 using Xunit;
 using static Model.Armor.Type;
@@ -12,7 +13,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class RoundRulesTests
 {
-	static Model.Knight Knight(int lance)
+	internal static Model.Knight Knight(int lance)
 	{
 		Model.Knight knight = new Model.Knight("normal", 10);
 		foreach (Model.Armor armor in knight.armors)
@@ -24,14 +25,14 @@ public class RoundRulesTests
 		return knight;
 	}
 
-	static BattleKnight Rider(Model.Knight knight)
+	internal static BattleKnight Rider(Model.Knight knight)
 	{
 		BattleKnight rider = new BattleKnight(knight);
 		rider.OnBeginRound();
 		return rider;
 	}
 
-	static RoundCalculator Hit(BattleKnight attacker, BattleKnight defender, Model.Armor.Type target)
+	internal static RoundCalculator Hit(BattleKnight attacker, BattleKnight defender, Model.Armor.Type target)
 	{
 		RoundCalculator calc = new RoundCalculator(attacker, defender, target);
 		calc.Calculate();
@@ -109,6 +110,22 @@ public class ProgressRulesTests
 {
 	readonly GameObject cd = Scene.Start();
 	readonly PlayerProfile player = Scene.Profile(5);
+
+	/// <summary>
+	/// A battle counts into the achievements, and one is reported only when the battle first
+	/// reaches it.
+	/// </summary>
+	[Fact]
+	public void ABattleReportsTheAchievementsItFirstReaches()
+	{
+		foreach (Achievement achievement in Achievement.achievements)
+			achievement.Load();
+		BattleKnight rider = RoundRulesTests.Rider(RoundRulesTests.Knight(1000)), rival = RoundRulesTests.Rider(RoundRulesTests.Knight(10));
+		BattleResults won = new BattleResults(3);
+		won.SetRoundResults(RoundRulesTests.Hit(rider, rival, Chest), new RoundCalculator(rival, rider, Count));
+		Assert.Contains(Achievement.Calculate(new TournamentResults(Tournament.GetTournament(3), won, 0)), a => a.GetIdName() == "DamageDealt100");
+		Assert.DoesNotContain(Achievement.Calculate(new TournamentResults(Tournament.GetTournament(3), won, 0)), a => a.GetIdName() == "DamageDealt100");
+	}
 
 	[Fact]
 	public void TournamentProgressStaysWithinTheLicenceAndAFinishedOneCanRestart()

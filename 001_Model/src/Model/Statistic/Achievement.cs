@@ -126,12 +126,21 @@ namespace Model.Statistic
 		}
 		
 		/// <summary>
-		/// Always returns an empty array; the tournament results argument is not read.
+		/// Counts the battle into every achievement of its kind (survival or career) and returns
+		/// those it has just achieved.
 		/// </summary>
 		public static Achievement[] Calculate(TournamentResultsBase tournamentResults)
 		{
 			Achievements currentAchievements = new Achievements();
-			
+			foreach (Achievement achievement in tournamentResults is TournamentResultsSurvival ? survivalAchievements : achievements)
+			{
+				bool achieved = achievement.IsAchieved();
+				achievement.OnBattleFinished(tournamentResults.lastBattle);
+				achievement.OnBattleFinished(tournamentResults);
+				achievement.Save();
+				if (!achieved && achievement.IsAchieved())
+					currentAchievements.Add(achievement);
+			}
 			return currentAchievements.ToArray();
 		}
 		
