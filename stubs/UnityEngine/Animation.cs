@@ -59,14 +59,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string name)
-		{
-			AnimationState state = this[name];
-			return state != null && state.playing;
-		}
-
-		public bool isPlaying { get { return states.Exists(s => s.playing); } }
-
 		public void Stop()
 		{
 			foreach (AnimationState s in states)
@@ -118,9 +110,6 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return clip != null ? clip.length : 0; } }
-
-		// Time does not run, so a clip that does not loop has ended once its length is reached.
-		internal bool playing { get { return enabled && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || time < length); } }
 
 		public void AddMixingTransform(Transform mix)
 		{

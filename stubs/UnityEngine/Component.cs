@@ -18,10 +18,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return gameObject_.audio; } }
 		public Animation animation { get { return gameObject_.animation; } }
 		public Collider collider { get { return gameObject_.collider; } }
-		public Camera camera { get { return gameObject_.camera; } }
-		public GUITexture guiTexture { get { return gameObject_.guiTexture; } }
-		public ParticleEmitter particleEmitter { get { return gameObject_.particleEmitter; } }
-		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
 
 		public bool active
 		{
@@ -39,12 +35,9 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { gameObject_.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject_.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { gameObject_.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject_.SendMessage(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { gameObject_.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { gameObject_.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject_.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject_.BroadcastMessage(methodName, parameter, options); }
 
 		internal override void DestroyNow()
 		{

@@ -31,11 +31,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetInstanceID()
-		{
-			return id;
-		}
-
 		static bool IsNull(Object o)
 		{
 			return (object)o == null || o.destroyed;

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public class ParticleEmitter : Component
 	{
-		public bool enabled { get; set; } = true;
-		public bool emit { get; set; } = true;
 		public float minSize { get; set; }
 		public float maxSize { get; set; }
 		public float minEnergy { get; set; }

@@ -123,15 +123,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D()
-		{
-		}
-
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Sprite : Object
@@ -145,8 +136,6 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public string text { get { return ""; } }
-		public byte[] bytes { get { return new byte[0]; } }
 	}
 
 	public sealed class Mesh : Object
@@ -243,11 +232,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class GUIElement : Behaviour
-	{
-	}
-
-	public sealed class GUITexture : GUIElement
+	public sealed class GUITexture : Behaviour
 	{
 		public Rect pixelInset { get; set; }
 	}

@@ -16,14 +16,9 @@ namespace UnityEngine
 			return Load(path, type);
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
-		}
-
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
-			return new[] { Load<T>(path) };
+			return new[] { (T)Load(path, typeof(T)) };
 		}
 
 		// A prefab whose file name is the name of one of the project's MonoBehaviour classes carries that component.

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
@@ -44,13 +44,8 @@ namespace UnityEngine
 
 		public bool isDone { get { return done; } }
 		public string error { get { return done ? failure : null; } }
-		public byte[] bytes { get { return done ? data : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		// No image decoding here: a downloaded texture is a blank placeholder.
 		public Texture2D texture { get { return new Texture2D(); } }
-
-		public void Dispose()
-		{
-		}
 	}
 }
