@@ -235,33 +235,32 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
+			if (!Receive(methodName, value) && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		// Calls the message on every behaviour of this object, if it is active; tells whether one had it.
+		bool Receive(string methodName, object value)
+		{
 			bool received = false;
 			if (activeInHierarchy)
 				foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
 					received |= !mb.destroyed && Engine.Call(mb, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			return received;
 		}
 
 		public void BroadcastMessage(string methodName)
 		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
+			BroadcastMessage(methodName, SendMessageOptions.RequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			var all = new List<GameObject>();
 			Collect(transform_, all);
 			bool received = false;
 			foreach (GameObject go in all)
-				if (go.activeInHierarchy)
-					foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray())
-						received |= !mb.destroyed && Engine.Call(mb, methodName, parameter);
+				received |= go.Receive(methodName, null);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
