@@ -81,33 +81,28 @@ namespace UnityEngine
 			localRotation_ = localRotation_ * Quaternion.Euler(eulerAngles);
 		}
 
+		// Like the engine, a new parent keeps the world position, rotation and scale.
 		public Transform parent
 		{
 			get { return parent_; }
-			set { SetParent(value, true); }
-		}
-
-		// Like the engine, a new parent keeps the world position, rotation and scale unless told otherwise.
-		public void SetParent(Transform parent, bool worldPositionStays = true)
-		{
-			if (parent == parent_)
-				return;
-			Vector3 p = position;
-			Quaternion r = rotation;
-			Vector3 s = lossyScale;
-			gameObject.ChangeActive(() =>
+			set
 			{
-				if (parent_ != null)
-					parent_.children.Remove(this);
-				parent_ = parent;
-				if (parent != null)
-					parent.children.Add(this);
-			});
-			if (worldPositionStays)
-			{
+				if (value == parent_)
+					return;
+				Vector3 p = position;
+				Quaternion r = rotation;
+				Vector3 s = lossyScale;
+				gameObject.ChangeActive(() =>
+				{
+					if (parent_ != null)
+						parent_.children.Remove(this);
+					parent_ = value;
+					if (value != null)
+						value.children.Add(this);
+				});
 				position = p;
 				rotation = r;
-				Vector3 ps = parent == null ? Vector3.one : parent.lossyScale;
+				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
 				localScale_ = new Vector3(Divide(s.x, ps.x), Divide(s.y, ps.y), Divide(s.z, ps.z));
 			}
 		}
