@@ -211,8 +211,9 @@ namespace UnityEngine
 			get
 			{
 				foreach (GameObject go in Engine.objects)
-					if (go.activeInHierarchy && go.camera != null && go.camera.enabled)
-						return go.camera;
+					foreach (Camera camera in go.GetComponents(typeof(Camera)))
+						if (camera.enabled && go.activeInHierarchy)
+							return camera;
 				return null;
 			}
 		}
