@@ -181,9 +181,10 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			Component found = components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-			if (found == null && placeholder && !destroyed && type.IsSubclassOf(typeof(Component)) && Placeholder.Concrete(type) != null)
-				found = AddComponent(Placeholder.Concrete(type));
-			return found;
+			if (found != null || !placeholder || destroyed || !type.IsSubclassOf(typeof(Component)))
+				return found;
+			Type concrete = Placeholder.Concrete(type);
+			return concrete != null ? AddComponent(concrete) : null;
 		}
 
 		public T GetComponent<T>()
