@@ -41,9 +41,7 @@ namespace UnityEngine
 					Call(mb, "Start", null);
 				}
 			}
-			foreach (MonoBehaviour mb in Behaviours().Where(b => b.started).ToArray())
-				if (Runs(mb))
-					Call(mb, "Update", null);
+			SendToStarted("Update");
 			foreach (Coroutine c in coroutines.ToArray())
 			{
 				if (!c.done && (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy))
@@ -59,9 +57,7 @@ namespace UnityEngine
 				if (!Call(i.owner, i.methodName, null))
 					Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.methodName + " couldn't be called.");
 			}
-			foreach (MonoBehaviour mb in Behaviours().Where(b => b.started).ToArray())
-				if (Runs(mb))
-					Call(mb, "LateUpdate", null);
+			SendToStarted("LateUpdate");
 			foreach (var d in destroyQueue.ToArray())
 			{
 				if (d.Value > Time.time)
@@ -84,9 +80,12 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Runs(MonoBehaviour mb)
+		// Update or LateUpdate: to each started behaviour that still runs when its turn comes.
+		static void SendToStarted(string message)
 		{
-			return !mb.destroyed && mb.enabled_ && mb.gameObject.activeInHierarchy;
+			foreach (MonoBehaviour mb in Behaviours())
+				if (mb.started && !mb.destroyed && mb.enabled_ && mb.gameObject.activeInHierarchy)
+					Call(mb, message, null);
 		}
 
 		static MonoBehaviour[] Behaviours()
