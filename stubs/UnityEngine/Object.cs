@@ -110,9 +110,9 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = new List<Object>();
-			foreach (GameObject go in Engine.objects.ToArray())
+			foreach (GameObject go in Engine.objects)
 			{
-				if (go.destroyed || !go.activeInHierarchy)
+				if (!go.activeInHierarchy)
 					continue;
 				if (type.IsInstanceOfType(go))
 					found.Add(go);
