@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Fade of the whole screen to color and back (alpha 1 is fully covered), run on real time,
+/// Fade of the whole screen out and back in (alpha 1 is fully covered), run on real time,
 /// used around screen changes. Input is blocked while the screen is not clear. Made on first use
 /// and kept across levels.
 /// </summary>
@@ -12,7 +12,6 @@ public class CameraFade : MonoBehaviour
 
 	static CameraFade instance;
 
-	public Color color = Color.black;
 	public event Action OnUnblocked;
 
 	protected float alpha;
