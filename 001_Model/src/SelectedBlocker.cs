@@ -8,15 +8,12 @@ using UnityEngine;
 public class SelectedBlocker : MonoBehaviour
 {
 	private const float blockSideSize = 1000f;
-	private Vector2 holeSize;
 	private List<GameObject> blocks = new List<GameObject>();
 
 	public Vector2 HoleSize
 	{
-		get { return holeSize; }
 		set
 		{
-			holeSize = value;
 			foreach (GameObject block in blocks)
 			{
 				Destroy(block);
