@@ -1,12 +1,8 @@
 // Stands in for the game's lobby server on localhost: chunks "name##json" in, "name##OK##playerUpdate##data" out, one profile per uniqueId kept in memory.
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,12 +10,12 @@ using Newtonsoft.Json.Linq;
 namespace GameServer
 {
 	/// <summary>
-	/// Each chunk on the wire is a 4-byte big-endian length, then the UTF-8 text. A request's name is
-	/// the client's url ("/armor-buy/uid") or a socket message ("offlineBattle_battleFinish"), and its
-	/// reply carries the same name. The profile goes along as playerUpdate after a login and whenever a
-	/// request changed it. The server sends PING every 20 seconds; the client's PING is its answer.
+	/// A request's name is the client's url ("/armor-buy/uid") or a socket message
+	/// ("offlineBattle_battleFinish"), and its reply carries the same name. The profile goes along as
+	/// playerUpdate after a login and whenever a request changed it. The client's PING is its answer
+	/// to the server's.
 	/// </summary>
-	public class LobbyServer
+	public class LobbyServer : ChunkServer
 	{
 		public class Refused : Exception
 		{
@@ -37,71 +33,21 @@ namespace GameServer
 		/// </summary>
 		public DateTime dailyEnd = DateTime.Today.AddDays(1);
 
-		TcpListener listener;
-		List<TcpClient> clients = new List<TcpClient>();
 		Dictionary<string, Member> members = new Dictionary<string, Member>();
 		static long lastMemberNo = 1000;
 
-		public LobbyServer(int port = 0)
+		public LobbyServer(int port = 0) : base(port)
 		{
-			listener = new TcpListener(IPAddress.Loopback, port);
 		}
 
-		public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-
-		public void Start()
-		{
-			listener.Start();
-			new Thread(Accept) { IsBackground = true }.Start();
-		}
-
-		public void Stop()
-		{
-			listener.Stop();
-			lock (clients)
-				clients.ForEach(c => c.Close());
-		}
-
-		/// <summary>
-		/// Drops every connection, as a lost network would; the server keeps listening.
-		/// </summary>
-		public void Disconnect()
-		{
-			lock (clients)
-				clients.ForEach(c => c.Close());
-		}
-
-		void Accept()
-		{
-			try
-			{
-				while (true)
-				{
-					TcpClient client = listener.AcceptTcpClient();
-					lock (clients)
-						clients.Add(client);
-					new Thread(() => Serve(client)) { IsBackground = true }.Start();
-				}
-			}
-			catch (SocketException)
-			{
-			}
-		}
-
-		void Serve(TcpClient client)
+		protected override void Serve(Stream stream)
 		{
 			Member session = null;
-			Stream stream = client.GetStream();
-			Timer ping = new Timer(_ => Send(stream, "PING"), null, 20000, 20000);
 			try
 			{
-				byte[] header = new byte[4];
 				while (true)
 				{
-					stream.ReadExactly(header);
-					byte[] chunk = new byte[BinaryPrimitives.ReadInt32BigEndian(header)];
-					stream.ReadExactly(chunk);
-					string text = Encoding.UTF8.GetString(chunk);
+					string text = Receive(stream);
 					if (text.StartsWith("PING"))
 						continue;
 					int split = text.IndexOf("##");
@@ -117,29 +63,9 @@ namespace GameServer
 			catch (Exception)
 			{
 			}
-			ping.Dispose();
-			client.Close();
 			lock (members)
 				if (session != null)
 					session.connections--;
-		}
-
-		static void Send(Stream stream, string text)
-		{
-			byte[] packet = Encoding.UTF8.GetBytes(text);
-			byte[] chunk = new byte[4 + packet.Length];
-			BinaryPrimitives.WriteInt32BigEndian(chunk, packet.Length);
-			packet.CopyTo(chunk, 4);
-			lock (stream)
-			{
-				try
-				{
-					stream.Write(chunk, 0, chunk.Length);
-				}
-				catch (Exception e) when (e is IOException || e is ObjectDisposedException)
-				{
-				}
-			}
 		}
 
 		Member Find(string uniqueId)

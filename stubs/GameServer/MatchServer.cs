@@ -1,13 +1,8 @@
 // Stands in for the game's match server on localhost: string chunks, the client's ["NAME", data] in and "NAME##json" out; it pairs two players or plays a bot's side.
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -20,11 +15,11 @@ namespace GameServer
 	/// battle is over at the round in which a HIT dismounted a knight: the R_FINISH that both
 	/// players wait for then carries the result. The knights are the lobby's.
 	/// </summary>
-	public class MatchServer
+	public class MatchServer : ChunkServer
 	{
 		class Player
 		{
-			public TcpClient client;
+			public Stream stream;
 			public long memberNo;
 			public string opponentId;
 			public JObject knight;
@@ -38,62 +33,21 @@ namespace GameServer
 		const string version = "1.1";
 
 		LobbyServer lobby;
-		TcpListener listener;
-		List<TcpClient> clients = new List<TcpClient>();
 		List<Player> waiting = new List<Player>();
 
-		public MatchServer(LobbyServer lobby, int port = 0)
+		public MatchServer(LobbyServer lobby, int port = 0) : base(port)
 		{
 			this.lobby = lobby;
-			listener = new TcpListener(IPAddress.Loopback, port);
 		}
 
-		public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
-
-		public void Start()
+		protected override void Serve(Stream stream)
 		{
-			listener.Start();
-			new Thread(Accept) { IsBackground = true }.Start();
-		}
-
-		public void Stop()
-		{
-			listener.Stop();
-			lock (clients)
-				clients.ForEach(c => c.Close());
-		}
-
-		void Accept()
-		{
+			Player player = new Player { stream = stream };
 			try
 			{
 				while (true)
 				{
-					TcpClient client = listener.AcceptTcpClient();
-					lock (clients)
-						clients.Add(client);
-					new Thread(() => Serve(client)) { IsBackground = true }.Start();
-				}
-			}
-			catch (SocketException)
-			{
-			}
-		}
-
-		void Serve(TcpClient client)
-		{
-			Player player = new Player { client = client };
-			Timer ping = new Timer(_ => Send(player, "PING"), null, 20000, 20000);
-			try
-			{
-				Stream stream = client.GetStream();
-				byte[] header = new byte[4];
-				while (true)
-				{
-					stream.ReadExactly(header);
-					byte[] chunk = new byte[BinaryPrimitives.ReadInt32BigEndian(header)];
-					stream.ReadExactly(chunk);
-					JArray message = JArray.Parse(Encoding.UTF8.GetString(chunk));
+					JArray message = JArray.Parse(Receive(stream));
 					lock (waiting)
 						Handle(player, (string)message[0], message[1] as JObject ?? new JObject());
 				}
@@ -105,8 +59,6 @@ namespace GameServer
 			{
 				Console.Error.WriteLine("[match] " + e);
 			}
-			ping.Dispose();
-			client.Close();
 			lock (waiting)
 				Leave(player);
 		}
@@ -224,30 +176,12 @@ namespace GameServer
 			if (other.won || other.lost || p.won)
 				Send(other, "LEAVE", new JObject());
 			else
-				other.client.Close();
+				other.stream.Close();
 		}
 
 		static void Send(Player p, string name, JObject data)
 		{
-			Send(p, name + "##" + data.ToString(Formatting.None));
-		}
-
-		static void Send(Player p, string text)
-		{
-			byte[] packet = Encoding.UTF8.GetBytes(text);
-			byte[] chunk = new byte[4 + packet.Length];
-			BinaryPrimitives.WriteInt32BigEndian(chunk, packet.Length);
-			packet.CopyTo(chunk, 4);
-			lock (p)
-			{
-				try
-				{
-					p.client.GetStream().Write(chunk, 0, chunk.Length);
-				}
-				catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException)
-				{
-				}
-			}
+			Send(p.stream, name + "##" + data.ToString(Formatting.None));
 		}
 	}
 }
