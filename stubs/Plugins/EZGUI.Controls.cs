@@ -38,15 +38,6 @@ public delegate void EZValueChangedDelegate(IUIObject obj);
 public class ControlBase : MonoBehaviour, IUIObject
 {
 	public MonoBehaviour scriptWithMethodToInvoke;
-	public string methodToInvoke = "";
-
-	public virtual void OnInput(ref POINTER_INFO ptr)
-	{
-		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && scriptWithMethodToInvoke != null)
-		{
-			scriptWithMethodToInvoke.Invoke(methodToInvoke, 0f);
-		}
-	}
 }
 
 public class UIButton3D : ControlBase
