@@ -27,7 +27,6 @@ public class SpriteText : MonoBehaviour
 	public float maxWidth;
 	public Color color = Color.white;
 	public TextAsset font;
-	protected bool m_hidden;
 
 	public string Text
 	{
@@ -127,7 +126,6 @@ public class SpriteText : MonoBehaviour
 
 	public void Hide(bool tf)
 	{
-		m_hidden = tf;
 		if (renderer != null)
 		{
 			renderer.enabled = !tf;
