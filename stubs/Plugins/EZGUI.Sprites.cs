@@ -2,14 +2,7 @@
 using System;
 using UnityEngine;
 
-public interface ISpriteMesh
-{
-	Mesh mesh { get; }
-	Vector2[] uvs { get; set; }
-	Vector3[] vertices { get; set; }
-}
-
-public class SpriteMesh : ISpriteMesh
+public class SpriteMesh
 {
 	protected Mesh m_mesh = new Mesh();
 	protected Vector2[] m_uvs = new Vector2[] { new Vector2(0f, 1f), new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(1f, 1f) };
@@ -67,7 +60,7 @@ public class SpriteRoot : MonoBehaviour
 	public float width;
 	public float height;
 	public Color color = Color.white;
-	protected ISpriteMesh m_spriteMesh;
+	protected SpriteMesh m_spriteMesh;
 	protected bool m_started;
 
 	protected virtual void Awake()
