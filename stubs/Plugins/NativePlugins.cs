@@ -19,7 +19,6 @@ public static class AndroidNotification
 	public class Scheduled
 	{
 		public long delaySeconds;
-		public string title;
 		public string message;
 	}
 
@@ -28,7 +27,7 @@ public static class AndroidNotification
 	public static void SendNotification(long delaySeconds, string title, string message, Color32 bgColor, bool sound, bool vibrate, bool lights)
 	{
 		Debug.Log("[AndroidNotification] in " + delaySeconds + " s: " + title + " " + message);
-		scheduled.Add(new Scheduled { delaySeconds = delaySeconds, title = title, message = message });
+		scheduled.Add(new Scheduled { delaySeconds = delaySeconds, message = message });
 	}
 
 	public static void CancelAllNotifications()
