@@ -328,7 +328,6 @@ namespace GameServer
 
 		static object ArmorShop(Member m)
 		{
-			m.Refresh();
 			return new { playerProfile = m.profile, items = m.shop, inventory = m.inventory, refreshShopProduct = Products.refresh, upgradeShopProduct = Products.upgrade, fullSetBonuses = new int[0], remainTime = 3600000 };
 		}
 
