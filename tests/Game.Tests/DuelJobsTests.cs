@@ -20,7 +20,7 @@ public partial class ServerJobsTests
 		ControlDialogBattleServerGame prefab = Scene.Prefab<ControlDialogBattleServerGame>();
 		prefab.roundPrefab = Scene.Prefab<ControlDialogRoundServerGame>();
 		prefab.roundPrefab.fightersPrefab = Scene.Prefab<ControlDialogFightersServerGame>();
-		BattleArt(prefab);
+		Scene.BattleArt(prefab);
 		HeadArt();
 
 		Assert.True(CD.serverGame.OnPvpBattle(true, tournament));

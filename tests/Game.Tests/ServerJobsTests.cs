@@ -49,11 +49,6 @@ public partial class ServerJobsTests : IDisposable
 		return (T)Object.FindObjectOfType(typeof(T));
 	}
 
-	static T Open<T>() where T : Component
-	{
-		return ((GameObject)Object.Instantiate(Resources.Load("Prefabs/" + typeof(T).Name))).GetComponent<T>();
-	}
-
 	static bool Shown(string key)
 	{
 		return Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().Any(box => box.label != null && box.label.Text == Locale.T(key));
@@ -93,13 +88,6 @@ public partial class ServerJobsTests : IDisposable
 		head.transform.Find("face").gameObject.AddComponent<UIStateToggleBtn>();
 		head.AddComponent<KnightHead>();
 		Engine.AddAsset("Models/Knights/faces/KnightHead", head);
-	}
-
-	// The battle's art, and the ability buttons of the player's slots.
-	static void BattleArt(ControlDialogBattle prefab)
-	{
-		Scene.BattleArt(prefab);
-		prefab.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Scene.Prefab<ControlButtonAbility>();
 	}
 
 	// Logs in as the player of that uniqueId (a new one when null), as a fresh start of the game would.
@@ -231,7 +219,7 @@ public partial class ServerJobsTests : IDisposable
 		other.Start();
 		try
 		{
-			ChangeServer change = Open<ChangeServer>();
+			ChangeServer change = Scene.Dialog<ChangeServer>();
 			change.textField.Text = "localhost:" + other.Port;
 			long memberNo = CD.core.memberNo;
 
@@ -261,10 +249,10 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void AMailIsRegisteredAndRecoveredAndAnInvalidOneRefused()
 	{
-		Open<DialogSettingsMailRegister>().OnEnterEmailConfirm(Typed("knight@example.org"));
+		Scene.Dialog<DialogSettingsMailRegister>().OnEnterEmailConfirm(Typed("knight@example.org"));
 		Assert.True(Frames.RunUntil(() => Shown("mail__confirmation_mail_sent")));
 
-		DialogSettingsMailRecovery recovery = Open<DialogSettingsMailRecovery>();
+		DialogSettingsMailRecovery recovery = Scene.Dialog<DialogSettingsMailRecovery>();
 		recovery.OnEnterEmailConfirm(Typed("knight@example.org"));
 		Assert.True(Frames.RunUntil(() => Shown("mail__recovery_code")));
 
@@ -275,7 +263,7 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void TheGatchaBoxGivesAnItemIntoTheInventory()
 	{
-		ControlDialogGatchaSelector gatcha = Open<ControlDialogGatchaSelector>();
+		ControlDialogGatchaSelector gatcha = Scene.Dialog<ControlDialogGatchaSelector>();
 		gatcha.SendMessage("OnSelectCategoriesArmor");
 		gatcha.SendMessage("GeneratePrize", (object)0);
 
@@ -289,7 +277,7 @@ public partial class ServerJobsTests : IDisposable
 	public void ATitleIsChosenFromTheServersList()
 	{
 		Title squire = Ask<ControlDialogTitles.Response>(ServerGameSettings.getTitlesUrl()).titles.First(t => t.isAccessible);
-		TitleItemButton button = Open<TitleItemButton>();
+		TitleItemButton button = Scene.Dialog<TitleItemButton>();
 		button.title = squire;
 
 		button.OnUseTitle();
@@ -308,7 +296,7 @@ public partial class ServerJobsTests : IDisposable
 		long secondNo = CD.core.memberNo;
 
 		HeadArt();
-		ControlDialogAddFriends search = Open<ControlDialogAddFriends>();
+		ControlDialogAddFriends search = Scene.Dialog<ControlDialogAddFriends>();
 		search.textField.Text = "Incog";
 		search.SendMessage("OnSearchFriends");
 		Assert.True(Frames.RunUntil(() => search.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == firstNo)));
@@ -317,7 +305,7 @@ public partial class ServerJobsTests : IDisposable
 		Assert.True(Frames.RunUntil(() => found.addButton == null));
 
 		LogInAs(first);
-		ControlDialogFriendsRequests requests = Open<ControlDialogFriendsRequests>();
+		ControlDialogFriendsRequests requests = Scene.Dialog<ControlDialogFriendsRequests>();
 		Assert.True(Frames.RunUntil(() => requests.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == secondNo && c.friend.canInvite)));
 		requests.SendMessage("OnAcceptInvitation", requests.GetComponentsInChildren<ControlDialogAddFriendCell>().First(c => c.friend.memberNo == secondNo));
 
@@ -366,7 +354,7 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void AnAsynchronousBattleIsFoughtAgainstTheServersBot()
 	{
-		BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
+		Scene.BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
 		HeadArt();
 		int gold = CD.player.gold;
 
@@ -388,7 +376,7 @@ public partial class ServerJobsTests : IDisposable
 		tournament.transform.parent = CD.Get.transform;
 		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
 		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
-		BattleArt(Scene.Prefab<ControlDialogBattle>());
+		Scene.BattleArt(Scene.Prefab<ControlDialogBattle>());
 		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
 		Frames.Run(1);
 		ControlDialogBattle battle = Scene.Dialog<ControlDialogBattle>();
