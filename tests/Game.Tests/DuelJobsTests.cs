@@ -63,9 +63,9 @@ public partial class ServerJobsTests
 		ControlDialogPrizeGameServer prize = Duel(CD.player.league.tournament);
 
 		prize.SendMessage("OnRematch");
-		Assert.True(Shown("pvp_waiting_for_opponent"));
+		Assert.NotNull(Shown("pvp_waiting_for_opponent"));
 
-		Assert.True(Frames.RunUntil(() => !Shown("pvp_waiting_for_opponent")));
+		Assert.True(Frames.RunUntil(() => Shown("pvp_waiting_for_opponent") == null));
 		Assert.True(Match.Instance.IsDisconected);
 		Assert.Equal(Locale.T("opponent_has_left_the_game", "Bot"), prize.rematchLabel.Text);
 	}

@@ -49,9 +49,10 @@ public partial class ServerJobsTests : IDisposable
 		return (T)Object.FindObjectOfType(typeof(T));
 	}
 
-	static bool Shown(string key)
+	// The message box showing that text, if one is shown.
+	internal static DialogMessageBox Shown(string key)
 	{
-		return Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().Any(box => box.label != null && box.label.Text == Locale.T(key));
+		return Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().FirstOrDefault(box => box.label != null && box.label.Text == Locale.T(key));
 	}
 
 	// What the player typed into a message box's text field.
@@ -250,14 +251,14 @@ public partial class ServerJobsTests : IDisposable
 	public void AMailIsRegisteredAndRecoveredAndAnInvalidOneRefused()
 	{
 		Scene.Dialog<DialogSettingsMailRegister>().OnEnterEmailConfirm(Typed("knight@example.org"));
-		Assert.True(Frames.RunUntil(() => Shown("mail__confirmation_mail_sent")));
+		Assert.True(Frames.RunUntil(() => Shown("mail__confirmation_mail_sent") != null));
 
 		DialogSettingsMailRecovery recovery = Scene.Dialog<DialogSettingsMailRecovery>();
 		recovery.OnEnterEmailConfirm(Typed("knight@example.org"));
-		Assert.True(Frames.RunUntil(() => Shown("mail__recovery_code")));
+		Assert.True(Frames.RunUntil(() => Shown("mail__recovery_code") != null));
 
 		recovery.OnEnterEmailConfirm(Typed("knight at example"));
-		Assert.True(Shown("mail__invalid_mail_address"));
+		Assert.NotNull(Shown("mail__invalid_mail_address"));
 	}
 
 	[Fact]

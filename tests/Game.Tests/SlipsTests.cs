@@ -1,7 +1,5 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Lines that gave a wrong result, where no job's test shows them.
@@ -67,14 +65,9 @@ public class SlipsTests
 		Scene.Profile(1);
 		DialogEditNick dialog = Scene.Dialog<DialogEditNick>();
 		dialog.OnEditNickConfirm(ServerJobsTests.Typed("a"));
-		DialogMessageBox refusal = Shown("settings_edit_nickname_symbols");
+		DialogMessageBox refusal = ServerJobsTests.Shown("settings_edit_nickname_symbols");
 		refusal.OnDialogOk();
 		Frames.Run(1);
-		Assert.NotNull(Shown("settings_edit_nickname"));
-	}
-
-	static DialogMessageBox Shown(string key)
-	{
-		return Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().FirstOrDefault(box => box.label != null && box.label.Text == Locale.T(key));
+		Assert.NotNull(ServerJobsTests.Shown("settings_edit_nickname"));
 	}
 }
