@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameServer;
 using Model;
-using Player;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -19,17 +17,13 @@ public partial class ServerJobsTests : IDisposable
 
 	public ServerJobsTests()
 	{
-		Engine.Reset();
-		ServerGameSettings.ResetUnigueId();
-		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "server-jobs-" + Guid.NewGuid(), "PlayerPrefs.txt");
-		UnityEngine.Random.seed = 1;
-		Time.captureFramerate = 20;
 		server.Start();
 		match = new MatchServer(server);
 		match.Start();
 		server.matchPort = match.Port;
 		DalroLiaLauncher.CONNECT_DOMAIN = "localhost:" + server.Port;
-		FirstScene.Create();
+		ServerGameSettings.ResetUnigueId();
+		Scene.Start();
 		Assert.True(Frames.RunUntil(() => CD.isAuthenticated() && Find<ControlDialogMenuLine>() != null));
 	}
 
