@@ -2,6 +2,7 @@ using Model;
 using Model.Effects;
 using Xunit;
 using static Model.Armor.Type;
+using static RoundRulesTests;
 
 /// <summary>
 /// Rounds through RoundCalculator between riders of one knight, some using an ability first, so a
@@ -9,23 +10,11 @@ using static Model.Armor.Type;
 /// </summary>
 public class EffectsTests
 {
-	readonly Model.Knight knight = new Model.Knight("normal", 10);
-
-	public EffectsTests()
-	{
-		SetLance(100);
-	}
-
-	void SetLance(int attack)
-	{
-		Model.Armor lance = knight.armors[(int)Lance];
-		lance.attackMin = lance.attackMax = attack;
-	}
+	Model.Knight knight = RoundRulesTests.Knight(100);
 
 	BattleKnight Rider(string ability = null)
 	{
-		BattleKnight rider = new BattleKnight(knight);
-		rider.OnBeginRound();
+		BattleKnight rider = RoundRulesTests.Rider(knight);
 		if (ability != null) Use(rider, ability);
 		return rider;
 	}
@@ -34,13 +23,6 @@ public class EffectsTests
 	{
 		rider.SetAbilities(new Abilities("normal", new[] { ability }));
 		rider.UseAbility(rider.GetAbilities()[0]);
-	}
-
-	static RoundCalculator Hit(BattleKnight attacker, BattleKnight defender, Model.Armor.Type target)
-	{
-		RoundCalculator calc = new RoundCalculator(attacker, defender, target);
-		calc.Calculate();
-		return calc;
 	}
 
 	[Theory]
@@ -129,7 +111,7 @@ public class EffectsTests
 	[Fact]
 	public void SamuraiKeepsOneHitPointAndTheSaddle()
 	{
-		SetLance(1000);
+		knight = RoundRulesTests.Knight(1000);
 		BattleKnight samurai = Rider("Samurai");
 		Assert.True(Hit(Rider(), Rider(), Chest).IsKnightDismounted());
 		Assert.False(Hit(Rider(), samurai, Chest).IsKnightDismounted());
