@@ -49,7 +49,6 @@ public class EffectsTests
 	[InlineData("Gallop")]
 	[InlineData("LongLance")]
 	[InlineData("ExplodeLance")]
-	[InlineData("Kamikaze")]
 	[InlineData("Invisible")]
 	public void AttackingEffectsHitHarder(string ability)
 	{
@@ -119,10 +118,12 @@ public class EffectsTests
 	}
 
 	[Fact]
-	public void KamikazeTakesItsOwnHit()
+	public void KamikazeHitsHarderAndTakesItsOwnHit()
 	{
-		BattleKnight kamikaze = Rider("Kamikaze");
-		Hit(kamikaze, Rider(), Chest);
+		BattleKnight kamikaze = Rider("Kamikaze"), plain = Rider(), struck = Rider();
+		Hit(Rider(), plain, Chest);
+		Hit(kamikaze, struck, Chest);
+		Assert.True(struck.GetHitPoints() < plain.GetHitPoints());
 		Assert.True(kamikaze.GetHitPoints() < knight.GetHitPoints());
 	}
 
