@@ -29,6 +29,20 @@ public class BattleJobsTests
 		return battle;
 	}
 
+	/// <summary>
+	/// The campaign's battle against the first rival of tournament 3, as its tournament screen
+	/// starts it.
+	/// </summary>
+	internal static ControlDialogBattle Campaign(Transform parent)
+	{
+		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
+		tournament.transform.parent = parent;
+		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
+		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
+		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
+		return Battle<ControlDialogBattle>("battle");
+	}
+
 	static ControlDialogFighters Meet(ControlDialogBattle battle)
 	{
 		ControlDialogFighters fighters = battle.GetComponentInChildren<ControlDialogFighters>();
@@ -68,12 +82,7 @@ public class BattleJobsTests
 	public void CampaignBattleIsWonAndItsStarsAreKept()
 	{
 		PlayerProfile player = Scene.Profile(5);
-		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
-		tournament.transform.parent = cd.transform;
-		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
-		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
-		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
-		ControlDialogBattle battle = Battle<ControlDialogBattle>("battle");
+		ControlDialogBattle battle = Campaign(cd.transform);
 		Ride(battle, "Body");
 		BattleResults results = battle.GetResults();
 		Assert.True(results.IsLeftKnightWin());

@@ -367,14 +367,7 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void ACampaignBattleWonIsReportedAndItsStarsKept()
 	{
-		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
-		tournament.transform.parent = CD.Get.transform;
-		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
-		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
-		Scene.BattleArt(Scene.Prefab<ControlDialogBattle>());
-		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
-		Frames.Run(1);
-		ControlDialogBattle battle = Scene.Dialog<ControlDialogBattle>();
+		ControlDialogBattle battle = BattleJobsTests.Campaign(CD.Get.transform);
 		int gold = CD.player.gold;
 
 		BattleJobsTests.Ride(battle, "Body");
