@@ -79,9 +79,11 @@ public class BattleJobsTests
 	}
 
 	[Fact]
-	public void CampaignBattleIsWonAndItsStarsAreKept()
+	public void CampaignBattleIsWonAndItsStarsAndStatisticsAreKept()
 	{
 		PlayerProfile player = Scene.Profile(5);
+		Statistics statistics = Statistics.Instance;
+		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits;
 		ControlDialogBattle battle = Campaign(cd.transform);
 		Ride(battle, "Body");
 		BattleResults results = battle.GetResults();
@@ -89,6 +91,10 @@ public class BattleJobsTests
 		Assert.True(results.GetRoundsCount() > 1);
 		Assert.Equal(0, player.personalSettings.GetBattleWin(3));
 		Assert.Equal(results.GetStars(), player.personalSettings.GetBattleStars(3, 0));
+		Assert.Equal(battles + 1, statistics.battlesCount);
+		Assert.Equal(wins + 1, statistics.winsCount);
+		Assert.Equal(hits + results.GetRoundsCount(), statistics.hits);
+		Assert.Equal(battles + 1, player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
 	}
 
 	[Fact]
@@ -141,19 +147,5 @@ public class BattleJobsTests
 		RoundCalculator second = Meet(battle).GetLeftRoundCalculator();
 		Assert.True(second.attacker.GetHitPointsPerCent() < 1);
 		Assert.True(second.defender.GetHitPointsPerCent() < 1);
-	}
-
-	[Fact]
-	public void StatisticsCountTheBattleAndItsHits()
-	{
-		PlayerProfile player = Scene.Profile(5);
-		Statistics statistics = Statistics.Instance;
-		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits;
-		ControlDialogBattle battle = Fight(3, new Weather());
-		Ride(battle, "Body");
-		Assert.Equal(battles + 1, statistics.battlesCount);
-		Assert.Equal(wins + 1, statistics.winsCount);
-		Assert.Equal(hits + battle.GetResults().GetRoundsCount(), statistics.hits);
-		Assert.Equal(battles + 1, player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
 	}
 }
