@@ -29,6 +29,20 @@ public class BattleJobsTests
 		return battle;
 	}
 
+	/// <summary>
+	/// The campaign's battle against the first rival of tournament 3, as its tournament screen
+	/// starts it.
+	/// </summary>
+	internal static ControlDialogBattle Campaign(Transform parent)
+	{
+		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
+		tournament.transform.parent = parent;
+		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
+		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
+		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
+		return Battle<ControlDialogBattle>("battle");
+	}
+
 	static ControlDialogFighters Meet(ControlDialogBattle battle)
 	{
 		ControlDialogFighters fighters = battle.GetComponentInChildren<ControlDialogFighters>();
@@ -65,21 +79,22 @@ public class BattleJobsTests
 	}
 
 	[Fact]
-	public void CampaignBattleIsWonAndItsStarsAreKept()
+	public void CampaignBattleIsWonAndItsStarsAndStatisticsAreKept()
 	{
 		PlayerProfile player = Scene.Profile(5);
-		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
-		tournament.transform.parent = cd.transform;
-		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
-		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
-		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
-		ControlDialogBattle battle = Battle<ControlDialogBattle>("battle");
+		Statistics statistics = Statistics.Instance;
+		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits;
+		ControlDialogBattle battle = Campaign(cd.transform);
 		Ride(battle, "Body");
 		BattleResults results = battle.GetResults();
 		Assert.True(results.IsLeftKnightWin());
 		Assert.True(results.GetRoundsCount() > 1);
 		Assert.Equal(0, player.personalSettings.GetBattleWin(3));
 		Assert.Equal(results.GetStars(), player.personalSettings.GetBattleStars(3, 0));
+		Assert.Equal(battles + 1, statistics.battlesCount);
+		Assert.Equal(wins + 1, statistics.winsCount);
+		Assert.Equal(hits + results.GetRoundsCount(), statistics.hits);
+		Assert.Equal(battles + 1, player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
 	}
 
 	[Fact]
@@ -132,19 +147,5 @@ public class BattleJobsTests
 		RoundCalculator second = Meet(battle).GetLeftRoundCalculator();
 		Assert.True(second.attacker.GetHitPointsPerCent() < 1);
 		Assert.True(second.defender.GetHitPointsPerCent() < 1);
-	}
-
-	[Fact]
-	public void StatisticsCountTheBattleAndItsHits()
-	{
-		PlayerProfile player = Scene.Profile(5);
-		Statistics statistics = Statistics.Instance;
-		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits;
-		ControlDialogBattle battle = Fight(3, new Weather());
-		Ride(battle, "Body");
-		Assert.Equal(battles + 1, statistics.battlesCount);
-		Assert.Equal(wins + 1, statistics.winsCount);
-		Assert.Equal(hits + battle.GetResults().GetRoundsCount(), statistics.hits);
-		Assert.Equal(battles + 1, player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
 	}
 }

@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameServer;
 using Model;
-using Player;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -19,17 +17,13 @@ public partial class ServerJobsTests : IDisposable
 
 	public ServerJobsTests()
 	{
-		Engine.Reset();
-		ServerGameSettings.ResetUnigueId();
-		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "server-jobs-" + Guid.NewGuid(), "PlayerPrefs.txt");
-		UnityEngine.Random.seed = 1;
-		Time.captureFramerate = 20;
 		server.Start();
 		match = new MatchServer(server);
 		match.Start();
 		server.matchPort = match.Port;
 		DalroLiaLauncher.CONNECT_DOMAIN = "localhost:" + server.Port;
-		FirstScene.Create();
+		ServerGameSettings.ResetUnigueId();
+		Scene.Start();
 		Assert.True(Frames.RunUntil(() => CD.isAuthenticated() && Find<ControlDialogMenuLine>() != null));
 	}
 
@@ -49,14 +43,10 @@ public partial class ServerJobsTests : IDisposable
 		return (T)Object.FindObjectOfType(typeof(T));
 	}
 
-	static T Open<T>() where T : Component
+	// The message box showing that text, if one is shown.
+	internal static DialogMessageBox Shown(string key)
 	{
-		return ((GameObject)Object.Instantiate(Resources.Load("Prefabs/" + typeof(T).Name))).GetComponent<T>();
-	}
-
-	static bool Shown(string key)
-	{
-		return Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().Any(box => box.label != null && box.label.Text == Locale.T(key));
+		return Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().FirstOrDefault(box => box.label != null && box.label.Text == Locale.T(key));
 	}
 
 	// What the player typed into a message box's text field.
@@ -93,13 +83,6 @@ public partial class ServerJobsTests : IDisposable
 		head.transform.Find("face").gameObject.AddComponent<UIStateToggleBtn>();
 		head.AddComponent<KnightHead>();
 		Engine.AddAsset("Models/Knights/faces/KnightHead", head);
-	}
-
-	// The battle's art, and the ability buttons of the player's slots.
-	static void BattleArt(ControlDialogBattle prefab)
-	{
-		Scene.BattleArt(prefab);
-		prefab.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Scene.Prefab<ControlButtonAbility>();
 	}
 
 	// Logs in as the player of that uniqueId (a new one when null), as a fresh start of the game would.
@@ -231,7 +214,7 @@ public partial class ServerJobsTests : IDisposable
 		other.Start();
 		try
 		{
-			ChangeServer change = Open<ChangeServer>();
+			ChangeServer change = Scene.Dialog<ChangeServer>();
 			change.textField.Text = "localhost:" + other.Port;
 			long memberNo = CD.core.memberNo;
 
@@ -261,21 +244,21 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void AMailIsRegisteredAndRecoveredAndAnInvalidOneRefused()
 	{
-		Open<DialogSettingsMailRegister>().OnEnterEmailConfirm(Typed("knight@example.org"));
-		Assert.True(Frames.RunUntil(() => Shown("mail__confirmation_mail_sent")));
+		Scene.Dialog<DialogSettingsMailRegister>().OnEnterEmailConfirm(Typed("knight@example.org"));
+		Assert.True(Frames.RunUntil(() => Shown("mail__confirmation_mail_sent") != null));
 
-		DialogSettingsMailRecovery recovery = Open<DialogSettingsMailRecovery>();
+		DialogSettingsMailRecovery recovery = Scene.Dialog<DialogSettingsMailRecovery>();
 		recovery.OnEnterEmailConfirm(Typed("knight@example.org"));
-		Assert.True(Frames.RunUntil(() => Shown("mail__recovery_code")));
+		Assert.True(Frames.RunUntil(() => Shown("mail__recovery_code") != null));
 
 		recovery.OnEnterEmailConfirm(Typed("knight at example"));
-		Assert.True(Shown("mail__invalid_mail_address"));
+		Assert.NotNull(Shown("mail__invalid_mail_address"));
 	}
 
 	[Fact]
 	public void TheGatchaBoxGivesAnItemIntoTheInventory()
 	{
-		ControlDialogGatchaSelector gatcha = Open<ControlDialogGatchaSelector>();
+		ControlDialogGatchaSelector gatcha = Scene.Dialog<ControlDialogGatchaSelector>();
 		gatcha.SendMessage("OnSelectCategoriesArmor");
 		gatcha.SendMessage("GeneratePrize", (object)0);
 
@@ -289,7 +272,7 @@ public partial class ServerJobsTests : IDisposable
 	public void ATitleIsChosenFromTheServersList()
 	{
 		Title squire = Ask<ControlDialogTitles.Response>(ServerGameSettings.getTitlesUrl()).titles.First(t => t.isAccessible);
-		TitleItemButton button = Open<TitleItemButton>();
+		TitleItemButton button = Scene.Dialog<TitleItemButton>();
 		button.title = squire;
 
 		button.OnUseTitle();
@@ -308,7 +291,7 @@ public partial class ServerJobsTests : IDisposable
 		long secondNo = CD.core.memberNo;
 
 		HeadArt();
-		ControlDialogAddFriends search = Open<ControlDialogAddFriends>();
+		ControlDialogAddFriends search = Scene.Dialog<ControlDialogAddFriends>();
 		search.textField.Text = "Incog";
 		search.SendMessage("OnSearchFriends");
 		Assert.True(Frames.RunUntil(() => search.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == firstNo)));
@@ -317,7 +300,7 @@ public partial class ServerJobsTests : IDisposable
 		Assert.True(Frames.RunUntil(() => found.addButton == null));
 
 		LogInAs(first);
-		ControlDialogFriendsRequests requests = Open<ControlDialogFriendsRequests>();
+		ControlDialogFriendsRequests requests = Scene.Dialog<ControlDialogFriendsRequests>();
 		Assert.True(Frames.RunUntil(() => requests.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == secondNo && c.friend.canInvite)));
 		requests.SendMessage("OnAcceptInvitation", requests.GetComponentsInChildren<ControlDialogAddFriendCell>().First(c => c.friend.memberNo == secondNo));
 
@@ -366,7 +349,7 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void AnAsynchronousBattleIsFoughtAgainstTheServersBot()
 	{
-		BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
+		Scene.BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
 		HeadArt();
 		int gold = CD.player.gold;
 
@@ -384,14 +367,7 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void ACampaignBattleWonIsReportedAndItsStarsKept()
 	{
-		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
-		tournament.transform.parent = CD.Get.transform;
-		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
-		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
-		BattleArt(Scene.Prefab<ControlDialogBattle>());
-		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
-		Frames.Run(1);
-		ControlDialogBattle battle = Scene.Dialog<ControlDialogBattle>();
+		ControlDialogBattle battle = BattleJobsTests.Campaign(CD.Get.transform);
 		int gold = CD.player.gold;
 
 		BattleJobsTests.Ride(battle, "Body");
