@@ -7,7 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The menu's jobs: screens, the campaign map, tutorials, notices, restart, ads.
+/// The menu's jobs: screens, tutorials, notices, restart, ads.
 /// </summary>
 public class MenuJobsTests
 {
@@ -34,30 +34,6 @@ public class MenuJobsTests
 		Assert.Equal(-10, profile.transform.position.z);
 		Assert.Equal(-10000, survival.transform.position.z);
 		Assert.Equal(ScreenType.profile, cd.GetComponent<ControlNavigationDialog>().GetActiveScene());
-	}
-
-	[Fact]
-	public void CampaignMapShowsThePlayersTournamentStarsAndCapturedCastles()
-	{
-		PlayerProfile player = Scene.Profile(5);
-		Model.Player settings = player.personalSettings;
-		player.campaign.level = 2;
-		settings.SetTournament(3);
-		settings.SetIntroPlayed();
-		TutorialManager.SetBattleTutorialShown();
-		for (int i = 0; i < Tournament.GetTournament(2).GetRivals().Length; i++)
-			settings.SetBattleStars(2, i, 3);
-		CaptureStatusHelper.Instance.SetCaptureStatus(33, false);
-		Scene.Prefab<ControlDialogMapView>().mapAreaPrefabs = Enumerable.Repeat(Scene.Prefab<UIButtonCustom>(), 12).ToArray();
-		CD.OnPve();
-		Scene.Level<ControlDialogMap>("root");
-		ControlDialogMapView map = Scene.Level<ControlDialogMapView>("mapView");
-		Assert.True(Frames.RunUntil(() => map.GetCastles()[40] != null));
-		Assert.Equal(3, map.GetTournamentIndex());
-		Assert.Equal("Stars3", map.GetCastles()[2].starsIndicator.StateName);
-		Assert.Equal("Stars0", map.GetCastles()[3].starsIndicator.StateName);
-		Assert.Null(map.GetCastles()[33].transform.Find("castleCapturedPrefab(Clone)"));
-		Assert.NotNull(map.GetCastles()[34].transform.Find("castleCapturedPrefab(Clone)"));
 	}
 
 	[Fact]

@@ -44,12 +44,7 @@ public static class Scene
 		player.experience.level = level;
 		player.sync.league = new PlayerProfile.League();
 		player.sync.friends = new PlayerProfile.Friends();
-		player.sync.campaign = new CampaignInfo { stars = new List<string>(), rewards = new List<Abilities.Ability>(), titles = new List<Title>() };
-		for (int i = 0; i < Tournament.NumberOfTournaments; i++)
-		{
-			player.sync.campaign.rewards.Add(new Abilities.Ability("", 0));
-			player.sync.campaign.titles.Add(new Title { name = "" });
-		}
+		player.sync.campaign = new CampaignInfo { stars = new List<string>() };
 		player.sync.knight = new Opponent { career = "normal_player", level = level, hp = (int)knight.GetHitPoints(), maxAbilities = abilities.Length, armors = new List<Model.Armor>(knight.armors) };
 		for (int i = 0; i < abilities.Length; i++)
 			player.sync.knight.abilities.Add(new Abilities.Ability(abilities[i], 1, i));

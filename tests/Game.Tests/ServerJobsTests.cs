@@ -377,4 +377,27 @@ public partial class ServerJobsTests : IDisposable
 		Assert.Contains(battle.objectives, o => o.id == QuestObjectives.AsKnightWinCount);
 		Assert.True(CD.player.gold > gold);
 	}
+
+	[Fact]
+	public void CampaignMapShowsThePlayersTournamentStarsAndCapturedCastles()
+	{
+		Model.Player settings = CD.player.personalSettings;
+		CD.player.campaign.level = 2;
+		settings.SetTournament(3);
+		settings.SetIntroPlayed();
+		TutorialManager.SetBattleTutorialShown();
+		for (int i = 0; i < Tournament.GetTournament(2).GetRivals().Length; i++)
+			settings.SetBattleStars(2, i, 3);
+		CaptureStatusHelper.Instance.SetCaptureStatus(33, false);
+		Scene.Prefab<ControlDialogMapView>().mapAreaPrefabs = Enumerable.Repeat(Scene.Prefab<UIButtonCustom>(), 12).ToArray();
+		CD.OnPve();
+		Scene.Level<ControlDialogMap>("root");
+		ControlDialogMapView map = Scene.Level<ControlDialogMapView>("mapView");
+		Assert.True(Frames.RunUntil(() => map.GetCastles()[40] != null));
+		Assert.Equal(3, map.GetTournamentIndex());
+		Assert.Equal("Stars3", map.GetCastles()[2].starsIndicator.StateName);
+		Assert.Equal("Stars0", map.GetCastles()[3].starsIndicator.StateName);
+		Assert.Null(map.GetCastles()[33].transform.Find("castleCapturedPrefab(Clone)"));
+		Assert.NotNull(map.GetCastles()[34].transform.Find("castleCapturedPrefab(Clone)"));
+	}
 }
