@@ -1,4 +1,4 @@
-// Stands in for the lobby server's record of one player: the profile it sends, the armour shop and inventory, quests, friends' invitations and battle results.
+// Stands in for the lobby server's record of one player: the profile it sends, the armour shop and inventory, quests, friends' invitations, battle results and stamina coming back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +41,8 @@ namespace GameServer
 		public List<long> invitedBy = new List<long>();
 		public List<long> invited = new List<long>();
 		int nextQuest = 1;
+		// When the next used point of each stamina comes back.
+		Dictionary<string, DateTime> staminaBack = new Dictionary<string, DateTime>();
 
 		public Member(string uniqueId, long memberNo)
 		{
@@ -121,10 +123,29 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The knight wears the equipped parts of the inventory; its stats are their sums.
+		/// The knight wears the equipped parts of the inventory; its stats are their sums. A used stamina
+		/// point comes back a restoration period after it was used or after the one before it came back;
+		/// the reminders say when the next one does.
 		/// </summary>
 		public void Refresh()
 		{
+			JArray reminders = new JArray();
+			foreach (string name in new[] { "staminaPve", "staminaPvp" })
+			{
+				JObject stamina = (JObject)profile[name];
+				int period = (int)stamina["restorationPeriod"];
+				DateTime back = staminaBack.TryGetValue(name, out DateTime at) ? at : DateTime.Now.AddSeconds(period);
+				for (; (int)stamina["used"] > 0 && back <= DateTime.Now; back = back.AddSeconds(period))
+					stamina["used"] = (int)stamina["used"] - 1;
+				if ((int)stamina["used"] == 0)
+				{
+					staminaBack.Remove(name);
+					continue;
+				}
+				staminaBack[name] = back;
+				reminders.Add(JObject.FromObject(new { notificationBody = "A " + (name == "staminaPve" ? "campaign" : "duel") + " stamina point is back", totalMins = (int)Math.Ceiling((back - DateTime.Now).TotalMinutes) }));
+			}
+			profile["sync"]["notifies"]["n"] = reminders;
 			JArray armors = new JArray(inventory.Where(i => (bool)i["isEquipped"]).Select(i => i["armor"].DeepClone()));
 			knight["armors"] = armors;
 			knight["name"] = profile["name"];

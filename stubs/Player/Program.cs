@@ -27,6 +27,15 @@ namespace Player
 				Engine.RunFrame();
 				Thread.Sleep(30);
 			}
+			Stop(server, match);
+		}
+
+		/// <summary>
+		/// The start's stop: the game leaves the screen first, as on a phone, then the servers go.
+		/// </summary>
+		public static void Stop(GameServer.LobbyServer server, GameServer.MatchServer match)
+		{
+			Engine.Pause();
 			match.Stop();
 			server.Stop();
 		}

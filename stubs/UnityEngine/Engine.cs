@@ -93,6 +93,13 @@ namespace UnityEngine
 			return objects.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<MonoBehaviour>()).Where(mb => mb.enabled_ && mb.awoken && !mb.destroyed).ToArray();
 		}
 
+		// The game leaves the screen, as on a phone: OnApplicationPause(true) to every behaviour of the active objects.
+		public static void Pause()
+		{
+			foreach (MonoBehaviour mb in Behaviours())
+				Call(mb, "OnApplicationPause", true);
+		}
+
 		// A restart of the program: every object goes at once, no call is pending, PlayerPrefs are read again from their file.
 		public static void Reset()
 		{

@@ -195,6 +195,17 @@ public partial class ServerJobsTests : IDisposable
 		Assert.Equal(gold - CD.player.staminaPvp.refillProduct.priceGold / CD.player.staminaPvp.refillProduct.amount, CD.player.gold);
 	}
 
+	[Fact]
+	public void StoppingTheStartAfterABattleSchedulesTheReminderOfTheStaminasReturn()
+	{
+		Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":2}");
+
+		Player.Program.Stop(server, match);
+
+		AndroidNotification.Scheduled reminder = Assert.Single(AndroidNotification.scheduled);
+		Assert.Equal(CD.player.staminaPvp.restorationPeriod, reminder.delaySeconds);
+	}
+
 	// The career menu shows the knight's model, which is not here; its OnBuy sends the same buff-buy.
 	[Fact]
 	public void AClassIsBoughtFromTheCareerShop()

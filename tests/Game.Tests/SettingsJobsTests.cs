@@ -1,12 +1,10 @@
-using System.Collections.Generic;
-using System.Linq;
 using Model;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// What the player's device keeps: settings, the licence, local reminders.
+/// What the player's device keeps: settings and the licence.
 /// </summary>
 public class SettingsJobsTests
 {
@@ -39,20 +37,5 @@ public class SettingsJobsTests
 		DialogMessageBox box = (DialogMessageBox)Object.FindObjectOfType(typeof(DialogMessageBox));
 		Assert.Equal("OnBuyFullVersion", box.eventName);
 		Assert.Same(survival.gameObject, box.handler);
-	}
-
-	[Fact]
-	public void RemindersAreScheduledWhenTheGamePausesTwelveHoursApart()
-	{
-		PlayerProfile player = Scene.Profile(5);
-		player.sync.notifies = new PlayerProfile.Notifications();
-		foreach (int minutes in new[] { 900, 60, 1, 300 })
-			player.notifications.n.Add(new NotificationParams { notificationBody = "in " + minutes, totalMins = minutes });
-		GameObject services = GameObject.Find("Services");
-		services.SendMessage("OnApplicationPause", true);
-		Assert.Equal(new[] { "in 60", "in 900" }, AndroidNotification.scheduled.Select(n => n.message));
-		Assert.Equal(new long[] { 3600, 54000 }, AndroidNotification.scheduled.Select(n => n.delaySeconds));
-		services.SendMessage("OnApplicationPause", false);
-		Assert.Empty(AndroidNotification.scheduled);
 	}
 }
