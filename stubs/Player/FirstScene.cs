@@ -1,5 +1,6 @@
 // The start's part of the engine: no scene files exist, so this builds the objects of the game's first scene.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -7,6 +8,52 @@ namespace Player
 {
 	public static class FirstScene
 	{
+		// What each level's scene holds at its root: the dialog class that the level's loader casts to or expects.
+		// "logo" is the first scene again; any other level stays empty.
+		static readonly Dictionary<string, Type> levels = new Dictionary<string, Type>
+		{
+			{ "root", typeof(ControlDialogMap) },
+			{ "mapView", typeof(ControlDialogMapView) },
+			{ "intro", typeof(IntroCameraAnimation) },
+			{ "tournament", typeof(ControlDialogTournament) },
+			{ "battle", typeof(ControlDialogBattle) },
+			{ "tutorialBattle", typeof(ControlDialogTutorial) },
+			{ "spearMasterTutorial", typeof(ControlDialogSpearMaster) },
+			{ "shieldMasterTutorial", typeof(ControlDialogShieldMaster) },
+			{ "magicMasterTutorial", typeof(ControlDialogMagicMaster) },
+			{ "cutScene0", typeof(CutSceneCameraAnimation) },
+			{ "cutScene1", typeof(CutSceneDarkCitadelCameraAnimation) },
+			{ "cutScene2", typeof(CutSceneSandyCastleCameraAnimation) },
+			{ "cutScene3", typeof(CutSceneThief) },
+			{ "cutScene4", typeof(CutScenePortal) },
+			{ "outro", typeof(OutroCameraAnimation) },
+			{ "tournamentSurvival", typeof(ControlDialogTournamentSurvival) },
+			{ "survivalBattle", typeof(ControlDialogSurvivalBattle) },
+			{ "introPvp", typeof(IntroPvpCameraAnimation) },
+			{ "battleServer", typeof(ControlDialogBattleServerGame) },
+			{ "battleOffline", typeof(ControlDialogOfflineBattle) },
+			{ "changeCareer", typeof(ControlDialogCareerMenu) },
+			{ "tournamentPVP", typeof(ControlDialogTournamentPVP) },
+			{ "battlePVP", typeof(ControlDialogBattle) },
+		};
+
+		static FirstScene()
+		{
+			Engine.levelLoaded += LevelLoaded;
+		}
+
+		// The loaded level's root is an instance of its prefab, built inactive and filled before its Awake takes the loader's hand-off.
+		static void LevelLoaded(string level)
+		{
+			if (level == "logo")
+				Create();
+			else if (levels.TryGetValue(level, out Type root))
+			{
+				UnityEngine.Object.Instantiate(Resources.Load("Prefabs/" + root.Name));
+				System.Console.WriteLine("[start] level " + level + ": " + root.Name);
+			}
+		}
+
 		// Each object is built inactive, its prefab and channel fields filled, then activated, so
 		// Awake sees a filled object as it would after a scene load; Start runs on the first frame.
 		public static GameObject Create()

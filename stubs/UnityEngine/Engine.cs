@@ -24,6 +24,8 @@ namespace UnityEngine
 		internal static List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static string levelToLoad;
 		internal static bool quit;
+		// Raised with the level's name once a level has loaded, for the start to build what the level's scene holds.
+		public static event Action<string> levelLoaded;
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 
 		// One frame: pending Starts, Update, due coroutines and invokes, LateUpdate, end-of-frame destroys and level load.
@@ -72,6 +74,7 @@ namespace UnityEngine
 				foreach (GameObject go in objects.ToArray())
 					if (go.transform.parent == null && !go.keepOnLoad)
 						go.DestroyNow();
+				levelLoaded?.Invoke(Application.loadedLevelName);
 			}
 			if (quit)
 			{

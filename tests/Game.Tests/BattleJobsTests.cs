@@ -14,7 +14,7 @@ public class BattleJobsTests
 	static T Battle<T>(string level) where T : ControlDialogBattle
 	{
 		Scene.BattleArt(Scene.Prefab<T>());
-		return Scene.Level<T>(level);
+		return Scene.Loaded<T>(level);
 	}
 
 	/// <summary>
@@ -105,8 +105,8 @@ public class BattleJobsTests
 		survival.transform.parent = cd.transform;
 		ControlDialogTournamentSurvivalView view = Scene.Prefab<ControlDialogTournamentSurvival>().tournamentViewPrefab;
 		Scene.KnightArt(view.knightPrefab);
-		ControlDialogTournamentSurvival tournament = Scene.Level<ControlDialogTournamentSurvival>("tournamentSurvival");
-		Scene.Level<ControlDialog>("battle");
+		ControlDialogTournamentSurvival tournament = Scene.Loaded<ControlDialogTournamentSurvival>("tournamentSurvival");
+		Scene.Loaded<ControlDialog>("battle");
 		tournament.OnRivalSelected();
 		ControlDialogSurvivalBattle battle = Battle<ControlDialogSurvivalBattle>("survivalBattle");
 		Ride(battle, "Body", true);

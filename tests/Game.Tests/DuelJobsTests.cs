@@ -24,8 +24,7 @@ public partial class ServerJobsTests
 		HeadArt();
 
 		Assert.True(CD.serverGame.OnPvpBattle(true, tournament));
-		Assert.True(Frames.RunUntil(() => Application.loadedLevelName == "battleServer"));
-		ControlDialogBattleServerGame battle = Scene.Dialog<ControlDialogBattleServerGame>();
+		ControlDialogBattleServerGame battle = Scene.Loaded<ControlDialogBattleServerGame>("battleServer");
 		BattleJobsTests.Ride(battle, "Body");
 
 		Assert.True(battle.GetResults().IsLeftKnightWin());

@@ -50,8 +50,8 @@ public class MenuJobsTests
 		CaptureStatusHelper.Instance.SetCaptureStatus(33, false);
 		Scene.Prefab<ControlDialogMapView>().mapAreaPrefabs = Enumerable.Repeat(Scene.Prefab<UIButtonCustom>(), 12).ToArray();
 		CD.OnPve();
-		Scene.Level<ControlDialogMap>("root");
-		ControlDialogMapView map = Scene.Level<ControlDialogMapView>("mapView");
+		Scene.Loaded<ControlDialogMap>("root");
+		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
 		Assert.True(Frames.RunUntil(() => map.GetCastles()[40] != null));
 		Assert.Equal(3, map.GetTournamentIndex());
 		Assert.Equal("Stars3", map.GetCastles()[2].starsIndicator.StateName);
@@ -93,17 +93,6 @@ public class MenuJobsTests
 		Assert.True(Frames.RunUntil(() => Notices().Length != 1 || Notices()[0] != "first"));
 		Assert.True(Frames.RunUntil(() => Notices().Length != 0));
 		Assert.Equal(new[] { "second" }, Notices());
-	}
-
-	[Fact]
-	public void RestartClearsEveryObjectAndLoadsTheFirstLevel()
-	{
-		Scene.Profile(5);
-		CD.OnMenu();
-		CD.RestartGame();
-		Frames.Run(1);
-		Assert.Equal("logo", Application.loadedLevelName);
-		Assert.Empty(Object.FindObjectsOfType(typeof(GameObject)));
 	}
 
 	[Theory]

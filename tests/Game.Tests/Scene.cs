@@ -12,11 +12,11 @@ using UnityEngine;
 public static class Scene
 {
 	static long memberNo;
-	static bool levelAsked;
+	static readonly List<string> loaded = new List<string>();
 
 	static Scene()
 	{
-		ControlDialog.onStartLoadLevel += () => levelAsked = true;
+		Engine.levelLoaded += loaded.Add;
 	}
 
 	public static GameObject Start()
@@ -24,7 +24,7 @@ public static class Scene
 		Engine.Reset();
 		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid() + ".txt");
 		UnityEngine.Random.seed = 1;
-		levelAsked = false;
+		loaded.Clear();
 		Time.captureFramerate = 20;
 		KnightModel();
 		GameObject cd = Player.FirstScene.Create();
@@ -68,16 +68,12 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// Once a dialog has asked for a whole-screen level, the level's root dialog, as the level
-	/// file would hold it.
+	/// Once that whole-screen level has loaded, the root dialog that the start built for it.
 	/// </summary>
-	public static T Level<T>(string name) where T : ControlDialog
+	public static T Loaded<T>(string name) where T : ControlDialog
 	{
-		Xunit.Assert.True(Frames.RunUntil(() => levelAsked));
-		levelAsked = false;
-		Frames.Run(1);
-		Xunit.Assert.Equal(name, Application.loadedLevelName);
-		return Dialog<T>();
+		Xunit.Assert.True(Frames.RunUntil(() => loaded.Remove(name)));
+		return (T)UnityEngine.Object.FindObjectsOfType(typeof(T))[^1];
 	}
 
 	public static T Prefab<T>() where T : Component

@@ -108,6 +108,19 @@ public partial class ServerJobsTests : IDisposable
 	}
 
 	[Fact]
+	public void ARestartReachesTheMenuAgainAsTheSameMember()
+	{
+		long memberNo = CD.core.memberNo;
+		GameObject menu = Find<ControlDialogMenuLine>().gameObject;
+
+		CD.RestartGame();
+
+		Assert.True(Frames.RunUntil(() => Application.loadedLevelName == "logo" && CD.isAuthenticated() && Find<ControlDialogMenuLine>() != null));
+		Assert.True(menu == null);
+		Assert.Equal(memberNo, CD.core.memberNo);
+	}
+
+	[Fact]
 	public void ALostConnectionLogsInAgainAsTheSameMember()
 	{
 		long memberNo = CD.core.memberNo;
@@ -354,8 +367,7 @@ public partial class ServerJobsTests : IDisposable
 		int gold = CD.player.gold;
 
 		Assert.True(CD.serverGame.OnNonSyncBotBattle(CD.player.league.tournament));
-		Assert.True(Frames.RunUntil(() => Application.loadedLevelName == "battleOffline"));
-		ControlDialogOfflineBattle battle = Scene.Dialog<ControlDialogOfflineBattle>();
+		ControlDialogOfflineBattle battle = Scene.Loaded<ControlDialogOfflineBattle>("battleOffline");
 		BattleJobsTests.Ride(battle, "Body");
 
 		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeGameServer>() != null));
