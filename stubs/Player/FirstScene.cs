@@ -1,6 +1,7 @@
 // The start's part of the engine: no scene files exist, so this builds the objects of the game's first scene.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -40,6 +41,7 @@ namespace Player
 		static FirstScene()
 		{
 			Engine.levelLoaded += LevelLoaded;
+			Engine.prefabData = Prefabs.Of;
 		}
 
 		// The loaded level's root is an instance of its prefab, built inactive and filled before its Awake takes the loader's hand-off.
@@ -68,6 +70,7 @@ namespace Player
 			Build("Services", typeof(TutorialManager), typeof(Analytics), typeof(AppRating), typeof(KeyboardInput), typeof(MouseInput),
 				typeof(StoreKitListener), typeof(NotificationsServerListener), typeof(LineServerNotificationListener), typeof(Advertisement));
 			Build("DalroLiaLauncher", typeof(DalroLiaLauncher));
+			Build("ChangeServer", typeof(ChangeServer));
 			return Build("CD", typeof(CD), typeof(Line), typeof(ControlNavigationDialog), typeof(ControlDialogServerGameRoot), typeof(ProtocolTCPClient));
 		}
 
@@ -94,7 +97,7 @@ namespace Player
 				if (type == typeof(GameObject))
 					field.SetValue(component, Resources.Load("Prefabs/" + field.Name));
 				else if (type.IsSubclassOf(typeof(MonoBehaviour)))
-					field.SetValue(component, ((GameObject)Resources.Load("Prefabs/" + field.Name)).GetComponent(type));
+					field.SetValue(component, ((GameObject)Resources.Load("Prefabs/" + field.Name)).GetComponent(Prefabs.Of(component).FirstOrDefault(e => e.Key == field.Name).Value as Type ?? type));
 				else if (type.IsSubclassOf(typeof(Component)))
 				{
 					GameObject child = new GameObject(field.Name);

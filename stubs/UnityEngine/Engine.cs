@@ -26,6 +26,9 @@ namespace UnityEngine
 		internal static bool quit;
 		// Raised with the level's name once a level has loaded, for the start to build what the level's scene holds.
 		public static event Action<string> levelLoaded;
+		// The start's data of the game's missing prefabs: for a component of a placeholder, what its prefab holds beyond blanks, by a
+		// field's name (the class that the field's object carries, an array's length, a value) or by a child part's name (its class).
+		public static Func<Component, IEnumerable<KeyValuePair<string, object>>> prefabData;
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 
 		// One frame: pending Starts, Update, due coroutines and invokes, LateUpdate, end-of-frame destroys and level load.

@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal bool isAsset;
 		// Stands for a missing prefab (or a part of one): it holds whatever component the code asks of it.
 		internal bool placeholder;
-		internal int placeholderDepth;
 		internal bool keepOnLoad;
 
 		public GameObject() : this("New Game Object")

@@ -1,5 +1,6 @@
 // Stand-in for the content of the game's missing prefabs: a component on a placeholder gets its serialized fields as a prefab would hold them.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -9,25 +10,53 @@ namespace UnityEngine
 		const int MaxDepth = 3;
 
 		// Public strings, arrays, lists and [Serializable] classes are never null after the engine loads them; a reference to an
-		// object or component becomes a blank child that carries it, down to a few levels.
+		// object or component becomes a blank child that carries it, down to a few levels, and a prefab field the blank prefab of
+		// its class. Then the start's data of the prefab (Engine.prefabData) sets what a blank lacks.
 		internal static void Fill(Component component)
 		{
 			int depth = 0;
-			Transform root = component.gameObject.transform;
-			for (; root.parent_ != null && root.gameObject.placeholder; root = root.parent_)
+			for (Transform t = component.gameObject.transform; t.parent_ != null && t.gameObject.placeholder; t = t.parent_)
 				depth++;
-			depth += root.gameObject.placeholderDepth;
 			for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t.IsSubclassOf(typeof(MonoBehaviour)); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(component) != null)
 						continue;
-					object value = Value(f, component, depth);
+					object value = Value(f.Name, f.FieldType, component, depth);
 					if (value != null)
 						f.SetValue(component, value);
 				}
 			}
+			if (Engine.prefabData == null || !(component is MonoBehaviour))
+				return;
+			foreach (KeyValuePair<string, object> data in Engine.prefabData(component))
+			{
+				FieldInfo f = component.GetType().GetField(data.Key);
+				if (f == null)
+				{
+					if (component.transform.Find(data.Key) == null)
+						((GameObject)Value(data.Key, typeof(GameObject), component, depth)).GetComponent((Type)data.Value);
+				}
+				else if (data.Value is Type carried)
+					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component, depth), carried));
+				else if (data.Value is int count)
+				{
+					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), count);
+					for (int i = 0; i < count; i++)
+						slots.SetValue(Value(f.Name.EndsWith("Prefabs") ? f.Name.TrimEnd('s') : f.Name + i, slots.GetType().GetElementType(), component, depth), i);
+					f.SetValue(component, slots);
+				}
+				else
+					f.SetValue(component, data.Value);
+			}
+		}
+
+		static object Carrying(object blank, Type carried)
+		{
+			if (blank is GameObject go)
+				go.GetComponent(carried);
+			return blank;
 		}
 
 		// An abstract component type is carried by its nearest concrete kind.
@@ -42,31 +71,29 @@ namespace UnityEngine
 			return found;
 		}
 
-		static object Value(FieldInfo f, Component owner, int depth)
+		static object Value(string name, Type type, Component owner, int depth)
 		{
-			Type type = f.FieldType;
 			if (type == typeof(string))
 				return "";
 			if (type.IsArray)
 				return Array.CreateInstance(type.GetElementType(), 0);
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 				return Activator.CreateInstance(type);
 			if (!typeof(Object).IsAssignableFrom(type))
 				return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : null;
 			type = Concrete(type);
-			if (depth >= MaxDepth || type == null || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type != typeof(GameObject) && !type.IsSubclassOf(typeof(Component)))
+			if (type == null || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type != typeof(GameObject) && !type.IsSubclassOf(typeof(Component)))
 				return null;
-			var child = new GameObject(f.Name);
-			child.placeholder = true;
-			if (f.Name.EndsWith("Prefab"))
-			{
-				// A prefab field names another prefab, not a part of this one, so a copy of this one doesn't carry it.
-				Engine.objects.Remove(child);
-				child.isAsset = true;
-				child.placeholderDepth = depth + 1;
-			}
+			GameObject child;
+			// A prefab field names another prefab, not a part of this one: the blank prefab of its class, shared as a prefab is.
+			if (name.EndsWith("Prefab"))
+				child = (GameObject)Resources.Load("Prefabs/" + (type == typeof(GameObject) ? owner.GetType().Name + "/" + name : type.Name), typeof(GameObject));
+			else if (depth >= MaxDepth)
+				return null;
 			else
 			{
+				child = new GameObject(name);
+				child.placeholder = true;
 				child.transform.parent_ = owner.transform;
 				owner.transform.children.Add(child.transform);
 			}

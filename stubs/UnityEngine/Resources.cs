@@ -34,10 +34,12 @@ namespace UnityEngine
 				Engine.objects.Remove(go);
 				go.isAsset = true;
 				go.placeholder = true;
+				// Kept before its component fills, so a prefab that names its own class again gets this one.
+				cache[(path, type)] = go;
 				Type component = Engine.FindType(file);
 				if (component != null && component.IsSubclassOf(typeof(MonoBehaviour)) && !component.IsAbstract)
 					go.AddComponent(component);
-				asset = go;
+				return go;
 			}
 			else
 			{

@@ -37,7 +37,6 @@ public class BattleJobsTests
 	{
 		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
 		tournament.transform.parent = parent;
-		tournament.tournamentViewPrefab.eventName = "OnRivalSelected";
 		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
 		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
 		return Battle<ControlDialogBattle>("battle");

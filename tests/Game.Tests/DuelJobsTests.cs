@@ -17,10 +17,7 @@ public partial class ServerJobsTests
 	/// </summary>
 	ControlDialogPrizeGameServer Duel(Lobby.Tournament tournament)
 	{
-		ControlDialogBattleServerGame prefab = Scene.Prefab<ControlDialogBattleServerGame>();
-		prefab.roundPrefab = Scene.Prefab<ControlDialogRoundServerGame>();
-		prefab.roundPrefab.fightersPrefab = Scene.Prefab<ControlDialogFightersServerGame>();
-		Scene.BattleArt(prefab);
+		Scene.BattleArt(Scene.Prefab<ControlDialogBattleServerGame>());
 		HeadArt();
 
 		Assert.True(CD.serverGame.OnPvpBattle(true, tournament));
@@ -47,7 +44,6 @@ public partial class ServerJobsTests
 	[Fact]
 	public void ClosingTheDuelsPrizeDeclinesTheRematch()
 	{
-		CD.serverGame.prizePrefab.eventName = "OnDialogPrizeClosing";
 		ControlDialogPrizeGameServer prize = Duel(CD.player.league.tournament);
 
 		prize.SendMessage("OnDialogPrizeClosing");
@@ -74,7 +70,6 @@ public partial class ServerJobsTests
 	{
 		Lobby.Tournament daily = CD.player.league.dailyTournament;
 		server.dailyEnd = DateTime.Now;
-		CD.serverGame.prizePrefab.eventName = "OnDialogPrizeClosing";
 		ControlDialogPrizeGameServer prize = Duel(daily);
 
 		prize.SendMessage("OnDialogPrizeClosing");

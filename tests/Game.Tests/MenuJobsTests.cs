@@ -48,7 +48,6 @@ public class MenuJobsTests
 		for (int i = 0; i < Tournament.GetTournament(2).GetRivals().Length; i++)
 			settings.SetBattleStars(2, i, 3);
 		CaptureStatusHelper.Instance.SetCaptureStatus(33, false);
-		Scene.Prefab<ControlDialogMapView>().mapAreaPrefabs = Enumerable.Repeat(Scene.Prefab<UIButtonCustom>(), 12).ToArray();
 		CD.OnPve();
 		Scene.Loaded<ControlDialogMap>("root");
 		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");

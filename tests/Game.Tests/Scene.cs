@@ -88,7 +88,6 @@ public static class Scene
 	public static void BattleArt(ControlDialogBattle battle)
 	{
 		KnightModel();
-		battle.roundPrefab.fightersPrefab.eventName = "OnRoundFinished";
 		battle.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Prefab<ControlButtonAbility>();
 		KnightArt(battle.roundPrefab.fightersPrefab.knightPrefab);
 	}

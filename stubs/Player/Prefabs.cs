@@ -1,0 +1,54 @@
+// The start's part of the engine: no prefab files exist, so this holds what the game's prefabs hold beyond blank placeholders.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Player
+{
+	public static class Prefabs
+	{
+		// By "Class.field": the class that a prefab field declared with a base class carries, the length of an array that the
+		// code indexes by a fixed count, or the value of a field (the handler's name that a prefab wires as eventName).
+		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class. A first-scene prefab field's
+		// prefab is named after the field, so "field.part" is a part of that one prefab.
+		static readonly Dictionary<string, object> data = new Dictionary<string, object>
+		{
+			{ "ControlNavigationDialog.profileDialogPrefab", typeof(ControlDialogProfileSelector) },
+			{ "ControlNavigationDialog.pvpDialogPrefab", typeof(Lobby) },
+			{ "survivalDialogPrefab.survival", typeof(ControlDialogSurvival) },
+			{ "ControlDialogShopsModal.armorShopPrefab", typeof(ControlDialogArmorShopModal) },
+			{ "ControlDialogShopsModal.magicShopPrefab", typeof(ControlDialogMagicShopSelector) },
+			{ "ControlDialogShopsModal.buffShopPrefab", typeof(DialogServerShopModal) },
+			{ "ControlDialogMenuLine.settingsPrefab", typeof(ControlDialogSettings) },
+			{ "ControlDialogProfileSelector.careerMenuPrefab", typeof(ControlDialogCareerMenuServer) },
+			{ "ControlDialogBattleServerGame.roundPrefab", typeof(ControlDialogRoundServerGame) },
+			{ "ControlDialogRoundServerGame.fightersPrefab", typeof(ControlDialogFightersServerGame) },
+			{ "ControlDialogMapView.eventName", "OnTournamentSelected" },
+			{ "ControlDialogMapView.mapAreaPrefabs", 12 },
+			{ "ControlDialogTournamentView.eventName", "OnRivalSelected" },
+			{ "ControlDialogTournamentSurvivalView.eventName", "OnRivalSelected" },
+			{ "ControlDialogFighters.eventName", "OnRoundFinished" },
+			{ "ControlDialogPrizeGameServer.eventName", "OnDialogPrizeClosing" },
+			{ "ControlDialogTutorial.startTutorials", 5 },
+			{ "ControlDialogTutorial.endTutorials", 5 },
+			{ "ControlDialogServerStatisticsView.sword", 2 },
+			{ "ControlDialogPrize.stars", 3 },
+			{ "DialogServerShopModal.tabs", 2 },
+			{ "DialogServerShopModal.panels", 2 },
+			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
+		};
+
+		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.
+		public static IEnumerable<KeyValuePair<string, object>> Of(Component component)
+		{
+			var names = new List<string> { component.name };
+			for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+				names.Add(type.Name);
+			var given = new HashSet<string>();
+			foreach (string name in names)
+				foreach (KeyValuePair<string, object> entry in data)
+					if (entry.Key.StartsWith(name + ".") && given.Add(entry.Key.Substring(name.Length + 1)))
+						yield return new KeyValuePair<string, object>(entry.Key.Substring(name.Length + 1), entry.Value);
+		}
+	}
+}
