@@ -60,6 +60,7 @@ namespace Player
 		// Awake sees a filled object as it would after a scene load; Start runs on the first frame.
 		public static GameObject Create()
 		{
+			Art.Register();
 			GameObject camera = new GameObject("Camera");
 			UnityEngine.Object.DontDestroyOnLoad(camera);
 			GameObject main = Build("Main", typeof(Camera));

@@ -18,7 +18,6 @@ public partial class ServerJobsTests
 	ControlDialogPrizeGameServer Duel(Lobby.Tournament tournament)
 	{
 		Scene.BattleArt(Scene.Prefab<ControlDialogBattleServerGame>());
-		HeadArt();
 
 		Assert.True(CD.serverGame.OnPvpBattle(true, tournament));
 		ControlDialogBattleServerGame battle = Scene.Loaded<ControlDialogBattleServerGame>("battleServer");

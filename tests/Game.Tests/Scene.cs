@@ -26,7 +26,6 @@ public static class Scene
 		UnityEngine.Random.seed = 1;
 		loaded.Clear();
 		Time.captureFramerate = 20;
-		KnightModel();
 		GameObject cd = Player.FirstScene.Create();
 		Frames.Run(1);
 		return cd;
@@ -87,36 +86,8 @@ public static class Scene
 	/// </summary>
 	public static void BattleArt(ControlDialogBattle battle)
 	{
-		KnightModel();
 		battle.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Prefab<ControlButtonAbility>();
 		KnightArt(battle.roundPrefab.fightersPrefab.knightPrefab);
-	}
-
-	/// <summary>
-	/// The knight model's art: a mesh for every armour piece and body part under the joints the
-	/// code finds by name, the hit colliders, and the clips the riders play.
-	/// </summary>
-	static void KnightModel()
-	{
-		GameObject model = new GameObject("knight2");
-		Engine.AddAsset("Prefabs/Knights/commonModel/knight2", model);
-		Clips(model, "dismount0", "dismount1", "dismount2", "dismount_run");
-		Clips(model, Enum.GetNames(typeof(KnightViewClip)));
-		Transform body = Child(model.transform, "joint_MAN_Bodi");
-		for (Model.Armor.Type t = 0; t < Model.Armor.Type.Count; t++)
-		{
-			Transform hand = Child(Child(Child(body, "joint_" + t), "arm"), "hand");
-			Transform mesh = Child(hand, t.ToString());
-			mesh.gameObject.AddComponent<ArmorMesh>().armorType = t;
-			Child(mesh, "tip");
-		}
-		foreach (BodyType t in Enum.GetValues(typeof(BodyType)))
-			Child(body, "MAN_" + t).gameObject.AddComponent<BodyMesh>().type = t;
-		foreach (string part in new[] { "Body", "Head", "Legs", "Shield", "Shoulder" })
-			Child(body, part).gameObject.AddComponent<Armor>().gameObject.AddComponent<SphereCollider>();
-		GameObject lanceHead = Child(body.Find("joint_Lance/arm/hand/Lance"), "LanceHead").gameObject;
-		lanceHead.AddComponent<Weapon>();
-		lanceHead.AddComponent<SphereCollider>();
 	}
 
 	/// <summary>
@@ -127,14 +98,14 @@ public static class Scene
 		foreach (FieldInfo f in typeof(Knight).GetFields())
 		{
 			if (f.FieldType == typeof(GameObject))
-				f.SetValue(prefab, Clips(Asset(f.Name), "knightDismountAudio", "horseRunAudio", "horseStopAudio", "horseIdleAudio", "knightSaluteAudio"));
+				f.SetValue(prefab, Player.Art.Clips(Asset(f.Name), "knightDismountAudio", "horseRunAudio", "horseStopAudio", "horseIdleAudio", "knightSaluteAudio"));
 			else if (f.FieldType == typeof(Transform))
 			{
 				Transform effect = Asset(f.Name).transform;
-				GameObject frames = Child(effect, "frames").gameObject;
+				GameObject frames = Player.Art.Child(effect, "frames").gameObject;
 				frames.AddComponent<AnimatedTexture>();
 				if (f.Name.StartsWith("remove"))
-					Clips(frames).AddComponent<ArmorMesh>();
+					Player.Art.Clips(frames).AddComponent<ArmorMesh>();
 				f.SetValue(prefab, effect);
 			}
 			else if (f.FieldType.IsSubclassOf(typeof(Component)))
@@ -147,18 +118,4 @@ public static class Scene
 		return (GameObject)Resources.Load("Prefabs/Art/" + name);
 	}
 
-	static Transform Child(Transform parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent;
-		return child.transform;
-	}
-
-	static GameObject Clips(GameObject go, params string[] names)
-	{
-		Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
-		foreach (string name in names)
-			animation.AddClip(new AnimationClip(), name);
-		return go;
-	}
 }

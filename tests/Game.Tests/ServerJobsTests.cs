@@ -75,16 +75,6 @@ public partial class ServerJobsTests : IDisposable
 		return reply;
 	}
 
-	// The art of a knight's head, which the friends' rows show.
-	static void HeadArt()
-	{
-		GameObject head = new GameObject("KnightHead");
-		new GameObject("face").transform.parent = head.transform;
-		head.transform.Find("face").gameObject.AddComponent<UIStateToggleBtn>();
-		head.AddComponent<KnightHead>();
-		Engine.AddAsset("Models/Knights/faces/KnightHead", head);
-	}
-
 	// Logs in as the player of that uniqueId (a new one when null), as a fresh start of the game would.
 	static void LogInAs(string uniqueId)
 	{
@@ -303,7 +293,6 @@ public partial class ServerJobsTests : IDisposable
 		LogInAs(null);
 		long secondNo = CD.core.memberNo;
 
-		HeadArt();
 		ControlDialogAddFriends search = Scene.Dialog<ControlDialogAddFriends>();
 		search.textField.Text = "Incog";
 		search.SendMessage("OnSearchFriends");
@@ -363,7 +352,6 @@ public partial class ServerJobsTests : IDisposable
 	public void AnAsynchronousBattleIsFoughtAgainstTheServersBot()
 	{
 		Scene.BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
-		HeadArt();
 		int gold = CD.player.gold;
 
 		Assert.True(CD.serverGame.OnNonSyncBotBattle(CD.player.league.tournament));
