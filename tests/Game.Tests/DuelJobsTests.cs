@@ -17,15 +17,10 @@ public partial class ServerJobsTests
 	/// </summary>
 	ControlDialogPrizeGameServer Duel(Lobby.Tournament tournament)
 	{
-		ControlDialogBattleServerGame prefab = Scene.Prefab<ControlDialogBattleServerGame>();
-		prefab.roundPrefab = Scene.Prefab<ControlDialogRoundServerGame>();
-		prefab.roundPrefab.fightersPrefab = Scene.Prefab<ControlDialogFightersServerGame>();
-		Scene.BattleArt(prefab);
-		HeadArt();
+		Scene.BattleArt(Scene.Prefab<ControlDialogBattleServerGame>());
 
 		Assert.True(CD.serverGame.OnPvpBattle(true, tournament));
-		Assert.True(Frames.RunUntil(() => Application.loadedLevelName == "battleServer"));
-		ControlDialogBattleServerGame battle = Scene.Dialog<ControlDialogBattleServerGame>();
+		ControlDialogBattleServerGame battle = Scene.Loaded<ControlDialogBattleServerGame>("battleServer");
 		BattleJobsTests.Ride(battle, "Body");
 
 		Assert.True(battle.GetResults().IsLeftKnightWin());
@@ -48,7 +43,6 @@ public partial class ServerJobsTests
 	[Fact]
 	public void ClosingTheDuelsPrizeDeclinesTheRematch()
 	{
-		CD.serverGame.prizePrefab.eventName = "OnDialogPrizeClosing";
 		ControlDialogPrizeGameServer prize = Duel(CD.player.league.tournament);
 
 		prize.SendMessage("OnDialogPrizeClosing");
@@ -75,7 +69,6 @@ public partial class ServerJobsTests
 	{
 		Lobby.Tournament daily = CD.player.league.dailyTournament;
 		server.dailyEnd = DateTime.Now;
-		CD.serverGame.prizePrefab.eventName = "OnDialogPrizeClosing";
 		ControlDialogPrizeGameServer prize = Duel(daily);
 
 		prize.SendMessage("OnDialogPrizeClosing");

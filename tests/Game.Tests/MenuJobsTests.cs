@@ -71,17 +71,6 @@ public class MenuJobsTests
 		Assert.Equal(new[] { "second" }, Notices());
 	}
 
-	[Fact]
-	public void RestartClearsEveryObjectAndLoadsTheFirstLevel()
-	{
-		Scene.Profile(5);
-		CD.OnMenu();
-		CD.RestartGame();
-		Frames.Run(1);
-		Assert.Equal("logo", Application.loadedLevelName);
-		Assert.Empty(Object.FindObjectsOfType(typeof(GameObject)));
-	}
-
 	[Theory]
 	[InlineData(RuntimePlatform.IPhonePlayer, typeof(AdvertisementIOS))]
 	[InlineData(RuntimePlatform.Android, typeof(AdvertisementAndroid))]

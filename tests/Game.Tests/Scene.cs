@@ -12,11 +12,11 @@ using UnityEngine;
 public static class Scene
 {
 	static long memberNo;
-	static bool levelAsked;
+	static readonly List<string> loaded = new List<string>();
 
 	static Scene()
 	{
-		ControlDialog.onStartLoadLevel += () => levelAsked = true;
+		Engine.levelLoaded += loaded.Add;
 	}
 
 	public static GameObject Start()
@@ -24,9 +24,8 @@ public static class Scene
 		Engine.Reset();
 		Engine.playerPrefsPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid() + ".txt");
 		UnityEngine.Random.seed = 1;
-		levelAsked = false;
+		loaded.Clear();
 		Time.captureFramerate = 20;
-		KnightModel();
 		GameObject cd = Player.FirstScene.Create();
 		Frames.Run(1);
 		return cd;
@@ -63,16 +62,12 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// Once a dialog has asked for a whole-screen level, the level's root dialog, as the level
-	/// file would hold it.
+	/// Once that whole-screen level has loaded, the root dialog that the start built for it.
 	/// </summary>
-	public static T Level<T>(string name) where T : ControlDialog
+	public static T Loaded<T>(string name) where T : ControlDialog
 	{
-		Xunit.Assert.True(Frames.RunUntil(() => levelAsked));
-		levelAsked = false;
-		Frames.Run(1);
-		Xunit.Assert.Equal(name, Application.loadedLevelName);
-		return Dialog<T>();
+		Xunit.Assert.True(Frames.RunUntil(() => loaded.Remove(name)));
+		return (T)UnityEngine.Object.FindObjectsOfType(typeof(T))[^1];
 	}
 
 	public static T Prefab<T>() where T : Component
@@ -86,37 +81,8 @@ public static class Scene
 	/// </summary>
 	public static void BattleArt(ControlDialogBattle battle)
 	{
-		KnightModel();
-		battle.roundPrefab.fightersPrefab.eventName = "OnRoundFinished";
 		battle.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Prefab<ControlButtonAbility>();
 		KnightArt(battle.roundPrefab.fightersPrefab.knightPrefab);
-	}
-
-	/// <summary>
-	/// The knight model's art: a mesh for every armour piece and body part under the joints the
-	/// code finds by name, the hit colliders, and the clips the riders play.
-	/// </summary>
-	static void KnightModel()
-	{
-		GameObject model = new GameObject("knight2");
-		Engine.AddAsset("Prefabs/Knights/commonModel/knight2", model);
-		Clips(model, "dismount0", "dismount1", "dismount2", "dismount_run");
-		Clips(model, Enum.GetNames(typeof(KnightViewClip)));
-		Transform body = Child(model.transform, "joint_MAN_Bodi");
-		for (Model.Armor.Type t = 0; t < Model.Armor.Type.Count; t++)
-		{
-			Transform hand = Child(Child(Child(body, "joint_" + t), "arm"), "hand");
-			Transform mesh = Child(hand, t.ToString());
-			mesh.gameObject.AddComponent<ArmorMesh>().armorType = t;
-			Child(mesh, "tip");
-		}
-		foreach (BodyType t in Enum.GetValues(typeof(BodyType)))
-			Child(body, "MAN_" + t).gameObject.AddComponent<BodyMesh>().type = t;
-		foreach (string part in new[] { "Body", "Head", "Legs", "Shield", "Shoulder" })
-			Child(body, part).gameObject.AddComponent<Armor>().gameObject.AddComponent<SphereCollider>();
-		GameObject lanceHead = Child(body.Find("joint_Lance/arm/hand/Lance"), "LanceHead").gameObject;
-		lanceHead.AddComponent<Weapon>();
-		lanceHead.AddComponent<SphereCollider>();
 	}
 
 	/// <summary>
@@ -127,14 +93,14 @@ public static class Scene
 		foreach (FieldInfo f in typeof(Knight).GetFields())
 		{
 			if (f.FieldType == typeof(GameObject))
-				f.SetValue(prefab, Clips(Asset(f.Name), "knightDismountAudio", "horseRunAudio", "horseStopAudio", "horseIdleAudio", "knightSaluteAudio"));
+				f.SetValue(prefab, Player.Art.Clips(Asset(f.Name), "knightDismountAudio", "horseRunAudio", "horseStopAudio", "horseIdleAudio", "knightSaluteAudio"));
 			else if (f.FieldType == typeof(Transform))
 			{
 				Transform effect = Asset(f.Name).transform;
-				GameObject frames = Child(effect, "frames").gameObject;
+				GameObject frames = Player.Art.Child(effect, "frames").gameObject;
 				frames.AddComponent<AnimatedTexture>();
 				if (f.Name.StartsWith("remove"))
-					Clips(frames).AddComponent<ArmorMesh>();
+					Player.Art.Clips(frames).AddComponent<ArmorMesh>();
 				f.SetValue(prefab, effect);
 			}
 			else if (f.FieldType.IsSubclassOf(typeof(Component)))
@@ -147,18 +113,4 @@ public static class Scene
 		return (GameObject)Resources.Load("Prefabs/Art/" + name);
 	}
 
-	static Transform Child(Transform parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent;
-		return child.transform;
-	}
-
-	static GameObject Clips(GameObject go, params string[] names)
-	{
-		Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
-		foreach (string name in names)
-			animation.AddClip(new AnimationClip(), name);
-		return go;
-	}
 }

@@ -75,16 +75,6 @@ public partial class ServerJobsTests : IDisposable
 		return reply;
 	}
 
-	// The art of a knight's head, which the friends' rows show.
-	static void HeadArt()
-	{
-		GameObject head = new GameObject("KnightHead");
-		new GameObject("face").transform.parent = head.transform;
-		head.transform.Find("face").gameObject.AddComponent<UIStateToggleBtn>();
-		head.AddComponent<KnightHead>();
-		Engine.AddAsset("Models/Knights/faces/KnightHead", head);
-	}
-
 	// Logs in as the player of that uniqueId (a new one when null), as a fresh start of the game would.
 	static void LogInAs(string uniqueId)
 	{
@@ -105,6 +95,19 @@ public partial class ServerJobsTests : IDisposable
 		Assert.Equal(1000, CD.player.gold);
 		Assert.Equal("normal_player", CD.player.career);
 		Assert.Equal(server.matchPort, CD.serverGame.port);
+	}
+
+	[Fact]
+	public void ARestartReachesTheMenuAgainAsTheSameMember()
+	{
+		long memberNo = CD.core.memberNo;
+		GameObject menu = Find<ControlDialogMenuLine>().gameObject;
+
+		CD.RestartGame();
+
+		Assert.True(Frames.RunUntil(() => Application.loadedLevelName == "logo" && CD.isAuthenticated() && Find<ControlDialogMenuLine>() != null));
+		Assert.True(menu == null);
+		Assert.Equal(memberNo, CD.core.memberNo);
 	}
 
 	[Fact]
@@ -301,7 +304,6 @@ public partial class ServerJobsTests : IDisposable
 		LogInAs(null);
 		long secondNo = CD.core.memberNo;
 
-		HeadArt();
 		ControlDialogAddFriends search = Scene.Dialog<ControlDialogAddFriends>();
 		search.textField.Text = "Incog";
 		search.SendMessage("OnSearchFriends");
@@ -361,12 +363,10 @@ public partial class ServerJobsTests : IDisposable
 	public void AnAsynchronousBattleIsFoughtAgainstTheServersBot()
 	{
 		Scene.BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
-		HeadArt();
 		int gold = CD.player.gold;
 
 		Assert.True(CD.serverGame.OnNonSyncBotBattle(CD.player.league.tournament));
-		Assert.True(Frames.RunUntil(() => Application.loadedLevelName == "battleOffline"));
-		ControlDialogOfflineBattle battle = Scene.Dialog<ControlDialogOfflineBattle>();
+		ControlDialogOfflineBattle battle = Scene.Loaded<ControlDialogOfflineBattle>("battleOffline");
 		BattleJobsTests.Ride(battle, "Body");
 
 		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeGameServer>() != null));
@@ -400,10 +400,9 @@ public partial class ServerJobsTests : IDisposable
 		for (int i = 0; i < Tournament.GetTournament(2).GetRivals().Length; i++)
 			settings.SetBattleStars(2, i, 3);
 		CaptureStatusHelper.Instance.SetCaptureStatus(33, false);
-		Scene.Prefab<ControlDialogMapView>().mapAreaPrefabs = Enumerable.Repeat(Scene.Prefab<UIButtonCustom>(), 12).ToArray();
 		CD.OnPve();
-		Scene.Level<ControlDialogMap>("root");
-		ControlDialogMapView map = Scene.Level<ControlDialogMapView>("mapView");
+		Scene.Loaded<ControlDialogMap>("root");
+		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
 		Assert.True(Frames.RunUntil(() => map.GetCastles()[40] != null));
 		Assert.Equal(3, map.GetTournamentIndex());
 		Assert.Equal("Stars3", map.GetCastles()[2].starsIndicator.StateName);
