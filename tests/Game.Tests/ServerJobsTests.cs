@@ -198,6 +198,17 @@ public partial class ServerJobsTests : IDisposable
 		Assert.Equal(gold - CD.player.staminaPvp.refillProduct.priceGold / CD.player.staminaPvp.refillProduct.amount, CD.player.gold);
 	}
 
+	[Fact]
+	public void StoppingTheStartAfterABattleSchedulesTheReminderOfTheStaminasReturn()
+	{
+		Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":2}");
+
+		Player.Program.Stop(server, match);
+
+		AndroidNotification.Scheduled reminder = Assert.Single(AndroidNotification.scheduled);
+		Assert.Equal(CD.player.staminaPvp.restorationPeriod, reminder.delaySeconds);
+	}
+
 	// The career menu shows the knight's model, which is not here; its OnBuy sends the same buff-buy.
 	[Fact]
 	public void AClassIsBoughtFromTheCareerShop()
@@ -376,5 +387,27 @@ public partial class ServerJobsTests : IDisposable
 		Assert.Equal(battle.GetResults().GetStars().ToString(), CD.player.campaign.stars[2]);
 		Assert.Contains(battle.objectives, o => o.id == QuestObjectives.AsKnightWinCount);
 		Assert.True(CD.player.gold > gold);
+	}
+
+	[Fact]
+	public void CampaignMapShowsThePlayersTournamentStarsAndCapturedCastles()
+	{
+		Model.Player settings = CD.player.personalSettings;
+		CD.player.campaign.level = 2;
+		settings.SetTournament(3);
+		settings.SetIntroPlayed();
+		TutorialManager.SetBattleTutorialShown();
+		for (int i = 0; i < Tournament.GetTournament(2).GetRivals().Length; i++)
+			settings.SetBattleStars(2, i, 3);
+		CaptureStatusHelper.Instance.SetCaptureStatus(33, false);
+		CD.OnPve();
+		Scene.Loaded<ControlDialogMap>("root");
+		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
+		Assert.True(Frames.RunUntil(() => map.GetCastles()[40] != null));
+		Assert.Equal(3, map.GetTournamentIndex());
+		Assert.Equal("Stars3", map.GetCastles()[2].starsIndicator.StateName);
+		Assert.Equal("Stars0", map.GetCastles()[3].starsIndicator.StateName);
+		Assert.Null(map.GetCastles()[33].transform.Find("castleCapturedPrefab(Clone)"));
+		Assert.NotNull(map.GetCastles()[34].transform.Find("castleCapturedPrefab(Clone)"));
 	}
 }
