@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's physics: colliders hold their shapes; no ray hits anything.
 namespace UnityEngine
 {
-	public class Collider : Component
+	public abstract class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 

@@ -14,6 +14,8 @@ namespace UnityEngine
 		// its class. Then the start's data of the prefab (Engine.prefabData) sets what a blank lacks.
 		internal static void Fill(Component component)
 		{
+			if (component is Renderer renderer)
+				renderer.sharedMaterial = new Material((Shader)null);
 			int depth = 0;
 			for (Transform t = component.gameObject.transform; t.parent_ != null && t.gameObject.placeholder; t = t.parent_)
 				depth++;

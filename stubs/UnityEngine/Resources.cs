@@ -28,6 +28,9 @@ namespace UnityEngine
 			if (cache.TryGetValue((path, type), out Object asset))
 				return asset;
 			string file = path.Substring(path.LastIndexOf('/') + 1);
+			// As in the engine, a resource is named without its file's extension: a name with one finds nothing.
+			if (file.Contains('.'))
+				return null;
 			if (type == typeof(GameObject))
 			{
 				var go = new GameObject(file);
