@@ -183,7 +183,7 @@ namespace UnityEngine
 			if (found != null || !placeholder || destroyed || !type.IsSubclassOf(typeof(Component)))
 				return found;
 			Type concrete = Placeholder.Concrete(type);
-			return concrete != null ? AddComponent(concrete) : null;
+			return concrete != null && !Placeholder.OwnPrefab(this, concrete) ? AddComponent(concrete) : null;
 		}
 
 		public T GetComponent<T>()

@@ -1,52 +1,52 @@
 // Stand-in for the content of the game's missing prefabs: a component on a placeholder gets its serialized fields as a prefab would hold them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
 {
 	static class Placeholder
 	{
-		const int MaxDepth = 3;
+		static HashSet<Type> prefabClasses;
 
 		// Public strings, arrays, lists and [Serializable] classes are never null after the engine loads them; a reference to an
-		// object or component becomes a blank child that carries it, down to a few levels, and a prefab field the blank prefab of
-		// its class. Then the start's data of the prefab (Engine.prefabData) sets what a blank lacks.
+		// object or component becomes a blank child that carries it, down to where a class comes round again, and a prefab field
+		// the blank prefab of its class. The start's data of the prefab (Engine.prefabData) sets what a blank lacks, or leaves a field empty.
 		internal static void Fill(Component component)
 		{
 			if (component is Renderer renderer)
 				renderer.sharedMaterial = new Material((Shader)null);
-			int depth = 0;
-			for (Transform t = component.gameObject.transform; t.parent_ != null && t.gameObject.placeholder; t = t.parent_)
-				depth++;
+			var given = new Dictionary<string, object>();
+			if (Engine.prefabData != null && component is MonoBehaviour)
+				foreach (KeyValuePair<string, object> data in Engine.prefabData(component))
+					given[data.Key] = data.Value;
 			for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t.IsSubclassOf(typeof(MonoBehaviour)); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(component) != null)
+					if (!f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(component) != null || given.ContainsKey(f.Name))
 						continue;
-					object value = Value(f.Name, f.FieldType, component, depth);
+					object value = Value(f.Name, f.FieldType, component);
 					if (value != null)
 						f.SetValue(component, value);
 				}
 			}
-			if (Engine.prefabData == null || !(component is MonoBehaviour))
-				return;
-			foreach (KeyValuePair<string, object> data in Engine.prefabData(component))
+			foreach (KeyValuePair<string, object> data in given)
 			{
 				FieldInfo f = component.GetType().GetField(data.Key);
 				if (f == null)
 				{
 					if (component.transform.Find(data.Key) == null)
-						((GameObject)Value(data.Key, typeof(GameObject), component, depth)).GetComponent((Type)data.Value);
+						((GameObject)Value(data.Key, typeof(GameObject), component)).GetComponent((Type)data.Value);
 				}
 				else if (data.Value is Type carried)
-					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component, depth), carried));
+					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component), carried));
 				else if (data.Value is int count)
 				{
 					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), count);
 					for (int i = 0; i < count; i++)
-						slots.SetValue(Value(f.Name.EndsWith("Prefabs") ? f.Name.TrimEnd('s') : f.Name + i, slots.GetType().GetElementType(), component, depth), i);
+						slots.SetValue(Value(f.Name.EndsWith("Prefabs") ? f.Name.TrimEnd('s') : f.Name + i, slots.GetType().GetElementType(), component), i);
 					f.SetValue(component, slots);
 				}
 				else
@@ -61,6 +61,26 @@ namespace UnityEngine
 			return blank;
 		}
 
+		// A class that the code's components hold only in prefab fields, never as a part, is the root of a prefab of its own, so a blank
+		// that is a part of another or carries another of the code's classes holds none: code that looks for one up the parents of a
+		// model in a screen finds none.
+		internal static bool OwnPrefab(GameObject go, Type type)
+		{
+			prefabClasses ??= type.Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(MonoBehaviour))).SelectMany(t => t.GetFields())
+				.GroupBy(f => f.FieldType).Where(g => g.All(f => f.Name.EndsWith("Prefab"))).Select(g => g.Key).ToHashSet();
+			Transform parent = go.transform_.parent_;
+			return prefabClasses.Contains(type) && (parent != null && parent.gameObject.placeholder || go.components.Any(c => c is MonoBehaviour && c.GetType().Assembly == type.Assembly));
+		}
+
+		// A part's class that a blank up the chain already carries: its parts would come round to it again.
+		static bool Carried(Type type, Component owner)
+		{
+			for (Transform t = owner.transform; t != null && t.gameObject.placeholder; t = t.parent_)
+				if (t.gameObject.components.Any(c => c.GetType() == type))
+					return true;
+			return false;
+		}
+
 		// An abstract component type is carried by its nearest concrete kind.
 		internal static Type Concrete(Type type)
 		{
@@ -73,7 +93,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		static object Value(string name, Type type, Component owner, int depth)
+		static object Value(string name, Type type, Component owner)
 		{
 			if (type == typeof(string))
 				return "";
@@ -90,7 +110,7 @@ namespace UnityEngine
 			// A prefab field names another prefab, not a part of this one: the blank prefab of its class, shared as a prefab is.
 			if (name.EndsWith("Prefab"))
 				child = (GameObject)Resources.Load("Prefabs/" + (type == typeof(GameObject) ? owner.GetType().Name + "/" + name : type.Name), typeof(GameObject));
-			else if (depth >= MaxDepth)
+			else if (type.IsSubclassOf(typeof(MonoBehaviour)) && Carried(type, owner))
 				return null;
 			else
 			{
