@@ -23,7 +23,7 @@ namespace GameServer
 
 		static object Item(string productId, int amount, int priceGold, int priceCrystals, string priceReal, string description)
 		{
-			return new { productId, amount, bonusAmount = 0, priceGold, priceCrystals, priceReal, imageUrl = productId + ".png", description, availableInSec = 0 };
+			return new { productId, amount, bonusAmount = 0, priceGold, priceCrystals, priceReal = priceReal ?? "", imageUrl = productId + ".png", description, availableInSec = 0 };
 		}
 
 		/// <summary>
@@ -35,7 +35,7 @@ namespace GameServer
 			JToken product = bank.Concat(amulets).Concat(careers).Concat(new[] { refresh, upgrade }).FirstOrDefault(p => (string)p["productId"] == productId);
 			JObject stamina = productId == "stamina_pve" ? (JObject)m.profile["staminaPve"] : productId == "stamina_pvp" ? (JObject)m.profile["staminaPvp"] : null;
 			product = product ?? stamina?["refillProduct"];
-			if (product == null || (string)product["priceReal"] != null || amount <= 0)
+			if (product == null || !string.IsNullOrEmpty((string)product["priceReal"]) || amount <= 0)
 				throw new LobbyServer.Refused("unknown_product");
 			int listed = (int)product["amount"];
 			if (!m.Pay((int)product["priceGold"] * amount / listed, (int)product["priceCrystals"] * amount / listed))
