@@ -363,7 +363,7 @@ public class StrategyKnightAI : StrategyKnight
 
     protected virtual void MakeDecisionAbility()
     {
-        if (round.IsRoundFinished())
+        if (!round || round.IsRoundFinished())
             return;
 
         Environment e = new Environment(knight, knight.rival, round);
