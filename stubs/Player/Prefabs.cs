@@ -8,7 +8,7 @@ namespace Player
 	public static class Prefabs
 	{
 		// By "Class.field": the class that a prefab field declared with a base class carries, the length of an array that the
-		// code indexes by a fixed count, or the value of a field (the handler's name that a prefab wires as eventName).
+		// code indexes by a fixed count, or the value of a field (the handler's name that a prefab wires as eventName; null for a field that the prefab leaves empty).
 		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class. A first-scene prefab field's
 		// prefab is named after the field, so "field.part" is a part of that one prefab.
 		static readonly Dictionary<string, object> data = new Dictionary<string, object>
@@ -36,6 +36,9 @@ namespace Player
 			{ "DialogServerShopModal.tabs", 2 },
 			{ "DialogServerShopModal.panels", 2 },
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
+			{ "KnightHead.face", typeof(UIStateToggleBtn) },
+			{ "ControlServerShopItem.eventName", "OnItemSelected" },
+			{ "ControlServerShopItem.label", null },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.
