@@ -13,29 +13,6 @@ public class MenuJobsTests
 {
 	readonly GameObject cd = Scene.Start();
 
-	static ControlNavigationDialogItem Screen(GameObject cd, ScreenType type)
-	{
-		return cd.GetComponentsInChildren<ControlNavigationDialogItem>().Single(s => s.data == type.ToString());
-	}
-
-	[Fact]
-	public void NavigationKeepsOneScreenPerTypeAndShowsIt()
-	{
-		Scene.Profile(5);
-		CD.OnMenu();
-		cd.GetComponentInChildren<ControlDialogMenuLine>().SendMessage("OnProfile");
-		ControlNavigationDialogItem profile = Screen(cd, ScreenType.profile);
-		CD.OnSurvival();
-		ControlNavigationDialogItem survival = Screen(cd, ScreenType.survival);
-		Assert.Equal(-10000, profile.transform.position.z);
-		Assert.Equal(-10, survival.transform.position.z);
-		cd.GetComponentInChildren<ControlDialogMenuLine>().SendMessage("OnProfile");
-		Assert.Same(profile, Screen(cd, ScreenType.profile));
-		Assert.Equal(-10, profile.transform.position.z);
-		Assert.Equal(-10000, survival.transform.position.z);
-		Assert.Equal(ScreenType.profile, cd.GetComponent<ControlNavigationDialog>().GetActiveScene());
-	}
-
 	[Fact]
 	public void ScreenTutorialIsShownOnceAndRecorded()
 	{

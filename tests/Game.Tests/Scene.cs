@@ -27,6 +27,7 @@ public static class Scene
 		loaded.Clear();
 		Time.captureFramerate = 20;
 		GameObject cd = Player.FirstScene.Create();
+		KnightMesh.ResetModel();
 		Frames.Run(1);
 		return cd;
 	}

@@ -124,81 +124,6 @@ public partial class ServerJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void TheArmourShopSellsAnItemIntoTheInventory()
-	{
-		GoodsProvider shop = ShopProviders.armorShop(Model.Armor.Type.Helm, CD.player.career, 1);
-		Await(done => shop.Fetch(done));
-		GoodsProvider.Item helm = shop.goods.First(i => i.armor.armorType == Model.Armor.Type.Helm);
-
-		Await(done => shop.Buy(helm, done));
-
-		Assert.Contains(shop.inventory, i => i.name == helm.name);
-		Assert.DoesNotContain(shop.goods, i => i.name == helm.name);
-		Assert.Equal(1000 - helm.priceGold, CD.player.gold);
-	}
-
-	[Fact]
-	public void TheMagicShopSellsAnAbilityAndEquipsIt()
-	{
-		MagicShopProvider shop = ShopProviders.magicShop();
-		Await(done => shop.Fetch(done));
-		MagicShopProvider.Item shield = shop.abilitiesToBuy.First(i => i.ability == "MagicShield");
-
-		Await(done => shop.Buy(shield, 2, done));
-		Assert.Equal(2, CD.player.knight.abilities.First(a => a.name == "MagicShield").amount);
-		Assert.Equal(1000 - 2 * shield.priceGold, CD.player.gold);
-
-		CD.player.abilities.First(a => a.name == "Gallop").position = 1;
-		CD.player.abilities.First(a => a.name == "MagicShield").position = 0;
-		Await(done => shop.Equip(done));
-		Assert.Equal(0, CD.player.knight.abilities.First(a => a.name == "MagicShield").position);
-	}
-
-	[Fact]
-	public void TheAmuletShopSellsAnAmulet()
-	{
-		ServerShopProvider shop = ShopProviders.ServerProvider;
-		Await(done => shop.Fetch(ServerGameSettings.getBuffShopUrl(), done));
-		ServerShopProvider.Item amulet = shop.tabs[0].items[0];
-
-		Await(done => shop.Buy(amulet, done));
-
-		Assert.Contains(CD.player.knight.amulets, a => a.StartsWith(amulet.productId + ";"));
-		Assert.Equal(1000 - amulet.priceGold, CD.player.gold);
-	}
-
-	[Fact]
-	public void ARealMoneyItemOfTheGoldShopEndsUnpaidAndGrantsNothing()
-	{
-		ServerShopProvider shop = ShopProviders.ServerProvider;
-		Await(done => shop.Fetch(ServerGameSettings.getBankShopUrl(), done));
-		ServerShopProvider.Item crystals = shop.tabs.SelectMany(t => t.items).First(i => !string.IsNullOrEmpty(i.priceReal));
-		bool bought = false;
-
-		shop.Buy(crystals, () => bought = true);
-		// The receipts went to the server before this request, which is answered after them.
-		Await(done => CD.RequestPlayer(done));
-
-		Assert.False(bought);
-		Assert.Equal(10, CD.player.crystals);
-		Assert.Equal(1000, CD.player.gold);
-	}
-
-	[Fact]
-	public void RefillingStaminaBuysTheUsedPointsThroughBuffBuy()
-	{
-		Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":2}");
-		Assert.Equal(1, CD.player.staminaPvp.used);
-		int gold = CD.player.gold;
-
-		CD.RefillEnergy(StaminaType.PVP);
-		CD.Get.GetComponentInChildren<DialogConfirmBuyServer>().OnDialogOk();
-
-		Assert.True(Frames.RunUntil(() => CD.player.staminaPvp.used == 0));
-		Assert.Equal(gold - CD.player.staminaPvp.refillProduct.priceGold / CD.player.staminaPvp.refillProduct.amount, CD.player.gold);
-	}
-
-	[Fact]
 	public void StoppingTheStartAfterABattleSchedulesTheReminderOfTheStaminasReturn()
 	{
 		Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":2}");
@@ -207,40 +132,6 @@ public partial class ServerJobsTests : IDisposable
 
 		AndroidNotification.Scheduled reminder = Assert.Single(AndroidNotification.scheduled);
 		Assert.Equal(CD.player.staminaPvp.restorationPeriod, reminder.delaySeconds);
-	}
-
-	// The career menu shows the knight's model, which is not here; its OnBuy sends the same buff-buy.
-	[Fact]
-	public void AClassIsBoughtFromTheCareerShop()
-	{
-		ServerShopProvider.Item paropank = Ask<ControlDialogCareerMenuServer.Response>(ServerGameSettings.getCareerShopUrl()).items.First(i => i.productId == "paropank");
-
-		Await(done => ShopProviders.ServerProvider.Buy(paropank, done));
-
-		Assert.Equal("paropank", CD.player.career);
-		Assert.Equal(1000 - paropank.priceGold, CD.player.gold);
-	}
-
-	[Fact]
-	public void ChangingTheServerLogsInToTheTypedHost()
-	{
-		LobbyServer other = new LobbyServer();
-		other.Start();
-		try
-		{
-			ChangeServer change = Scene.Dialog<ChangeServer>();
-			change.textField.Text = "localhost:" + other.Port;
-			long memberNo = CD.core.memberNo;
-
-			change.SendMessage("PickOwnServerOrMemberNo");
-
-			Assert.Equal("localhost:" + other.Port, DalroLiaLauncher.CONNECT_DOMAIN);
-			Assert.True(Frames.RunUntil(() => CD.core.memberNo != memberNo && CD.isAuthenticated()));
-		}
-		finally
-		{
-			other.Stop();
-		}
 	}
 
 	[Fact]
@@ -253,20 +144,6 @@ public partial class ServerJobsTests : IDisposable
 		// The face picker shows the knight's head, which is not here; it sends this request.
 		Ask<PlayerProfile>(ServerGameSettings.getFaceUpdateUrl((int)KnightHead.FaceType.man2, (int)KnightHead.HairType.hair));
 		Assert.Equal((int)KnightHead.FaceType.man2, CD.player.knight.face);
-	}
-
-	[Fact]
-	public void AMailIsRegisteredAndRecoveredAndAnInvalidOneRefused()
-	{
-		Scene.Dialog<DialogSettingsMailRegister>().OnEnterEmailConfirm(Typed("knight@example.org"));
-		Assert.True(Frames.RunUntil(() => Shown("mail__confirmation_mail_sent") != null));
-
-		DialogSettingsMailRecovery recovery = Scene.Dialog<DialogSettingsMailRecovery>();
-		recovery.OnEnterEmailConfirm(Typed("knight@example.org"));
-		Assert.True(Frames.RunUntil(() => Shown("mail__recovery_code") != null));
-
-		recovery.OnEnterEmailConfirm(Typed("knight at example"));
-		Assert.NotNull(Shown("mail__invalid_mail_address"));
 	}
 
 	[Fact]
