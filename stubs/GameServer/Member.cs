@@ -55,7 +55,7 @@ namespace GameServer
 				staminaPvp = Stamina("stamina_pvp"),
 				sync = new
 				{
-					campaign = new { rewards = new object[0], titles = new object[0], level = 0, stars = new string[0] },
+					campaign = new { rewards = Enumerable.Repeat(new { name = "", amount = 0 }, 60), titles = Enumerable.Repeat(new { name = "" }, 60), level = 0, stars = new string[0] },
 					friends = new { friends = new object[0], rating = 0, wins = 0, loses = 0, tournament = Tournament(2, "Friends league"), inviteRewardsDescriptions = new string[0], inviteReward = new { gold = 0, crystals = 0 }, inviteRewards = new object[0], invited = 0 },
 					events = new { events = new object[0] },
 					notifies = new { n = new object[0] },
