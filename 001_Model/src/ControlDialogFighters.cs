@@ -142,7 +142,8 @@ public class ControlDialogFighters : ControlDialog
     /// </summary>
     protected virtual void Update()
     {
-        if (ControlCheckBoxPause.IsPaused())
+        // A round closed in this frame (by a message of the match) has removed its riders.
+        if (ControlCheckBoxPause.IsPaused() || rightKnight == null)
         {
             return;
         }

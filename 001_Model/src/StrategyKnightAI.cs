@@ -363,7 +363,8 @@ public class StrategyKnightAI : StrategyKnight
 
     protected virtual void MakeDecisionAbility()
     {
-        if (round.IsRoundFinished())
+        // A screen's rider outside a round (round null) has no abilities to decide on.
+        if (round == null || round.IsRoundFinished())
             return;
 
         Environment e = new Environment(knight, knight.rival, round);
