@@ -1,6 +1,7 @@
 // The start's part of the engine: no art files exist, so this registers blank art (no mesh, no texture) with just the named
 // children, components and clips that the game's code looks up.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Player
@@ -45,6 +46,25 @@ namespace Player
 			Child(head.transform, "face").gameObject.AddComponent<UIStateToggleBtn>();
 			head.AddComponent<KnightHead>();
 			Engine.AddAsset("Models/Knights/faces/KnightHead", head);
+		}
+
+		// A rider's prefab: the clips of its sounds, and its effects and dropped armour pieces, each a prefab showing its frames.
+		public static void Rider(Knight prefab)
+		{
+			foreach (FieldInfo f in typeof(Knight).GetFields())
+			{
+				if (f.Name.EndsWith("AudioPrefab"))
+					Clips(Clips((GameObject)f.GetValue(prefab), "knightDismountAudio"), Enum.GetNames(typeof(SoundViewClip)));
+				else if (f.FieldType == typeof(Transform))
+				{
+					Transform effect = ((GameObject)Resources.Load("Prefabs/" + prefab.name + "/" + f.Name)).transform;
+					GameObject frames = Child(effect, "frames").gameObject;
+					frames.AddComponent<AnimatedTexture>();
+					if (f.Name.StartsWith("remove"))
+						Clips(frames).AddComponent<ArmorMesh>();
+					f.SetValue(prefab, effect);
+				}
+			}
 		}
 
 		public static Transform Child(Transform parent, string name)

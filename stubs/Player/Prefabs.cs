@@ -36,11 +36,15 @@ namespace Player
 			{ "DialogServerShopModal.tabs", 2 },
 			{ "DialogServerShopModal.panels", 2 },
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
+			{ "KnightHead.face", typeof(UIStateToggleBtn) },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.
 		public static IEnumerable<KeyValuePair<string, object>> Of(Component component)
 		{
+			// A rider's prefab holds its art.
+			if (component is Knight rider)
+				Art.Rider(rider);
 			var names = new List<string> { component.name };
 			for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
 				names.Add(type.Name);

@@ -13,7 +13,6 @@ public class BattleJobsTests
 
 	static T Battle<T>(string level) where T : ControlDialogBattle
 	{
-		Scene.BattleArt(Scene.Prefab<T>());
 		return Scene.Loaded<T>(level);
 	}
 
@@ -23,7 +22,6 @@ public class BattleJobsTests
 	static ControlDialogBattle Fight(int level, Weather weather)
 	{
 		Tournament tournament = Tournament.GetTournament(level);
-		Scene.BattleArt(Scene.Prefab<ControlDialogBattle>());
 		ControlDialogBattle battle = Scene.Dialog<ControlDialogBattle>();
 		battle.Init(Model.Knight.GetKnight(), tournament.GetRivals()[0], new Background(tournament.GetCareer(), weather), level, 0);
 		return battle;
@@ -102,8 +100,6 @@ public class BattleJobsTests
 		PlayerProfile player = Scene.Profile(5);
 		ControlDialogSurvival survival = Scene.Dialog<ControlDialogSurvival>();
 		survival.transform.parent = cd.transform;
-		ControlDialogTournamentSurvivalView view = Scene.Prefab<ControlDialogTournamentSurvival>().tournamentViewPrefab;
-		Scene.KnightArt(view.knightPrefab);
 		ControlDialogTournamentSurvival tournament = Scene.Loaded<ControlDialogTournamentSurvival>("tournamentSurvival");
 		Scene.Loaded<ControlDialog>("battle");
 		tournament.OnRivalSelected();

@@ -17,8 +17,6 @@ public partial class ServerJobsTests
 	/// </summary>
 	ControlDialogPrizeGameServer Duel(Lobby.Tournament tournament)
 	{
-		Scene.BattleArt(Scene.Prefab<ControlDialogBattleServerGame>());
-
 		Assert.True(CD.serverGame.OnPvpBattle(true, tournament));
 		ControlDialogBattleServerGame battle = Scene.Loaded<ControlDialogBattleServerGame>("battleServer");
 		BattleJobsTests.Ride(battle, "Body");

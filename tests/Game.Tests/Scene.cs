@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Model;
 using UnityEngine;
 
 /// <summary>
 /// A fresh start of the program for each test: the engine stand-in reset, player prefs in a new
-/// file, the first scene built, and the art that a job needs and that no file here holds.
+/// file, the first scene built.
 /// </summary>
 public static class Scene
 {
@@ -74,48 +73,4 @@ public static class Scene
 		Xunit.Assert.True(Frames.RunUntil(() => loaded.Remove(name)));
 		return (T)UnityEngine.Object.FindObjectsOfType(typeof(T))[^1];
 	}
-
-	public static T Prefab<T>() where T : Component
-	{
-		return ((GameObject)Resources.Load("Prefabs/" + typeof(T).Name)).GetComponent<T>();
-	}
-
-	/// <summary>
-	/// What a battle prefab holds beyond blanks: the knights' art, the riders' screen telling the
-	/// round screen when both have ridden, and the ability bar's button.
-	/// </summary>
-	public static void BattleArt(ControlDialogBattle battle)
-	{
-		battle.roundPrefab.fightersPrefab.abilitiesToolbar.abilityButtonPrefab = Prefab<ControlButtonAbility>();
-		KnightArt(battle.roundPrefab.fightersPrefab.knightPrefab);
-	}
-
-	/// <summary>
-	/// A rider prefab's art: its sounds and the effects it shows.
-	/// </summary>
-	public static void KnightArt(Knight prefab)
-	{
-		foreach (FieldInfo f in typeof(Knight).GetFields())
-		{
-			if (f.FieldType == typeof(GameObject))
-				f.SetValue(prefab, Player.Art.Clips(Asset(f.Name), "knightDismountAudio", "horseRunAudio", "horseStopAudio", "horseIdleAudio", "knightSaluteAudio"));
-			else if (f.FieldType == typeof(Transform))
-			{
-				Transform effect = Asset(f.Name).transform;
-				GameObject frames = Player.Art.Child(effect, "frames").gameObject;
-				frames.AddComponent<AnimatedTexture>();
-				if (f.Name.StartsWith("remove"))
-					Player.Art.Clips(frames).AddComponent<ArmorMesh>();
-				f.SetValue(prefab, effect);
-			}
-			else if (f.FieldType.IsSubclassOf(typeof(Component)))
-				f.SetValue(prefab, Asset(f.Name).GetComponent(f.FieldType));
-		}
-	}
-
-	static GameObject Asset(string name)
-	{
-		return (GameObject)Resources.Load("Prefabs/Art/" + name);
-	}
-
 }

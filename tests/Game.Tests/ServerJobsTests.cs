@@ -351,7 +351,6 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void AnAsynchronousBattleIsFoughtAgainstTheServersBot()
 	{
-		Scene.BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
 		int gold = CD.player.gold;
 
 		Assert.True(CD.serverGame.OnNonSyncBotBattle(CD.player.league.tournament));
