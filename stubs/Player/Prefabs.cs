@@ -9,7 +9,8 @@ namespace Player
 	{
 		// By "Class.field": the class that a prefab field declared with a base class carries, the length of an array that the
 		// code indexes by a fixed count, or the value of a field (the handler's name that a prefab wires as eventName).
-		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class. A first-scene prefab field's
+		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class ("a/b": b under the
+		// part a, and the object of the field b where there is one). A first-scene prefab field's
 		// prefab is named after the field, so "field.part" is a part of that one prefab.
 		static readonly Dictionary<string, object> data = new Dictionary<string, object>
 		{
@@ -37,6 +38,12 @@ namespace Player
 			{ "DialogServerShopModal.panels", 2 },
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
 			{ "KnightHead.face", typeof(UIStateToggleBtn) },
+			{ "ControlDialogPrize.eventName", "OnDialogPrizeClosing" },
+			{ "ControlDialogPrize.achievementsLayer/Picture", typeof(Transform) },
+			{ "ControlDialogPrize.achievementsLayer/Title", typeof(SpriteLabel) },
+			{ "ControlDialogPrize.achievementsLayer/Description", typeof(SpriteLabel) },
+			{ "ControlDialogPrize.prizeLayer/hint", typeof(SpriteText) },
+			{ "ControlDialogMapView.events", typeof(ControlDialogEvents) },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.

@@ -35,8 +35,14 @@ namespace UnityEngine
 				FieldInfo f = component.GetType().GetField(data.Key);
 				if (f == null)
 				{
+					// A part's name may be a path: the part goes under the part that the path names; named after a field, it is that field's.
+					int slash = data.Key.LastIndexOf('/');
+					string leaf = data.Key.Substring(slash + 1);
 					if (component.transform.Find(data.Key) == null)
-						((GameObject)Value(data.Key, typeof(GameObject), component, depth)).GetComponent((Type)data.Value);
+					{
+						Component part = ((GameObject)Value(leaf, typeof(GameObject), slash < 0 ? component.transform : component.transform.Find(data.Key.Substring(0, slash)), depth)).GetComponent((Type)data.Value);
+						component.GetType().GetField(leaf)?.SetValue(component, part);
+					}
 				}
 				else if (data.Value is Type carried)
 					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component, depth), carried));

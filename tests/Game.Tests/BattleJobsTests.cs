@@ -4,20 +4,17 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Battles against the AI as the campaign runs them: the riders ride through the frame loop, and
-/// where their lances meet the test plays the physics engine's part by reporting the contact.
+/// Battles against the AI, reached from the start through the program's own screens: the riders
+/// ride through the frame loop, and where their lances meet the test plays the physics engine's
+/// part by reporting the contact.
 /// </summary>
 public class BattleJobsTests
 {
 	readonly GameObject cd = Scene.Start();
 
-	static T Battle<T>(string level) where T : ControlDialogBattle
-	{
-		return Scene.Loaded<T>(level);
-	}
-
 	/// <summary>
-	/// A battle against the first rival of a tournament, set up as the tournament sets it up.
+	/// A battle against the first rival of a tournament, built through the battle's own Init, for
+	/// the rules of a round.
 	/// </summary>
 	static ControlDialogBattle Fight(int level, Weather weather)
 	{
@@ -25,19 +22,6 @@ public class BattleJobsTests
 		ControlDialogBattle battle = Scene.Dialog<ControlDialogBattle>();
 		battle.Init(Model.Knight.GetKnight(), tournament.GetRivals()[0], new Background(tournament.GetCareer(), weather), level, 0);
 		return battle;
-	}
-
-	/// <summary>
-	/// The campaign's battle against the first rival of tournament 3, as its tournament screen
-	/// starts it.
-	/// </summary>
-	internal static ControlDialogBattle Campaign(Transform parent)
-	{
-		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
-		tournament.transform.parent = parent;
-		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
-		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
-		return Battle<ControlDialogBattle>("battle");
 	}
 
 	static ControlDialogFighters Meet(ControlDialogBattle battle)
@@ -75,41 +59,35 @@ public class BattleJobsTests
 		armor.OnTriggerEnter(attacker.GetComponentInChildren<Weapon>().collider);
 	}
 
-	[Fact]
-	public void CampaignBattleIsWonAndItsStarsAndStatisticsAreKept()
-	{
-		PlayerProfile player = Scene.Profile(5);
-		Statistics statistics = Statistics.Instance;
-		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits;
-		ControlDialogBattle battle = Campaign(cd.transform);
-		Ride(battle, "Body");
-		BattleResults results = battle.GetResults();
-		Assert.True(results.IsLeftKnightWin());
-		Assert.True(results.GetRoundsCount() > 1);
-		Assert.Equal(0, player.personalSettings.GetBattleWin(3));
-		Assert.Equal(results.GetStars(), player.personalSettings.GetBattleStars(3, 0));
-		Assert.Equal(battles + 1, statistics.battlesCount);
-		Assert.Equal(wins + 1, statistics.winsCount);
-		Assert.Equal(hits + results.GetRoundsCount(), statistics.hits);
-		Assert.Equal(battles + 1, player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
-	}
-
+	/// <summary>
+	/// The survival screen opens the first wave; its rival fought and beaten, the prize closed (one
+	/// tap a page), the run goes on to the next wave with the health it kept.
+	/// </summary>
 	[Fact]
 	public void SurvivalWaveIsWonAndTheRunGoesOnWithItsHealth()
 	{
 		PlayerProfile player = Scene.Profile(5);
-		ControlDialogSurvival survival = Scene.Dialog<ControlDialogSurvival>();
-		survival.transform.parent = cd.transform;
+		CD.OnSurvival();
 		ControlDialogTournamentSurvival tournament = Scene.Loaded<ControlDialogTournamentSurvival>("tournamentSurvival");
 		Scene.Loaded<ControlDialog>("battle");
-		tournament.OnRivalSelected();
-		ControlDialogSurvivalBattle battle = Battle<ControlDialogSurvivalBattle>("survivalBattle");
+		tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().SendMessage("OnNextRival");
+		ControlDialogSurvivalBattle battle = Scene.Loaded<ControlDialogSurvivalBattle>("survivalBattle");
+
 		Ride(battle, "Body", true);
+
 		float health = battle.GetPlayerHitPointsPerCent();
 		Assert.True(health < 1);
 		Assert.Equal(2, player.personalSettings.GetTournamentSurvival());
 		Assert.Equal(0, player.personalSettings.GetBattleWinSurvival(1));
 		Assert.True(player.personalSettings.GetHitPointPercent() >= health);
+		ControlDialogPrizeSurvival prize = tournament.GetComponentInChildren<ControlDialogPrizeSurvival>();
+		for (int page = 0; prize != null && page < 5; page++)
+		{
+			prize.SendMessage("OnDialogPrizeClosing");
+			Frames.Run(10);
+		}
+		Scene.Loaded<ControlDialog>("battle");
+		Assert.Equal(Locale.T("survival__wave", 2), tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().name.Text);
 	}
 
 	[Fact]

@@ -6,18 +6,37 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Duels on the match server's stand-in, through Match and its states as the pvp screen starts
-/// them, in the logged-in fixture of the server jobs.
+/// Duels on the match server's stand-in, started by the fight buttons of the pvp screen, in the
+/// logged-in fixture of the server jobs.
 /// </summary>
 public partial class ServerJobsTests
 {
 	/// <summary>
-	/// A synchronous duel against the server's bot in a tournament, ridden to its end, and the prize
-	/// screen of the server's reply.
+	/// The pvp screen, opened from the menu (its intro skipped), once its statistics have turned the
+	/// fight buttons on.
 	/// </summary>
-	ControlDialogPrizeGameServer Duel(Lobby.Tournament tournament)
+	static ControlDialogServerStatisticsView PvpScreen()
 	{
-		Assert.True(CD.serverGame.OnPvpBattle(true, tournament));
+		Find<ControlDialogMenuLine>().SendMessage("OnPvp");
+		IntroPvpCameraAnimation intro = Scene.Loaded<IntroPvpCameraAnimation>("introPvp");
+		intro.SendMessage("OnIntroSkip", intro);
+		return FightButtonsOn();
+	}
+
+	static ControlDialogServerStatisticsView FightButtonsOn()
+	{
+		ControlDialogServerStatisticsView view = null;
+		Assert.True(Frames.RunUntil(() => (view = Find<ControlDialogServerStatisticsView>()) != null && view.statistics.CanFight()));
+		return view;
+	}
+
+	/// <summary>
+	/// A synchronous duel against the server's bot, started by the screen's fight button, ridden to
+	/// its end, and the prize screen of the server's reply.
+	/// </summary>
+	static ControlDialogPrizeGameServer Duel(ControlDialogServerStatisticsView screen)
+	{
+		screen.SendMessage("OnSyncFight");
 		ControlDialogBattleServerGame battle = Scene.Loaded<ControlDialogBattleServerGame>("battleServer");
 		BattleJobsTests.Ride(battle, "Body");
 
@@ -27,21 +46,15 @@ public partial class ServerJobsTests
 	}
 
 	[Fact]
-	public void ADuelAgainstTheServersBotIsWonAndPaid()
+	public void ADuelAgainstTheServersBotIsWonAndPaidAndClosingItsPrizeDeclinesTheRematch()
 	{
 		int gold = CD.player.gold;
 
-		Duel(CD.player.league.tournament);
+		ControlDialogPrizeGameServer prize = Duel(PvpScreen());
 
 		Assert.Equal(Match.Instance.RematchState, Match.Instance.state);
 		Assert.True(CD.player.gold > gold);
 		Assert.Equal(1, CD.player.staminaPvp.used);
-	}
-
-	[Fact]
-	public void ClosingTheDuelsPrizeDeclinesTheRematch()
-	{
-		ControlDialogPrizeGameServer prize = Duel(CD.player.league.tournament);
 
 		prize.SendMessage("OnDialogPrizeClosing");
 
@@ -52,7 +65,7 @@ public partial class ServerJobsTests
 	[Fact]
 	public void TheOpponentLeavingDuringTheRematchOfferClosesTheWait()
 	{
-		ControlDialogPrizeGameServer prize = Duel(CD.player.league.tournament);
+		ControlDialogPrizeGameServer prize = Duel(PvpScreen());
 
 		prize.SendMessage("OnRematch");
 		Assert.NotNull(Shown("pvp_waiting_for_opponent"));
@@ -62,19 +75,25 @@ public partial class ServerJobsTests
 		Assert.Equal(Locale.T("opponent_has_left_the_game", "Bot"), prize.rematchLabel.Text);
 	}
 
+	/// <summary>
+	/// The daily tournament's screen opens from the campaign map's events menu; a duel of it
+	/// finished after the tournament's end brings its reward once the prize and the daily prize close.
+	/// </summary>
 	[Fact]
 	public void TheDailyTournamentsEndShowsItsRewardAfterTheDuel()
 	{
 		Lobby.Tournament daily = CD.player.league.dailyTournament;
 		server.dailyEnd = DateTime.Now;
-		ControlDialogPrizeGameServer prize = Duel(daily);
+		Find<ControlDialogMenuLine>().SendMessage("OnPve");
+		Scene.Loaded<ControlDialogMapView>("mapView").GetComponentInChildren<ControlDialogEvents>().SendMessage("OnEvent");
+		ControlDialogPrizeGameServer prize = Duel(FightButtonsOn());
 
 		prize.SendMessage("OnDialogPrizeClosing");
-		Find<DialogDailyPrize>().OnDialogOk();
+		Find<DialogDailyPrize>().SendMessage("OnDialogOk");
 
 		DialogMessageBox reward = Object.FindObjectsOfType(typeof(DialogMessageBox)).Cast<DialogMessageBox>().Single(box => box.label.Text == Locale.T("daily_tournament_end", daily.description.name));
 		Assert.Equal(daily.description.prizes[0].gold, reward.GetComponentInChildren<Price>().price.gold);
-		reward.OnDialogOk();
+		reward.SendMessage("OnDialogOk");
 		Assert.True(Frames.RunUntil(() => Find<ControlDialogBattleServerGame>() == null));
 	}
 }

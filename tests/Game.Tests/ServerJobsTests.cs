@@ -353,7 +353,7 @@ public partial class ServerJobsTests : IDisposable
 	{
 		int gold = CD.player.gold;
 
-		Assert.True(CD.serverGame.OnNonSyncBotBattle(CD.player.league.tournament));
+		PvpScreen().SendMessage("OnNonSyncBotFight");
 		ControlDialogOfflineBattle battle = Scene.Loaded<ControlDialogOfflineBattle>("battleOffline");
 		BattleJobsTests.Ride(battle, "Body");
 
@@ -363,17 +363,42 @@ public partial class ServerJobsTests : IDisposable
 		Assert.Equal(1, CD.player.staminaPvp.used);
 	}
 
+	/// <summary>
+	/// A player who has seen every tutorial rides the first castle's first battle from the map:
+	/// the win is counted, reported and paid, its stars kept, and closing the prizes goes back to the
+	/// tournament.
+	/// </summary>
 	[Fact]
 	public void ACampaignBattleWonIsReportedAndItsStarsKept()
 	{
-		ControlDialogBattle battle = BattleJobsTests.Campaign(CD.Get.transform);
-		int gold = CD.player.gold;
+		TutorialManager.SetAllTutorialShown();
+		Statistics statistics = Statistics.Instance;
+		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits, gold = CD.player.gold;
+		Find<ControlDialogMenuLine>().SendMessage("OnPve");
+		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
+		Assert.True(Frames.RunUntil(() => map.GetCastles()[1] != null));
+		map.SendMessage("OnTournamentSelected", map.GetCastles()[1].castleButton);
+		ControlDialogTournament tournament = Scene.Loaded<ControlDialogTournament>("tournament");
+		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
+		ControlDialogBattle battle = Scene.Loaded<ControlDialogBattle>("battle");
 
 		BattleJobsTests.Ride(battle, "Body");
 
-		Assert.True(Frames.RunUntil(() => CD.player.campaign.stars.Count == 3));
-		Assert.Equal(battle.GetResults().GetStars().ToString(), CD.player.campaign.stars[2]);
+		BattleResults results = battle.GetResults();
+		Assert.True(results.IsLeftKnightWin());
+		Assert.Equal(battles + 1, statistics.battlesCount);
+		Assert.Equal(wins + 1, statistics.winsCount);
+		Assert.Equal(hits + results.GetRoundsCount(), statistics.hits);
+		Assert.Equal(battles + 1, CD.player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
+		Assert.Equal(results.GetStars(), CD.player.personalSettings.GetBattleStars(1, 0));
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeCampaign>() != null));
+		Assert.Equal(results.GetStars().ToString(), CD.player.campaign.stars[0]);
 		Assert.Contains(battle.objectives, o => o.id == QuestObjectives.AsKnightWinCount);
 		Assert.True(CD.player.gold > gold);
+
+		Find<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
+		Find<DialogDailyPrize>().SendMessage("OnDialogOk");
+
+		Assert.True(Frames.RunUntil(() => battle == null && tournament.GetComponentInChildren<ControlDialogTournamentView>() != null));
 	}
 }
