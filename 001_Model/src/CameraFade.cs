@@ -39,7 +39,9 @@ public class CameraFade : MonoBehaviour
 	{
 		FadeOutTime(fadeTime, () => {
 			onFadedOut();
-			FadeInTime(fadeTime, null);
+			// A fade that onFadedOut began (a nested FadeOutIn) goes on and fades in itself.
+			if (onDone == null)
+				FadeInTime(fadeTime, null);
 		});
 	}
 
