@@ -8,7 +8,7 @@ namespace Player
 	public static class Prefabs
 	{
 		// By "Class.field": the class that a prefab field declared with a base class carries, the length of an array that the
-		// code indexes by a fixed count, or the value of a field (the handler's name that a prefab wires as eventName).
+		// code indexes by a fixed count (or the class of each slot's prefab, null for an empty slot), or the value of a field (the handler's name that a prefab wires as eventName).
 		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class ("a/b": b under the
 		// part a, and the object of the field b where there is one). A first-scene prefab field's
 		// prefab is named after the field, so "field.part" is a part of that one prefab.
@@ -31,7 +31,7 @@ namespace Player
 			{ "ControlDialogFighters.eventName", "OnRoundFinished" },
 			{ "ControlDialogPrizeGameServer.eventName", "OnDialogPrizeClosing" },
 			{ "ControlDialogTutorial.startTutorials", 5 },
-			{ "ControlDialogTutorial.endTutorials", 5 },
+			{ "ControlDialogTutorial.endTutorials", new[] { typeof(TutorialPart2), null, null, null, null } },
 			{ "ControlDialogServerStatisticsView.sword", 2 },
 			{ "ControlDialogPrize.stars", 3 },
 			{ "DialogServerShopModal.tabs", 2 },

@@ -14,6 +14,9 @@ namespace UnityEngine
 		// its class. Then the start's data of the prefab (Engine.prefabData) sets what a blank lacks.
 		internal static void Fill(Component component)
 		{
+			// A prefab's renderer draws with a material.
+			if (component is Renderer renderer)
+				renderer.sharedMaterial = new Material((Shader)null);
 			int depth = 0;
 			for (Transform t = component.gameObject.transform; t.parent_ != null && t.gameObject.placeholder; t = t.parent_)
 				depth++;
@@ -46,6 +49,15 @@ namespace UnityEngine
 				}
 				else if (data.Value is Type carried)
 					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component, depth), carried));
+				else if (data.Value is Type[] classes)
+				{
+					// Slots holding the prefabs of these classes; a null class leaves its slot empty.
+					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), classes.Length);
+					for (int i = 0; i < classes.Length; i++)
+						if (classes[i] != null)
+							slots.SetValue(((GameObject)Resources.Load("Prefabs/" + classes[i].Name)).GetComponent(classes[i]), i);
+					f.SetValue(component, slots);
+				}
 				else if (data.Value is int count)
 				{
 					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), count);

@@ -60,6 +60,27 @@ public class BattleJobsTests
 	}
 
 	/// <summary>
+	/// The first visit to the campaign plays the intro (skipped once it runs), then the first
+	/// tournament opens on its tutorial battle, whose lesson closes the first round; the win is kept.
+	/// </summary>
+	[Fact]
+	public void TheFirstCampaignVisitPlaysTheIntroThenTheTutorialBattle()
+	{
+		PlayerProfile player = Scene.Profile(1);
+		CD.OnPve();
+		IntroCameraAnimation intro = Scene.Loaded<IntroCameraAnimation>("intro");
+		Frames.Run(1);
+		intro.SendMessage("OnIntroSkip", intro);
+		ControlDialogTutorial battle = Scene.Loaded<ControlDialogTutorial>("tutorialBattle");
+
+		Ride(battle, "Body");
+
+		Assert.True(battle.GetResults().IsLeftKnightWin());
+		Assert.Equal(0, player.personalSettings.GetBattleWin(1));
+		Assert.Equal(battle.GetResults().GetStars(), player.personalSettings.GetBattleStars(1, 0));
+	}
+
+	/// <summary>
 	/// The survival screen opens the first wave; its rival fought and beaten, the prize closed (one
 	/// tap a page), the run goes on to the next wave with the health it kept.
 	/// </summary>
