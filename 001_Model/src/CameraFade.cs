@@ -61,13 +61,13 @@ public class CameraFade : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A new fade takes the place of one under way; onDone runs when the new one ends.
+	/// A new fade takes the place of one under way; its onDone runs after the earlier one's when the new one ends.
 	/// </summary>
 	protected void Fade(float target, float time, Action onDone)
 	{
 		targetAlpha = target;
 		speed = time > 0f ? 1f / time : float.MaxValue;
-		this.onDone = onDone;
+		this.onDone += onDone;
 	}
 
 	void Update()

@@ -44,6 +44,7 @@ namespace Player
 			{ "ControlDialogPrize.achievementsLayer/Description", typeof(SpriteLabel) },
 			{ "ControlDialogPrize.prizeLayer/hint", typeof(SpriteText) },
 			{ "ControlDialogMapView.events", typeof(ControlDialogEvents) },
+			{ "ControlDialogPrizeTournament.stars", 3 },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.
