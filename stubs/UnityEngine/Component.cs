@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Component and Behaviour: the shortcuts to the object's parts and messages by name.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -25,7 +26,8 @@ namespace UnityEngine
 			set { gameObject_.active = value; }
 		}
 
-		public Component GetComponent(Type type) { return gameObject_.GetComponent(type); }
+		// The code looks up the parents by type through a component (its knight, its dialog): a placeholder found so gives only what it carries.
+		public Component GetComponent(Type type) { return gameObject_.GetComponents(type).FirstOrDefault(); }
 		public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
 		public Component[] GetComponents(Type type) { return gameObject_.GetComponents(type); }
 		public Component GetComponentInChildren(Type t) { return gameObject_.GetComponentInChildren(t); }
