@@ -36,7 +36,7 @@ namespace UnityEngine
 				go.placeholder = true;
 				// Kept before its component fills, so a prefab that names its own class again gets this one.
 				cache[(path, type)] = go;
-				Type component = Engine.FindType(file);
+				Type component = file == "" ? null : Engine.FindType(file);
 				if (component != null && component.IsSubclassOf(typeof(MonoBehaviour)) && !component.IsAbstract)
 					go.AddComponent(component);
 				return go;
