@@ -36,6 +36,7 @@ namespace Player
 			{ "DialogServerShopModal.tabs", 2 },
 			{ "DialogServerShopModal.panels", 2 },
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
+			{ "friendRewardTutorPrefab.tutorKeys", new[] { "friend_reward" } },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.

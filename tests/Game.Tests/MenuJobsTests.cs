@@ -64,13 +64,12 @@ public class MenuJobsTests
 	{
 		Scene.Profile(2);
 		TutorialManager tutorials = TutorialManager.GetInstance();
-		tutorials.friendRewardTutorPrefab.tutorKeys = new[] { "friendReward" };
 		CD.OnMenu();
 		TutorialBase tutorial = tutorials.activeTutorial;
 		Assert.NotNull(tutorial);
 		Assert.NotNull(tutorial.transform.parent.GetComponent<ControlDialogMenuLine>());
 		tutorial.ShowMessage(string.Empty);
-		Assert.True(TutorialBase.IsTutorialShown("friendReward"));
+		Assert.True(TutorialBase.IsTutorialShown(tutorials.friendRewardTutorPrefab.tutorKeys.Single()));
 		Assert.True(TutorialManager.IsDialogVisited(typeof(ControlDialogMenuLine).ToString()));
 		CD.OnMenu();
 		Assert.Null(Object.FindObjectOfType(typeof(TutorialBase)));
