@@ -36,6 +36,8 @@ namespace Player
 			{ "DialogServerShopModal.tabs", 2 },
 			{ "DialogServerShopModal.panels", 2 },
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
+			{ "KnightHead.face", typeof(UIStateToggleBtn) },
+			{ "ControlDialogTitles.tabs", 4 },
 			{ "friendRewardTutorPrefab.tutorKeys", new[] { "friend_reward" } },
 		};
 

@@ -235,13 +235,18 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void TheNickAndTheFaceAreChangedOnTheServer()
 	{
-		DialogEditNick nick = (DialogEditNick)Object.Instantiate(CD.Get.editNickPrefab);
-		nick.OnEditNickConfirm(Typed("Percival"));
-		Assert.True(Frames.RunUntil(() => CD.player.name == "Percival"));
+		Find<ControlDialogMenuLine>().SendMessage("OnProfile");
+		// A first visit of the profile opens the face picker.
+		ControlDialogSelectFace faces = Find<ControlDialogSelectFace>();
+		faces.SendMessage("OnSelectFace", faces.GetComponentsInChildren<SelectFaceButton>().Single(b => b.face == KnightHead.FaceType.man2));
+		faces.SendMessage("OnCloseFaceSelector");
+		Assert.True(Frames.RunUntil(() => CD.player.knight.face == (int)KnightHead.FaceType.man2));
 
-		// The face picker shows the knight's head, which is not here; it sends this request.
-		Ask<PlayerProfile>(ServerGameSettings.getFaceUpdateUrl((int)KnightHead.FaceType.man2, (int)KnightHead.HairType.hair));
-		Assert.Equal((int)KnightHead.FaceType.man2, CD.player.knight.face);
+		Find<ControlDialogProfileView>().SendMessage("OnChangeName");
+		DialogMessageBox box = Find<DialogEditNick>().GetComponentsInChildren<DialogMessageBox>().Single();
+		box.GetComponentInChildren<UITextField>().Text = "Percival";
+		box.SendMessage("OnDialogOk");
+		Assert.True(Frames.RunUntil(() => CD.player.name == "Percival"));
 	}
 
 	[Fact]
@@ -274,15 +279,17 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void ATitleIsChosenFromTheServersList()
 	{
-		Title squire = Ask<ControlDialogTitles.Response>(ServerGameSettings.getTitlesUrl()).titles.First(t => t.isAccessible);
-		TitleItemButton button = Scene.Dialog<TitleItemButton>();
-		button.title = squire;
+		Find<ControlDialogMenuLine>().SendMessage("OnProfile");
+		Find<ControlDialogProfileView>().SendMessage("OnSelectTitle");
+		ControlDialogTitles titles = Find<ControlDialogTitles>();
+		Assert.True(Frames.RunUntil(() => titles.GetComponentsInChildren<TitleItemButton>().Any()));
+		TitleItemButton squire = titles.GetComponentsInChildren<TitleItemButton>().First(b => b.title.isAccessible);
 
-		button.OnUseTitle();
+		squire.SendMessage("OnUseTitle");
 
 		Assert.True(Frames.RunUntil(() => CD.player.title != null));
-		Assert.Equal(squire.name, CD.player.title.name);
-		Assert.True(squire.isUsed);
+		Assert.Equal(squire.title.name, CD.player.title.name);
+		Assert.True(squire.title.isUsed);
 	}
 
 	[Fact]
