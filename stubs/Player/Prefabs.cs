@@ -38,6 +38,11 @@ namespace Player
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
 			{ "KnightHead.face", typeof(UIStateToggleBtn) },
 			{ "ControlDialogTitles.tabs", 4 },
+			{ "ControlDialogGatchaSelector.sparks", 10 },
+			{ "ControlDialogGatchaSelector.box", 3 },
+			{ "ControlDialogGatchaSelector.dust", 6 },
+			{ "ControlDialogGatchaSelector.coverChest", 3 },
+			{ "DialogConfirmation.eventName", "OnConfirm" },
 			{ "friendRewardTutorPrefab.tutorKeys", new[] { "friend_reward" } },
 		};
 

@@ -27,6 +27,8 @@ public static class Scene
 		loaded.Clear();
 		Time.captureFramerate = 20;
 		GameObject cd = Player.FirstScene.Create();
+		// The armour pieces' template model, kept by KnightMesh, was an object of the engine reset above.
+		KnightMesh.ResetModel();
 		Frames.Run(1);
 		return cd;
 	}

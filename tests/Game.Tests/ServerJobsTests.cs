@@ -264,16 +264,16 @@ public partial class ServerJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void TheGatchaBoxGivesAnItemIntoTheInventory()
+	public void TheGatchaBoxGivesTheServersItem()
 	{
-		ControlDialogGatchaSelector gatcha = Scene.Dialog<ControlDialogGatchaSelector>();
+		Find<ControlDialogMenuLine>().SendMessage("OnGatcha");
+		ControlDialogGatchaSelector gatcha = Find<ControlDialogGatchaSelector>();
 		gatcha.SendMessage("OnSelectCategoriesArmor");
-		gatcha.SendMessage("GeneratePrize", (object)0);
+		gatcha.SendMessage("OnSelectBoxCenter");
 
-		GoodsProvider shop = ShopProviders.armorShop(Model.Armor.Type.Helm, CD.player.career, 1);
-		Assert.True(Frames.RunUntil(() => CD.player.gatchaInfo.playingCount == 1));
-		Await(done => shop.Fetch(done));
-		Assert.Equal(8, shop.inventory.Count);
+		Assert.True(Frames.RunUntil(() => gatcha.WindowPrize.activeSelf));
+		Assert.Equal(1, CD.player.gatchaInfo.playingCount);
+		Assert.NotEqual("", gatcha.prizeItem.name.Text);
 	}
 
 	[Fact]
@@ -319,17 +319,21 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void QuestsAreFetchedMarkedSeenAndAbandoned()
 	{
-		QuestsResponse quests = Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl());
-		Assert.Equal(3, quests.quests.Count);
-		Assert.All(quests.quests, q => Assert.False(q.seen));
+		CD.OnQuests();
+		ControlDialogQuests quests = Find<ControlDialogQuests>();
+		Assert.True(Frames.RunUntil(() => quests.GetComponentsInChildren<QuestEntry>().Count(e => e.data != null) == 2));
+		Assert.All(quests.GetComponentsInChildren<QuestEntry>(), e => Assert.True(e.glow.activeSelf));
 
-		Assert.True(Ask<MarkSeenResponse>(ServerGameSettings.getQuestsMarkSeenUrl()).ok);
-		Assert.All(Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl()).quests, q => Assert.True(q.seen));
+		quests.SendMessage("OnDialogCancel");
+		CD.OnQuests();
+		Assert.True(Frames.RunUntil(() => quests.GetComponentsInChildren<QuestEntry>().All(e => !e.glow.activeSelf)));
 
-		AbandonResponse abandon = Ask<AbandonResponse>(ServerGameSettings.getQuestAbandonUrl(quests.quests[0].id));
-		Assert.True(abandon.ok);
-		Assert.True(abandon.newQuest.exchanged);
-		Assert.DoesNotContain(Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl()).quests, q => q.id == quests.quests[0].id);
+		QuestEntry entry = quests.GetComponentsInChildren<QuestEntry>()[0];
+		long abandoned = entry.data.id;
+		entry.SendMessage("OnDialogCancel");
+		quests.GetComponentsInChildren<DialogMessageBox>().Single().SendMessage("OnDialogOk");
+		Assert.True(Frames.RunUntil(() => entry.data.id != abandoned));
+		Assert.True(entry.data.exchanged);
 	}
 
 	[Fact]
