@@ -292,6 +292,17 @@ public partial class ServerJobsTests : IDisposable
 		Assert.True(squire.title.isUsed);
 	}
 
+	// The friends screen asks a player still named Incognito for a name first.
+	static ControlDialogFriendsDetail Friends(string name)
+	{
+		Find<ControlDialogMenuLine>().SendMessage("OnFriends");
+		DialogMessageBox box = Find<DialogEditNick>().GetComponentsInChildren<DialogMessageBox>().Single();
+		box.GetComponentInChildren<UITextField>().Text = name;
+		box.SendMessage("OnDialogOk");
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogFriendsDetail>()?.GetComponentsInChildren<ControlDialogAddFriends>().Any() == true));
+		return Find<ControlDialogFriendsDetail>();
+	}
+
 	[Fact]
 	public void AFriendIsFoundInvitedAndAccepted()
 	{
@@ -300,7 +311,8 @@ public partial class ServerJobsTests : IDisposable
 		LogInAs(null);
 		long secondNo = CD.core.memberNo;
 
-		ControlDialogAddFriends search = Scene.Dialog<ControlDialogAddFriends>();
+		Friends("Galahad");
+		ControlDialogAddFriends search = Find<ControlDialogAddFriends>();
 		search.textField.Text = "Incog";
 		search.SendMessage("OnSearchFriends");
 		Assert.True(Frames.RunUntil(() => search.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == firstNo)));
@@ -309,7 +321,8 @@ public partial class ServerJobsTests : IDisposable
 		Assert.True(Frames.RunUntil(() => found.addButton == null));
 
 		LogInAs(first);
-		ControlDialogFriendsRequests requests = Scene.Dialog<ControlDialogFriendsRequests>();
+		Friends("Lancelot").SendMessage("OnFriendsRequests");
+		ControlDialogFriendsRequests requests = Find<ControlDialogFriendsRequests>();
 		Assert.True(Frames.RunUntil(() => requests.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == secondNo && c.friend.canInvite)));
 		requests.SendMessage("OnAcceptInvitation", requests.GetComponentsInChildren<ControlDialogAddFriendCell>().First(c => c.friend.memberNo == secondNo));
 
