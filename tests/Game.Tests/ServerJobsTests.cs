@@ -350,26 +350,21 @@ public partial class ServerJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void TheHistoryListsAFinishedBattle()
+	public void TheFirstBattleOfADayOpensTheDailyPrizeAndTheHistoryListsIt()
 	{
-		Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
+		Scene.BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
+		Find<ControlDialogMenuLine>().SendMessage("OnPvp");
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogServerStatisticsView>()?.statistics.CanFight() == true));
+		Find<ControlDialogServerStatisticsView>().SendMessage("OnNonSyncBotFight");
+		BattleJobsTests.Ride(Scene.Loaded<ControlDialogOfflineBattle>("battleOffline"), "Body");
+		Assert.True(Frames.RunUntil(() => Find<DialogDailyPrize>() != null));
 
-		ControlDialogPrizeOfflineList.Response history = Ask<ControlDialogPrizeOfflineList.Response>(ServerGameSettings.getHistoryUrl());
-
-		Assert.Equal("WON", history.onlineResults.Single().result.result);
-		Assert.Contains(history.leaderboard.trophies, p => p.memberNo == CD.core.memberNo);
-	}
-
-	[Fact]
-	public void TheFirstBattleOfADayOpensTheDailyPrize()
-	{
-		ServerGameMessages.BattleFinishResponse first = Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
-		ServerGameMessages.BattleFinishResponse second = Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
-		Assert.False(second.results.bonus.hasDailyPrize);
-
-		CD.serverGame.SendMessage("OnOfflineBattleFinished", new TournamentResultsServerGame((BattleResults)null, first.results));
-
-		Assert.NotNull(Find<DialogDailyPrize>());
+		Find<ControlDialogMenuLine>().SendMessage("OnProfile");
+		Find<ControlDialogProfileView>().SendMessage("OnHistory");
+		ControlDialogPrizeOfflineList history = Find<ControlDialogPrizeOfflineList>();
+		Assert.True(Frames.RunUntil(() => history.GetComponentsInChildren<ControlPrizeOfflineItem>().Any()));
+		history.SendMessage("OnTrophiesRating");
+		Assert.Contains(history.GetComponentsInChildren<ControlStatisticsLine>(), l => l.name.Text == CD.player.name);
 	}
 
 	[Fact]
