@@ -17,11 +17,13 @@ public class ChunkConnectorBinary : MonoBehaviour
 	public event Action OnDisconnected = delegate { };
 
 	TcpClient client;
+	ProtocolSsl protocol;
 	bool connected;
 	ConcurrentQueue<Action> received = new ConcurrentQueue<Action>();
 
 	public void Connect(string host, int port)
 	{
+		protocol = GetComponent<ProtocolSsl>();
 		client = new TcpClient();
 		var thread = new Thread(() => Read(client, host, port));
 		thread.IsBackground = true;
@@ -60,7 +62,7 @@ public class ChunkConnectorBinary : MonoBehaviour
 
 	protected virtual void OnChunk(byte[] chunk)
 	{
-		GetComponent<ProtocolSsl>().OnDataChunkRecieved(chunk);
+		protocol.OnDataChunkRecieved(chunk);
 	}
 
 	void Read(TcpClient client, string host, int port)
@@ -98,8 +100,15 @@ public class ChunkConnectorBinary : MonoBehaviour
 		received.Enqueue(() => { connected = false; OnDisconnected(); });
 	}
 
+	// A binary connection belongs to the protocol that opened it: once a new connection has replaced (destroyed) that
+	// protocol, it closes.
 	void Update()
 	{
+		if ((object)protocol != null && protocol == null)
+		{
+			Destroy(this);
+			return;
+		}
 		Action action;
 		while (received.TryDequeue(out action))
 		{

@@ -41,8 +41,10 @@ public class ServerQuery : MonoBehaviour
 		message.data = postData;
 		message.waitngHalder = showDialog ? ControlDialogWaitingForServer.ShowWaitingScreen() : new ControlDialogWaitingForServer.HideWaitingHandler(null);
 
-		// A request made while the socket connects is sent once it is connected.
+		// A request made while the socket connects is sent once it is connected. One sent on a connection that another has
+		// since replaced gets no reply: it stops waiting.
 		float start = Time.realtimeSinceStartup;
+		Object sentOn = null;
 		bool sent = false;
 		while (!message.recieved && message.elapcedTime < kTimeout)
 		{
@@ -50,7 +52,14 @@ public class ServerQuery : MonoBehaviour
 			{
 				waiting.Add(message);
 				ServerSocketConnector.Get.SendMessage(message);
+				sentOn = FindObjectOfType(typeof(ProtocolSsl));
 				sent = true;
+			}
+			else if (sent && sentOn == null && ServerSocketConnector.Get.isConected())
+			{
+				waiting.Remove(message);
+				message.waitngHalder.Hide();
+				yield break;
 			}
 			yield return null;
 			message.elapcedTime = Time.realtimeSinceStartup - start;
