@@ -36,6 +36,14 @@ namespace Player
 			{ "DialogServerShopModal.tabs", 2 },
 			{ "DialogServerShopModal.panels", 2 },
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
+			{ "KnightHead.face", typeof(UIStateToggleBtn) },
+			{ "ControlDialogTitles.tabs", 4 },
+			{ "ControlDialogGatchaSelector.sparks", 10 },
+			{ "ControlDialogGatchaSelector.box", 3 },
+			{ "ControlDialogGatchaSelector.dust", 6 },
+			{ "ControlDialogGatchaSelector.coverChest", 3 },
+			{ "DialogConfirmation.eventName", "OnConfirm" },
+			{ "friendRewardTutorPrefab.tutorKeys", new[] { "friend_reward" } },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.
