@@ -1,4 +1,4 @@
-// Stands in for the lobby server's record of one player: the profile it sends, the armour shop and inventory, quests, friends' invitations and battle results.
+// Stands in for the lobby server's record of one player: the profile it sends, the armour shop and inventory, quests, friends' invitations, battle results and stamina coming back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +9,8 @@ namespace GameServer
 	public class Member
 	{
 		static readonly string[] armorNames = { "Shield", "Legs", "Chest", "Helm", "Shoulder", "Lance", "Horse" };
+		// The client's campaign map has this many tournaments (Tournament.NumberOfTournaments) and reads a reward and a title for each.
+		const int tournaments = 60;
 		public static readonly Dictionary<string, string[]> abilities = new Dictionary<string, string[]>
 		{
 			{ "normal_player", new[] { "Gallop", "MagicShield", "Disarm", "ArmorBreaking" } },
@@ -39,6 +41,8 @@ namespace GameServer
 		public List<long> invitedBy = new List<long>();
 		public List<long> invited = new List<long>();
 		int nextQuest = 1;
+		// When the next used point of each stamina comes back.
+		Dictionary<string, DateTime> staminaBack = new Dictionary<string, DateTime>();
 
 		public Member(string uniqueId, long memberNo)
 		{
@@ -55,7 +59,7 @@ namespace GameServer
 				staminaPvp = Stamina("stamina_pvp"),
 				sync = new
 				{
-					campaign = new { rewards = Enumerable.Repeat(new { name = "", amount = 0 }, 60), titles = Enumerable.Repeat(new { name = "" }, 60), level = 0, stars = new string[0] },
+					campaign = new { rewards = Enumerable.Repeat(new { name = "", amount = 0, position = 0 }, tournaments), titles = Enumerable.Repeat(new { name = "" }, tournaments), level = 0, stars = new string[0] },
 					friends = new { friends = new object[0], rating = 0, wins = 0, loses = 0, tournament = Tournament(2, "Friends league"), inviteRewardsDescriptions = new string[0], inviteReward = new { gold = 0, crystals = 0 }, inviteRewards = new object[0], invited = 0 },
 					events = new { events = new object[0] },
 					notifies = new { n = new object[0] },
@@ -119,10 +123,29 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The knight wears the equipped parts of the inventory; its stats are their sums.
+		/// The knight wears the equipped parts of the inventory; its stats are their sums. A used stamina
+		/// point comes back a restoration period after it was used or after the one before it came back;
+		/// the reminders say when the next one does.
 		/// </summary>
 		public void Refresh()
 		{
+			JArray reminders = new JArray();
+			foreach (string name in new[] { "staminaPve", "staminaPvp" })
+			{
+				JObject stamina = (JObject)profile[name];
+				int period = (int)stamina["restorationPeriod"];
+				DateTime back = staminaBack.TryGetValue(name, out DateTime at) ? at : DateTime.Now.AddSeconds(period);
+				for (; (int)stamina["used"] > 0 && back <= DateTime.Now; back = back.AddSeconds(period))
+					stamina["used"] = (int)stamina["used"] - 1;
+				if ((int)stamina["used"] == 0)
+				{
+					staminaBack.Remove(name);
+					continue;
+				}
+				staminaBack[name] = back;
+				reminders.Add(JObject.FromObject(new { notificationBody = "A " + (name == "staminaPve" ? "campaign" : "duel") + " stamina point is back", totalMins = (int)Math.Ceiling((back - DateTime.Now).TotalMinutes) }));
+			}
+			profile["sync"]["notifies"]["n"] = reminders;
 			JArray armors = new JArray(inventory.Where(i => (bool)i["isEquipped"]).Select(i => i["armor"].DeepClone()));
 			knight["armors"] = armors;
 			knight["name"] = profile["name"];

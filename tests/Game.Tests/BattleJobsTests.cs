@@ -60,27 +60,6 @@ public class BattleJobsTests
 	}
 
 	/// <summary>
-	/// The first visit to the campaign plays the intro (skipped once it runs), then the first
-	/// tournament opens on its tutorial battle, whose lesson closes the first round; the win is kept.
-	/// </summary>
-	[Fact]
-	public void TheFirstCampaignVisitPlaysTheIntroThenTheTutorialBattle()
-	{
-		PlayerProfile player = Scene.Profile(1);
-		CD.OnPve();
-		IntroCameraAnimation intro = Scene.Loaded<IntroCameraAnimation>("intro");
-		Frames.Run(1);
-		intro.SendMessage("OnIntroSkip", intro);
-		ControlDialogTutorial battle = Scene.Loaded<ControlDialogTutorial>("tutorialBattle");
-
-		Ride(battle, "Body");
-
-		Assert.True(battle.GetResults().IsLeftKnightWin());
-		Assert.Equal(0, player.personalSettings.GetBattleWin(1));
-		Assert.Equal(battle.GetResults().GetStars(), player.personalSettings.GetBattleStars(1, 0));
-	}
-
-	/// <summary>
 	/// The survival screen opens the first wave; its rival fought and beaten, the prize closed (one
 	/// tap a page), the run goes on to the next wave with the health it kept.
 	/// </summary>
@@ -141,5 +120,56 @@ public class BattleJobsTests
 		RoundCalculator second = Meet(battle).GetLeftRoundCalculator();
 		Assert.True(second.attacker.GetHitPointsPerCent() < 1);
 		Assert.True(second.defender.GetHitPointsPerCent() < 1);
+	}
+}
+
+/// <summary>
+/// The campaign's battles end in a report to the server, so they run in the logged-in fixture.
+/// </summary>
+public partial class ServerJobsTests
+{
+	/// <summary>
+	/// The first castle's tournament, opened from the menu's campaign map, with that rival tapped.
+	/// </summary>
+	static ControlDialogTournament FirstCastle(int rival)
+	{
+		Find<ControlDialogMenuLine>().SendMessage("OnPve");
+		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
+		Assert.True(Frames.RunUntil(() => map.GetCastles()[1] != null));
+		map.SendMessage("OnTournamentSelected", map.GetCastles()[1].castleButton);
+		ControlDialogTournament tournament = Scene.Loaded<ControlDialogTournament>("tournament");
+		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected" + rival);
+		return tournament;
+	}
+
+	/// <summary>
+	/// Closes the battle's prize and the day's first-battle prize under it, which goes back to the
+	/// tournament's rivals.
+	/// </summary>
+	static void BackToTheRivals(ControlDialogTournament tournament, ControlDialogBattle battle)
+	{
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeCampaign>() != null));
+		Find<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
+		Find<DialogDailyPrize>().SendMessage("OnDialogOk");
+		Assert.True(Frames.RunUntil(() => battle == null && tournament.GetComponentInChildren<ControlDialogTournamentView>() != null));
+	}
+
+	/// <summary>
+	/// A new player's first rival is a tutorial battle, whose lesson closes the first round; its
+	/// win is kept and reported.
+	/// </summary>
+	[Fact]
+	public void ANewPlayersFirstRivalIsATutorialBattle()
+	{
+		ControlDialogTournament tournament = FirstCastle(0);
+		ControlDialogTutorial battle = Scene.Loaded<ControlDialogTutorial>("tutorialBattle");
+
+		BattleJobsTests.Ride(battle, "Body");
+
+		Assert.True(battle.GetResults().IsLeftKnightWin());
+		Assert.Equal(0, CD.player.personalSettings.GetBattleWin(1));
+		Assert.True(Frames.RunUntil(() => CD.player.campaign.stars.Count == 1));
+		Assert.Equal(battle.GetResults().GetStars().ToString(), CD.player.campaign.stars[0]);
+		BackToTheRivals(tournament, battle);
 	}
 }
