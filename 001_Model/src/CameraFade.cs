@@ -39,7 +39,9 @@ public class CameraFade : MonoBehaviour
 	{
 		FadeOutTime(fadeTime, () => {
 			onFadedOut();
-			FadeInTime(fadeTime, null);
+			// A fade that onFadedOut began (a nested FadeOutIn) goes on and fades in itself.
+			if (onDone == null)
+				FadeInTime(fadeTime, null);
 		});
 	}
 
@@ -59,13 +61,13 @@ public class CameraFade : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A new fade takes the place of one under way; onDone runs when the new one ends.
+	/// A new fade takes the place of one under way; its onDone runs after the earlier one's when the new one ends.
 	/// </summary>
 	protected void Fade(float target, float time, Action onDone)
 	{
 		targetAlpha = target;
 		speed = time > 0f ? 1f / time : float.MaxValue;
-		this.onDone = onDone;
+		this.onDone += onDone;
 	}
 
 	void Update()

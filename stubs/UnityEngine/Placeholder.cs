@@ -14,6 +14,9 @@ namespace UnityEngine
 		// its class. Then the start's data of the prefab (Engine.prefabData) sets what a blank lacks.
 		internal static void Fill(Component component)
 		{
+			// A prefab's renderer draws with a material.
+			if (component is Renderer renderer)
+				renderer.sharedMaterial = new Material((Shader)null);
 			int depth = 0;
 			for (Transform t = component.gameObject.transform; t.parent_ != null && t.gameObject.placeholder; t = t.parent_)
 				depth++;
@@ -35,11 +38,26 @@ namespace UnityEngine
 				FieldInfo f = component.GetType().GetField(data.Key);
 				if (f == null)
 				{
+					// A part's name may be a path: the part goes under the part that the path names; named after a field, it is that field's.
+					int slash = data.Key.LastIndexOf('/');
+					string leaf = data.Key.Substring(slash + 1);
 					if (component.transform.Find(data.Key) == null)
-						((GameObject)Value(data.Key, typeof(GameObject), component, depth)).GetComponent((Type)data.Value);
+					{
+						Component part = ((GameObject)Value(leaf, typeof(GameObject), slash < 0 ? component.transform : component.transform.Find(data.Key.Substring(0, slash)), depth)).GetComponent((Type)data.Value);
+						component.GetType().GetField(leaf)?.SetValue(component, part);
+					}
 				}
 				else if (data.Value is Type carried)
 					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component, depth), carried));
+				else if (data.Value is Type[] classes)
+				{
+					// Slots holding the prefabs of these classes; a null class leaves its slot empty.
+					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), classes.Length);
+					for (int i = 0; i < classes.Length; i++)
+						if (classes[i] != null)
+							slots.SetValue(((GameObject)Resources.Load("Prefabs/" + classes[i].Name)).GetComponent(classes[i]), i);
+					f.SetValue(component, slots);
+				}
 				else if (data.Value is int count)
 				{
 					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), count);
