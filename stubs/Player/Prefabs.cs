@@ -8,8 +8,9 @@ namespace Player
 	public static class Prefabs
 	{
 		// By "Class.field": the class that a prefab field declared with a base class carries, the length of an array that the
-		// code indexes by a fixed count, or the value of a field (the handler's name that a prefab wires as eventName; null for a field that the prefab leaves empty).
-		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class. A first-scene prefab field's
+		// code indexes by a fixed count (or the class of each slot's prefab, null for an empty slot), or the value of a field (the handler's name that a prefab wires as eventName; null for a field that the prefab leaves empty).
+		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class ("a/b": b under the
+		// part a, and the object of the field b where there is one). A first-scene prefab field's
 		// prefab is named after the field, so "field.part" is a part of that one prefab.
 		static readonly Dictionary<string, object> data = new Dictionary<string, object>
 		{
@@ -30,13 +31,27 @@ namespace Player
 			{ "ControlDialogFighters.eventName", "OnRoundFinished" },
 			{ "ControlDialogPrizeGameServer.eventName", "OnDialogPrizeClosing" },
 			{ "ControlDialogTutorial.startTutorials", 5 },
-			{ "ControlDialogTutorial.endTutorials", 5 },
+			{ "ControlDialogTutorial.endTutorials", new[] { typeof(TutorialPart2), null, null, null, null } },
 			{ "ControlDialogServerStatisticsView.sword", 2 },
 			{ "ControlDialogPrize.stars", 3 },
 			{ "DialogServerShopModal.tabs", 2 },
 			{ "DialogServerShopModal.panels", 2 },
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },
 			{ "KnightHead.face", typeof(UIStateToggleBtn) },
+			{ "ControlDialogTitles.tabs", 4 },
+			{ "ControlDialogGatchaSelector.sparks", 10 },
+			{ "ControlDialogGatchaSelector.box", 3 },
+			{ "ControlDialogGatchaSelector.dust", 6 },
+			{ "ControlDialogGatchaSelector.coverChest", 3 },
+			{ "DialogConfirmation.eventName", "OnConfirm" },
+			{ "friendRewardTutorPrefab.tutorKeys", new[] { "friend_reward" } },
+			{ "ControlDialogPrize.eventName", "OnDialogPrizeClosing" },
+			{ "ControlDialogPrize.achievementsLayer/Picture", typeof(Transform) },
+			{ "ControlDialogPrize.achievementsLayer/Title", typeof(SpriteLabel) },
+			{ "ControlDialogPrize.achievementsLayer/Description", typeof(SpriteLabel) },
+			{ "ControlDialogPrize.prizeLayer/hint", typeof(SpriteText) },
+			{ "ControlDialogMapView.events", typeof(ControlDialogEvents) },
+			{ "ControlDialogPrizeTournament.stars", 3 },
 			{ "ControlServerShopItem.eventName", "OnItemSelected" },
 			{ "ControlServerShopItem.label", null },
 		};
@@ -44,6 +59,9 @@ namespace Player
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.
 		public static IEnumerable<KeyValuePair<string, object>> Of(Component component)
 		{
+			// A rider's prefab holds its art.
+			if (component is Knight rider)
+				Art.Rider(rider);
 			var names = new List<string> { component.name };
 			for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
 				names.Add(type.Name);

@@ -8,40 +8,52 @@ namespace UnityEngine
 {
 	static class Placeholder
 	{
-		static HashSet<Type> prefabClasses;
-
 		// Public strings, arrays, lists and [Serializable] classes are never null after the engine loads them; a reference to an
 		// object or component becomes a blank child that carries it, down to where a class comes round again, and a prefab field
 		// the blank prefab of its class. The start's data of the prefab (Engine.prefabData) sets what a blank lacks, or leaves a field empty.
 		internal static void Fill(Component component)
 		{
+			// A prefab's renderer draws with a material.
 			if (component is Renderer renderer)
 				renderer.sharedMaterial = new Material((Shader)null);
-			var given = new Dictionary<string, object>();
-			if (Engine.prefabData != null && component is MonoBehaviour)
-				foreach (KeyValuePair<string, object> data in Engine.prefabData(component))
-					given[data.Key] = data.Value;
 			for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t.IsSubclassOf(typeof(MonoBehaviour)); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(component) != null || given.ContainsKey(f.Name))
+					if (!f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(component) != null)
 						continue;
 					object value = Value(f.Name, f.FieldType, component);
 					if (value != null)
 						f.SetValue(component, value);
 				}
 			}
-			foreach (KeyValuePair<string, object> data in given)
+			if (Engine.prefabData == null || !(component is MonoBehaviour))
+				return;
+			foreach (KeyValuePair<string, object> data in Engine.prefabData(component))
 			{
 				FieldInfo f = component.GetType().GetField(data.Key);
 				if (f == null)
 				{
+					// A part's name may be a path: the part goes under the part that the path names; named after a field, it is that field's.
+					int slash = data.Key.LastIndexOf('/');
+					string leaf = data.Key.Substring(slash + 1);
 					if (component.transform.Find(data.Key) == null)
-						((GameObject)Value(data.Key, typeof(GameObject), component)).GetComponent((Type)data.Value);
+					{
+						Component part = ((GameObject)Value(leaf, typeof(GameObject), slash < 0 ? component.transform : component.transform.Find(data.Key.Substring(0, slash)))).GetComponent((Type)data.Value);
+						component.GetType().GetField(leaf)?.SetValue(component, part);
+					}
 				}
 				else if (data.Value is Type carried)
 					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component), carried));
+				else if (data.Value is Type[] classes)
+				{
+					// Slots holding the prefabs of these classes; a null class leaves its slot empty.
+					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), classes.Length);
+					for (int i = 0; i < classes.Length; i++)
+						if (classes[i] != null)
+							slots.SetValue(((GameObject)Resources.Load("Prefabs/" + classes[i].Name)).GetComponent(classes[i]), i);
+					f.SetValue(component, slots);
+				}
 				else if (data.Value is int count)
 				{
 					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), count);
@@ -50,7 +62,12 @@ namespace UnityEngine
 					f.SetValue(component, slots);
 				}
 				else
+				{
+					// A field that the prefab leaves empty holds no blank part.
+					if (data.Value == null && f.GetValue(component) is Component part && part.transform.parent_ == component.transform)
+						Object.DestroyImmediate(part.gameObject);
 					f.SetValue(component, data.Value);
+				}
 			}
 		}
 
@@ -59,17 +76,6 @@ namespace UnityEngine
 			if (blank is GameObject go)
 				go.GetComponent(carried);
 			return blank;
-		}
-
-		// A class that the code's components hold only in prefab fields, never as a part, is the root of a prefab of its own, so a blank
-		// that is a part of another or carries another of the code's classes holds none: code that looks for one up the parents of a
-		// model in a screen finds none.
-		internal static bool OwnPrefab(GameObject go, Type type)
-		{
-			prefabClasses ??= type.Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(MonoBehaviour))).SelectMany(t => t.GetFields())
-				.GroupBy(f => f.FieldType).Where(g => g.All(f => f.Name.EndsWith("Prefab"))).Select(g => g.Key).ToHashSet();
-			Transform parent = go.transform_.parent_;
-			return prefabClasses.Contains(type) && (parent != null && parent.gameObject.placeholder || go.components.Any(c => c is MonoBehaviour && c.GetType().Assembly == type.Assembly));
 		}
 
 		// A part's class that a blank up the chain already carries: its parts would come round to it again.

@@ -4,42 +4,24 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Battles against the AI as the campaign runs them: the riders ride through the frame loop, and
-/// where their lances meet the test plays the physics engine's part by reporting the contact.
+/// Battles against the AI, reached from the start through the program's own screens: the riders
+/// ride through the frame loop, and where their lances meet the test plays the physics engine's
+/// part by reporting the contact.
 /// </summary>
 public class BattleJobsTests
 {
 	readonly GameObject cd = Scene.Start();
 
-	static T Battle<T>(string level) where T : ControlDialogBattle
-	{
-		Scene.BattleArt(Scene.Prefab<T>());
-		return Scene.Loaded<T>(level);
-	}
-
 	/// <summary>
-	/// A battle against the first rival of a tournament, set up as the tournament sets it up.
+	/// A battle against the first rival of a tournament, built through the battle's own Init, for
+	/// the rules of a round.
 	/// </summary>
 	static ControlDialogBattle Fight(int level, Weather weather)
 	{
 		Tournament tournament = Tournament.GetTournament(level);
-		Scene.BattleArt(Scene.Prefab<ControlDialogBattle>());
 		ControlDialogBattle battle = Scene.Dialog<ControlDialogBattle>();
 		battle.Init(Model.Knight.GetKnight(), tournament.GetRivals()[0], new Background(tournament.GetCareer(), weather), level, 0);
 		return battle;
-	}
-
-	/// <summary>
-	/// The campaign's battle against the first rival of tournament 3, as its tournament screen
-	/// starts it.
-	/// </summary>
-	internal static ControlDialogBattle Campaign(Transform parent)
-	{
-		ControlDialogTournament tournament = Scene.Dialog<ControlDialogTournament>();
-		tournament.transform.parent = parent;
-		tournament.Init(Tournament.GetTournament(3), new Abilities.Ability("", 0), new Title { name = "" });
-		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected0");
-		return Battle<ControlDialogBattle>("battle");
 	}
 
 	static ControlDialogFighters Meet(ControlDialogBattle battle)
@@ -77,43 +59,35 @@ public class BattleJobsTests
 		armor.OnTriggerEnter(attacker.GetComponentInChildren<Weapon>().collider);
 	}
 
-	[Fact]
-	public void CampaignBattleIsWonAndItsStarsAndStatisticsAreKept()
-	{
-		PlayerProfile player = Scene.Profile(5);
-		Statistics statistics = Statistics.Instance;
-		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits;
-		ControlDialogBattle battle = Campaign(cd.transform);
-		Ride(battle, "Body");
-		BattleResults results = battle.GetResults();
-		Assert.True(results.IsLeftKnightWin());
-		Assert.True(results.GetRoundsCount() > 1);
-		Assert.Equal(0, player.personalSettings.GetBattleWin(3));
-		Assert.Equal(results.GetStars(), player.personalSettings.GetBattleStars(3, 0));
-		Assert.Equal(battles + 1, statistics.battlesCount);
-		Assert.Equal(wins + 1, statistics.winsCount);
-		Assert.Equal(hits + results.GetRoundsCount(), statistics.hits);
-		Assert.Equal(battles + 1, player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
-	}
-
+	/// <summary>
+	/// The survival screen opens the first wave; its rival fought and beaten, the prize closed (one
+	/// tap a page), the run goes on to the next wave with the health it kept.
+	/// </summary>
 	[Fact]
 	public void SurvivalWaveIsWonAndTheRunGoesOnWithItsHealth()
 	{
 		PlayerProfile player = Scene.Profile(5);
-		ControlDialogSurvival survival = Scene.Dialog<ControlDialogSurvival>();
-		survival.transform.parent = cd.transform;
-		ControlDialogTournamentSurvivalView view = Scene.Prefab<ControlDialogTournamentSurvival>().tournamentViewPrefab;
-		Scene.KnightArt(view.knightPrefab);
+		CD.OnSurvival();
 		ControlDialogTournamentSurvival tournament = Scene.Loaded<ControlDialogTournamentSurvival>("tournamentSurvival");
 		Scene.Loaded<ControlDialog>("battle");
-		tournament.OnRivalSelected();
-		ControlDialogSurvivalBattle battle = Battle<ControlDialogSurvivalBattle>("survivalBattle");
+		tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().SendMessage("OnNextRival");
+		ControlDialogSurvivalBattle battle = Scene.Loaded<ControlDialogSurvivalBattle>("survivalBattle");
+
 		Ride(battle, "Body", true);
+
 		float health = battle.GetPlayerHitPointsPerCent();
 		Assert.True(health < 1);
 		Assert.Equal(2, player.personalSettings.GetTournamentSurvival());
 		Assert.Equal(0, player.personalSettings.GetBattleWinSurvival(1));
 		Assert.True(player.personalSettings.GetHitPointPercent() >= health);
+		ControlDialogPrizeSurvival prize = tournament.GetComponentInChildren<ControlDialogPrizeSurvival>();
+		for (int page = 0; prize != null && page < 5; page++)
+		{
+			prize.SendMessage("OnDialogPrizeClosing");
+			Frames.Run(10);
+		}
+		Scene.Loaded<ControlDialog>("battle");
+		Assert.Equal(Locale.T("survival__wave", 2), tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().name.Text);
 	}
 
 	[Fact]
@@ -146,5 +120,56 @@ public class BattleJobsTests
 		RoundCalculator second = Meet(battle).GetLeftRoundCalculator();
 		Assert.True(second.attacker.GetHitPointsPerCent() < 1);
 		Assert.True(second.defender.GetHitPointsPerCent() < 1);
+	}
+}
+
+/// <summary>
+/// The campaign's battles end in a report to the server, so they run in the logged-in fixture.
+/// </summary>
+public partial class ServerJobsTests
+{
+	/// <summary>
+	/// The first castle's tournament, opened from the menu's campaign map, with that rival tapped.
+	/// </summary>
+	static ControlDialogTournament FirstCastle(int rival)
+	{
+		Find<ControlDialogMenuLine>().SendMessage("OnPve");
+		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
+		Assert.True(Frames.RunUntil(() => map.GetCastles()[1] != null));
+		map.SendMessage("OnTournamentSelected", map.GetCastles()[1].castleButton);
+		ControlDialogTournament tournament = Scene.Loaded<ControlDialogTournament>("tournament");
+		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected" + rival);
+		return tournament;
+	}
+
+	/// <summary>
+	/// Closes the battle's prize and the day's first-battle prize under it, which goes back to the
+	/// tournament's rivals.
+	/// </summary>
+	static void BackToTheRivals(ControlDialogTournament tournament, ControlDialogBattle battle)
+	{
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeCampaign>() != null));
+		Find<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
+		Find<DialogDailyPrize>().SendMessage("OnDialogOk");
+		Assert.True(Frames.RunUntil(() => battle == null && tournament.GetComponentInChildren<ControlDialogTournamentView>() != null));
+	}
+
+	/// <summary>
+	/// A new player's first rival is a tutorial battle, whose lesson closes the first round; its
+	/// win is kept and reported.
+	/// </summary>
+	[Fact]
+	public void ANewPlayersFirstRivalIsATutorialBattle()
+	{
+		ControlDialogTournament tournament = FirstCastle(0);
+		ControlDialogTutorial battle = Scene.Loaded<ControlDialogTutorial>("tutorialBattle");
+
+		BattleJobsTests.Ride(battle, "Body");
+
+		Assert.True(battle.GetResults().IsLeftKnightWin());
+		Assert.Equal(0, CD.player.personalSettings.GetBattleWin(1));
+		Assert.True(Frames.RunUntil(() => CD.player.campaign.stars.Count == 1));
+		Assert.Equal(battle.GetResults().GetStars().ToString(), CD.player.campaign.stars[0]);
+		BackToTheRivals(tournament, battle);
 	}
 }

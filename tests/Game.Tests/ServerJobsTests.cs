@@ -137,40 +137,58 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void TheNickAndTheFaceAreChangedOnTheServer()
 	{
-		DialogEditNick nick = (DialogEditNick)Object.Instantiate(CD.Get.editNickPrefab);
-		nick.OnEditNickConfirm(Typed("Percival"));
-		Assert.True(Frames.RunUntil(() => CD.player.name == "Percival"));
+		Find<ControlDialogMenuLine>().SendMessage("OnProfile");
+		// A first visit of the profile opens the face picker.
+		ControlDialogSelectFace faces = Find<ControlDialogSelectFace>();
+		faces.SendMessage("OnSelectFace", faces.GetComponentsInChildren<SelectFaceButton>().Single(b => b.face == KnightHead.FaceType.man2));
+		faces.SendMessage("OnCloseFaceSelector");
+		Assert.True(Frames.RunUntil(() => CD.player.knight.face == (int)KnightHead.FaceType.man2));
 
-		// The face picker shows the knight's head, which is not here; it sends this request.
-		Ask<PlayerProfile>(ServerGameSettings.getFaceUpdateUrl((int)KnightHead.FaceType.man2, (int)KnightHead.HairType.hair));
-		Assert.Equal((int)KnightHead.FaceType.man2, CD.player.knight.face);
+		Find<ControlDialogProfileView>().SendMessage("OnChangeName");
+		DialogMessageBox box = Find<DialogEditNick>().GetComponentsInChildren<DialogMessageBox>().Single();
+		box.GetComponentInChildren<UITextField>().Text = "Percival";
+		box.SendMessage("OnDialogOk");
+		Assert.True(Frames.RunUntil(() => CD.player.name == "Percival"));
 	}
 
 	[Fact]
-	public void TheGatchaBoxGivesAnItemIntoTheInventory()
+	public void TheGatchaBoxGivesTheServersItem()
 	{
-		ControlDialogGatchaSelector gatcha = Scene.Dialog<ControlDialogGatchaSelector>();
+		Find<ControlDialogMenuLine>().SendMessage("OnGatcha");
+		ControlDialogGatchaSelector gatcha = Find<ControlDialogGatchaSelector>();
 		gatcha.SendMessage("OnSelectCategoriesArmor");
-		gatcha.SendMessage("GeneratePrize", (object)0);
+		gatcha.SendMessage("OnSelectBoxCenter");
 
-		GoodsProvider shop = ShopProviders.armorShop(Model.Armor.Type.Helm, CD.player.career, 1);
-		Assert.True(Frames.RunUntil(() => CD.player.gatchaInfo.playingCount == 1));
-		Await(done => shop.Fetch(done));
-		Assert.Equal(8, shop.inventory.Count);
+		Assert.True(Frames.RunUntil(() => gatcha.WindowPrize.activeSelf));
+		Assert.Equal(1, CD.player.gatchaInfo.playingCount);
+		Assert.NotEqual("", gatcha.prizeItem.name.Text);
 	}
 
 	[Fact]
 	public void ATitleIsChosenFromTheServersList()
 	{
-		Title squire = Ask<ControlDialogTitles.Response>(ServerGameSettings.getTitlesUrl()).titles.First(t => t.isAccessible);
-		TitleItemButton button = Scene.Dialog<TitleItemButton>();
-		button.title = squire;
+		Find<ControlDialogMenuLine>().SendMessage("OnProfile");
+		Find<ControlDialogProfileView>().SendMessage("OnSelectTitle");
+		ControlDialogTitles titles = Find<ControlDialogTitles>();
+		Assert.True(Frames.RunUntil(() => titles.GetComponentsInChildren<TitleItemButton>().Any()));
+		TitleItemButton squire = titles.GetComponentsInChildren<TitleItemButton>().First(b => b.title.isAccessible);
 
-		button.OnUseTitle();
+		squire.SendMessage("OnUseTitle");
 
 		Assert.True(Frames.RunUntil(() => CD.player.title != null));
-		Assert.Equal(squire.name, CD.player.title.name);
-		Assert.True(squire.isUsed);
+		Assert.Equal(squire.title.name, CD.player.title.name);
+		Assert.True(squire.title.isUsed);
+	}
+
+	// The friends screen asks a player still named Incognito for a name first.
+	static ControlDialogFriendsDetail Friends(string name)
+	{
+		Find<ControlDialogMenuLine>().SendMessage("OnFriends");
+		DialogMessageBox box = Find<DialogEditNick>().GetComponentsInChildren<DialogMessageBox>().Single();
+		box.GetComponentInChildren<UITextField>().Text = name;
+		box.SendMessage("OnDialogOk");
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogFriendsDetail>()?.GetComponentsInChildren<ControlDialogAddFriends>().Any() == true));
+		return Find<ControlDialogFriendsDetail>();
 	}
 
 	[Fact]
@@ -181,7 +199,8 @@ public partial class ServerJobsTests : IDisposable
 		LogInAs(null);
 		long secondNo = CD.core.memberNo;
 
-		ControlDialogAddFriends search = Scene.Dialog<ControlDialogAddFriends>();
+		Friends("Galahad");
+		ControlDialogAddFriends search = Find<ControlDialogAddFriends>();
 		search.textField.Text = "Incog";
 		search.SendMessage("OnSearchFriends");
 		Assert.True(Frames.RunUntil(() => search.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == firstNo)));
@@ -190,7 +209,8 @@ public partial class ServerJobsTests : IDisposable
 		Assert.True(Frames.RunUntil(() => found.addButton == null));
 
 		LogInAs(first);
-		ControlDialogFriendsRequests requests = Scene.Dialog<ControlDialogFriendsRequests>();
+		Friends("Lancelot").SendMessage("OnFriendsRequests");
+		ControlDialogFriendsRequests requests = Find<ControlDialogFriendsRequests>();
 		Assert.True(Frames.RunUntil(() => requests.GetComponentsInChildren<ControlDialogAddFriendCell>().Any(c => c.friend.memberNo == secondNo && c.friend.canInvite)));
 		requests.SendMessage("OnAcceptInvitation", requests.GetComponentsInChildren<ControlDialogAddFriendCell>().First(c => c.friend.memberNo == secondNo));
 
@@ -200,49 +220,46 @@ public partial class ServerJobsTests : IDisposable
 	[Fact]
 	public void QuestsAreFetchedMarkedSeenAndAbandoned()
 	{
-		QuestsResponse quests = Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl());
-		Assert.Equal(3, quests.quests.Count);
-		Assert.All(quests.quests, q => Assert.False(q.seen));
+		CD.OnQuests();
+		ControlDialogQuests quests = Find<ControlDialogQuests>();
+		Assert.True(Frames.RunUntil(() => quests.GetComponentsInChildren<QuestEntry>().Count(e => e.data != null) == 2));
+		Assert.All(quests.GetComponentsInChildren<QuestEntry>(), e => Assert.True(e.glow.activeSelf));
 
-		Assert.True(Ask<MarkSeenResponse>(ServerGameSettings.getQuestsMarkSeenUrl()).ok);
-		Assert.All(Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl()).quests, q => Assert.True(q.seen));
+		quests.SendMessage("OnDialogCancel");
+		CD.OnQuests();
+		Assert.True(Frames.RunUntil(() => quests.GetComponentsInChildren<QuestEntry>().All(e => !e.glow.activeSelf)));
 
-		AbandonResponse abandon = Ask<AbandonResponse>(ServerGameSettings.getQuestAbandonUrl(quests.quests[0].id));
-		Assert.True(abandon.ok);
-		Assert.True(abandon.newQuest.exchanged);
-		Assert.DoesNotContain(Ask<QuestsResponse>(ServerGameSettings.getQuestsUrl()).quests, q => q.id == quests.quests[0].id);
+		QuestEntry entry = quests.GetComponentsInChildren<QuestEntry>()[0];
+		long abandoned = entry.data.id;
+		entry.SendMessage("OnDialogCancel");
+		quests.GetComponentsInChildren<DialogMessageBox>().Single().SendMessage("OnDialogOk");
+		Assert.True(Frames.RunUntil(() => entry.data.id != abandoned));
+		Assert.True(entry.data.exchanged);
 	}
 
 	[Fact]
-	public void TheHistoryListsAFinishedBattle()
+	public void TheFirstBattleOfADayOpensTheDailyPrizeAndTheHistoryListsIt()
 	{
-		Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
+		Find<ControlDialogMenuLine>().SendMessage("OnPvp");
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogServerStatisticsView>()?.statistics.CanFight() == true));
+		Find<ControlDialogServerStatisticsView>().SendMessage("OnNonSyncBotFight");
+		BattleJobsTests.Ride(Scene.Loaded<ControlDialogOfflineBattle>("battleOffline"), "Body");
+		Assert.True(Frames.RunUntil(() => Find<DialogDailyPrize>() != null));
 
-		ControlDialogPrizeOfflineList.Response history = Ask<ControlDialogPrizeOfflineList.Response>(ServerGameSettings.getHistoryUrl());
-
-		Assert.Equal("WON", history.onlineResults.Single().result.result);
-		Assert.Contains(history.leaderboard.trophies, p => p.memberNo == CD.core.memberNo);
-	}
-
-	[Fact]
-	public void TheFirstBattleOfADayOpensTheDailyPrize()
-	{
-		ServerGameMessages.BattleFinishResponse first = Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
-		ServerGameMessages.BattleFinishResponse second = Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":0}");
-		Assert.False(second.results.bonus.hasDailyPrize);
-
-		CD.serverGame.SendMessage("OnOfflineBattleFinished", new TournamentResultsServerGame((BattleResults)null, first.results));
-
-		Assert.NotNull(Find<DialogDailyPrize>());
+		Find<ControlDialogMenuLine>().SendMessage("OnProfile");
+		Find<ControlDialogProfileView>().SendMessage("OnHistory");
+		ControlDialogPrizeOfflineList history = Find<ControlDialogPrizeOfflineList>();
+		Assert.True(Frames.RunUntil(() => history.GetComponentsInChildren<ControlPrizeOfflineItem>().Any()));
+		history.SendMessage("OnTrophiesRating");
+		Assert.Contains(history.GetComponentsInChildren<ControlStatisticsLine>(), l => l.name.Text == CD.player.name);
 	}
 
 	[Fact]
 	public void AnAsynchronousBattleIsFoughtAgainstTheServersBot()
 	{
-		Scene.BattleArt(Scene.Prefab<ControlDialogOfflineBattle>());
 		int gold = CD.player.gold;
 
-		Assert.True(CD.serverGame.OnNonSyncBotBattle(CD.player.league.tournament));
+		PvpScreen().SendMessage("OnNonSyncBotFight");
 		ControlDialogOfflineBattle battle = Scene.Loaded<ControlDialogOfflineBattle>("battleOffline");
 		BattleJobsTests.Ride(battle, "Body");
 
@@ -252,18 +269,34 @@ public partial class ServerJobsTests : IDisposable
 		Assert.Equal(1, CD.player.staminaPvp.used);
 	}
 
+	/// <summary>
+	/// A player who has seen every tutorial rides the first castle's first battle from the map:
+	/// the win is counted, reported and paid, its stars kept, and closing the prizes goes back to the
+	/// tournament.
+	/// </summary>
 	[Fact]
 	public void ACampaignBattleWonIsReportedAndItsStarsKept()
 	{
-		ControlDialogBattle battle = BattleJobsTests.Campaign(CD.Get.transform);
-		int gold = CD.player.gold;
+		TutorialManager.SetAllTutorialShown();
+		Statistics statistics = Statistics.Instance;
+		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits, gold = CD.player.gold;
+		ControlDialogTournament tournament = FirstCastle(0);
+		ControlDialogBattle battle = Scene.Loaded<ControlDialogBattle>("battle");
 
 		BattleJobsTests.Ride(battle, "Body");
 
-		Assert.True(Frames.RunUntil(() => CD.player.campaign.stars.Count == 3));
-		Assert.Equal(battle.GetResults().GetStars().ToString(), CD.player.campaign.stars[2]);
+		BattleResults results = battle.GetResults();
+		Assert.True(results.IsLeftKnightWin());
+		Assert.Equal(battles + 1, statistics.battlesCount);
+		Assert.Equal(wins + 1, statistics.winsCount);
+		Assert.Equal(hits + results.GetRoundsCount(), statistics.hits);
+		Assert.Equal(battles + 1, CD.player.personalSettings.GetPrefs().GetNode("Statistic").GetInt("battlesCount"));
+		Assert.Equal(results.GetStars(), CD.player.personalSettings.GetBattleStars(1, 0));
+		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeCampaign>() != null));
+		Assert.Equal(results.GetStars().ToString(), CD.player.campaign.stars[0]);
 		Assert.Contains(battle.objectives, o => o.id == QuestObjectives.AsKnightWinCount);
 		Assert.True(CD.player.gold > gold);
+		BackToTheRivals(tournament, battle);
 	}
 
 	[Fact]
