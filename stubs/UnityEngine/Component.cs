@@ -26,11 +26,12 @@ namespace UnityEngine
 			set { gameObject_.active = value; }
 		}
 
-		// The code looks up the parents by type through a component (its knight, its dialog): a placeholder found so gives only what it carries.
+		// The code looks up the parents or children by type through a component (its knight, its dialog, a button's drag copy): a placeholder
+		// found so gives only what it carries.
 		public Component GetComponent(Type type) { return gameObject_.GetComponents(type).FirstOrDefault(); }
 		public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
 		public Component[] GetComponents(Type type) { return gameObject_.GetComponents(type); }
-		public Component GetComponentInChildren(Type t) { return gameObject_.GetComponentInChildren(t); }
+		public Component GetComponentInChildren(Type t) { return gameObject_.GetComponentsInChildren(t).FirstOrDefault(); }
 		public T GetComponentInChildren<T>() { return gameObject_.GetComponentInChildren<T>(); }
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return gameObject_.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject_.GetComponentsInChildren<T>(includeInactive); }

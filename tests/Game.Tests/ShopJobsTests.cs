@@ -81,19 +81,23 @@ public partial class ServerJobsTests
 		Assert.Equal(2, CD.player.knight.armors.Single(a => a.armorType == Model.Armor.Type.Lance).level);
 	}
 
-	// An ability goes into a battle slot by a drag, which no tap makes; the shop sends the layout as it closes.
+	// The shop places a bought ability in the store, where a drag, which no tap makes, takes it into a battle slot.
 	[Fact]
-	public void TheMagicShopSellsAnAbility()
+	public void TheMagicShopSellsAnAbilityAndKeepsShowingEveryAbility()
 	{
 		Profile().SendMessage("OnMagicShop");
 		ControlDialogAbilitiesGroupContainer shop = Opened<ControlDialogAbilitiesGroupContainer>();
+		int shown = shop.GetComponentsInChildren<ShopAbilityButton>().Length;
 		shop.SendMessage("SelectAbility2");
 		Assert.Equal("MagicShield", shop.data);
 
 		shop.SendMessage("OnBuyAbility");
 
 		Assert.True(Frames.RunUntil(() => CD.player.knight.abilities.Any(a => a.name == "MagicShield")));
+		Assert.Equal(Abilities.GetAbilityPackSize("MagicShield"), CD.player.knight.abilities.Single(a => a.name == "MagicShield").amount);
 		Assert.Equal(1000 - 50 * Abilities.GetAbilityPackSize("MagicShield"), CD.player.gold);
+		Frames.Run(1);
+		Assert.Equal(shown, shop.GetComponentsInChildren<ShopAbilityButton>().Length);
 	}
 
 	[Fact]
