@@ -54,6 +54,8 @@ namespace Player
 			{ "ControlDialogPrizeTournament.stars", 3 },
 			{ "ControlServerShopItem.eventName", "OnItemSelected" },
 			{ "ControlServerShopItem.label", null },
+			{ "ControlDialogSettings.localeButton", typeof(UIButtonCustom) },
+			{ "ControlDialogSettings.localeButton/localeName", typeof(SpriteLabel) },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.

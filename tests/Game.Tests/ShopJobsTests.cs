@@ -164,7 +164,9 @@ public partial class ServerJobsTests
 		Find<ControlDialogMenuLine>().SendMessage("OnSettings");
 		ControlDialogSettings settings = Opened<ControlDialogSettings>();
 		settings.SendMessage("OnSound");
+		settings.SendMessage("OnChangeLocale");
 		settings.SendMessage("OnSetLocaleRu");
+		Assert.True(settings.gameObject.activeInHierarchy);
 
 		Engine.Reset();
 
