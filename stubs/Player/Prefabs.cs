@@ -8,7 +8,7 @@ namespace Player
 	public static class Prefabs
 	{
 		// By "Class.field": the class that a prefab field declared with a base class carries, the length of an array that the
-		// code indexes by a fixed count (or the class of each slot's prefab, null for an empty slot), or the value of a field (the handler's name that a prefab wires as eventName).
+		// code indexes by a fixed count (or the class of each slot's prefab, null for an empty slot), or the value of a field (the handler's name that a prefab wires as eventName; null for a field that the prefab leaves empty).
 		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class ("a/b": b under the
 		// part a, and the object of the field b where there is one). A first-scene prefab field's
 		// prefab is named after the field, so "field.part" is a part of that one prefab.
@@ -52,6 +52,10 @@ namespace Player
 			{ "ControlDialogPrize.prizeLayer/hint", typeof(SpriteText) },
 			{ "ControlDialogMapView.events", typeof(ControlDialogEvents) },
 			{ "ControlDialogPrizeTournament.stars", 3 },
+			{ "ControlServerShopItem.eventName", "OnItemSelected" },
+			{ "ControlServerShopItem.label", null },
+			{ "ControlDialogSettings.localeButton", typeof(UIButtonCustom) },
+			{ "ControlDialogSettings.localeButton/localeName", typeof(SpriteLabel) },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.

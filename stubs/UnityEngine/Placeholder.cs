@@ -1,32 +1,28 @@
 // Stand-in for the content of the game's missing prefabs: a component on a placeholder gets its serialized fields as a prefab would hold them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
 {
 	static class Placeholder
 	{
-		const int MaxDepth = 3;
-
 		// Public strings, arrays, lists and [Serializable] classes are never null after the engine loads them; a reference to an
-		// object or component becomes a blank child that carries it, down to a few levels, and a prefab field the blank prefab of
-		// its class. Then the start's data of the prefab (Engine.prefabData) sets what a blank lacks.
+		// object or component becomes a blank child that carries it, down to where a class comes round again, and a prefab field
+		// the blank prefab of its class. The start's data of the prefab (Engine.prefabData) sets what a blank lacks, or leaves a field empty.
 		internal static void Fill(Component component)
 		{
 			// A prefab's renderer draws with a material.
 			if (component is Renderer renderer)
 				renderer.sharedMaterial = new Material((Shader)null);
-			int depth = 0;
-			for (Transform t = component.gameObject.transform; t.parent_ != null && t.gameObject.placeholder; t = t.parent_)
-				depth++;
 			for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour) && t.IsSubclassOf(typeof(MonoBehaviour)); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!f.IsPublic || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.GetValue(component) != null)
 						continue;
-					object value = Value(f.Name, f.FieldType, component, depth);
+					object value = Value(f.Name, f.FieldType, component);
 					if (value != null)
 						f.SetValue(component, value);
 				}
@@ -43,12 +39,12 @@ namespace UnityEngine
 					string leaf = data.Key.Substring(slash + 1);
 					if (component.transform.Find(data.Key) == null)
 					{
-						Component part = ((GameObject)Value(leaf, typeof(GameObject), slash < 0 ? component.transform : component.transform.Find(data.Key.Substring(0, slash)), depth)).GetComponent((Type)data.Value);
+						Component part = ((GameObject)Value(leaf, typeof(GameObject), slash < 0 ? component.transform : component.transform.Find(data.Key.Substring(0, slash)))).GetComponent((Type)data.Value);
 						component.GetType().GetField(leaf)?.SetValue(component, part);
 					}
 				}
 				else if (data.Value is Type carried)
-					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component, depth), carried));
+					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component), carried));
 				else if (data.Value is Type[] classes)
 				{
 					// Slots holding the prefabs of these classes; a null class leaves its slot empty.
@@ -62,11 +58,16 @@ namespace UnityEngine
 				{
 					Array slots = Array.CreateInstance(f.FieldType.GetElementType(), count);
 					for (int i = 0; i < count; i++)
-						slots.SetValue(Value(f.Name.EndsWith("Prefabs") ? f.Name.TrimEnd('s') : f.Name + i, slots.GetType().GetElementType(), component, depth), i);
+						slots.SetValue(Value(f.Name.EndsWith("Prefabs") ? f.Name.TrimEnd('s') : f.Name + i, slots.GetType().GetElementType(), component), i);
 					f.SetValue(component, slots);
 				}
 				else
+				{
+					// A field that the prefab leaves empty holds no blank part.
+					if (data.Value == null && f.GetValue(component) is Component part && part.transform.parent_ == component.transform)
+						Object.DestroyImmediate(part.gameObject);
 					f.SetValue(component, data.Value);
+				}
 			}
 		}
 
@@ -75,6 +76,15 @@ namespace UnityEngine
 			if (blank is GameObject go)
 				go.GetComponent(carried);
 			return blank;
+		}
+
+		// A part's class that a blank up the chain already carries: its parts would come round to it again.
+		static bool Carried(Type type, Component owner)
+		{
+			for (Transform t = owner.transform; t != null && t.gameObject.placeholder; t = t.parent_)
+				if (t.gameObject.components.Any(c => c.GetType() == type))
+					return true;
+			return false;
 		}
 
 		// An abstract component type is carried by its nearest concrete kind.
@@ -89,7 +99,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		static object Value(string name, Type type, Component owner, int depth)
+		static object Value(string name, Type type, Component owner)
 		{
 			if (type == typeof(string))
 				return "";
@@ -106,7 +116,7 @@ namespace UnityEngine
 			// A prefab field names another prefab, not a part of this one: the blank prefab of its class, shared as a prefab is.
 			if (name.EndsWith("Prefab"))
 				child = (GameObject)Resources.Load("Prefabs/" + (type == typeof(GameObject) ? owner.GetType().Name + "/" + name : type.Name), typeof(GameObject));
-			else if (depth >= MaxDepth)
+			else if (type.IsSubclassOf(typeof(MonoBehaviour)) && Carried(type, owner))
 				return null;
 			else
 			{
