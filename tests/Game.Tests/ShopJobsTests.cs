@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using GameServer;
 using Model;
 using UnityEngine;
@@ -209,10 +211,11 @@ public partial class ServerJobsTests
 	}
 
 	[Fact]
-	public void ThePickedServerIsLoggedInTo()
+	public void ThePickedServerIsLoggedInToEachTime()
 	{
 		LobbyServer other = new LobbyServer();
 		other.Start();
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
 		try
 		{
 			ChangeServer change = Find<ChangeServer>();
@@ -220,14 +223,27 @@ public partial class ServerJobsTests
 			change.textField.Text = "localhost:" + other.Port;
 			long memberNo = CD.core.memberNo;
 
+			string first = DalroLiaLauncher.CONNECT_DOMAIN;
+
 			change.SendMessage("PickOwnServerOrMemberNo");
 
 			Assert.Equal("localhost:" + other.Port, DalroLiaLauncher.CONNECT_DOMAIN);
 			Assert.True(Frames.RunUntil(() => CD.core.memberNo != memberNo && CD.isAuthenticated()));
+
+			// A host that takes the connection and never answers, then back to the first while its log-in waits.
+			silent.Start();
+			change.textField.Text = "localhost:" + ((IPEndPoint)silent.LocalEndpoint).Port;
+			change.SendMessage("PickOwnServerOrMemberNo");
+			Assert.True(Frames.RunUntil(() => ServerSocketConnector.Get.isConected()));
+			Frames.Run(2);
+			change.textField.Text = first;
+			change.SendMessage("PickOwnServerOrMemberNo");
+			Assert.True(Frames.RunUntil(() => CD.core.memberNo == memberNo && CD.isAuthenticated() && !ControlDialogWaitingForServer.IsActive()));
 		}
 		finally
 		{
 			other.Stop();
+			silent.Stop();
 		}
 	}
 }
