@@ -67,14 +67,14 @@ namespace Player
 			}
 		}
 
-		public static Transform Child(Transform parent, string name)
+		static Transform Child(Transform parent, string name)
 		{
 			GameObject child = new GameObject(name);
 			child.transform.parent = parent;
 			return child.transform;
 		}
 
-		public static GameObject Clips(GameObject go, params string[] names)
+		static GameObject Clips(GameObject go, params string[] names)
 		{
 			Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
 			foreach (string name in names)

@@ -148,8 +148,7 @@ public partial class ServerJobsTests
 	/// </summary>
 	static void BackToTheRivals(ControlDialogTournament tournament, ControlDialogBattle battle)
 	{
-		Assert.True(Frames.RunUntil(() => Find<ControlDialogPrizeCampaign>() != null));
-		Find<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
+		Opened<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
 		Find<DialogDailyPrize>().SendMessage("OnDialogOk");
 		Assert.True(Frames.RunUntil(() => battle == null && tournament.GetComponentInChildren<ControlDialogTournamentView>() != null));
 	}

@@ -59,13 +59,6 @@ public partial class ServerJobsTests : IDisposable
 		return box.AddComponent<DialogMessageBox>();
 	}
 
-	static void Await(Action<Action> job)
-	{
-		bool done = false;
-		job(() => done = true);
-		Assert.True(Frames.RunUntil(() => done));
-	}
-
 	// A request as the game's own code sends it, and its reply.
 	static T Ask<T>(string url, string body = "") where T : class, new()
 	{
@@ -241,8 +234,7 @@ public partial class ServerJobsTests : IDisposable
 	public void TheFirstBattleOfADayOpensTheDailyPrizeAndTheHistoryListsIt()
 	{
 		Find<ControlDialogMenuLine>().SendMessage("OnPvp");
-		Assert.True(Frames.RunUntil(() => Find<ControlDialogServerStatisticsView>()?.statistics.CanFight() == true));
-		Find<ControlDialogServerStatisticsView>().SendMessage("OnNonSyncBotFight");
+		FightButtonsOn().SendMessage("OnNonSyncBotFight");
 		BattleJobsTests.Ride(Scene.Loaded<ControlDialogOfflineBattle>("battleOffline"), "Body");
 		Assert.True(Frames.RunUntil(() => Find<DialogDailyPrize>() != null));
 

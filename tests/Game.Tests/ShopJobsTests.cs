@@ -137,8 +137,7 @@ public partial class ServerJobsTests
 			Ask<ServerGameMessages.BattleFinishResponse>(ServerGameMessages.getOfflineBattleResultsUrl(), "{\"result\":2}");
 		int gold = CD.player.gold;
 		Find<ControlDialogMenuLine>().SendMessage("OnPvp");
-		ControlDialogServerStatisticsView pvp = Opened<ControlDialogServerStatisticsView>();
-		Assert.True(Frames.RunUntil(() => pvp.GetComponentInChildren<ControlServerStatistics>().CanFight()));
+		ControlDialogServerStatisticsView pvp = FightButtonsOn();
 
 		pvp.SendMessage("OnNonSyncFight");
 		Opened<DialogConfirmBuyServer>().SendMessage("OnDialogOk");
