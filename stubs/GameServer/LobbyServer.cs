@@ -12,7 +12,8 @@ namespace GameServer
 	/// <summary>
 	/// A request's name is the client's url ("/armor-buy/uid") or a socket message
 	/// ("offlineBattle_battleFinish"), and its reply carries the same name. The profile goes along as
-	/// playerUpdate after a login and whenever a request changed it. The client's PING is its answer
+	/// playerUpdate after a login, whenever a request changed it, and with a reply that is the profile
+	/// (the client waits for the update of player-update, load-friends and tournament-friends). The client's PING is its answer
 	/// to the server's.
 	/// </summary>
 	public class LobbyServer : ChunkServer
@@ -146,7 +147,7 @@ namespace GameServer
 				return null;
 			member.Refresh();
 			string profile = member.profile.ToString(Formatting.None);
-			string update = command == "dalrolia-login" || profile != before ? profile : "";
+			string update = command == "dalrolia-login" || data == member.profile || profile != before ? profile : "";
 			return name + "##OK##" + update + "##" + JToken.FromObject(data).ToString(Formatting.None);
 		}
 
@@ -414,7 +415,10 @@ namespace GameServer
 			if (result == "WON")
 				parts[part] = Math.Max(int.Parse(parts[part] == "" ? "0" : parts[part]), (int)report["stars"]).ToString();
 			stars[stage - 1] = string.Join(",", parts.Select(p => p == "" ? "0" : p));
-			campaign["level"] = Math.Max((int)campaign["level"], stage - 1);
+			// The client's tournaments have five rivals, three in tournament 2 while its masters' tutorials are on
+			// (Tournament.InitRivalsArray); winning the last opens the next castle.
+			if (result == "WON" && part == (stage == 2 ? 3 : 5) - 1)
+				campaign["level"] = Math.Max((int)campaign["level"], stage);
 			JObject finish = Reward(m, result == "WON", report["usedAbilities"] as JArray, 10 * rivalLevel, false);
 			finish["result"] = result;
 			return finish;

@@ -60,7 +60,7 @@ namespace GameServer
 				sync = new
 				{
 					campaign = new { rewards = Enumerable.Repeat(new { name = "", amount = 0, position = 0 }, tournaments), titles = Enumerable.Repeat(new { name = "" }, tournaments), level = 0, stars = new string[0] },
-					friends = new { friends = new object[0], rating = 0, wins = 0, loses = 0, tournament = Tournament(2, "Friends league"), inviteRewardsDescriptions = new string[0], inviteReward = new { gold = 0, crystals = 0 }, inviteRewards = new object[0], invited = 0 },
+					friends = new { friends = new object[0], rating = 0, wins = 0, loses = 0, tournament = Tournament(2, "Friends league", new { topPosition = 1, gold = 300, crystals = 3 }), inviteRewardsDescriptions = new string[0], inviteReward = new { gold = 0, crystals = 0 }, inviteRewards = new object[0], invited = 0 },
 					events = new { events = new object[0] },
 					notifies = new { n = new object[0] },
 					stats = new { },
@@ -68,6 +68,10 @@ namespace GameServer
 					league = new { tournament, dailyTournament = Tournament(3, "Daily tournament", new { topPosition = 1, gold = 500, crystals = 5 }), prizes = new object[0] },
 				},
 			});
+			// The friends' list starts with the player's own entry: the client counts a list of one as no friends.
+			JObject self = FriendInfo(true);
+			self["isPlayer"] = true;
+			((JArray)profile["sync"]["friends"]["friends"]).Add(self);
 			foreach (int type in new[] { 3, 0, 1, 2, 4, 5, 6 })
 			{
 				JObject item = Item(type, 1);

@@ -26,6 +26,7 @@ namespace Player
 			{ "ControlDialogRoundServerGame.fightersPrefab", typeof(ControlDialogFightersServerGame) },
 			{ "ControlDialogMapView.eventName", "OnTournamentSelected" },
 			{ "ControlDialogMapView.mapAreaPrefabs", 12 },
+			{ "WeatherEffectWind.garbageEmmiter", 3 },
 			{ "ControlDialogTournamentView.eventName", "OnRivalSelected" },
 			{ "ControlDialogTournamentSurvivalView.eventName", "OnRivalSelected" },
 			{ "ControlDialogFighters.eventName", "OnRoundFinished" },

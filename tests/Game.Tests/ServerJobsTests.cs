@@ -208,6 +208,11 @@ public partial class ServerJobsTests : IDisposable
 		requests.SendMessage("OnAcceptInvitation", requests.GetComponentsInChildren<ControlDialogAddFriendCell>().First(c => c.friend.memberNo == secondNo));
 
 		Assert.True(Frames.RunUntil(() => CD.player.friends.friends.Any(f => f.memberNo == secondNo)));
+
+		Find<ControlDialogFriendsDetail>().SendMessage("OnFriendsList");
+		ControlDialogFriendsList table = Find<ControlDialogFriendsList>();
+		Assert.True(Frames.RunUntil(() => table.GetComponentsInChildren<ControlFriendsLine>().Length == 2));
+		Assert.Equal(new[] { firstNo, secondNo }, table.GetComponentsInChildren<ControlFriendsLine>().Select(l => l.friend.memberNo).OrderBy(n => n == secondNo));
 	}
 
 	[Fact]
@@ -289,6 +294,34 @@ public partial class ServerJobsTests : IDisposable
 		Assert.Contains(battle.objectives, o => o.id == QuestObjectives.AsKnightWinCount);
 		Assert.True(CD.player.gold > gold);
 		BackToTheRivals(tournament, battle);
+	}
+
+	/// <summary>
+	/// A win on the first castle's fourth rival leaves the second castle locked on the map; the
+	/// last rival's win goes on to the map with the second castle open.
+	/// </summary>
+	[Fact]
+	public void WinningACastlesLastRivalOpensTheNextOnTheMap()
+	{
+		TutorialManager.SetAllTutorialShown();
+		CD.player.personalSettings.SetBattleWin(1, 2);
+		ControlDialogTournament tournament = FirstCastle(3);
+		ControlDialogMapView map = Find<ControlDialogMapView>();
+		Func<bool> mapShown = () => map.transform.position.z == 0 && map.mapScrollView.userInteractionEnabled;
+		ControlDialogBattle battle = Scene.Loaded<ControlDialogBattle>("battle");
+		BattleJobsTests.Ride(battle, "Body");
+		BackToTheRivals(tournament, battle);
+		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnBack");
+		Assert.True(Frames.RunUntil(mapShown));
+		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, map.GetCastles()[2].castleButton.controlState);
+
+		map.SendMessage("OnTournamentSelected", map.GetCastles()[1].castleButton);
+		Assert.True(Frames.RunUntil(() => tournament.transform.position.z == 0 && tournament.GetComponentInChildren<ControlDialogTournamentView>() != null));
+		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected4");
+		BattleJobsTests.Ride(Scene.Loaded<ControlDialogBattle>("battle"), "Body");
+		Opened<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
+		Assert.True(Frames.RunUntil(mapShown));
+		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, map.GetCastles()[2].castleButton.controlState);
 	}
 
 	[Fact]
