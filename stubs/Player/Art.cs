@@ -28,6 +28,8 @@ namespace Player
 				Transform hand = Child(Child(Child(body, "joint_" + t), "arm"), "hand");
 				Transform mesh = Child(hand, t.ToString());
 				mesh.gameObject.AddComponent<ArmorMesh>().armorType = t;
+				if (t == Model.Armor.Type.Lance || t == Model.Armor.Type.Shield)
+					Textured(mesh.gameObject);
 				Child(mesh, "tip");
 			}
 			foreach (Model.BodyType t in Enum.GetValues(typeof(Model.BodyType)))
@@ -62,9 +64,18 @@ namespace Player
 					frames.AddComponent<AnimatedTexture>();
 					if (f.Name.StartsWith("remove"))
 						Clips(frames).AddComponent<ArmorMesh>();
+					if (f.Name == "removeLancePrefab" || f.Name == "removeShieldPrefab")
+						Textured(frames);
 					f.SetValue(prefab, effect);
 				}
 			}
+		}
+
+		// A weapon's mesh with the texture coordinates that a broken weapon's texture is mapped by (ArmorMesh.SetMaterialForBrokenWeapon).
+		static void Textured(GameObject go)
+		{
+			go.AddComponent<Renderer>();
+			go.AddComponent<MeshFilter>().sharedMesh = new Mesh { uv = new[] { Vector2.zero, new Vector2(1, 1) } };
 		}
 
 		static Transform Child(Transform parent, string name)

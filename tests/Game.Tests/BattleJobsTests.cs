@@ -90,6 +90,29 @@ public class BattleJobsTests
 		Assert.Equal(Locale.T("survival__wave", 2), tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().name.Text);
 	}
 
+	/// <summary>
+	/// In a survival battle, Disarm's hit on the rival's shield knocks its lance off and breaks the
+	/// shield: both fall on the field as loose pieces.
+	/// </summary>
+	[Fact]
+	public void AKnockedOffLanceAndShieldFallOnTheField()
+	{
+		Scene.Profile(5, "Disarm");
+		CD.OnSurvival();
+		ControlDialogTournamentSurvival tournament = Scene.Loaded<ControlDialogTournamentSurvival>("tournamentSurvival");
+		Scene.Loaded<ControlDialog>("battle");
+		tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().SendMessage("OnNextRival");
+		ControlDialogSurvivalBattle battle = Scene.Loaded<ControlDialogSurvivalBattle>("survivalBattle");
+		ControlDialogAbilitiesBattle bar = battle.GetComponentInChildren<ControlDialogAbilitiesBattle>();
+		bar.SendMessage("OnUseAbility", bar.abilityButtons[0]);
+		ControlDialogFighters fighters = Meet(battle);
+		Strike(fighters.GetLeftKnight(), fighters.GetRightKnight(), "Shield");
+		Frames.Run(1);
+		string[] field = fighters.GetComponentsInChildren<Transform>().Select(t => t.name).ToArray();
+		Assert.Contains("removeLancePrefab(Clone)", field);
+		Assert.Contains("removeShieldPrefab(Clone)", field);
+	}
+
 	[Fact]
 	public void AbilityUsedFromTheBarTurnsTheRivalsHitBack()
 	{
