@@ -399,7 +399,7 @@ public class ControlDialogMenuLine : ControlDialog
     
     void OnExitConfirm()
     {
-        // Exiting restarts the game instead of quitting the application.
+        // Exiting restarts the game into the "quit" level, which ends the application.
         CD.RestartGame("quit");
     }
 

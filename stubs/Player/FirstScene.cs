@@ -10,7 +10,7 @@ namespace Player
 	public static class FirstScene
 	{
 		// What each level's scene holds at its root: the dialog class that the level's loader casts to or expects.
-		// "logo" is the first scene again; any other level stays empty.
+		// "logo" is the first scene again; "quit" ends the player, as Application.Quit() does; any other level stays empty.
 		static readonly Dictionary<string, Type> levels = new Dictionary<string, Type>
 		{
 			{ "root", typeof(ControlDialogMap) },
@@ -49,6 +49,8 @@ namespace Player
 		{
 			if (level == "logo")
 				Create();
+			else if (level == "quit")
+				Application.Quit();
 			else if (levels.TryGetValue(level, out Type root))
 			{
 				UnityEngine.Object.Instantiate(Resources.Load("Prefabs/" + root.Name));
