@@ -60,6 +60,18 @@ public class BattleJobsTests
 	}
 
 	/// <summary>
+	/// The survival screen opened from the menu's call, and its first wave's battle.
+	/// </summary>
+	static ControlDialogSurvivalBattle FirstWave(out ControlDialogTournamentSurvival tournament)
+	{
+		CD.OnSurvival();
+		tournament = Scene.Loaded<ControlDialogTournamentSurvival>("tournamentSurvival");
+		Scene.Loaded<ControlDialog>("battle");
+		tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().SendMessage("OnNextRival");
+		return Scene.Loaded<ControlDialogSurvivalBattle>("survivalBattle");
+	}
+
+	/// <summary>
 	/// The survival screen opens the first wave; its rival fought and beaten, the prize closed (one
 	/// tap a page), the run goes on to the next wave with the health it kept.
 	/// </summary>
@@ -67,11 +79,7 @@ public class BattleJobsTests
 	public void SurvivalWaveIsWonAndTheRunGoesOnWithItsHealth()
 	{
 		PlayerProfile player = Scene.Profile(5);
-		CD.OnSurvival();
-		ControlDialogTournamentSurvival tournament = Scene.Loaded<ControlDialogTournamentSurvival>("tournamentSurvival");
-		Scene.Loaded<ControlDialog>("battle");
-		tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().SendMessage("OnNextRival");
-		ControlDialogSurvivalBattle battle = Scene.Loaded<ControlDialogSurvivalBattle>("survivalBattle");
+		ControlDialogSurvivalBattle battle = FirstWave(out ControlDialogTournamentSurvival tournament);
 
 		Ride(battle, "Body", true);
 
@@ -98,11 +106,7 @@ public class BattleJobsTests
 	public void AKnockedOffLanceAndShieldFallOnTheField()
 	{
 		Scene.Profile(5, "Disarm");
-		CD.OnSurvival();
-		ControlDialogTournamentSurvival tournament = Scene.Loaded<ControlDialogTournamentSurvival>("tournamentSurvival");
-		Scene.Loaded<ControlDialog>("battle");
-		tournament.GetComponentInChildren<ControlDialogTournamentSurvivalView>().SendMessage("OnNextRival");
-		ControlDialogSurvivalBattle battle = Scene.Loaded<ControlDialogSurvivalBattle>("survivalBattle");
+		ControlDialogSurvivalBattle battle = FirstWave(out _);
 		ControlDialogAbilitiesBattle bar = battle.GetComponentInChildren<ControlDialogAbilitiesBattle>();
 		bar.SendMessage("OnUseAbility", bar.abilityButtons[0]);
 		ControlDialogFighters fighters = Meet(battle);
