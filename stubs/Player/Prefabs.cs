@@ -11,7 +11,8 @@ namespace Player
 		// code indexes by a fixed count (or the class of each slot's prefab, null for an empty slot), or the value of a field (the handler's name that a prefab wires as eventName; null for a field that the prefab leaves empty).
 		// By "Class.part", where the class has no such field: a child part of the prefab carrying that class ("a/b": b under the
 		// part a, and the object of the field b where there is one). A first-scene prefab field's
-		// prefab is named after the field, so "field.part" is a part of that one prefab.
+		// prefab is named after the field, so "field.part" is a part of that one prefab; so is a blank part, whose entry
+		// by its name comes before its class's ("abilityButton.eventName": the display parts of the bar's ability button keep none).
 		static readonly Dictionary<string, object> data = new Dictionary<string, object>
 		{
 			{ "ControlNavigationDialog.profileDialogPrefab", typeof(ControlDialogProfileSelector) },
@@ -57,6 +58,18 @@ namespace Player
 			{ "ControlServerShopItem.label", null },
 			{ "ControlDialogSettings.localeButton", typeof(UIButtonCustom) },
 			{ "ControlDialogSettings.localeButton/localeName", typeof(SpriteLabel) },
+			{ "Control.handler", null },
+			{ "ControlDialogHint.eventName", "OnHintClose" },
+			{ "ControlDialogHint.btnOk", typeof(ControlButtonDialogEvent) },
+			{ "btnOk.eventName", "OnDialogOk" },
+			{ "ControlButtonAbility.eventName", "OnUseAbility" },
+			{ "abilityButton.eventName", "" },
+			{ "image.eventName", "" },
+			{ "ControlShieldButton.tutorialTarget", typeof(TutorialTarget) },
+			{ "ControlDialogPrizeTournament.eventName", "MoveToNextTournament" },
+			{ "healthBottleButton.eventName", "OnHealthBottleUsed" },
+			{ "SelectFaceButton.eventName", "OnSelectFace" },
+			{ "prizeOfflineListPrefab.eventNameCancel", "OnCloseOfflineResultsDialog" },
 		};
 
 		// The entries of a component's prefab (by the name of the prefab that holds it) and of its class and base classes, the nearest first.

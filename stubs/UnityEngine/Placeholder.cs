@@ -32,7 +32,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, object> data in Engine.prefabData(component))
 			{
 				FieldInfo f = component.GetType().GetField(data.Key);
-				if (f == null)
+				if (f == null && data.Value is Type)
 				{
 					// A part's name may be a path: the part goes under the part that the path names; named after a field, it is that field's.
 					int slash = data.Key.LastIndexOf('/');
@@ -43,6 +43,8 @@ namespace UnityEngine
 						component.GetType().GetField(leaf)?.SetValue(component, part);
 					}
 				}
+				else if (f == null)
+					continue; // a value by the part's name, for another component on it
 				else if (data.Value is Type carried)
 					f.SetValue(component, Carrying(Value(f.Name, f.FieldType == typeof(GameObject) ? f.FieldType : carried, component), carried));
 				else if (data.Value is Type[] classes)

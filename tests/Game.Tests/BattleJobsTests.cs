@@ -108,7 +108,7 @@ public class BattleJobsTests
 		Scene.Profile(5, "Disarm");
 		ControlDialogSurvivalBattle battle = FirstWave(out _);
 		ControlDialogAbilitiesBattle bar = battle.GetComponentInChildren<ControlDialogAbilitiesBattle>();
-		bar.SendMessage("OnUseAbility", bar.abilityButtons[0]);
+		bar.abilityButtons[0].SendMessage("OnClick");
 		ControlDialogFighters fighters = Meet(battle);
 		Strike(fighters.GetLeftKnight(), fighters.GetRightKnight(), "Shield");
 		Frames.Run(1);
@@ -117,13 +117,32 @@ public class BattleJobsTests
 		Assert.Contains("removeShieldPrefab(Clone)", field);
 	}
 
+	/// <summary>
+	/// Struck in a survival battle's first round, the rider drinks one of the run's two health
+	/// bottles by a tap in the next.
+	/// </summary>
+	[Fact]
+	public void AHealthBottleTappedInASurvivalRoundHealsTheRider()
+	{
+		PlayerProfile player = Scene.Profile(5);
+		ControlDialogSurvivalBattle battle = FirstWave(out _);
+		ControlDialogFighters fighters = Meet(battle);
+		Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), "Shield");
+		EndRound(battle, 0);
+		BattleKnight rider = Meet(battle).GetLeftRoundCalculator().attacker;
+		float struck = rider.GetHitPointsPerCent();
+		battle.GetComponentInChildren<ControlDialogRound>().healthBottleButton.SendMessage("OnClick");
+		Assert.Equal(1, player.personalSettings.GetHealthBottleAmount());
+		Assert.True(rider.GetHitPointsPerCent() > struck);
+	}
+
 	[Fact]
 	public void AbilityUsedFromTheBarTurnsTheRivalsHitBack()
 	{
 		Scene.Profile(5, "MagicShield");
 		ControlDialogBattle battle = Fight(3, new Weather());
 		ControlDialogAbilitiesBattle bar = battle.GetComponentInChildren<ControlDialogAbilitiesBattle>();
-		bar.SendMessage("OnUseAbility", bar.abilityButtons[0]);
+		bar.abilityButtons[0].SendMessage("OnClick");
 		ControlDialogFighters fighters = Meet(battle);
 		Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), "Shield");
 		EndRound(battle, 0);
@@ -156,7 +175,8 @@ public class BattleJobsTests
 public partial class ServerJobsTests
 {
 	/// <summary>
-	/// The first castle's tournament, opened from the menu's campaign map, with that rival tapped.
+	/// The first castle's tournament, opened from the menu's campaign map, with that rival's shield
+	/// (one of five) tapped.
 	/// </summary>
 	static ControlDialogTournament FirstCastle(int rival)
 	{
@@ -165,7 +185,9 @@ public partial class ServerJobsTests
 		Assert.True(Frames.RunUntil(() => map.GetCastles()[1] != null));
 		map.SendMessage("OnTournamentSelected", map.GetCastles()[1].castleButton);
 		ControlDialogTournament tournament = Scene.Loaded<ControlDialogTournament>("tournament");
-		tournament.GetComponentInChildren<ControlDialogTournamentView>().SendMessage("OnRivalSelected" + rival);
+		ControlShieldButton[] shields = tournament.GetComponentsInChildren<ControlShieldButton>();
+		Assert.Equal(5, shields.Length);
+		shields[rival].SendMessage("OnFight");
 		return tournament;
 	}
 
@@ -178,6 +200,31 @@ public partial class ServerJobsTests
 		Opened<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
 		Find<DialogDailyPrize>().SendMessage("OnDialogOk");
 		Assert.True(Frames.RunUntil(() => battle == null && tournament.GetComponentInChildren<ControlDialogTournamentView>() != null));
+	}
+
+	/// <summary>
+	/// With the first castle won, the second castle's screen shows its three masters; the spear
+	/// master's battle opens with his line, and a tap on the hint's button takes it away.
+	/// </summary>
+	[Fact]
+	public void AMastersLineIsTappedAway()
+	{
+		TutorialManager.SetAllTutorialShown();
+		CD.player.campaign.level = 1;
+		CD.player.personalSettings.SetTournament(2);
+		Find<ControlDialogMenuLine>().SendMessage("OnPve");
+		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
+		Assert.True(Frames.RunUntil(() => map.GetCastles()[2] != null));
+		map.SendMessage("OnTournamentSelected", map.GetCastles()[2].castleButton);
+		ControlDialogTournament tournament = Scene.Loaded<ControlDialogTournament>("tournament");
+		ControlShieldButton[] masters = tournament.GetComponentsInChildren<ControlShieldButton>();
+		Assert.Equal(3, masters.Length);
+		masters[0].SendMessage("OnFight");
+		Scene.Loaded<ControlDialogSpearMaster>("spearMasterTutorial");
+		ControlDialogHint hint = Opened<ControlDialogHint>();
+		Assert.Equal(Locale.T("master_of_spear_line1"), hint.hint.Text);
+		hint.btnOk.SendMessage("OnClick");
+		Assert.True(Frames.RunUntil(() => hint == null));
 	}
 
 	/// <summary>

@@ -133,7 +133,7 @@ public partial class ServerJobsTests : IDisposable
 		Find<ControlDialogMenuLine>().SendMessage("OnProfile");
 		// A first visit of the profile opens the face picker.
 		ControlDialogSelectFace faces = Find<ControlDialogSelectFace>();
-		faces.SendMessage("OnSelectFace", faces.GetComponentsInChildren<SelectFaceButton>().Single(b => b.face == KnightHead.FaceType.man2));
+		faces.GetComponentsInChildren<SelectFaceButton>().Single(b => b.face == KnightHead.FaceType.man2).SendMessage("OnClick");
 		faces.SendMessage("OnCloseFaceSelector");
 		Assert.True(Frames.RunUntil(() => CD.player.knight.face == (int)KnightHead.FaceType.man2));
 
@@ -298,7 +298,8 @@ public partial class ServerJobsTests : IDisposable
 
 	/// <summary>
 	/// A win on the first castle's fourth rival leaves the second castle locked on the map; the
-	/// last rival's win goes on to the map with the second castle open.
+	/// last rival's win goes on to the map with the second castle open, where closing the reward
+	/// moves the hero on to it.
 	/// </summary>
 	[Fact]
 	public void WinningACastlesLastRivalOpensTheNextOnTheMap()
@@ -322,6 +323,12 @@ public partial class ServerJobsTests : IDisposable
 		Opened<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
 		Assert.True(Frames.RunUntil(mapShown));
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, map.GetCastles()[2].castleButton.controlState);
+
+		// The map's hero, its first piece, stands at the first castle until the reward is closed.
+		Transform hero = map.mapScrollView.contents.transform.GetChild(0);
+		float first = hero.localPosition.x;
+		Opened<ControlDialogPrizeTournament>().SendMessage("OnDialogPrizeClosing");
+		Assert.True(Frames.RunUntil(() => hero.localPosition.x > first));
 	}
 
 	[Fact]
