@@ -162,7 +162,8 @@ namespace GameServer
 				m.country = (string)request["playerCountry"] ?? "";
 				// The tutorial's levels are scenes, which are not part of the project: the stand-in
 				// counts it as passed, so a login goes to the menu.
-				return new { playerProfile = profile, results = new object[0], gameUrl = matchHost, gamePort = matchPort, isTutorialPassed = true, invitations = m.invitedBy.Select(n => n.ToString()), questsCount = m.quests.Any(q => !(bool)q["seen"]) ? 2 : m.quests.Count > 0 ? 1 : 0 };
+				// The battles fought against the member while away, not yet answered, come with the login.
+				return new { playerProfile = profile, results = m.offlineResults.Where(r => !(bool)r["handled"]), gameUrl = matchHost, gamePort = matchPort, isTutorialPassed = true, invitations = m.invitedBy.Select(n => n.ToString()), questsCount = m.quests.Any(q => !(bool)q["seen"]) ? 2 : m.quests.Count > 0 ? 1 : 0 };
 			case "player-update":
 			case "tournament-friends":
 			case "load-friends":

@@ -78,6 +78,10 @@ namespace GameServer
 				item["isEquipped"] = true;
 				inventory.Add(item);
 			}
+			// A better horse lies locked in the inventory: the second castle's first win shows it as its reward.
+			JObject horse = Item(6, 2);
+			horse["armor"]["locked"] = "Won in the second castle";
+			inventory.Add(horse);
 			shop = Shop();
 			for (int i = 0; i < 3; i++)
 				quests.Add(Quest());

@@ -228,6 +228,22 @@ public partial class ServerJobsTests
 	}
 
 	/// <summary>
+	/// The second castle's first win, handed to the map as the tournament screen hands it, shows
+	/// the inventory's locked horse as its reward, and records that it has.
+	/// </summary>
+	[Fact]
+	public void TheSecondCastlesFirstWinShowsTheLockedHorse()
+	{
+		TutorialManager.SetAllTutorialShown();
+		CD.OnPve();
+		ControlDialogMap root = Scene.Loaded<ControlDialogMap>("root");
+		Scene.Loaded<ControlDialogMapView>("mapView");
+		root.ShowMapViewAfterTournament(new TournamentResultsServerGame(new BattleResults(2), 0, 0), new Abilities.Ability(string.Empty, 0), true);
+		Opened<ControlDialogPrizeTournament>();
+		Assert.True(Frames.RunUntil(() => CD.player.personalSettings.GetPrefs().GetInt("IsHorseShown") == 1));
+	}
+
+	/// <summary>
 	/// A new player's first rival is a tutorial battle, whose lesson closes the first round; its
 	/// win is kept and reported.
 	/// </summary>

@@ -191,6 +191,7 @@ public partial class ServerJobsTests : IDisposable
 		long firstNo = CD.core.memberNo;
 		LogInAs(null);
 		long secondNo = CD.core.memberNo;
+		string second = PlayerPrefs.GetString("UniqueID");
 
 		Friends("Galahad");
 		ControlDialogAddFriends search = Find<ControlDialogAddFriends>();
@@ -213,6 +214,15 @@ public partial class ServerJobsTests : IDisposable
 		ControlDialogFriendsList table = Find<ControlDialogFriendsList>();
 		Assert.True(Frames.RunUntil(() => table.GetComponentsInChildren<ControlFriendsLine>().Length == 2));
 		Assert.Equal(new[] { firstNo, secondNo }, table.GetComponentsInChildren<ControlFriendsLine>().Select(l => l.friend.memberNo).OrderBy(n => n == secondNo));
+
+		// The friend, fought while away, finds the battle listed at the next login, and closes the list.
+		table.SendMessage("OnNonSyncFight", table.GetComponentsInChildren<ControlFriendsLine>().First(l => l.friend.memberNo == secondNo));
+		BattleJobsTests.Ride(Scene.Loaded<ControlDialogOfflineBattle>("battleOffline"), "Body");
+		LogInAs(second);
+		ControlDialogPrizeOfflineList results = Opened<ControlDialogPrizeOfflineList>();
+		Assert.True(Frames.RunUntil(() => results.GetComponentsInChildren<ControlPrizeOfflineItem>().Length == 1));
+		results.SendMessage("OnClose");
+		Assert.True(Frames.RunUntil(() => results == null));
 	}
 
 	[Fact]
