@@ -66,8 +66,9 @@ namespace UnityEngine
 				else
 				{
 					// A field that the prefab leaves empty holds no blank part.
-					if (data.Value == null && f.GetValue(component) is Component part && part.transform.parent_ == component.transform)
-						Object.DestroyImmediate(part.gameObject);
+					GameObject part = f.GetValue(component) is Component carrier ? carrier.gameObject : f.GetValue(component) as GameObject;
+					if (data.Value == null && part != null && part.transform.parent_ == component.transform)
+						Object.DestroyImmediate(part);
 					f.SetValue(component, data.Value);
 				}
 			}
