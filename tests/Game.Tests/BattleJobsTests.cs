@@ -175,19 +175,19 @@ public class BattleJobsTests
 public partial class ServerJobsTests
 {
 	/// <summary>
-	/// The first castle's tournament, opened from the menu's campaign map, with that rival's shield
-	/// (one of five) tapped.
+	/// That castle's tournament, opened from the menu's campaign map, where it shows that many
+	/// shields, with that rival's shield tapped.
 	/// </summary>
-	static ControlDialogTournament FirstCastle(int rival)
+	static ControlDialogTournament Castle(int castle, int shields, int rival)
 	{
 		Find<ControlDialogMenuLine>().SendMessage("OnPve");
 		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
-		Assert.True(Frames.RunUntil(() => map.GetCastles()[1] != null));
-		map.SendMessage("OnTournamentSelected", map.GetCastles()[1].castleButton);
+		Assert.True(Frames.RunUntil(() => map.GetCastles()[castle] != null));
+		map.SendMessage("OnTournamentSelected", map.GetCastles()[castle].castleButton);
 		ControlDialogTournament tournament = Scene.Loaded<ControlDialogTournament>("tournament");
-		ControlShieldButton[] shields = tournament.GetComponentsInChildren<ControlShieldButton>();
-		Assert.Equal(5, shields.Length);
-		shields[rival].SendMessage("OnFight");
+		ControlShieldButton[] shown = tournament.GetComponentsInChildren<ControlShieldButton>();
+		Assert.Equal(shields, shown.Length);
+		shown[rival].SendMessage("OnFight");
 		return tournament;
 	}
 
@@ -212,14 +212,7 @@ public partial class ServerJobsTests
 		TutorialManager.SetAllTutorialShown();
 		CD.player.campaign.level = 1;
 		CD.player.personalSettings.SetTournament(2);
-		Find<ControlDialogMenuLine>().SendMessage("OnPve");
-		ControlDialogMapView map = Scene.Loaded<ControlDialogMapView>("mapView");
-		Assert.True(Frames.RunUntil(() => map.GetCastles()[2] != null));
-		map.SendMessage("OnTournamentSelected", map.GetCastles()[2].castleButton);
-		ControlDialogTournament tournament = Scene.Loaded<ControlDialogTournament>("tournament");
-		ControlShieldButton[] masters = tournament.GetComponentsInChildren<ControlShieldButton>();
-		Assert.Equal(3, masters.Length);
-		masters[0].SendMessage("OnFight");
+		Castle(2, 3, 0);
 		Scene.Loaded<ControlDialogSpearMaster>("spearMasterTutorial");
 		ControlDialogHint hint = Opened<ControlDialogHint>();
 		Assert.Equal(Locale.T("master_of_spear_line1"), hint.hint.Text);
@@ -250,7 +243,7 @@ public partial class ServerJobsTests
 	[Fact]
 	public void ANewPlayersFirstRivalIsATutorialBattle()
 	{
-		ControlDialogTournament tournament = FirstCastle(0);
+		ControlDialogTournament tournament = Castle(1, 5, 0);
 		ControlDialogTutorial battle = Scene.Loaded<ControlDialogTutorial>("tutorialBattle");
 
 		BattleJobsTests.Ride(battle, "Body");

@@ -287,7 +287,7 @@ public partial class ServerJobsTests : IDisposable
 		TutorialManager.SetAllTutorialShown();
 		Statistics statistics = Statistics.Instance;
 		int battles = statistics.battlesCount, wins = statistics.winsCount, hits = statistics.hits, gold = CD.player.gold;
-		ControlDialogTournament tournament = FirstCastle(0);
+		ControlDialogTournament tournament = Castle(1, 5, 0);
 		ControlDialogBattle battle = Scene.Loaded<ControlDialogBattle>("battle");
 
 		BattleJobsTests.Ride(battle, "Body");
@@ -316,7 +316,7 @@ public partial class ServerJobsTests : IDisposable
 	{
 		TutorialManager.SetAllTutorialShown();
 		CD.player.personalSettings.SetBattleWin(1, 2);
-		ControlDialogTournament tournament = FirstCastle(3);
+		ControlDialogTournament tournament = Castle(1, 5, 3);
 		ControlDialogMapView map = Find<ControlDialogMapView>();
 		Func<bool> mapShown = () => map.transform.position.z == 0 && map.mapScrollView.userInteractionEnabled;
 		ControlDialogBattle battle = Scene.Loaded<ControlDialogBattle>("battle");
