@@ -57,6 +57,7 @@ public class AppRating : MonoBehaviour
 			st.SetBool("Shown", true);
 			// Saving the version lets IsAppRated return false after an app update.
 			st.SetString("Version", BundleVersion.Version);
+			st.Save();
 			
 			DialogMessageBox.ShowMessage(gameObject, Locale.T("free__gold_earned", Prize));
             Debug.LogError("Deprecated!");
