@@ -98,11 +98,13 @@ public class CD: ControlDialogMainMenu
 	}
 
 	void OnDestroy() {
-		updatePlayer -= questsHelper.UpdateQuestsState;
+		updatePlayer -= _questsHelper.UpdateQuestsState;
 		// The events are static, so they are cleared here or handlers from a destroyed scene would
 		// outlive it.
-		updatePlayer = null;
-		onSceneChanged = null;
+		if (instance == this) {
+			updatePlayer = null;
+			onSceneChanged = null;
+		}
 	}
 
 	public void SSLogin()
@@ -170,10 +172,6 @@ public class CD: ControlDialogMainMenu
 			ServerGameSettings.ResetUnigueId();
 			player.SetLocalSettings();
 		}
-		ControlCheckBoxPause.UnPause();
-		Match.Instance.EndGame();
-		serverGame.CloseBattleDialog();
-		player.SetLocalSettings();
 		DalroLiaLoginRequest dalroLiaLoginRequest = new DalroLiaLoginRequest();
 		dalroLiaLoginRequest.memberNo = memberNo;
 		core.memberNo = memberNo;
