@@ -107,6 +107,7 @@ public class ControlButtonAbility : ControlButtonDialogEvent
 				
 		if (controlEnabled)
 		{
+			if (invalidAbilitySound != null) invalidAbilitySound.SetActive(false);
 			if (changeColorWhenPressed && isPressed)
 			{
 				UpdateColor(this.colorPressed);
@@ -135,7 +136,10 @@ public class ControlButtonAbility : ControlButtonDialogEvent
 	{
 		// It is created once and then reused on later state changes.
 		if (invalidAbilitySound != null)
+		{
+			invalidAbilitySound.SetActive(!controlEnabled);
 			return;
+		}
 		
 		invalidAbilitySound = Instantiate(Resources.Load("Prefabs/AbilityInfos/AbInv")) as GameObject;
 		invalidAbilitySound.transform.position = this.gameObject.transform.position;
