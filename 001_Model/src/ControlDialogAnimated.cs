@@ -11,17 +11,22 @@ public class ControlDialogAnimated : ControlDialog
 	
 	public void CloseDialog(string animationName)
 	{
-		// If there is no "close" animation, the dialog closes at once. Otherwise only this
-		// component is destroyed once the clip ends, and OnDialogClose is not called on that path.
+		// If there is no "close" animation, the dialog closes at once. Otherwise the
+		// dialog is closed through the base close handling once the clip ends.
 		var state = animation[animationName];
 		if (state!=null)
 		{
 			animation.Play(animationName);
-			Destroy(this, state.length);
+			Invoke("CloseDialogImmediately", state.length);
 		}
 		else
 		{
 			base.CloseDialog();
 		}
+	}
+
+	private void CloseDialogImmediately()
+	{
+		base.CloseDialog();
 	}
 }
