@@ -397,8 +397,9 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 			endTime = DateTime.Now + span;
 
 			remainTimeInfo.Text = Locale.T("armor_shop__refresh") + " \n" + provider.remainTime;
+			StopCoroutine("Clock");
 			if(provider.remainTime > 0)
-				StartCoroutine(Clock());
+				StartCoroutine("Clock");
 			else
                 remainTimeInfo.Text = String.Empty;
 
