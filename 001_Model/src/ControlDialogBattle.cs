@@ -196,7 +196,7 @@ public class ControlDialogBattle : ControlDialog
 				leftRemovedCount++;
 			}
 		}
-		if (results.GetRoundsCount() == 1)
+		if (results.GetRoundsCount() == 1 && results.IsLeftKnightWin())
 		{
 			questObjectivesChecker.updateObjective(QuestObjectives.BattleWinWithNRounds, 1);
 		}
