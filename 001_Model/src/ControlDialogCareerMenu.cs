@@ -48,8 +48,8 @@ public class ControlDialogCareerMenu : ControlDialog
 		topMenu.Init(base.transform, base.transform.parent.parent, TopMenuMODE.Armor, Locale.T("armor_shop__title"));
 		topMenu.backButton.scriptWithMethodToInvoke = this;
 		string playerCareer = CD.player.career;
-		// The player's own career is removed, so indices refer to the filtered array.
-		careers = System.Array.FindAll(careers, (string name) => name != playerCareer);
+		// The player's own career (normal_player for a "normal" player) is removed, so indices refer to the filtered array.
+		careers = System.Array.FindAll(careers, (string name) => name != playerCareer && !(playerCareer == "normal" && name == "normal_player"));
 		careerIndex = 0;
 		career = careers[careerIndex];
 		// Preview level is fixed at 20.
@@ -58,8 +58,8 @@ public class ControlDialogCareerMenu : ControlDialog
 		for (int i = 0; i < careers.Length; i++)
 		{
 			string text = careers[i];
-			// A "normal" player does not get the normal_player button; by then that entry is still
-			// in careers, so button and career indices can differ.
+			// A "normal" player does not get the normal_player button; that entry is already
+			// removed from careers, so button and career indices match.
 			if (!(playerCareer == "normal") || !(text == "normal_player"))
 			{
 				ControlCareerButton controlCareerButton = (ControlCareerButton)Object.Instantiate(careerPrefab);
