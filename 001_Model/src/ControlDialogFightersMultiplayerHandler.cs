@@ -76,13 +76,14 @@ public class ControlDialogFightersMultiplayerHandler : ControlDialogFighters {
 
     /// <summary>
     /// Only sends the request; the ability takes effect when OnPlayerUsedAbility comes back. When
-    /// disconnected nothing is sent, yet true is still returned.
+    /// disconnected nothing is sent and the base applies the ability locally at once.
     /// </summary>
     public override bool OnUseAbilityByPlayer(Ability ability) {
         if (leftKnight.strategy.CanUseAbilities()) {
-            if (!Match.Instance.IsDisconected) {
-                Match.Instance.RoundState.PlayerUseAbility(ability.name, ability.position);
+            if (Match.Instance.IsDisconected) {
+                return base.OnUseAbilityByPlayer(ability);
             }
+            Match.Instance.RoundState.PlayerUseAbility(ability.name, ability.position);
             return true;
         }
         return false;
