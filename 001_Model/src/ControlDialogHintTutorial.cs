@@ -19,7 +19,7 @@ public class ControlDialogHintTutorial : MonoBehaviour
 	/// </summary>
 	static Vector3[] multiply = new Vector3[] 
 	{
-		new Vector3(0, -1, 0), new Vector3(0, -1, 0), 
+		new Vector3(0, -1, 0), new Vector3(0, 1, 0), 
 		new Vector3(-1, 0, 0), new Vector3(1, 0, 0)
 	};
 	
