@@ -145,7 +145,7 @@ public class ControlDialogMaster : ControlDialogBattle
     }
 
     /// <summary>
-    /// Arrows are destroyed but the list is not cleared, so it keeps references to destroyed
+    /// Arrows are destroyed and the list is cleared, so it keeps no references to destroyed
     /// objects between steps.
     /// </summary>
     protected void HidePointers()
@@ -154,6 +154,7 @@ public class ControlDialogMaster : ControlDialogBattle
         {
             Destroy(arrow.gameObject);
         }
+        targetArrows.Clear();
         if (blinkFrame != null)
         {
             Destroy(blinkFrame.gameObject);
