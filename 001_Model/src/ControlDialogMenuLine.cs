@@ -33,6 +33,7 @@ public class ControlDialogMenuLine : ControlDialog
 
     private bool mortalCombat;
     private ControlDialogMapView map;
+    private DateTime bannerEndTime;
 
     public override void Awake()
     {
@@ -106,6 +107,8 @@ public class ControlDialogMenuLine : ControlDialog
            CD.player.events.banner != null &&
            CD.player.sync.events.banner.action != null)
         {
+            bannerButton.controlIsEnabled = true;
+            banner.gameObject.SetActive(true);
             StartCoroutine(Utils.UpdateSprite(banner, CD.player.events.banner.imageUrl));
             StartCoroutine(BannerClock());
         } 
@@ -114,6 +117,7 @@ public class ControlDialogMenuLine : ControlDialog
                  CD.player.sync.events.banner.action == null)
         {
             bannerButton.controlIsEnabled = false; // block banner click if no action were set
+            banner.gameObject.SetActive(true);
             StartCoroutine(Utils.UpdateSprite(banner, CD.player.events.banner.imageUrl));
             StartCoroutine(BannerClock());
         }
@@ -140,6 +144,7 @@ public class ControlDialogMenuLine : ControlDialog
         }
         // remainTime is in minutes, so 90 gives an end time 1h 30m from now.
         var endTime = DateTime.Now + TimeSpan.FromMinutes(CD.player.sync.events.banner.remainTime);
+        bannerEndTime = endTime;
            
         while(endTime > DateTime.Now)
         {
@@ -153,9 +158,9 @@ public class ControlDialogMenuLine : ControlDialog
 
     private void UpdateBannerTime()
     {
-        // Formats remainTime; for example 1500 minutes gives "1d 1h", and 90 gives "1h 30m", since
+        // Formats the time left until the end time; for example 1500 minutes gives "1d 1h", and 90 gives "1h 30m", since
         // days hide minutes.
-        TimeSpan span = TimeSpan.FromMinutes(CD.player.sync.events.banner.remainTime);
+        TimeSpan span = bannerEndTime - DateTime.Now;
         string str = string.Empty;
         str += (span.Days != 0 ? string.Format("{0:0}" + Locale.T("days_as_d") + " ", span.Days) : string.Empty);
         str += ((span.Days != 0) || ((span.Days == 0) && (span.Hours != 0)) ? string.Format("{0:0}" + Locale.T("hours_as_h") + " ", span.Hours): string.Empty );
