@@ -364,7 +364,7 @@ public class ControlDialogPrize : ControlDialog {
 		magicShop = cd;
 		cd.Init(Model.ShopProviders.magicShop());
 		
-		Utils.SetParent(transform, cd.transform);
+		Utils.SetParent(cd.transform, transform);
 		cd.transform.localPosition = new Vector3(0, 0, -20);
 		cd.handler = gameObject;
     }
