@@ -151,7 +151,14 @@ public class ControlDialogQuests : ControlDialogModal
                                                                     });
                 
                 // Pool entries with no quest this round are switched off.
-                workingEntries.ForEach(e => e.enabled = false);
+                workingEntries.ForEach(e =>
+                                       {
+                                           e.SetEnabled(false);
+                                           if (e.data != null)
+                                           {
+                                               e.data.abandoned = true;
+                                           }
+                                       });
 
                 InitProgress(response.mainQuest);
 
