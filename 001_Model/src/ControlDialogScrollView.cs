@@ -123,7 +123,7 @@ public class ControlDialogScrollView : Control
                 return;
 
             // use swipe speed
-            if (Mathf.Abs(eventDelta.x) * deltaTime > kMinDeltaForPaging)
+            if (Mathf.Abs(eventDelta.x) / deltaTime > kMinDeltaForPaging)
             {
                 // Rounds to the nearest page; for example, with pageOffset 100 and x = -160, the
                 // value 1.6 + 0.5 truncates to page 2.
@@ -207,7 +207,7 @@ public class ControlDialogScrollView : Control
                 return;
 
             // use swipe speed
-            if (Mathf.Abs(eventDelta.x) * deltaTime > kMinDeltaForPaging)
+            if (Mathf.Abs(eventDelta.x) / deltaTime > kMinDeltaForPaging)
             {
                 int currentPage = (int)(-contents.transform.localPosition.x / pageOffset + 0.5f);
                 if (eventDelta.x < 0  && currentPage < pageCount - 1)

@@ -58,7 +58,7 @@ public class ControlScroll : Control
     public float pageOffset;
     public float pageCount;
     /// <summary>
-    /// Release threshold for flipping a page, compared with |delta.x| times the frame time.
+    /// Release threshold for flipping a page, compared with the swipe speed, |delta.x| over the touch delta time.
     /// </summary>
     const float kMinDeltaForPaging = 0.5f;
     #endregion
@@ -294,7 +294,7 @@ public class ControlScroll : Control
             if (needsToScroll) return;
             if (touch.phase == TouchPhase.Ended)
             {
-                if (Mathf.Abs(delta.x) * deltaTime > kMinDeltaForPaging)
+                if (Mathf.Abs(delta.x) / deltaTime > kMinDeltaForPaging)
                 {
                     // Rounds the position to the nearest page: x = -14 with pageOffset 10 gives
                     // page 1.
@@ -380,7 +380,7 @@ public class ControlScroll : Control
 			if (needsToScroll) return;
 			if (touch.phase == iPhoneTouchPhase.Ended)
 			{
-				if (Mathf.Abs(delta.x) * deltaTime > kMinDeltaForPaging)
+				if (Mathf.Abs(delta.x) / deltaTime > kMinDeltaForPaging)
 				{
 					int currentPage = (int)(-scrollLayer.localPosition.x / pageOffset + 0.5f);
 					if (delta.x < 0 && currentPage < pageCount - 1)
