@@ -4,16 +4,19 @@ public class ControlDialogSelectorScroller : ControlDialog
 {
 
     protected Vector2 firstTouch;
+    private bool swipeHandled;
 
     public override void OnTouchEvent(Touch touch, RaycastHit hit)
     {
         if (touch.phase == TouchPhase.Began)
         {
             firstTouch = touch.position;
+            swipeHandled = false;
         }
-        else if (touch.phase == TouchPhase.Moved)
+        else if (touch.phase == TouchPhase.Moved && !swipeHandled)
         {
-            // Any Moved event fires a tournament change, so one drag can raise several events; a
+            swipeHandled = true;
+            // The first Moved event of a drag fires one tournament change; a
             // rightward drag from the start point goes to the previous tournament, anything else
             // to the next.
             if (firstTouch.x < touch.position.x)
@@ -35,9 +38,11 @@ public class ControlDialogSelectorScroller : ControlDialog
         if (touch.phase == iPhoneTouchPhase.Began)
         {
             firstTouch = touch.position;
+            swipeHandled = false;
         }
-        else if (touch.phase == iPhoneTouchPhase.Moved)
+        else if (touch.phase == iPhoneTouchPhase.Moved && !swipeHandled)
         {
+            swipeHandled = true;
             if (firstTouch.x < touch.position.x)
             {
                 RaiseEvent(this, "OnPrevTournament");
