@@ -91,7 +91,7 @@ public class ControlDialogServerStatisticsView : ControlDialog
 
         // The rules pop-up opens automatically only once, and never while a tutorial is active.
         // The flag is saved after the pop-up is shown.
-        if (TutorialManager.GetInstance().activeTutorial == null)
+        if (TutorialManager.GetInstance().activeTutorial == null && GetTournament() != null)
         {
             if (!CD.player.personalSettings.IsShowPvpRules() )
             {
@@ -108,14 +108,16 @@ public class ControlDialogServerStatisticsView : ControlDialog
     {
         eventMode = true;
         Init();
-        statistics.UpdateStatistics(GetTournament().tournament.id);
+        if (GetTournament() != null)
+            statistics.UpdateStatistics(GetTournament().tournament.id);
     }
     
     public void InitCountryMode()
     {
         countryMode = true;
         Init();
-        statistics.UpdateStatistics(GetTournament().tournament.id);
+        if (GetTournament() != null)
+            statistics.UpdateStatistics(GetTournament().tournament.id);
     }
     
     
@@ -148,7 +150,7 @@ public class ControlDialogServerStatisticsView : ControlDialog
 
     public void UpdateStatistics()
     {
-        if (statistics!=null)
+        if (statistics!=null && GetTournament() != null)
         {
             statistics.UpdateStatistics(GetTournament().tournament.id);
         }
@@ -220,6 +222,10 @@ public class ControlDialogServerStatisticsView : ControlDialog
         {
             prizeBar.SetActiveRecursively(false);
         }
+        else
+        {
+            prizeBar.SetActiveRecursively(true);
+        }
         
         for (int i = 0; i < prizeItems.Length; i++)
         {
@@ -230,6 +236,7 @@ public class ControlDialogServerStatisticsView : ControlDialog
             else
             {
                 
+                prizeItems[i].gameObject.SetActiveRecursively(true);
                 // Gold is a percentage of the player's max gold, using integer math. For example,
                 // 15% of 1000 gives 150. Small values round down to 0.
                 prizeItems[i].SetPrice(prizesList[i].goldPercent*CD.player.maxGold/100, prizesList[i].crystals);  
