@@ -52,8 +52,10 @@ public class ControlFriendsLine : Control
 	
 	public void Init(string name)
 	{
-
-
+		if (name != null)
+			SetName (name);
+		if (energyBar != null && energyBar.transform.localPosition.z > moveBackPos.z / 2)
+			iconStaminaPos = energyBar.transform.localPosition;
 		friend = null;
 		price.SetPrice (CD.player.friends.inviteReward);
 		SetRemainTime (0);
@@ -61,7 +63,7 @@ public class ControlFriendsLine : Control
 
 	/// <summary>
 	/// Static, so only one profile request can be in flight across all friend rows at once; cleared
-	/// only in the success callback.
+	/// when the request finishes.
 	/// </summary>
 	private static bool inAction = false;
 
@@ -99,7 +101,7 @@ public class ControlFriendsLine : Control
 
 		// Remembered before SetRemainTime, which restores the energy bar to this position when the
 		// cooldown ends.
-		if (energyBar != null)
+		if (energyBar != null && energyBar.transform.localPosition.z > moveBackPos.z / 2)
 			iconStaminaPos = energyBar.transform.localPosition;
 
 		if(info.isOnlineHSP()) {
@@ -237,7 +239,7 @@ public class ControlFriendsLine : Control
         else
         {
 				if (energyBar != null)
-					energyBar.transform.localPosition += moveBackPos;
+					energyBar.transform.localPosition = iconStaminaPos + moveBackPos;
             var elapsedTime = new TimeSpan(remainTime * 10000L);
             endTime = DateTime.Now + elapsedTime;
 
@@ -344,7 +346,13 @@ public class ControlFriendsLine : Control
 		};
 
 		string url = ServerGameSettings.getFriendInfoUrl(friend.memberNo.ToString());
-		StartCoroutine (CD.serverQuery.GetResponse (url, action, string.Empty, true));
+		StartCoroutine (RequestProfile (url, action));
+	}
+
+	private IEnumerator RequestProfile(string url, ServerQuery.SuccessAction<ControlDialogFriendProfile.Info> action)
+	{
+		yield return StartCoroutine (CD.serverQuery.GetResponse (url, action, string.Empty, true));
+		inAction = false;
 	}
 
 	private void OnInvite()
@@ -359,7 +367,7 @@ public class ControlFriendsLine : Control
 	private void OnNonSyncFight()
 	{
 		// A friend still on cooldown gets a message instead of the fight event.
-		if(friend != null && friend.remainTime > 0) {
+		if(friend != null && friend.remainTime > 0 && endTime > DateTime.Now) {
 			DialogMessageBox.ShowMessage(Locale.T("friends_not_ready_to_battle"));
 			return;
 		}
