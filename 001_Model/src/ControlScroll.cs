@@ -54,6 +54,7 @@ public class ControlScroll : Control
 
     protected Vector3 positionToScroll;
     protected bool needsToScroll;
+    private bool scrollToTarget;
     public bool pagingEnabled;
     public float pageOffset;
     public float pageCount;
@@ -131,6 +132,7 @@ public class ControlScroll : Control
     public void SetContentsOffsetAnimated(Vector3 offset)
     {
         positionToScroll = FitPositionInBounds(offset);
+        scrollToTarget = true;
         needsToScroll = true;
     }
     public void ScrollToPage(int page, bool animated)
@@ -163,13 +165,26 @@ public class ControlScroll : Control
         //Paging code
         if (needsToScroll)
         {
-            // Animated scroll moves by the scroller and stays clamped; it stops once squared speed
-            // is under 2.
-            scrollLayer.localPosition = FitPositionInBounds(scroller.Move(scrollLayer.localPosition));
-            if (scroller.velocity.sqrMagnitude < 2)
+            if (scrollToTarget)
             {
-                needsToScroll = false;
-                scroller.velocity = Vector3.zero;
+                scrollLayer.localPosition = Vector3.Lerp(scrollLayer.localPosition, positionToScroll, Mathf.Clamp01(coeff2 * Time.deltaTime));
+                if ((positionToScroll - scrollLayer.localPosition).sqrMagnitude < 2)
+                {
+                    scrollLayer.localPosition = positionToScroll;
+                    needsToScroll = false;
+                    scrollToTarget = false;
+                }
+            }
+            else
+            {
+                // Momentum scroll moves by the scroller and stays clamped; it stops once squared
+                // speed is under 2.
+                scrollLayer.localPosition = FitPositionInBounds(scroller.Move(scrollLayer.localPosition));
+                if (scroller.velocity.sqrMagnitude < 2)
+                {
+                    needsToScroll = false;
+                    scroller.velocity = Vector3.zero;
+                }
             }
         }
     }
@@ -352,6 +367,7 @@ public class ControlScroll : Control
             }
             else if (touch.phase == TouchPhase.Ended)
             {
+                scrollToTarget = false;
                 needsToScroll = true;
                 isDragging = false;
                 // On release the averaged speed feeds the momentum scroll in Update.
@@ -430,6 +446,7 @@ public class ControlScroll : Control
 			}
 			else if (touch.phase == iPhoneTouchPhase.Ended)
 			{
+				scrollToTarget = false;
 				needsToScroll = true;
 				isDragging = false;
 				scroller.velocity = TouchSpeed;
