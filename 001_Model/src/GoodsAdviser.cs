@@ -38,7 +38,9 @@ public class GoodsAdviser : MonoBehaviour
         if(checkRestiction){
             // Skips checks right after the player spent crystals; oldPlayerCrystals -1 lets the
             // first call through.
-            if (playerProfile.crystals < oldPlayerCrystals)
+            int prevPlayerCrystals = oldPlayerCrystals;
+            oldPlayerCrystals = playerProfile.crystals;
+            if (playerProfile.crystals < prevPlayerCrystals)
                 return;
 
             float curTime = Time.realtimeSinceStartup;
