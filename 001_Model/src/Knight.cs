@@ -746,6 +746,8 @@ public class Knight : MonoBehaviour {
         }
         
         iTween.MoveTo(hit.gameObject, iTween.Hash("position", hit.transform.position + new Vector3(0, 100, -1),  "time",  placeTime, "isLocal", true));
+        iTween.FadeTo(hit.gameObject, iTween.Hash("alpha", 0,  "delay", placeTime - 0.5f,  "time",  DefenceSpeed));
+        UnityEngine.Object.Destroy(hit.gameObject, placeTime - 0.5f + DefenceSpeed);
         logger.SetDamage(amount, critical > 1);
     }
     public void EffectShowHitsAtStart(float amount) {
@@ -765,6 +767,7 @@ public class Knight : MonoBehaviour {
         
         iTween.MoveTo(hit.gameObject, iTween.Hash("position", hit.transform.position + new Vector3(0, 100, -1),  "time",  placeTime, "isLocal", true));
         iTween.FadeTo(hit.gameObject, iTween.Hash("alpha", 0,  "delay", placeTime - 0.5f,  "time",  DefenceSpeed));
+        UnityEngine.Object.Destroy(hit.gameObject, placeTime - 0.5f + DefenceSpeed);
         logger.SetDamage(amount, false);
     }
 
