@@ -38,12 +38,12 @@ public class KnightMesh
 
 	public static KnightMesh GetInstance(string career, int level)
 	{
-	    return new KnightMesh(GetPrefab().transform, new Model.Knight(career, level));
+	    return new KnightMesh(((GameObject)UnityEngine.Object.Instantiate(GetPrefab())).transform, new Model.Knight(career, level));
 	}
 
     public static KnightMesh GetInstance(Model.Knight knight)
     {
-        return new KnightMesh(GetPrefab().transform, knight);
+        return new KnightMesh(((GameObject)UnityEngine.Object.Instantiate(GetPrefab())).transform, knight);
 	}
 
 	/// <summary>
@@ -51,7 +51,7 @@ public class KnightMesh
 	/// </summary>
 	public static KnightMesh GetInstance(Model.Knight knight, Model.Armor armor)
 	{
-        return new KnightMesh(GetPrefab().transform, knight);
+        return new KnightMesh(((GameObject)UnityEngine.Object.Instantiate(GetPrefab())).transform, knight);
     }
 
 	public ArmorMesh[] GetMeshes(Model.Armor.Type armor)
