@@ -26,6 +26,7 @@ public class MatchRoundStateServerProtocol : MatchRoundState
         if (results == null)
         {
             Debug.LogError("[RoundFinishedReceived] invalid data " + data);
+            results = new RoundFinishResult();
         }
     }
 
