@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace Model
@@ -28,7 +29,7 @@ namespace Model
 			{
 				// A missing key returns baseValue. A key whose value does not parse yields 0,
 				// because TryParse sets it to 0.
-				float.TryParse(setting.v, out result);
+				float.TryParse(setting.v, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
 				return result;
 			}
 
