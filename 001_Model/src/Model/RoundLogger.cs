@@ -148,10 +148,10 @@ namespace Model
                 return GetLancePosition();
             }
 
-            // The weights are reversed: t is 0 at a.time and gives b's value. For example,
-            // a=(0ms,1), b=(500ms,3) at 0 ms returns 3.
+            // t is 0 at a.time and gives a's value. For example,
+            // a=(0ms,1), b=(500ms,3) at 0 ms returns 1.
             float t = (float)(time - a.time) / (float)(b.time - a.time);
-            return a.position * t + b.position * (1 - t);
+            return a.position * (1 - t) + b.position * t;
         }
 
         public float GetShieldPosition()
@@ -170,7 +170,7 @@ namespace Model
             }
 
             float t = (float)(time - a.time) / (float)(b.time - a.time);
-            return a.position * t + b.position * (1 - t);
+            return a.position * (1 - t) + b.position * t;
         }
 
         /// <summary>
