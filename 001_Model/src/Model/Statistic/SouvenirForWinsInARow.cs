@@ -14,9 +14,9 @@ namespace Model.Statistic
          {
             amount++;
          }
-         else
+         else if(!IsAchieved())
          {
-            // Any result other than a left knight win breaks the streak; counting restarts at
+            // Until the achievement is earned, any result other than a left knight win breaks the streak; counting restarts at
             // zero.
             amount = 0;
          }
