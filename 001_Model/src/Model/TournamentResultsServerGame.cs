@@ -86,8 +86,11 @@ namespace Model
 			isRightKnightWin = data.result == "LOSE" || data.result == "DRAW";
 
 			rating = data.newRating;
-			// Overwrites the global max with the latest rating, even when the latest is lower.
-			Statistics.Instance.maxPVPRating = rating;
+			// Raises the global max only when the latest rating is higher.
+			if (rating > Statistics.Instance.maxPVPRating)
+			{
+				Statistics.Instance.maxPVPRating = rating;
+			}
 			ratingDelta = data.newRating - data.oldRating;
 
 			// Prizes are the differences between the server's balances before and after; for
