@@ -68,9 +68,13 @@ public class PhoenixHorseGuide: MonoBehaviour
 	
 		// Pushes the dialogs back in depth so the hint, arrow and frame at lower z draw above
 		// them.
-		profileSelector.transform.position += new Vector3(0, 0, -10);
+		if(profileSelector != null) {
+			profileSelector.transform.position += new Vector3(0, 0, -10);
+		}
 		var shops = FindObjectOfType(typeof(ControlDialogShopsModal)) as ControlDialogShopsModal;
-		shops.transform.position += new Vector3(0, 0, -10);
+		if(shops != null) {
+			shops.transform.position += new Vector3(0, 0, -10);
+		}
 		ShowArrowAndHint();
 	}
 	
