@@ -33,6 +33,7 @@ public class ProtocolTCP : MonoBehaviour, IProtocolBase, IProtocol
     
     public void Disconnect()
     {
+        Network.Disconnect();
         connected = false;
     }
     
@@ -60,6 +61,7 @@ public class ProtocolTCP : MonoBehaviour, IProtocolBase, IProtocol
 	/// </summary>
 	void OnConnectedToServer() {
         Debug.Log("[ProtocolTCP] Connected to server");
+        connected = true;
         OnConnect("Somebody");
 	}
 
@@ -72,6 +74,7 @@ public class ProtocolTCP : MonoBehaviour, IProtocolBase, IProtocol
 			else
 				Debug.Log("[ProtocolTCP] Successfully diconnected from the server");
 		}
+		connected = false;
 		OnDisconnect ();
 	}
 
@@ -86,6 +89,7 @@ public class ProtocolTCP : MonoBehaviour, IProtocolBase, IProtocol
 	
 	void OnPlayerConnected(NetworkPlayer player) {
 		Debug.Log("[ProtocolTCP] Player connected from " + player.ipAddress + ":" + player.port);
+        connected = true;
         OnConnect("player2");
 	}
 	
@@ -95,6 +99,7 @@ public class ProtocolTCP : MonoBehaviour, IProtocolBase, IProtocol
 		// reported.
 		Network.RemoveRPCs(player);
 		Network.DestroyPlayerObjects(player);
+        connected = false;
         OnDisconnect();
 	}
 }

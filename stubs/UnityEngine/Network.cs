@@ -18,6 +18,11 @@ namespace UnityEngine
 			return NetworkConnectionError.NoError;
 		}
 
+		public static void Disconnect()
+		{
+			isServer = false;
+		}
+
 		public static void DestroyPlayerObjects(NetworkPlayer playerID)
 		{
 		}
