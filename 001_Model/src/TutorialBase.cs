@@ -111,8 +111,8 @@ public class TutorialBase : ControlDialog
 
     protected IEnumerator ShowFrame(Rect r)
     {
-        // Passes xMin and xMax as the x and y arguments.
-        yield return StartCoroutine(ShowFrame(r.xMin, r.xMax, r.width, r.height));
+        // Passes xMin and yMin as the x and y arguments.
+        yield return StartCoroutine(ShowFrame(r.xMin, r.yMin, r.width, r.height));
     }
 
     protected IEnumerator ShowFrame(float x, float y, float width, float height)
@@ -383,6 +383,7 @@ public class TutorialBase : ControlDialog
         if (predicate == null)
         {
             waitingForConfirmation = true;
+            startTime = Time.time;
            predicate = () => IsWaitingForConfirmation();
         }
         ShowMessage(x, y, tutorKeys[ind]);
@@ -394,6 +395,7 @@ public class TutorialBase : ControlDialog
         if (predicate == null)
         {
             waitingForConfirmation = true;
+            startTime = Time.time;
             predicate = () => IsWaitingForConfirmation();
         }
         ShowMessage(x, y, tutorKeys[ind], postAction);
