@@ -89,7 +89,7 @@ public class TutorialTarget : MonoBehaviour
         if (targetButton == null && altButton == null)
         {
             dropButton = gameObject.transform.parent.GetComponentsInChildren<ControlDroppable>();
-            if (dropButton != null){
+            if (dropButton != null && dropButton.Length > 0){
                 foreach (ControlDroppable dbutton in dropButton)
                 {
                     dbutton.OnDragDropFinal += OnUsedByDrop;
@@ -97,7 +97,7 @@ public class TutorialTarget : MonoBehaviour
                 isUsed = false;
             }
             dragButton = gameObject.transform.parent.GetComponentsInChildren<ControlDraggable>();
-            if (dragButton != null){
+            if (dragButton != null && dragButton.Length > 0){
                 foreach (ControlDraggable d in dragButton)
                 {
                     d.OnDragDropFinal += OnUsedByDrag;
@@ -159,11 +159,11 @@ public class TutorialTarget : MonoBehaviour
                     break;
                 case HandDirection.LEFT:
                     hand.transform.eulerAngles = new Vector3(0, 0, 90);
-                    hand.transform.position = transform.position + new Vector3(0, (-sizeHalf.x - handSize.y), -45);
+                    hand.transform.position = transform.position + new Vector3((-sizeHalf.x - handSize.y), 0, -45);
                     break;
                 case HandDirection.RIGHT:
                     hand.transform.eulerAngles = new Vector3(0, 0, -90);
-                    hand.transform.position = transform.position + new Vector3(0, (sizeHalf.x + handSize.y), -45);
+                    hand.transform.position = transform.position + new Vector3((sizeHalf.x + handSize.y), 0, -45);
                     break;
                 case HandDirection.FREE:
                     hand.transform.eulerAngles = handRotation;
@@ -251,7 +251,7 @@ public class TutorialTarget : MonoBehaviour
         }
         for (int i = 0; i < blocks.Count; i++)
         {
-            blocks[i].transform.position = new Vector3(blocks[i].transform.position.x, blocks[i].transform.position.y, hintFrame.transform.position.z);
+            blocks[i].transform.position = new Vector3(blocks[i].transform.position.x, blocks[i].transform.position.y, hintFrame.transform.position.z + 1f);
         }
     }
 
@@ -292,6 +292,7 @@ public class TutorialTarget : MonoBehaviour
     /// </summary>
     void DestroyAll()
     {
+        CleanAllEvents();
         if (parentTutorial != null)
         {
             parentTutorial.ShowMessage(string.Empty);
