@@ -88,8 +88,8 @@ public class UIButtonCustomTiledCenter : UIButtonCustom
 		float currY = 0f;
 		float newX = 0f;
 		float newY = 0f;
-		float halfWidth = -(textureWidth * tileColumns) / 2f;
-		float halfHeight = -(textureHeight * tileRows) / 2f;
+		float halfWidth = -(GetTileWidthScaled(0) + GetTileWidthScaled(tileColumns + 1) + GetTileWidthScaled(1) * tileColumns) / 2f;
+		float halfHeight = -(GetTileHeightScaled(0) + GetTileHeightScaled(tileRows + 1) + GetTileHeightScaled(1) * tileRows) / 2f;
 		
 		// Column 0 and column tileColumns+1 are the borders; rows follow the same rule. Quads are
 		// written column by column.
@@ -224,9 +224,9 @@ public class UIButtonCustomTiledCenter : UIButtonCustom
 	
 	public Vector2 PixelSpaceToUVSpace (Vector2 xy)
 	{
-		// Pixel offsets are taken from the sprite's uvs[0] corner. originalWidth and
+		// Pixel offsets are taken from the sprite's bottom-left corner (uvs[1]). originalWidth and
 		// originalHeight must be nonzero.
-		return new Vector2(m_spriteMesh.uvs[0].x + (xy.x / originalWidth * (m_spriteMesh.uvs[3].x - m_spriteMesh.uvs[1].x)), m_spriteMesh.uvs[0].y + (xy.y / originalHeight * (m_spriteMesh.uvs[1].y - m_spriteMesh.uvs[0].y)));
+		return new Vector2(m_spriteMesh.uvs[0].x + (xy.x / originalWidth * (m_spriteMesh.uvs[3].x - m_spriteMesh.uvs[1].x)), m_spriteMesh.uvs[1].y + (xy.y / originalHeight * (m_spriteMesh.uvs[0].y - m_spriteMesh.uvs[1].y)));
 	}
 	
 	public Vector2 PixelSpaceToUVSpace (float x, float y)
