@@ -36,6 +36,7 @@ namespace Player
 			{ "ControlDialogTutorial.endTutorials", new[] { typeof(TutorialPart2), null, null, null, null } },
 			{ "ControlDialogServerStatisticsView.sword", 2 },
 			{ "ControlDialogPrize.stars", 3 },
+			{ "ControlDialogPrize.magicShopPrefab", typeof(ControlDialogMagicShop) },
 			{ "DialogServerShopModal.tabs", 2 },
 			{ "DialogServerShopModal.panels", 2 },
 			{ "ControlDialogSettings.registerAndRecovery", typeof(ControlDialogRegisterAndRecovery) },

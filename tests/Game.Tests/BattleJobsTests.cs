@@ -24,14 +24,14 @@ public class BattleJobsTests
 		return battle;
 	}
 
-	static ControlDialogFighters Meet(ControlDialogBattle battle)
+	internal static ControlDialogFighters Meet(ControlDialogBattle battle)
 	{
 		ControlDialogFighters fighters = battle.GetComponentInChildren<ControlDialogFighters>();
 		Assert.True(Frames.RunUntil(() => fighters.GetDistanceBettwenKnights() < 150));
 		return fighters;
 	}
 
-	static void EndRound(ControlDialogBattle battle, int rounds)
+	internal static void EndRound(ControlDialogBattle battle, int rounds)
 	{
 		Assert.True(Frames.RunUntil(() => battle.GetResults().GetRoundsCount() > rounds));
 	}
@@ -53,7 +53,7 @@ public class BattleJobsTests
 		}
 	}
 
-	static void Strike(Knight attacker, Knight defender, string part)
+	internal static void Strike(Knight attacker, Knight defender, string part)
 	{
 		Armor armor = defender.GetComponentsInChildren<Armor>().First(a => a.name == part);
 		armor.OnTriggerEnter(attacker.GetComponentInChildren<Weapon>().collider);
@@ -200,6 +200,32 @@ public partial class ServerJobsTests
 		Opened<ControlDialogPrizeCampaign>().SendMessage("OnDialogPrizeClosing");
 		Find<DialogDailyPrize>().SendMessage("OnDialogOk");
 		Assert.True(Frames.RunUntil(() => battle == null && tournament.GetComponentInChildren<ControlDialogTournamentView>() != null));
+	}
+
+	/// <summary>
+	/// The first castle's first battle, lost, opens the loser's magic shop inside its prize, in
+	/// front of it.
+	/// </summary>
+	[Fact]
+	public void ALostCampaignBattlesPrizeOpensTheMagicShopInFrontOfIt()
+	{
+		TutorialManager.SetAllTutorialShown();
+		Castle(1, 5, 0);
+		ControlDialogBattle battle = Scene.Loaded<ControlDialogBattle>("battle");
+		while (!battle.GetResults().IsBattleFinished())
+		{
+			int rounds = battle.GetResults().GetRoundsCount();
+			ControlDialogFighters fighters = BattleJobsTests.Meet(battle);
+			BattleJobsTests.Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), "Body");
+			BattleJobsTests.EndRound(battle, rounds);
+		}
+
+		Assert.True(battle.GetResults().IsRightKnightWin());
+		ControlDialogPrizeCampaign prize = Opened<ControlDialogPrizeCampaign>();
+		prize.SendMessage("OnMagicShop");
+		ControlDialogMagicShop shop = Find<ControlDialogMagicShop>();
+		Assert.Same(prize.transform, shop.transform.parent);
+		Assert.Equal(-20, shop.transform.localPosition.z);
 	}
 
 	/// <summary>
