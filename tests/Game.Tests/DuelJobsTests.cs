@@ -49,11 +49,13 @@ public partial class ServerJobsTests
 	public void ADuelAgainstTheServersBotIsWonAndPaidAndClosingItsPrizeDeclinesTheRematch()
 	{
 		int gold = CD.player.gold;
+		Statistics.Instance.maxPVPRating = 5000;
 
 		ControlDialogPrizeGameServer prize = Duel(PvpScreen());
 
 		Assert.Equal(Match.Instance.RematchState, Match.Instance.state);
 		Assert.True(CD.player.gold > gold);
+		Assert.Equal(5000, Statistics.Instance.maxPVPRating);
 		Assert.Equal(1, CD.player.staminaPvp.used);
 
 		prize.SendMessage("OnDialogPrizeClosing");
