@@ -39,14 +39,14 @@ public class ServerQuery : MonoBehaviour
 		var message = new ServerSocketConnector.Message();
 		message.name = url;
 		message.data = postData;
-		message.waitngHalder = showDialog ? ControlDialogWaitingForServer.ShowWaitingScreen() : new ControlDialogWaitingForServer.HideWaitingHandler(null);
+		message.waitingHandler = showDialog ? ControlDialogWaitingForServer.ShowWaitingScreen() : new ControlDialogWaitingForServer.HideWaitingHandler(null);
 
 		// A request made while the socket connects is sent once it is connected. One sent on a connection that another has
 		// since replaced gets no reply: it stops waiting.
 		float start = Time.realtimeSinceStartup;
 		Object sentOn = null;
 		bool sent = false;
-		while (!message.recieved && message.elapcedTime < kTimeout)
+		while (!message.recieved && message.elapsedTime < kTimeout)
 		{
 			if (!sent && ServerSocketConnector.Get.isConected())
 			{
@@ -58,32 +58,32 @@ public class ServerQuery : MonoBehaviour
 			else if (sent && sentOn == null && ServerSocketConnector.Get.isConected())
 			{
 				waiting.Remove(message);
-				message.waitngHalder.Hide();
+				message.waitingHandler.Hide();
 				yield break;
 			}
 			yield return null;
-			message.elapcedTime = Time.realtimeSinceStartup - start;
+			message.elapsedTime = Time.realtimeSinceStartup - start;
 		}
 		waiting.Remove(message);
 
 		if (!message.recieved)
 		{
 			Debug.LogError("[ServerQuery] No reply to " + url);
-			message.waitngHalder.OnConnectionLost("timeout");
+			message.waitingHandler.OnConnectionLost("timeout");
 		}
 		else if (message.error == ServerSocketConnector.SESSION_ERROR || message.error == ServerSocketConnector.SERVER_BUSY_ERROR)
 		{
 			Debug.LogError("[ServerQuery] " + url + ": " + message.error);
-			message.waitngHalder.OnConnectionLost(message.error);
+			message.waitingHandler.OnConnectionLost(message.error);
 		}
 		else if (message.HasError())
 		{
 			Debug.LogError("[ServerQuery] " + url + ": " + message.error);
-			message.waitngHalder.OnError(message.error);
+			message.waitingHandler.OnError(message.error);
 		}
 		else
 		{
-			message.waitngHalder.Hide();
+			message.waitingHandler.Hide();
 			onSuccess(MiniJSON.JsonDecode<T>(new T(), message.recievedData), null);
 		}
 	}

@@ -40,8 +40,8 @@ public class ServerSocketConnector : MonoBehaviour {
         public string recievedData;
         public string error;
         public bool recieved;
-        public float elapcedTime;
-        public ControlDialogWaitingForServer.HideWaitingHandler waitngHalder;
+        public float elapsedTime;
+        public ControlDialogWaitingForServer.HideWaitingHandler waitingHandler;
 
         public bool HasError() { return error != null; }
     }
