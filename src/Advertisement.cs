@@ -11,13 +11,13 @@ public class Advertisement : MonoBehaviour
   private IAdvertisement MakeWrapper()
   {
     if (Application.platform == RuntimePlatform.IPhonePlayer)
-      return (IAdvertisement) new AdvertisementIOS();
+      return new AdvertisementIOS();
     if (Application.platform == RuntimePlatform.OSXEditor)
-      return (IAdvertisement) new AdvertisementUnity();
+      return new AdvertisementUnity();
     if (Application.platform == RuntimePlatform.Android)
-      return (IAdvertisement) new AdvertisementAndroid();
-    Debug.LogError((object) "[Advertisement] has not implementation for current platform!");
-    return (IAdvertisement) null;
+      return new AdvertisementAndroid();
+    Debug.LogError("[Advertisement] has not implementation for current platform!");
+    return null;
   }
 
   private void Start()

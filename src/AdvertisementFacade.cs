@@ -128,8 +128,7 @@ public class AdvertisementFacade
 		SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
 		byte[] key = System.Text.Encoding.ASCII.GetBytes(str);
 		byte[] hash = sha1.ComputeHash(key);
-		var hex = System.BitConverter.ToString(hash).Replace ("-", string.Empty).ToLower();
-		return hex;
+		return System.BitConverter.ToString(hash).Replace ("-", string.Empty).ToLower();
 	}
     
     private static string GetAppID()

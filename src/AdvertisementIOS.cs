@@ -17,7 +17,7 @@ public class AdvertisementIOS : IAdvertisement
   /// </summary>
   private void InitTapJoy()
   {
-    Debug.Log((object) "[AdvertisementIOS] InitTapJoy");
+    Debug.Log("[AdvertisementIOS] InitTapJoy");
     string app_id = TAPJOY_APP_ID;
     string secret_key = TAPJOY_SECRET_KEY;
   }

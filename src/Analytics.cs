@@ -51,7 +51,7 @@ public class Analytics : MonoBehaviour
 		transaction.SetRevenue(price);
 		transaction.SetTax(0).SetShipping(0).SetCurrencyCode(currencyCode);
 		string itemName= sku;
-		string rubies_count=((System.Text.RegularExpressions.Capture)new System.Text.RegularExpressions.Regex("([0-9]{2,4})").Match(itemName)).Value;
+		string rubies_count=new System.Text.RegularExpressions.Regex("([0-9]{2,4})").Match(itemName).Value;
 		if (!string.IsNullOrEmpty (rubies_count)) {
 			itemName=rubies_count+" Rubies + Bonus";
 		}

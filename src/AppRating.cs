@@ -20,12 +20,12 @@ public class AppRating : MonoBehaviour
 	
 	public void ShowRatingRequest()
 	{
-		var p = CD.player.personalSettings;
-		var st = Model.CommonSettings.Get.GetNode("RateMyApp");
+		var personalSettings = CD.player.personalSettings;
+		var rateSettings = Model.CommonSettings.Get.GetNode("RateMyApp");
 		// Skips until enough tournaments are won; the threshold rises with each "later".
-		if (p.GetWonTournament() < st.GetInt("AtLevel", showAtLevel))
+		if (personalSettings.GetWonTournament() < rateSettings.GetInt("AtLevel", showAtLevel))
 			return;
-		if (st.GetBool("Shown"))
+		if (rateSettings.GetBool("Shown"))
 			return;
 	}
 
@@ -48,16 +48,16 @@ public class AppRating : MonoBehaviour
 	public void OnAppRate(string result)
 	{
 		Debug.Log("AppRate: "+result);
-		var st = Model.CommonSettings.Get.GetNode("RateMyApp");
+		var rateSettings = Model.CommonSettings.Get.GetNode("RateMyApp");
 		
 		switch (result)
 		{
 		case "yes":
 			Flurry.LogEvent("RateMenuRateIt");
-			st.SetBool("Shown", true);
+			rateSettings.SetBool("Shown", true);
 			// Saving the version lets IsAppRated return false after an app update.
-			st.SetString("Version", BundleVersion.Version);
-			st.Save();
+			rateSettings.SetString("Version", BundleVersion.Version);
+			rateSettings.Save();
 			
 			DialogMessageBox.ShowMessage(gameObject, Locale.T("free__gold_earned", Prize));
             Debug.LogError("Deprecated!");
@@ -67,23 +67,23 @@ public class AppRating : MonoBehaviour
 			StoreKit.GetInstance().ProvideContent(new StoreKit.Content() { productId = "AppRaiting" });
 			break;
 		case "no":
-			st.SetBool("Shown", true);
-			st.Save();
+			rateSettings.SetBool("Shown", true);
+			rateSettings.Save();
 			break;
 		case "later":
 			Flurry.LogEvent("RateMenuLater");
-			int at = st.GetInt("AtLevel", 5);
+			int at = rateSettings.GetInt("AtLevel", showAtLevel);
 			// Each "later" postpones the prompt by five more tournament wins.
-			st.SetInt("AtLevel", at + 5);
-			st.Save();			
+			rateSettings.SetInt("AtLevel", at + 5);
+			rateSettings.Save();			
 			break;
 		}
 	}
 
 	public bool IsAppRated()
 	{
-		var st = Model.CommonSettings.Get.GetNode("RateMyApp");
+		var rateSettings = Model.CommonSettings.Get.GetNode("RateMyApp");
 		// True only if rated in the current bundle version.
-		return st.GetString("Version") == BundleVersion.Version;
+		return rateSettings.GetString("Version") == BundleVersion.Version;
 	}
 }

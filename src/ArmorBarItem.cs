@@ -74,15 +74,15 @@ public class ArmorBarItem : MonoBehaviour {
 
 		// Exactly one of the wolf, turtle and bear badges is enabled, matching the set; any other
 		// set disables all three.
-		bool w = armor.armorSet == Model.Armor.ArmorSet.Attack;
-		bool t = armor.armorSet == Model.Armor.ArmorSet.Armor;
-		bool b = armor.armorSet == Model.Armor.ArmorSet.Hp;
-		wolf.SetControlState(w ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
-		wolf.defaultControlState = w ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED;
-		turtle.SetControlState(t ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
-		turtle.defaultControlState = t ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED;
-		bear.SetControlState(b ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
-		bear.defaultControlState = b ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED;
+		bool isWolf = armor.armorSet == Model.Armor.ArmorSet.Attack;
+		bool isTurtle = armor.armorSet == Model.Armor.ArmorSet.Armor;
+		bool isBear = armor.armorSet == Model.Armor.ArmorSet.Hp;
+		wolf.SetControlState(isWolf ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
+		wolf.defaultControlState = isWolf ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED;
+		turtle.SetControlState(isTurtle ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
+		turtle.defaultControlState = isTurtle ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED;
+		bear.SetControlState(isBear ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED);
+		bear.defaultControlState = isBear ? UIButton.CONTROL_STATE.NORMAL : UIButton.CONTROL_STATE.DISABLED;
 	}
 
 	public void ClearStats() {
@@ -100,11 +100,11 @@ public class ArmorBarItem : MonoBehaviour {
 			Destroy(icon.gameObject);
 		}
 
-		string name = armorType.ToString();
+		string typeName = armorType.ToString();
 		// The prefab is looked up by enum name, so every Armor.Type needs a prefab of the same
 		// name under Prefabs/ArmorIcon.
-		var ico = Resources.Load("Prefabs/ArmorIcon/" + name) as GameObject;
-		icon = ((GameObject)Instantiate(ico)).GetComponent<UIButtonCustom>();
+		var iconPrefab = Resources.Load("Prefabs/ArmorIcon/" + typeName) as GameObject;
+		icon = ((GameObject)Instantiate(iconPrefab)).GetComponent<UIButtonCustom>();
 		icon.methodToInvoke = "OnItemPressed";
 		icon.transform.localScale = new Vector3(1.25f, 1.25f, 1.25f);
 		if(armorType == Model.Armor.Type.Horse) icon.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);

@@ -36,7 +36,7 @@ public class ArmorMesh : BoneMesh
             {
                 textureName = textureName.Replace("_player", string.Empty);
             }
-            string armorType = armor.armorType.ToString() + textureNumber.ToString();
+            string fileName = armor.armorType.ToString() + textureNumber.ToString();
 
             // Special careers take the texture name from materialName; for arms the type name is
             // added, e.g. materialName + "Arms".
@@ -44,21 +44,21 @@ public class ArmorMesh : BoneMesh
             {
                 if (armor.armorType != Model.Armor.Type.Arms)
                 {
-                    armorType = armor.materialName;
+                    fileName = armor.materialName;
                 }
                 else
                 {
-                    armorType = armor.materialName + armor.armorType.ToString();
+                    fileName = armor.materialName + armor.armorType.ToString();
                 }
             }
 
-            textureName += armorType;
+            textureName += fileName;
 
             Log.TODO("Remove");
-            Object o = Resources.Load("Textures/HighRes/" + textureName);
+            Object texture = Resources.Load("Textures/HighRes/" + textureName);
             // When the HighRes texture is missing, level 1 of the same type in the "normal" folder
             // is used instead.
-            if (o == null)
+            if (texture == null)
             {
                 Log.Error("Use on texture for all knights");
                 textureName = "Armors/normal/" + armor.armorType.ToString() + 1;

@@ -203,9 +203,7 @@ public class CD: ControlDialogMainMenu
 
 	string DeterminePlatform()
 	{
-		string platform = Application.platform.ToString();
-
-		return platform;
+		return Application.platform.ToString();
 	}//#end DeterminePlatform
 
 	void DalroLiaHandleResponse(DalroLiaLoginResponse response, bool reconnect)
@@ -391,9 +389,9 @@ public class CD: ControlDialogMainMenu
 			// calls.
 			if (questDialog == null) {
 				questDialog = UnityEngine.Object.Instantiate(navigation.questsDialogPrefab) as ControlDialogQuests;
-				CD p = CD.Get;
-				questDialog.transform.parent = p.transform;
-				questDialog.handler = p.gameObject;
+				CD controller = CD.Get;
+				questDialog.transform.parent = controller.transform;
+				questDialog.handler = controller.gameObject;
 			}
 			questDialog.Show();
 		}

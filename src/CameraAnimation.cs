@@ -74,8 +74,7 @@ public abstract class CameraAnimation : ControlDialog {
             Debug.LogError("texture is null");
             return;
         }
-        Material mat = (Material)Instantiate(sprite.material);
-        sprite.material = mat;
+        sprite.material = (Material)Instantiate(sprite.material);
         sprite.material.mainTexture = texture;
         sprite.LateUpdate();
     }
@@ -135,8 +134,8 @@ public abstract class CameraAnimation : ControlDialog {
 
     void Update()
     {
-        Vector3 a = loading.transform.localRotation.eulerAngles;
+        Vector3 angles = loading.transform.localRotation.eulerAngles;
         // Spins the loading icon 90 degrees per second.
-        loading.transform.localRotation = Quaternion.Euler(a - Time.deltaTime * new Vector3(0, 0, 90f));
+        loading.transform.localRotation = Quaternion.Euler(angles - Time.deltaTime * new Vector3(0, 0, 90f));
     }
 }

@@ -21,7 +21,7 @@ public class CastleBackground : MonoBehaviour
         {
             float nativeAspect = (float)Screen.width / (float)Screen.height;
             // Aspect of the sprite's visible area, used to compare against the screen aspect.
-            float aspect = (float)sprite.uv_width / (float)sprite.uv_height / (sprite.uv_width / 2f / sprite.xy_width);
+            float aspect = sprite.uv_width / sprite.uv_height / (sprite.uv_width / 2f / sprite.xy_width);
             float scale = nativeAspect / aspect;
             // The scale is written onto the loaded prefab asset before Instantiate, so the copy
             // inherits it; it is clamped to at least 1 so the background is never shrunk below its

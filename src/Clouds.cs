@@ -17,9 +17,9 @@ public class Clouds : MonoBehaviour
 
 	private void GetClouds()
 	{
-		foreach (Transform transform in base.transform)
+		foreach (Transform child in base.transform)
 		{
-			clouds.Add(transform.gameObject);
+			clouds.Add(child.gameObject);
 		}
 		// Sorts children left to right by local x, so hiding begins with the leftmost cloud.
 		clouds.Sort(delegate(GameObject x, GameObject y)

@@ -34,8 +34,7 @@ public class ControlArmorShelf : MonoBehaviour
 	private void CreateGoods(GoodsList list) {
 		int i = 0;
 		foreach(var item in list) {
-			var c = AddCell(item);
-			shopItems.Add(c);
+			shopItems.Add(AddCell(item));
 			++i;
 		}
 	}
@@ -76,9 +75,9 @@ public class ControlArmorShelf : MonoBehaviour
 				if(index >= 0 && index < shopItems.Count) {
 					ControlShopItem item = shopItems[index];
 					item.OnItemSelected();
-					UIScrollListWithButtons s = item.transform.parent.parent.GetComponent<UIScrollListWithButtons>();
-					if(s != null)
-						s.ScrollListTo(1f/shopItems.Count*(index +1));
+					UIScrollListWithButtons scrollList = item.transform.parent.parent.GetComponent<UIScrollListWithButtons>();
+					if(scrollList != null)
+						scrollList.ScrollListTo(1f/shopItems.Count*(index +1));
 				} else 
 					shopItems[0].OnItemSelected();
 			}

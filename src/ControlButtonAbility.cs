@@ -10,7 +10,7 @@ public class ControlButtonAbility : ControlButtonDialogEvent
 	public Ability ability;
 	
 	private int  abilityAmount;
-	private string name;
+	private string abilityName;
 	public MeshFilter mesh;
 	[HideInInspector]
 	public GameObject icon;
@@ -40,7 +40,7 @@ public class ControlButtonAbility : ControlButtonDialogEvent
 	public void SetAbility(string name, int amount = -1)
 	{
 		data = name;
-		this.name = name;
+		this.abilityName = name;
 		
 		if (name == "Gallop" && target != null)
 			target.tutorKey = "tutorial__tap_ability_to_use_it";

@@ -48,8 +48,7 @@ public class ControlButtonLocalized : ControlButtonParentEvent
         }
         // The material is copied so that swapping its texture does not change other sprites that
         // share the original material.
-        Material mat = Instantiate(sprite.material) as Material;
-        sprite.material = mat;
+        sprite.material = Instantiate(sprite.material) as Material;
         sprite.material.mainTexture = texture;
         // force sprite to update the properties
         sprite.LateUpdate();
@@ -57,7 +56,6 @@ public class ControlButtonLocalized : ControlButtonParentEvent
 
     protected Texture2D LoadTexture(string name)
     {
-        string res = resource + locale + name;
-        return (Texture2D)Resources.Load(res);
+        return (Texture2D)Resources.Load(resource + locale + name);
     }
 }

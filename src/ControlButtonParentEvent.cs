@@ -8,8 +8,7 @@ public class ControlButtonParentEvent : ControlButtonDialogEvent
 		// to the dialog itself. This requires an enclosing dialog.
 		if (handler == null)
 		{
-			ControlDialog dialog = FindDialog();
-			handler = dialog.handler;
+			handler = FindDialog().handler;
 		}
 		base.RaiseEvent(ctrl, eventName);
 	}

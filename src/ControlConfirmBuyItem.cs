@@ -10,9 +10,9 @@ public class ControlConfirmBuyItem : ControlDialog {
 	
 	private Item item;
 
-	public void Init(Item item, Transform p) {
-		transform.parent = p;
-		handler = p.gameObject;
+	public void Init(Item item, Transform parent) {
+		transform.parent = parent;
+		handler = parent.gameObject;
 		Vector3 position = transform.localPosition;
 		// A z of -40 puts the dialog in front of the parent's controls.
 		position.z = -40f;

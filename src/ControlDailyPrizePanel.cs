@@ -16,29 +16,29 @@ public class ControlDailyPrizePanel : MonoBehaviour
         this.descriptionLabel.Text = Locale.T("control_daily_prize_dialog_description");
         this.prizeLabel.Text = this.GetPrizeText(dailyPrize);
         this.LoadPrizeIcon(this.prizeIcon.transform, this.GetPrizeIconSmall(dailyPrize));
-        // num follows the array index, so null cells still use up a day number.
-        int num = 0;
-        ControlDailyPrizeIcon[] array = this.dayPanels;
-        for (int i = 0; i < array.Length; i++) {
-            ControlDailyPrizeIcon controlDailyPrizeIcon = array[i];
-            if (controlDailyPrizeIcon != null) {
-                Model.Price dailyPrize2 = dailyBonus.GetDailyPrize(num);
-                controlDailyPrizeIcon.dayLabel.Text = Locale.T("control_daily_prize_dialog_day", new object[]
+        // day follows the array index, so null cells still use up a day number.
+        int day = 0;
+        ControlDailyPrizeIcon[] panels = this.dayPanels;
+        for (int i = 0; i < panels.Length; i++) {
+            ControlDailyPrizeIcon dayPanel = panels[i];
+            if (dayPanel != null) {
+                Model.Price dayPrize = dailyBonus.GetDailyPrize(day);
+                dayPanel.dayLabel.Text = Locale.T("control_daily_prize_dialog_day", new object[]
 				{
-					num + 1
+					day + 1
 				});
-                controlDailyPrizeIcon.prizeLabel.Text = this.GetPrizeText(dailyPrize2);
+                dayPanel.prizeLabel.Text = this.GetPrizeText(dayPrize);
                 // Every cell is first disabled as the default state, so only today's cell stays
                 // active.
-                controlDailyPrizeIcon.background.defaultControlState = UIButton.CONTROL_STATE.DISABLED;
-                controlDailyPrizeIcon.background.SetControlState(UIButton.CONTROL_STATE.DISABLED);
-                if (currentDay == num) {
-                    controlDailyPrizeIcon.background.defaultControlState = UIButton.CONTROL_STATE.NORMAL;
-                    controlDailyPrizeIcon.background.SetControlState(UIButton.CONTROL_STATE.NORMAL);
+                dayPanel.background.defaultControlState = UIButton.CONTROL_STATE.DISABLED;
+                dayPanel.background.SetControlState(UIButton.CONTROL_STATE.DISABLED);
+                if (currentDay == day) {
+                    dayPanel.background.defaultControlState = UIButton.CONTROL_STATE.NORMAL;
+                    dayPanel.background.SetControlState(UIButton.CONTROL_STATE.NORMAL);
                 }
-                this.LoadPrizeIcon(controlDailyPrizeIcon.prizeIcon.transform, this.GetPrizeIcon(dailyPrize2));
+                this.LoadPrizeIcon(dayPanel.prizeIcon.transform, this.GetPrizeIcon(dayPrize));
             }
-            num++;
+            day++;
         }
     }
     private string GetPrizeText(Model.Price prize)
@@ -60,7 +60,7 @@ public class ControlDailyPrizePanel : MonoBehaviour
         // Old icons are cleared first so a re-init does not stack icons.
         Utils.DestroyAllChildren(place);
         string path = "Prefabs/Icons/" + prizeIcon;
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path));
-        Utils.SetParent(gameObject.transform, place);
+        GameObject icon = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path));
+        Utils.SetParent(icon.transform, place);
     }
 }

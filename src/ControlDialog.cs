@@ -64,9 +64,9 @@ public class ControlDialog : Control
 		OnDialogClose();
 		// Nested dialogs are notified before this object is destroyed. This object is excluded
 		// because it was notified just above.
-		foreach (ControlDialog children in gameObject.GetComponentsInChildren<ControlDialog>())
-			if (children != this)
-				children.OnDialogClose();
+		foreach (ControlDialog child in gameObject.GetComponentsInChildren<ControlDialog>())
+			if (child != this)
+				child.OnDialogClose();
 		Destroy(gameObject);
 	}
 	
@@ -142,10 +142,10 @@ public class ControlDialog : Control
 		string presetName = GetType().Name;
 		
 		Preferences root = CD.player.personalSettings.GetPrefs();
-		Preferences prefc = root.GetNode(presetName);
+		Preferences presetNode = root.GetNode(presetName);
 		
 		// A missing setting reads as "0".
-		return prefc.GetString(settingName, "0");
+		return presetNode.GetString(settingName, "0");
 	}
 	
 	public void SaveSetting(string settingName, string val)
@@ -153,7 +153,7 @@ public class ControlDialog : Control
 		string presetName = GetType().Name;
 		
 		Preferences root = CD.player.personalSettings.GetPrefs();
-		Preferences prefc = root.GetNode(presetName);
-		prefc.SetString(settingName, val);
+		Preferences presetNode = root.GetNode(presetName);
+		presetNode.SetString(settingName, val);
 	}
 }

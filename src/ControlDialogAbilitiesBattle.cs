@@ -69,11 +69,11 @@ public class ControlDialogAbilitiesBattle : MonoBehaviour
         return ability;
     }
 
-    protected void InitAbilityButton(ControlButtonAbility b, Model.Abilities.Ability ability)
+    protected void InitAbilityButton(ControlButtonAbility button, Model.Abilities.Ability ability)
     {
         if (ability == null)
         {
-            b.controlEnabled = false;
+            button.controlEnabled = false;
             return;
         }
 
@@ -82,20 +82,20 @@ public class ControlDialogAbilitiesBattle : MonoBehaviour
         ability = CheckLoseAbility(ability);
         ability = CheckStolenAbility(ability);
 
-        b.SetAbility(ability);
-        b.data = ability.name;
-        b.controlEnabled = ability.CanUse();
+        button.SetAbility(ability);
+        button.data = ability.name;
+        button.controlEnabled = ability.CanUse();
 
         // Only filled slots are listed; disabled empty buttons are not added.
-        abilityButtons.Add(b);
+        abilityButtons.Add(button);
     }
 
 	public void StealAbility(Model.Abilities.Ability ability)
 	{
 		stolenAbility = ability;
 		
-		var b = this.GetComponentsInChildren<ControlButtonAbility>();
-		foreach (ControlButtonAbility current in b)
+		var buttons = this.GetComponentsInChildren<ControlButtonAbility>();
+		foreach (ControlButtonAbility current in buttons)
 		{
 			// Fills the first Steal button only, then grows its icon in from zero.
 			if (current.ability != null && current.ability.name == "Steal")
@@ -119,8 +119,8 @@ public class ControlDialogAbilitiesBattle : MonoBehaviour
 
     public void LoseAbility(Model.Abilities.Ability ability)
     {
-        var b = GetComponentsInChildren<ControlButtonAbility>();
-        foreach (ControlButtonAbility current in b)
+        var buttons = GetComponentsInChildren<ControlButtonAbility>();
+        foreach (ControlButtonAbility current in buttons)
         {
             // Matches by name; the first button with that name shrinks to nothing and its count
             // label is cleared.
@@ -135,13 +135,13 @@ public class ControlDialogAbilitiesBattle : MonoBehaviour
 
     protected void OnUseAbility(Control ctrl)
     {
-        ControlButtonAbility b = ctrl as ControlButtonAbility;
+        ControlButtonAbility button = ctrl as ControlButtonAbility;
         // On a successful use the amount is refreshed and the button is disabled for the rest of
         // the turn.
-        if (fightersDialog.OnUseAbilityByPlayer(b.ability))
+        if (fightersDialog.OnUseAbilityByPlayer(button.ability))
         {
-            b.UpdateAmount();
-            b.controlEnabled = false;
+            button.UpdateAmount();
+            button.controlEnabled = false;
         }
     }
 }

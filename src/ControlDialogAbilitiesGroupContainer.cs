@@ -66,23 +66,23 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 		abilityNames = new string[typesOfAbility.Length][];
 		groups = new AbilitiesGroup[typesOfAbility.Length];
 		
-		int c = 1;
+		int tabNumber = 1;
 		foreach (UIButtonCustom tabButton in tabButtons)
 		{
 			tabButton.methodToInvoke = "RaiseEvent";
 			
 			// Each tab gets a Control that raises OnTab with its zero-based index as a string,
 			// which OnTab parses back.
-			Control control = tabButtons[c-1].gameObject.AddComponent<Control>();
+			Control control = tabButtons[tabNumber-1].gameObject.AddComponent<Control>();
 			control.handler = this.gameObject;
 			control.eventName = "OnTab";
-			control.data = (c-1).ToString();
+			control.data = (tabNumber-1).ToString();
 			
-			tabButtons[c-1].scriptWithMethodToInvoke = control;
+			tabButtons[tabNumber-1].scriptWithMethodToInvoke = control;
 			// Tab index 2 is hidden unless FeatureUpdateManager.SamuraiAndNinjaClasses is enabled.
-			if ( !FeatureUpdateManager.SamuraiAndNinjaClasses && (c-1)== 2)
-				tabButtons[c-1].gameObject.SetActiveRecursively(false);
-			c++;
+			if ( !FeatureUpdateManager.SamuraiAndNinjaClasses && (tabNumber-1)== 2)
+				tabButtons[tabNumber-1].gameObject.SetActiveRecursively(false);
+			tabNumber++;
 		}
 	
 		for (int i = 0; i < typesOfAbility.Length; i++)
@@ -230,29 +230,29 @@ public class ControlDialogAbilitiesGroupContainer : ControlDialog
 		SelectAbility(7);		
 	}
 	
-	public void SetActiveGroup(int g)
+	public void SetActiveGroup(int groupIndex)
 	{
 		// Saved before switching, so the shop reopens on the last tab.
-		SaveTab(g);
+		SaveTab(groupIndex);
 		
-		activeGroup = g;
+		activeGroup = groupIndex;
 		SetVisible(IsActive());
 		
 		groups[GetActiveGroup()].SelectAbility(0);	
 	}
 	
-	public static void SaveTab(int g)
+	public static void SaveTab(int groupIndex)
 	{
-		Preferences node = CD.player.personalSettings.GetPrefs();
-		Preferences prefsForMotion = node.GetNode("MagicShopTab");
-        prefsForMotion.SetInt("Tab", g);
+		Preferences prefs = CD.player.personalSettings.GetPrefs();
+		Preferences tabNode = prefs.GetNode("MagicShopTab");
+        tabNode.SetInt("Tab", groupIndex);
 	}
 	
 	protected int LoadTab()
 	{
-		Preferences node = CD.player.personalSettings.GetPrefs();
-		Preferences prefsForMotion = node.GetNode("MagicShopTab");
-		return prefsForMotion.GetInt("Tab", 0);
+		Preferences prefs = CD.player.personalSettings.GetPrefs();
+		Preferences tabNode = prefs.GetNode("MagicShopTab");
+		return tabNode.GetInt("Tab", 0);
 	}
 	
 	public void SetActiveGroup(AbilitiesGroup abilitiesGroup)

@@ -53,7 +53,7 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 	private GoodsProvider.Item currentItem = null;
 	private GoodsProvider provider;
 	private bool currentShop = true;
-	float maxt;
+	float oldMaxDeltaTime;
 	List<Model.Armor> currArmors;
 	public Price price;
 	
@@ -75,9 +75,9 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 			selectorButtons.SetArmorType(item);
 
 		// Start lowers Unity's cap on a single frame's delta time to 0.05 s and keeps the old cap
-		// in maxt, and OnDialogClose puts it back. Any early return added between these two points
+		// in oldMaxDeltaTime, and OnDialogClose puts it back. Any early return added between these two points
 		// would leave the cap lowered for the whole game.
-		maxt = Time.maximumDeltaTime;
+		oldMaxDeltaTime = Time.maximumDeltaTime;
 		Time.maximumDeltaTime = 0.05f;
 		// Subscribed here and removed in OnDestroy. A destroyed dialog left on the event would
 		// still get ShowShelf calls on its destroyed fields.
@@ -114,7 +114,7 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 	}
 	protected override void OnDialogClose ()
 	{
-		Time.maximumDeltaTime = maxt;
+		Time.maximumDeltaTime = oldMaxDeltaTime;
 	}
 
 	void OnArmor()
@@ -268,13 +268,13 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 	void OnBuyConfirm()
 	{
 		Log.Message("Buying");
-		var i = currentItem;
+		var item = currentItem;
 		// instantItem is set before the asynchronous call because the equip prompt that follows
 		// reads it after currentItem may have changed.
 		instantItem = currentItem;
-		provider.Buy(i, () =>
+		provider.Buy(item, () =>
 		{
-			Analytics.Instance.LogRubySpending(Analytics.ItemType.Armor, i.priceCrystals);
+			Analytics.Instance.LogRubySpending(Analytics.ItemType.Armor, item.priceCrystals);
 			AudioSourceWithFilts.PlayClipAtPoint(buySound, Vector3.zero);
 			ShowShelf(currentArmor);
 			CompleteBuying();
@@ -284,9 +284,9 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 	void OnRentConfirm()
 	{
 		Debug.Log("Renting");
-		var i = currentItem;
+		var item = currentItem;
 		instantItem = currentItem;
-		provider.Rent(i, () =>
+		provider.Rent(item, () =>
 		{
 			AudioSourceWithFilts.PlayClipAtPoint(buySound, Vector3.zero);
 			var mBox = DialogMessageBox.ShowConfirmation(gameObject, Locale.T("armor_do_you_want_equip_this_item"));
@@ -330,10 +330,10 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 
 	protected override void OnDialogCancel()
 	{
-		// This assumes a ControlDialogProfileView exists in the scene. If none does, pv is null
+		// This assumes a ControlDialogProfileView exists in the scene. If none does, profileView is null
 		// and cancelling throws before the dialog closes.
-		var pv = (ControlDialogProfileView)FindObjectOfType(typeof(ControlDialogProfileView));
-		pv.SendMessage("RefreshKnightView");
+		var profileView = (ControlDialogProfileView)FindObjectOfType(typeof(ControlDialogProfileView));
+		profileView.SendMessage("RefreshKnightView");
 		CD.SceneChange(ScreenType.profile);
 		base.OnDialogCancel();
 	}
@@ -360,8 +360,8 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 
 	void OnRefresh()
 	{
-		var loadObj = ((GameObject)Resources.Load("Gui/Dialogs/DialogConfirmBuyServer")).GetComponent<DialogConfirmBuyServer>();
-        DialogConfirmBuyServer dialog = (DialogConfirmBuyServer)loadObj.CreateInstance(gameObject);
+		var prefab = ((GameObject)Resources.Load("Gui/Dialogs/DialogConfirmBuyServer")).GetComponent<DialogConfirmBuyServer>();
+        DialogConfirmBuyServer dialog = (DialogConfirmBuyServer)prefab.CreateInstance(gameObject);
 		dialog.eventName = "OnRefreshPurchased";
 		dialog.SetItem(provider.RefreshShopProduct);
 		dialog.SetText(Locale.T("armor_shop__refresh_dialog_desc"));
@@ -369,8 +369,8 @@ public class ControlDialogArmorShopModal : ControlDialogModal
 	}
 	void OnUpgrade()
 	{
-		var loadObj = ((GameObject)Resources.Load("Gui/Dialogs/DialogConfirmBuyServer")).GetComponent<DialogConfirmBuyServer>();
-        DialogConfirmBuyServer dialog = (DialogConfirmBuyServer)loadObj.CreateInstance(gameObject);
+		var prefab = ((GameObject)Resources.Load("Gui/Dialogs/DialogConfirmBuyServer")).GetComponent<DialogConfirmBuyServer>();
+        DialogConfirmBuyServer dialog = (DialogConfirmBuyServer)prefab.CreateInstance(gameObject);
 		dialog.eventName = "OnUpgradePurchased";
 		dialog.SetItem(provider.UpgradeShopProduct);
 		dialog.SetText(Locale.T("armor_shop__upgrade_dialog_desc"));

@@ -22,8 +22,7 @@ public class ControlDialogArmorShopSelector : ControlDialog
 	{
 		CloseCurrentDialog();
 		Model.Knight knight = Model.Knight.GetKnight();
-		var dlg = dialogArmorShopPrefab.CreateInstance(gameObject) as ControlDialog;
-		currentDialog = dlg;
+		currentDialog = dialogArmorShopPrefab.CreateInstance(gameObject);
 	}
 	protected void CloseCurrentDialog()
 	{

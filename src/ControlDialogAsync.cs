@@ -84,10 +84,10 @@ public class ControlDialogAsync : DialogMessageBox
 		if(hidden){
 			return;
 		}
-		var r = indicator.transform.localRotation.eulerAngles;
+		var angles = indicator.transform.localRotation.eulerAngles;
 		// Rotates clockwise at speed degrees per second; at 180 and 60 fps that is 3 degrees per
 		// frame.
-		indicator.transform.localRotation = Quaternion.Euler(r - Time.deltaTime*new Vector3(0,0,speed));
+		indicator.transform.localRotation = Quaternion.Euler(angles - Time.deltaTime*new Vector3(0,0,speed));
 	}
 	
 	public IEnumerator Perform(IEnumerator operation, IAsyncOperationResult result){
@@ -123,8 +123,8 @@ public class ControlDialogAsync : DialogMessageBox
 	}
 	
 	public static ControlDialogAsync CreateDialog(GameObject handler, bool dialogVisible = true, bool showFailConfirmation = true){
-		var gui = Resources.Load("Gui/Dialogs/DialogAsync") as GameObject;
-		var dialog = gui.GetComponent<ControlDialogAsync>().CreateInstance(handler) as ControlDialogAsync;
+		var prefab = Resources.Load("Gui/Dialogs/DialogAsync") as GameObject;
+		var dialog = prefab.GetComponent<ControlDialogAsync>().CreateInstance(handler) as ControlDialogAsync;
 		
 		Utils.CompressZ(dialog.transform);
 		

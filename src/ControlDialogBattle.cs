@@ -79,9 +79,9 @@ public class ControlDialogBattle : ControlDialog
 		// The prefab name is built from the weather type, so each WeatherType value needs a
 		// matching prefab under Prefabs/Weather.
 		GameObject original = (GameObject)Resources.Load("Prefabs/Weather/WeatherEffect" + weather.weatherType.ToString());
-		GameObject gameObject = (GameObject)Object.Instantiate(original);
-		weatherEffect = gameObject.GetComponent<WeatherEffect>();
-		Utils.SetParent(gameObject.transform, transform);
+		GameObject weatherObject = (GameObject)Object.Instantiate(original);
+		weatherEffect = weatherObject.GetComponent<WeatherEffect>();
+		Utils.SetParent(weatherObject.transform, transform);
 		weatherEffect.Init(weather);
 	}
 

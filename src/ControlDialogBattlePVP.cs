@@ -20,10 +20,10 @@ public class ControlDialogBattlePVP : ControlDialogBattle
 		// this dialog.
 		this.leftKnightBattleCopy = this.leftKnight.Clone();
 		this.rightKnightBattleCopy = this.rightKnight.Clone();
-		StrategyKnight strategyKnight = new StrategyKnightPlayerLocalPVP(this.weatherEffect.Weather);
-		StrategyKnight strategyKnight2 = new StrategyKnightPlayerRemotePVP();
+		StrategyKnight localStrategy = new StrategyKnightPlayerLocalPVP(this.weatherEffect.Weather);
+		StrategyKnight remoteStrategy = new StrategyKnightPlayerRemotePVP();
 		// Salute is played only before the first round, when no round results exist yet.
-		controlDialogRoundPVP.InitPVP(this.leftKnightBattleCopy, this.rightKnightBattleCopy, strategyKnight, strategyKnight2, this.leftScores, this.rightScores, this.career, this.results.GetRoundsCount() == 0, false);
+		controlDialogRoundPVP.InitPVP(this.leftKnightBattleCopy, this.rightKnightBattleCopy, localStrategy, remoteStrategy, this.leftScores, this.rightScores, this.career, this.results.GetRoundsCount() == 0, false);
 	}
 	protected override void BattleFinished()
 	{

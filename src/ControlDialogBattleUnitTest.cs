@@ -40,14 +40,14 @@ public class ControlDialogBattleUnitTest : ControlDialogBattle
 	/// <summary>
 	/// "random" picks one of the five named careers; any other value passes through unchanged.
 	/// </summary>
-	public string GetKnightCareer(string car)
+	public string GetKnightCareer(string careerName)
 	{
-		if (car == "random")
+		if (careerName == "random")
 		{
-			string[] array = new string[5] { "normal", "paropank", "alchemist", "warlock", "vampire" };
-			car = array[Random.Range(0, array.Length)];
+			string[] careers = new string[5] { "normal", "paropank", "alchemist", "warlock", "vampire" };
+			careerName = careers[Random.Range(0, careers.Length)];
 		}
-		return car;
+		return careerName;
 	}
 
 	/// <summary>

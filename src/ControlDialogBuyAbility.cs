@@ -89,7 +89,7 @@ public class ControlDialogBuyAbility : ControlDialog
 			selectionBar.SetActiveRecursively(true);
 			// The amount is shown only for an owned ability whose position is 8 or more, the same
 			// value drag code assigns when an ability is reset out of the battle slots.
-			abilityAmount.gameObject.SetActiveRecursively(ability.amount != 0 && ability.position >= 8);
+			abilityAmount.gameObject.SetActiveRecursively(ability.amount != 0 && ability.position >= ControlAbilityDrop.EmptyPosition);
 			buyButton.gameObject.SetActiveRecursively(true);
 			price.gameObject.SetActiveRecursively(true);
 			
@@ -110,10 +110,10 @@ public class ControlDialogBuyAbility : ControlDialog
 			
 		// Expects a prefab under Prefabs/AbilityInfos named exactly after the ability;
 		// Resources.Load returns null when none exists.
-		GameObject abilityPrefab = (GameObject)Instantiate(Resources.Load(path));
-		Utils.SetParent(abilityPrefab.transform, infoPicture.transform);
-		abilityPrefab.transform.localPosition = new Vector3(0, 0, -5);
-		abilityPrefab.transform.localScale = (GetScale(abilityName));			
+		GameObject picture = (GameObject)Instantiate(Resources.Load(path));
+		Utils.SetParent(picture.transform, infoPicture.transform);
+		picture.transform.localPosition = new Vector3(0, 0, -5);
+		picture.transform.localScale = (GetScale(abilityName));			
 	}
 	
 	/// <summary>
@@ -141,10 +141,10 @@ public class ControlDialogBuyAbility : ControlDialog
 		
 		// Total cost is the per-unit price times the chosen quantity, not times the pack size; the
 		// buy only goes ahead when this check returns true.
-		bool notEnough = Model.Price.checkEnoughMoney(	new Model.Price(provider.Gold, provider.Crystals), 
+		bool enoughMoney = Model.Price.checkEnoughMoney(	new Model.Price(provider.Gold, provider.Crystals), 
 													  	new Model.Price(item.priceGold * currentAmount, item.priceCrystals * currentAmount), 
 														-65);
-		if(notEnough)
+		if(enoughMoney)
 		{
 			AudioSourceWithFilts.PlayClipAtPoint(buySound, Vector3.zero);
 			// The local amount is raised before the server call, and Buy's callback then

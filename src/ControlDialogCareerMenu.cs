@@ -57,17 +57,17 @@ public class ControlDialogCareerMenu : ControlDialog
 		careerButtons = new List<ControlCareerButton>();
 		for (int i = 0; i < careers.Length; i++)
 		{
-			string text = careers[i];
+			string careerName = careers[i];
 			// A "normal" player does not get the normal_player button; that entry is already
 			// removed from careers, so button and career indices match.
-			if (!(playerCareer == "normal") || !(text == "normal_player"))
+			if (!(playerCareer == "normal") || !(careerName == "normal_player"))
 			{
 				ControlCareerButton controlCareerButton = (ControlCareerButton)Object.Instantiate(careerPrefab);
 				controlCareerButton.transform.parent = layout.transform;
 				// Each button calls a method named after its career, so every entry in careers
 				// needs a matching OnCareerSelected_ method.
-				controlCareerButton.methodToInvoke = "OnCareerSelected_" + text;
-				controlCareerButton.Init(text, "Textures/HighRes/Armors/" + text + "/Shield4");
+				controlCareerButton.methodToInvoke = "OnCareerSelected_" + careerName;
+				controlCareerButton.Init(careerName, "Textures/HighRes/Armors/" + careerName + "/Shield4");
 				careerButtons.Add(controlCareerButton);
 			}
 		}
@@ -152,8 +152,8 @@ public class ControlDialogCareerMenu : ControlDialog
 	{
 		PlayerProfile player = CD.player;
 		// Returns early when the player cannot afford the price.
-		bool blockGold = Model.Price.checkEnoughMoney(player, price.price, -65f);
-		if (!blockGold)
+		bool enoughMoney = Model.Price.checkEnoughMoney(player, price.price, -65f);
+		if (!enoughMoney)
 		{
 			return;
 		}
@@ -163,8 +163,7 @@ public class ControlDialogCareerMenu : ControlDialog
 		dialogMessageBox.eventNameCancel = string.Empty;
 		dialogMessageBox.transform.position = new Vector3(0f, 0f, -50f);
 		Model.Knight knight = Model.Knight.GetKnight();
-		Model.Armor.Type[] array = Model.Armor.armorParts;
-		foreach (Model.Armor.Type type in array)
+		foreach (Model.Armor.Type type in Model.Armor.armorParts)
 		{
 			Model.Armor armor = knight.armors[(int)type];
 			// Swaps each armor piece for the chosen career's piece at the same level.
@@ -198,19 +197,19 @@ public class ControlDialogCareerMenu : ControlDialog
 	protected Transform GetArmorModel()
 	{
 		GameObject prefab = KnightMesh.GetPrefab();
-		GameObject gameObject = (GameObject)Object.Instantiate(prefab);
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = new Vector3(10f, 10f, 10f);
-		gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 270f, 0f));
-		gameObject.animation.Stop();
+		GameObject model = (GameObject)Object.Instantiate(prefab);
+		model.transform.localPosition = Vector3.zero;
+		model.transform.localScale = new Vector3(10f, 10f, 10f);
+		model.transform.localRotation = Quaternion.Euler(new Vector3(0f, 270f, 0f));
+		model.animation.Stop();
 		Model.Knight knight = Model.Knight.GetKnight();
-		mesh = new KnightMesh(gameObject.transform, knight);
+		mesh = new KnightMesh(model.transform, knight);
 		SetMaterials(knight);
-		CopyAnimaitons(knightAnimationsPrefab.animation, gameObject.animation);
-		gameObject.animation.Play("idle");
+		CopyAnimaitons(knightAnimationsPrefab.animation, model.animation);
+		model.animation.Play("idle");
 		// Slight random speed so the idle animation differs between previews.
-		gameObject.animation["idle"].speed = Random.Range(0.9f, 1.1f);
-		return gameObject.transform;
+		model.animation["idle"].speed = Random.Range(0.9f, 1.1f);
+		return model.transform;
 	}
 
 	protected void SetMaterials(Model.Knight knight)

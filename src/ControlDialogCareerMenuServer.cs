@@ -12,7 +12,7 @@ public class ControlDialogCareerMenuServer : ControlDialogCareerMenuBase
 
 	Dictionary<string, ServerShopProvider.Item> items = new Dictionary<string, ServerShopProvider.Item>();
 
-	int abilityEmptyPosition = 8;
+	int abilityEmptyPosition = ControlAbilityDrop.EmptyPosition;
 
 	protected override Model.Price GetCareerChangePrice()
 	{
@@ -30,9 +30,9 @@ public class ControlDialogCareerMenuServer : ControlDialogCareerMenuBase
 	{
 		if (items.ContainsKey(career))
 		{
-			string[] temp = items[career].description.Split(new string[] {"\n"}, System.StringSplitOptions.None);
+			string[] lines = items[career].description.Split(new string[] {"\n"}, System.StringSplitOptions.None);
 			// Replace removes every match of the final line, not only the last one.
-			return items[career].description.Replace("\n"+temp[temp.Length - 1], string.Empty);
+			return items[career].description.Replace("\n"+lines[lines.Length - 1], string.Empty);
 		}
 		return string.Empty;
 	}
@@ -41,8 +41,8 @@ public class ControlDialogCareerMenuServer : ControlDialogCareerMenuBase
 	{
 		if (items.ContainsKey(career))
 		{
-			string[] temp = items[career].description.Split(new string[] {"\n"}, System.StringSplitOptions.None);
-			return temp[temp.Length - 1];
+			string[] lines = items[career].description.Split(new string[] {"\n"}, System.StringSplitOptions.None);
+			return lines[lines.Length - 1];
 		}
 		return string.Empty;
 	}

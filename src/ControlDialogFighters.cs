@@ -147,23 +147,23 @@ public class ControlDialogFighters : ControlDialog
         {
             return;
         }
-        float distan = rightKnight.transform.position.x - leftKnight.transform.position.x;
-        if (distan > 260)
+        float distance = rightKnight.transform.position.x - leftKnight.transform.position.x;
+        if (distance > 260)
         {
             MoveCameraToDefault();
         }
-        else if (distan >= 200)
+        else if (distance >= 200)
         {
             LerpCameraParams(260, 200);
         }
-        else if (distan >= 140)
+        else if (distance >= 140)
         {
             if (!freezeCamera)
                 defaultCamera.orthographicSize = 80;
             // Slow motion is set even when the camera is frozen; only the zoom is skipped.
             Time.timeScale = slowTime;
         }
-        else if (distan >= 120)
+        else if (distance >= 120)
         {
             // Both targets still Count here means neither lance landed by this point, so the miss
             // sound plays once per round.
@@ -204,10 +204,10 @@ public class ControlDialogFighters : ControlDialog
 
     public bool IsAttackPointCrossed()
     {
-        float distan = GetDistanceBettwenKnights();
+        float distance = GetDistanceBettwenKnights();
         // True once the riders are closer than the full-zoom band or either side has registered a
         // hit.
-        return (distan < 140 || leftRoundCalculator.target != Model.Armor.Type.Count || rightRoundCalculator.target != Model.Armor.Type.Count);
+        return (distance < 140 || leftRoundCalculator.target != Model.Armor.Type.Count || rightRoundCalculator.target != Model.Armor.Type.Count);
     }
 
     protected void MoveCameraToDefault()
@@ -228,9 +228,9 @@ public class ControlDialogFighters : ControlDialog
             Debug.Log("Camera locked");
             return;
         }
-        float max = to - from;
-        float cur = rightKnight.transform.position.x - leftKnight.transform.position.x;
-        float part = (cur - from) / max;
+        float range = to - from;
+        float distance = rightKnight.transform.position.x - leftKnight.transform.position.x;
+        float part = (distance - from) / range;
         defaultCamera.orthographicSize = Mathf.Lerp(CameraHeight, 80, part);
         Time.timeScale = Mathf.Lerp(1f, slowTime, part);
         var leftPos = leftKnight.mesh.GetTransform(Model.Armor.Type.Helm).position;
@@ -258,11 +258,11 @@ public class ControlDialogFighters : ControlDialog
         Vector3 oldPos = defaultCamera.transform.localPosition;
         newPos = cameraDamp.Move(oldPos, newPos);
         
-        float f = defaultCamera.orthographicSize * defaultCamera.aspect;
-        newPos.x = Mathf.Clamp(newPos.x, -CameraWidth + f, CameraWidth - f);
+        float halfExtent = defaultCamera.orthographicSize * defaultCamera.aspect;
+        newPos.x = Mathf.Clamp(newPos.x, -CameraWidth + halfExtent, CameraWidth - halfExtent);
 
-        f = defaultCamera.orthographicSize;
-        newPos.y = Mathf.Clamp(newPos.y, -CameraHeight + f, CameraHeight - f);
+        halfExtent = defaultCamera.orthographicSize;
+        newPos.y = Mathf.Clamp(newPos.y, -CameraHeight + halfExtent, CameraHeight - halfExtent);
 
         defaultCamera.transform.localPosition = newPos;
     }
@@ -379,21 +379,21 @@ public class ControlDialogFighters : ControlDialog
         RoundCalculator roundCalc = GetRoundCalculator(armor, weapon);
 
         Model.BattleKnight defender;
-        RoundCalculator attackerRoundCalculator;
+        RoundCalculator defenderRoundCalculator;
         if (weapon.GetKnight() == this.leftKnight)
         {
             defender = rightKnightModel;
-            attackerRoundCalculator = this.rightRoundCalculator;
+            defenderRoundCalculator = this.rightRoundCalculator;
         }
         else
         {
             defender = leftKnightModel;
-            attackerRoundCalculator = this.leftRoundCalculator;
+            defenderRoundCalculator = this.leftRoundCalculator;
         }
 
         // Reads the calculator of the side opposite the attacker; once that side has dismounted,
         // further hits are ignored.
-        if (attackerRoundCalculator.IsKnightDismounted())
+        if (defenderRoundCalculator.IsKnightDismounted())
         {
             return null; // Avoid Double HIT!
         }
@@ -516,8 +516,6 @@ public class ControlDialogFighters : ControlDialog
 
     protected RoundCalculator GetRoundCalculator(Armor armor, Weapon weapon)
     {
-        RoundCalculator roundCalc;
-
         BattleKnight attacker, defender;
         if (weapon.GetKnight() == this.leftKnight)
         {
@@ -531,9 +529,7 @@ public class ControlDialogFighters : ControlDialog
         }
 
         // The armour piece is found from the struck object's name.
-        roundCalc = new RoundCalculator(attacker, defender, Model.Armor.GetTypeByName(armor.name));
-
-        return roundCalc;
+        return new RoundCalculator(attacker, defender, Model.Armor.GetTypeByName(armor.name));
     }
 
     private void UseAbility(BattleKnight knight, Abilities.Ability ability)

@@ -43,16 +43,16 @@ public class ControlDialogFightersMultiplayerHandler : ControlDialogFighters {
     {
         Knight attacker;
         Knight defender;
-        RoundCalculator c;
+        RoundCalculator calculator;
         if (left) {
             attacker = leftKnight;
             defender = rightKnight;
-            c = GetLeftRoundCalculator();
+            calculator = GetLeftRoundCalculator();
         }
         else {
             attacker = rightKnight;
             defender = leftKnight;
-            c = GetRightRoundCalculator();
+            calculator = GetRightRoundCalculator();
         }
         Weapon weapon = attacker.view.GetComponentInChildren<Weapon>();
         Armor armor = null;
@@ -66,11 +66,11 @@ public class ControlDialogFightersMultiplayerHandler : ControlDialogFighters {
         }
         // If no armor carries the sent name, the hit is dropped and nothing is loaded or shown.
         if (armor != null) {
-            c.Load(calcData);
-            c.attacker.MergeAttackerEffects(attackerEffectsData);
-            c.defender.MergeArmorAndEffects(defenderData);
+            calculator.Load(calcData);
+            calculator.attacker.MergeAttackerEffects(attackerEffectsData);
+            calculator.defender.MergeArmorAndEffects(defenderData);
 
-            UpdateHitView(c, armor, attacker);
+            UpdateHitView(calculator, armor, attacker);
         }
     }
 

@@ -11,16 +11,16 @@ public class ControlDialogFightersPVP : ControlDialogFightersMultiplayerHandler 
         if (weapon.GetKnight() != leftKnight) {
             return null;
         }
-        RoundCalculator c = base.CalculateHitResult(armor, weapon);
-        if (c == null) {
+        RoundCalculator result = base.CalculateHitResult(armor, weapon);
+        if (result == null) {
             return null;
         }
 
         // The local knight is on the left, so the hit is sent with left = false: on the receiving
         // screen this attacker is the right knight.
         bool left = true;
-        RoundCalculator pc = GetLeftRoundCalculator();
-        Match.Instance.RoundState.Hit(armor.name, !left, pc.Save(), pc.attacker.SaveEffectsAffectingAttacker(), pc.defender.Save());
-        return c;
+        RoundCalculator leftCalculator = GetLeftRoundCalculator();
+        Match.Instance.RoundState.Hit(armor.name, !left, leftCalculator.Save(), leftCalculator.attacker.SaveEffectsAffectingAttacker(), leftCalculator.defender.Save());
+        return result;
     }
 }

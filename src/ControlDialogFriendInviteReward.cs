@@ -17,9 +17,9 @@ public class ControlDialogFriendInviteReward : ControlDialog
 	private void Sync()
 	{
 		int i = 0;
-		foreach (Lobby.Reward r in CD.player.friends.inviteRewards)
+		foreach (Lobby.Reward reward in CD.player.friends.inviteRewards)
 		{
-			rewards[i].SetPrice(r);
+			rewards[i].SetPrice(reward);
 			// Every reward except the fourth gets a red crystal label.
 			if (rewards[i].crystalsLabel.renderer != null && i != 3)
 			{
@@ -29,9 +29,9 @@ public class ControlDialogFriendInviteReward : ControlDialog
 		}
 		
 		i = 0;
-		foreach (string s in CD.player.friends.inviteRewardsDescriptions)
+		foreach (string description in CD.player.friends.inviteRewardsDescriptions)
 		{
-			descriptions[i].Text = s;
+			descriptions[i].Text = description;
 			i++;
 		}
 		int invitedFriends = CD.player.friends.invited;

@@ -22,13 +22,13 @@ public class ControlDialogFriendMessage : ControlDialog
 	
 	void OnMessageSend(Control control)
 	{
-		UITextField text = control.GetComponentInChildren<UITextField>();
+		UITextField textField = control.GetComponentInChildren<UITextField>();
 		
 		// An empty message is ignored.
-		if (String.IsNullOrEmpty(text.Text))
+		if (String.IsNullOrEmpty(textField.Text))
 			return;
 
-		string message = text.Text;
+		string message = textField.Text;
 
 		Debug.LogError("TODO add brag if need");
 	}

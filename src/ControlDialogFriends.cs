@@ -135,8 +135,8 @@ public class ControlDialogFriends : ControlDialog
         Debug.Log("Updating friend views " + scroll.Count);
         for (int i = 0; i < scroll.Count; i++)
         {
-            IUIListObject obj = scroll.GetItem(i);
-            ControlFriendsLine line = obj.gameObject.GetComponent<ControlFriendsLine>();
+            IUIListObject item = scroll.GetItem(i);
+            ControlFriendsLine line = item.gameObject.GetComponent<ControlFriendsLine>();
             if (line != null)
             {
                 Debug.Log(line.friend.memberNo + " " + line.friend.isOnline);
@@ -208,9 +208,9 @@ public class ControlDialogFriends : ControlDialog
         
         // Child objects left under the scroll's first child are destroyed as well; the check
         // avoids GetChild throwing when there are no children.
-        if(((Component)scroll).transform.childCount != 0)
+        if(scroll.transform.childCount != 0)
         { 
-            TransformExtension.DestroyAllChildren(((Component)scroll).transform.GetChild(0));
+            TransformExtension.DestroyAllChildren(scroll.transform.GetChild(0));
         }
 
     }
@@ -219,7 +219,7 @@ public class ControlDialogFriends : ControlDialog
     {
         ControlEmptyLine line = (ControlEmptyLine)Instantiate(cellEmptyPrefab);
         // The row is named after the child count before it is added.
-        line.gameObject.name = ((Component)scroll).transform.GetChildCount().ToString();
+        line.gameObject.name = scroll.transform.GetChildCount().ToString();
 
         scroll.AddItem(line.gameObject);
 
@@ -230,7 +230,7 @@ public class ControlDialogFriends : ControlDialog
     private ControlFriendsLine AddCell(FriendInfo friendInfo, ControlFriendsLine cellPrefab)
     {
         var line = (ControlFriendsLine)Instantiate(cellPrefab);
-        line.gameObject.name = ((Component)scroll).transform.GetChildCount().ToString();
+        line.gameObject.name = scroll.transform.GetChildCount().ToString();
 
         line.Init(friendInfo);
         scroll.AddItem(line.gameObject);

@@ -27,15 +27,15 @@ public class ControlDialogFriendsInvite : ControlDialog
 
     private void CheckUseRealNameTerms()
     {
-        Preferences p = Model.CommonSettings.Get.GetPrefs();
+        Preferences prefs = Model.CommonSettings.Get.GetPrefs();
 
         // The nickname notice is shown once; the flag is saved right after so it is not shown
         // again.
-        if (!p.GetBool("use_nick_term_invite_friend"))
+        if (!prefs.GetBool("use_nick_term_invite_friend"))
         {
             DialogMessageBox.ShowMessage(Locale.T("use_nick_term"));
-            p.SetBool("use_nick_term_invite_friend", true);
-            p.Save();
+            prefs.SetBool("use_nick_term_invite_friend", true);
+            prefs.Save();
         }
     }
 
@@ -49,7 +49,7 @@ public class ControlDialogFriendsInvite : ControlDialog
         scroll.ClearList(true);
         // GetChild(0) throws if the scroll has no children; unlike the friends dialog this has no
         // child-count check.
-        TransformExtension.DestroyAllChildren(((Component)scroll).transform.GetChild(0));
+        TransformExtension.DestroyAllChildren(scroll.transform.GetChild(0));
     }
     private void OnBack()
     {
@@ -59,7 +59,7 @@ public class ControlDialogFriendsInvite : ControlDialog
     private ControlEmptyLine AddEmptyCell(string caption)
     {
         ControlEmptyLine line = (ControlEmptyLine)Instantiate(cellEmptyPrefab);
-        line.gameObject.name = ((Component)scroll).transform.GetChildCount().ToString();
+        line.gameObject.name = scroll.transform.GetChildCount().ToString();
 
         scroll.AddItem(line.gameObject);
 

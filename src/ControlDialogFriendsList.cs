@@ -78,13 +78,13 @@ public class ControlDialogFriendsList : ControlDialog
 
     private void CheckUseRealNameTerms()
     {
-        Preferences p = Model.CommonSettings.Get.GetPrefs();
+        Preferences prefs = Model.CommonSettings.Get.GetPrefs();
 
-        if (!p.GetBool("use_nick_term_ranking"))
+        if (!prefs.GetBool("use_nick_term_ranking"))
         {
             DialogMessageBox.ShowMessage(Locale.T("use_nick_term"));
-            p.SetBool("use_nick_term_ranking", true);
-            p.Save();
+            prefs.SetBool("use_nick_term_ranking", true);
+            prefs.Save();
         }
     }
 
@@ -92,8 +92,8 @@ public class ControlDialogFriendsList : ControlDialog
     {
         Debug.Log("Refreshing...");
         // Shows only the first prize; an empty prize list throws here.
-        var rewards = CD.player.friends.tournament.description.prizes[0];
-        reward.SetPrice(rewards.gold, rewards.crystals);
+        var prize = CD.player.friends.tournament.description.prizes[0];
+        reward.SetPrice(prize.gold, prize.crystals);
         tournamentDescription.StartClock(CD.player.friends.tournament);
 
         InitFromFriends();

@@ -41,8 +41,8 @@ public class ControlDialogFriendsRequests : ControlDialog
             {
                 // Only entries that can be accepted count toward the badge; when results is null
                 // the count is left as it was.
-                int tempRequestCount = response.results.Where(r => r.canInvite == true).Count();
-                CD.friendsRequestHelper.UpdateFriendsRequestCount(tempRequestCount);
+                int requestCount = response.results.Where(r => r.canInvite == true).Count();
+                CD.friendsRequestHelper.UpdateFriendsRequestCount(requestCount);
             }
          
             ViewSentRequests(response.results);
@@ -85,23 +85,23 @@ public class ControlDialogFriendsRequests : ControlDialog
     private void AddCell(ControlDialogAddFriends.FriendsFindEntry friend)
     {
 
-        var player = Instantiate(cellRequestsPrefab) as ControlDialogAddFriendCell;
-        player.handler = gameObject;
-        player.InitSmall(friend);
+        var cell = Instantiate(cellRequestsPrefab) as ControlDialogAddFriendCell;
+        cell.handler = gameObject;
+        cell.InitSmall(friend);
 
        
 
         // canInvite marks a received request; everything else is listed as sent.
         if (friend.canInvite)
         {
-            scrollForRecievedRequests.AddItem(player.gameObject);
+            scrollForRecievedRequests.AddItem(cell.gameObject);
             // Each added row hides the matching empty-state marker; ClearScrollList shows both
             // again.
             noInvitations.SetActive(false);
         }
         else
         {
-            scrollForSentRequests.AddItem(player.gameObject);
+            scrollForSentRequests.AddItem(cell.gameObject);
             noRequests.SetActive(false);
         }
     }
@@ -109,9 +109,9 @@ public class ControlDialogFriendsRequests : ControlDialog
     private void ClearScrollList()
     {
         scrollForSentRequests.ClearList(true);
-        TransformExtension.DestroyAllChildren(((Component)scrollForSentRequests).transform.GetChild(0));
+        TransformExtension.DestroyAllChildren(scrollForSentRequests.transform.GetChild(0));
         scrollForRecievedRequests.ClearList(true);
-        TransformExtension.DestroyAllChildren(((Component)scrollForRecievedRequests).transform.GetChild(0));
+        TransformExtension.DestroyAllChildren(scrollForRecievedRequests.transform.GetChild(0));
         noRequests.SetActive(true);
         noInvitations.SetActive(true);
     }

@@ -39,7 +39,7 @@ public class ControlDialogGatchaSelector : ControlDialogModal
 	/// 0 means no category chosen, 1 weapon, 2 armour; GeneratePrize sends a request only when it
 	/// is above zero.
 	/// </summary>
-	private int armorType = 0;
+	private int prizeCategory = 0;
 	
 	private DialogMessageBox messageBox;
 	
@@ -169,7 +169,7 @@ public class ControlDialogGatchaSelector : ControlDialogModal
 		// Stops here without choosing a category when the player cannot pay.
 		if (!Model.Price.checkEnoughMoney (CD.player, GetGatchaPrice (), -65f))
 						return;
-		armorType = 2;
+		prizeCategory = 2;
 		OnBoxes();
 		SetVisibleWindow(true);
 		caption.Text = Locale.T("gatcha__select_box");
@@ -179,7 +179,7 @@ public class ControlDialogGatchaSelector : ControlDialogModal
 	{
 		if (!Model.Price.checkEnoughMoney (CD.player, GetGatchaPrice (), -65f))
 			return;
-		armorType = 1;
+		prizeCategory = 1;
 		OnBoxes();
 		SetVisibleWindow(true);
 		caption.Text = Locale.T("gatcha__select_box");
@@ -215,7 +215,7 @@ public class ControlDialogGatchaSelector : ControlDialogModal
 			var armorShop = ShopProviders.armorShop(response.item.armor.armorType, CD.player.knight.career, Model.Knight.GetKnight().knightLevel);
 			armorShop.Reset();
 			RaiseEvent();
-			armorType = 0;
+			prizeCategory = 0;
 
 			prizeItem.Init(item, true);
 			// The 3.2-second delay lets the box-opening effects play before the prize window flies
@@ -225,9 +225,9 @@ public class ControlDialogGatchaSelector : ControlDialogModal
 		
 		// Flag set straight after starting the request, which blocks further box taps while it is
 		// in flight.
-		if (armorType > 0 && isPrizeGenerated == false)
+		if (prizeCategory > 0 && isPrizeGenerated == false)
 		{
-			string url = ServerGameSettings.getGatchaUrl(armorType);
+			string url = ServerGameSettings.getGatchaUrl(prizeCategory);
 			StartCoroutine(CD.serverQuery.GetResponse(url, responseGatcha, string.Empty, true));
 			isPrizeGenerated = true;
 		}
@@ -316,8 +316,8 @@ public class ControlDialogGatchaSelector : ControlDialogModal
 	{
 		if (item == null) return;
 		// The shop for the Helm type is used to equip the won item whatever its category.
-		var shopWindow = ShopProviders.armorShop(Model.Armor.Type.Helm, CD.player.knight.career, Model.Knight.GetKnight().knightLevel);
-		shopWindow.Equip(item, new Action(() =>
+		var armorShop = ShopProviders.armorShop(Model.Armor.Type.Helm, CD.player.knight.career, Model.Knight.GetKnight().knightLevel);
+		armorShop.Equip(item, new Action(() =>
 		{
 		}));
 		OnDialogCancel(this);
