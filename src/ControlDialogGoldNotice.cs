@@ -23,9 +23,9 @@ public class ControlDialogGoldNotice : ControlDialog
 	
 	void SetMessage()
 	{
-		var p = CD.player;
+		var player = CD.player;
  		// Message is formatted with current gold and the cap, for example 5000 of 5000.
- 		message.Text = Locale.T("max_gold_notice", p.gold, p.maxGold);		
+ 		message.Text = Locale.T("max_gold_notice", player.gold, player.maxGold);		
 	}
 	
 	void ShowShopsButtons(bool show)
@@ -40,9 +40,9 @@ public class ControlDialogGoldNotice : ControlDialog
 		// Opens the profile first; the shop tab is then selected on the profile view if one is
 		// found, otherwise only the profile opens.
 		CD.OnProfile();
-		var obj = FindObjectOfType(typeof(ControlDialogProfileView)) as ControlDialogProfileView;
-		if(obj != null) {
-			obj.SendMessage("OnArmorShop");
+		var profileView = FindObjectOfType(typeof(ControlDialogProfileView)) as ControlDialogProfileView;
+		if(profileView != null) {
+			profileView.SendMessage("OnArmorShop");
 		}
 		
 		RaiseEvent();
@@ -53,9 +53,9 @@ public class ControlDialogGoldNotice : ControlDialog
 	void OnMagicShop()
 	{		
 		CD.OnProfile();
-		var obj = FindObjectOfType(typeof(ControlDialogProfileView)) as ControlDialogProfileView;
-		if(obj != null) {
-			obj.SendMessage("OnMagicShop");
+		var profileView = FindObjectOfType(typeof(ControlDialogProfileView)) as ControlDialogProfileView;
+		if(profileView != null) {
+			profileView.SendMessage("OnMagicShop");
 		}
 		
 		RaiseEvent();
@@ -76,9 +76,9 @@ public class ControlDialogGoldNotice : ControlDialog
 	void OnAmuletsShop()
 	{
 		CD.OnProfile();
-		var obj = FindObjectOfType(typeof(ControlDialogProfileView)) as ControlDialogProfileView;
-		if(obj != null) {
-			obj.SendMessage("OnAmuletsShop");
+		var profileView = FindObjectOfType(typeof(ControlDialogProfileView)) as ControlDialogProfileView;
+		if(profileView != null) {
+			profileView.SendMessage("OnAmuletsShop");
 		}
 		
 		RaiseEvent();

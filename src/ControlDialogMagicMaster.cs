@@ -67,14 +67,14 @@ public class ControlDialogMagicMaster : ControlDialogMaster
 
 		if (roundIndex == 0)
 		{
-			rightKnightBattleCopy.knight.armors[5].attackMax = damage;
-			rightKnightBattleCopy.knight.armors[5].attackMin = damage;
+			rightKnightBattleCopy.knight.armors[(int)Model.Armor.Slot.MELEE].attackMax = damage;
+			rightKnightBattleCopy.knight.armors[(int)Model.Armor.Slot.MELEE].attackMin = damage;
 		}
 
 		if (roundIndex == 1)
 		{
-			rightKnightBattleCopy.knight.armors[5].attackMax = damage / 2;
-			rightKnightBattleCopy.knight.armors[5].attackMin = damage / 2;
+			rightKnightBattleCopy.knight.armors[(int)Model.Armor.Slot.MELEE].attackMax = damage / 2;
+			rightKnightBattleCopy.knight.armors[(int)Model.Armor.Slot.MELEE].attackMin = damage / 2;
 		}
 
 		if (roundIndex == 2)

@@ -99,21 +99,21 @@ public class ControlDialogMagicServerShop : ControlDialog
 	}
 		
 	/// <summary>
-	/// Only the selected group stays active; g outside 0..3 hides all four groups and leaves every
+	/// Only the selected group stays active; groupIndex outside 0..3 hides all four groups and leaves every
 	/// tab in its normal state.
 	/// </summary>
-	public void SetActiveGroup(int g)
+	public void SetActiveGroup(int groupIndex)
 	{
-		activeGroup = g;
-		group1.gameObject.SetActiveRecursively(g == 0);
-		group2.gameObject.SetActiveRecursively(g == 1);
-		group3.gameObject.SetActiveRecursively(g == 2);
-		group4.gameObject.SetActiveRecursively(g == 3);	
+		activeGroup = groupIndex;
+		group1.gameObject.SetActiveRecursively(groupIndex == 0);
+		group2.gameObject.SetActiveRecursively(groupIndex == 1);
+		group3.gameObject.SetActiveRecursively(groupIndex == 2);
+		group4.gameObject.SetActiveRecursively(groupIndex == 3);	
 		
-		tabButton1.SetToggleState( g == 0 ? "Active" : "Normal");
-		tabButton2.SetToggleState( g == 1 ? "Active" : "Normal");
-		tabButton3.SetToggleState( g == 2 ? "Active" : "Normal");
-		tabButton4.SetToggleState( g == 3 ? "Active" : "Normal");
+		tabButton1.SetToggleState( groupIndex == 0 ? "Active" : "Normal");
+		tabButton2.SetToggleState( groupIndex == 1 ? "Active" : "Normal");
+		tabButton3.SetToggleState( groupIndex == 2 ? "Active" : "Normal");
+		tabButton4.SetToggleState( groupIndex == 3 ? "Active" : "Normal");
 	}	
 	
 	private void OnTab1()

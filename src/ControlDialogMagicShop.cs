@@ -78,10 +78,10 @@ public class ControlDialogMagicShop : ControlDialog
 		RaiseEvent(ctrl, "OnUseAbility");
 	}	
 	
-	public void SelectTab(int g)
+	public void SelectTab(int groupIndex)
 	{
-		activeGroup = g;
-		groupContainer.SetActiveGroup(g);
+		activeGroup = groupIndex;
+		groupContainer.SetActiveGroup(groupIndex);
         
 	}
 	
@@ -101,22 +101,22 @@ public class ControlDialogMagicShop : ControlDialog
 	/// Takes either "index" or "controller:index"; the last part must be an integer or int.Parse
 	/// throws. The tab switch waits one frame.
 	/// </summary>
-	IEnumerator OnTab(string s)
+	IEnumerator OnTab(string tab)
 	{ 	
-		Debug.Log(s);
-		string[] ss = s.Split(new char[]{':'});
+		Debug.Log(tab);
+		string[] parts = tab.Split(new char[]{':'});
 		string tabcontroller = string.Empty;
 		
-		if( ss.Length > 1 )
+		if( parts.Length > 1 )
 		{
-			tabcontroller = ss[0];
+			tabcontroller = parts[0];
 		} 
 			
-		int val = (int.Parse(ss[ss.Length-1]));
-		Debug.Log(val);
+		int tabIndex = (int.Parse(parts[parts.Length-1]));
+		Debug.Log(tabIndex);
 		yield return null;
 		
-		SelectTab(val);		
+		SelectTab(tabIndex);		
 	}
 	
 	void OnGroupMoveComplete()
@@ -139,7 +139,7 @@ public class ControlDialogMagicShop : ControlDialog
 
 		// When every owned ability is at position 8, none is in a battle slot, so the player is
 		// asked to place one.
-		if(CD.player.abilities.FindIndex(a => a.position != 8) == -1)
+		if(CD.player.abilities.FindIndex(a => a.position != Model.Abilities.Position.InventoryIndex) == -1)
 		{
 			abilityHint.Text = Locale.T("set_ability_hint");
 		}

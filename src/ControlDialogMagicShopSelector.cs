@@ -41,8 +41,7 @@ public class ControlDialogMagicShopSelector : ControlDialog
 	{
 		CloseCurrentDialog(()=>{
 			currentDialog = dialogMagicShopPrefab.CreateInstance(gameObject);
-			ControlDialogMagicShop dialog = (ControlDialogMagicShop)currentDialog;
-			dialog.Init(provider);
+			((ControlDialogMagicShop)currentDialog).Init(provider);
 		});
 	}
 	
@@ -60,10 +59,10 @@ public class ControlDialogMagicShopSelector : ControlDialog
 	}		
 	
 	/// <summary>
-	/// Closes the open child dialog, if there is one, and then always runs f, so the next dialog is
+	/// Closes the open child dialog, if there is one, and then always runs onClosed, so the next dialog is
 	/// created only after the old one is gone.
 	/// </summary>
-	protected void CloseCurrentDialog(System.Action f)
+	protected void CloseCurrentDialog(System.Action onClosed)
 	{
 		if(currentDialog != null)
 		{	
@@ -73,18 +72,18 @@ public class ControlDialogMagicShopSelector : ControlDialog
 			{
 				currentDialog.CloseDialog();					
 				currentDialog = null;
-				f();
+				onClosed();
 			}
 			else
 			{
 				currentDialog.CloseDialog();	
 				currentDialog = null;
-				f();
+				onClosed();
 			}
 		}
 		else
 		{			
-			f();
+			onClosed();
 		}
 	}
 	

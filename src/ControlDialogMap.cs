@@ -385,9 +385,9 @@ public class ControlDialogMap : ControlDialog
 		// set new tournament
 		CD.player.personalSettings.SetTournament(6);
 		
-		Model.TournamentResultsServerGame response = new Model.TournamentResultsServerGame(new Model.RoundFinishResult());
+		Model.TournamentResultsServerGame results = new Model.TournamentResultsServerGame(new Model.RoundFinishResult());
 		
-		ShowMapViewAfterTournament(response, new Model.Abilities.Ability(string.Empty, 0), true);
+		ShowMapViewAfterTournament(results, new Model.Abilities.Ability(string.Empty, 0), true);
 	}
 	
 	public class Response

@@ -143,14 +143,14 @@ public class ControlDialogMapView : ControlDialog
 
         tournamentRewards = CD.player.campaign.rewards.ToArray();
 
-        var t = Tournament.GetTournament(tournamentIndex);
+        var tournament = Tournament.GetTournament(tournamentIndex);
 
         // The portal sequence only plays when the player is standing on the portal stage and has
         // not yet passed it. In that case the hero starts one stage earlier and walks to the
         // portal.
         isPortal = tournamentIndex == portalIndex && portalPassed == false;
         Debug.Log("[MapView] Tournaments: current: " + currentTournament + " index " + tournamentIndex + " max " + maxAvailableTournament);
-        Flurry.LogEvent("EnterTournament_" + t.GetLevel());
+        Flurry.LogEvent("EnterTournament_" + tournament.GetLevel());
 
         CreateHero();
 
@@ -164,7 +164,7 @@ public class ControlDialogMapView : ControlDialog
         
         if (music == null)
         {
-            var career = t.GetCareer();
+            var career = tournament.GetCareer();
             var path = "Prefabs/Castles/" + career + "Music";
             music = (GameObject)Instantiate(Resources.Load(path));
             Utils.SetParent(music.transform, transform);
@@ -217,7 +217,7 @@ public class ControlDialogMapView : ControlDialog
         yield return 0;
     }
 
-    void OnTournamentSelected(IUIObject obj)
+    void OnTournamentSelected(IUIObject control)
     {
 		if (mapScrollView.isDragging)
 		{
@@ -238,11 +238,10 @@ public class ControlDialogMapView : ControlDialog
         inAction = true;
         lastSelectFrame = Time.frameCount;
 
-        var castleButton = (UIButtonCustom) obj;
+        var castleButton = (UIButtonCustom) control;
         castleButton.SetControlState(UIButton.CONTROL_STATE.ACTIVE);
-        var i = int.Parse(castleButton.data);
 
-        StartCoroutine(SelectTournament(i));
+        StartCoroutine(SelectTournament(int.Parse(castleButton.data)));
     }
     void OnTournamentSelectedFromTutorial()
     {
@@ -451,20 +450,20 @@ public class ControlDialogMapView : ControlDialog
     void CreateCastleButtons(int area)
     {
         // Area n covers stages 5n+1 to 5n+5.
-        var offset = area * 5 + 1;
+        var firstStage = area * 5 + 1;
 
-        var to = area * 5 + 5;
+        var lastStage = area * 5 + 5;
         // Keeps the last index inside the castles array, since i is used as an array index.
-        if (to > castles.Length)
+        if (lastStage > castles.Length)
         {
-            to = castles.Length - 1;
+            lastStage = castles.Length - 1;
         }
-        for (var i = offset; i <= to; i++)
+        for (var i = firstStage; i <= lastStage; i++)
         {
             // Locked stages get no Tournament, so they show zero stars.
-            Tournament t = (i <= maxAvailableTournament) ? Tournament.GetTournament(firstTournamentIndex + i) : null;
+            Tournament tournament = (i <= maxAvailableTournament) ? Tournament.GetTournament(firstTournamentIndex + i) : null;
             var level = Tournament.GetName(i);
-            var stars = (t != null) ? t.GetStars() : 0;
+            var stars = (tournament != null) ? tournament.GetStars() : 0;
             var awardsCaptured = mapCaptureStatus.GetStatus(i);
             if (castles[i])
             {

@@ -230,7 +230,7 @@ public class ControlDialogMenuLine : ControlDialog
                 break;
             case "Shop/Items/Lance":
                 CD.OnProfile();
-                ControlDialogArmorShopModal.SaveTab(5);
+                ControlDialogArmorShopModal.SaveTab((int)Model.Armor.Type.Lance);
                 profileSelector = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));      
                 if(profileSelector != null)
                 {
@@ -239,7 +239,7 @@ public class ControlDialogMenuLine : ControlDialog
                 break;
             case "Shop/Items/Horse":
                 CD.OnProfile();
-                ControlDialogArmorShopModal.SaveTab(6);
+                ControlDialogArmorShopModal.SaveTab((int)Model.Armor.Type.Horse);
                 profileSelector = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));      
                 if(profileSelector != null)
                 {
@@ -248,7 +248,7 @@ public class ControlDialogMenuLine : ControlDialog
                 break;
             case "Shop/Items/Shield":
                 CD.OnProfile();
-                ControlDialogArmorShopModal.SaveTab(0);
+                ControlDialogArmorShopModal.SaveTab((int)Model.Armor.Type.Shield);
                 profileSelector = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));      
                 if(profileSelector != null)
                 {

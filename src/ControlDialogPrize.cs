@@ -146,24 +146,24 @@ public class ControlDialogPrize : ControlDialog {
 			sliderXp.spriteText.characterSize = 10;
 		}
         if(profile.experience.total > 0) {
-			string p = " / ";
-			float cur = (float)profile.experience.current;
-			float tot = (float)profile.experience.total;
-			string fcur = "0";
-			string ftot = "0";
+			string separator = " / ";
+			float currentExp = (float)profile.experience.current;
+			float totalExp = (float)profile.experience.total;
+			string formatCurrent = "0";
+			string formatTotal = "0";
 			// Values over 1000 are shown in thousands with one decimal, e.g. 2500 / 12000 becomes
 			// "2.5k/12.0k".
 			if(profile.experience.total > 1000) {
-				p = "/";
-				tot /= 1000f;
-				ftot = "0.0k";
+				separator = "/";
+				totalExp /= 1000f;
+				formatTotal = "0.0k";
 			}
 			if(profile.experience.current > 1000) {
-				cur /= 1000f;
-				fcur = "0.0k";
+				currentExp /= 1000f;
+				formatCurrent = "0.0k";
 			}
             sliderXp.Value = (float)exp / (float)profile.experience.total;
-			sliderXp.Text = cur.ToString(fcur) + p + tot.ToString(ftot);
+			sliderXp.Text = currentExp.ToString(formatCurrent) + separator + totalExp.ToString(formatTotal);
         } else {
             sliderXp.Value = 1;
             sliderXp.Text = Locale.T("top_bar_level_cap");
@@ -195,11 +195,11 @@ public class ControlDialogPrize : ControlDialog {
 
 		// Only gold is shown; crystals are dropped, and the label is reset to "0" so the count-up
 		// starts from zero.
-		Model.Price prize = new Model.Price(results.GetPrize().gold, 0);
+		Model.Price goldPrize = new Model.Price(results.GetPrize().gold, 0);
 		Model.Price bonusPrize = results.GetBonusPrize();
 		results.GetGoldBoost();
 
-		this.prize.SetPrice(prize);
+		this.prize.SetPrice(goldPrize);
 		LayoutBase layout = this.prize.GetComponent<LayoutBase>();
 		this.prize.goldLabel.Text = "0";
 		if(layout != null) layout.Refresh();
@@ -324,11 +324,11 @@ public class ControlDialogPrize : ControlDialog {
     }
 
     void LoadAchievement(Transform place, Achievement achievement) { //load achievement to target
-        Transform t = place.transform.Find("Picture").transform;
-        Utils.DestroyAllChildren(t);
+        Transform picture = place.transform.Find("Picture").transform;
+        Utils.DestroyAllChildren(picture);
         string path = "Prefabs/Achievements/" + achievement.GetIdName();
         var loaded = (GameObject)Instantiate((GameObject)Resources.Load(path));
-        Utils.SetParent(loaded.transform, t);
+        Utils.SetParent(loaded.transform, picture);
         SpriteLabel title = place.transform.Find("Title").GetComponent<SpriteLabel>();
         title.Text = achievement.GetLocalizedTitle();
         SpriteLabel description = place.transform.Find("Description").GetComponent<SpriteLabel>();
@@ -338,20 +338,20 @@ public class ControlDialogPrize : ControlDialog {
     void OnShowBanner() {
         // Moves up only from the rest position, so repeated banners don't stack the offset.
         if(transform.position == initialPosition) {
-            Vector3 vec = initialPosition;
-            vec.y += 20;
-            iTween.MoveTo(gameObject, vec, 0.3f);
+            Vector3 raisedPosition = initialPosition;
+            raisedPosition.y += 20;
+            iTween.MoveTo(gameObject, raisedPosition, 0.3f);
         }
     }
 
     void OnArmorShop() {
         CD.OnProfile();
-        ControlDialogProfileSelector cdps = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));
-        if(cdps != null) {
-            cdps.Invoke("ShowArmorShopAfterDefeatBattle", 0.0f);
+        ControlDialogProfileSelector profileSelector = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));
+        if(profileSelector != null) {
+            profileSelector.Invoke("ShowArmorShopAfterDefeatBattle", 0.0f);
             // Pulls the profile selector 10 units forward on z so it renders in front of this
             // dialog.
-            cdps.transform.localPosition += new Vector3(0f, 0f, -10f);
+            profileSelector.transform.localPosition += new Vector3(0f, 0f, -10f);
         }
     }
 
@@ -360,13 +360,13 @@ public class ControlDialogPrize : ControlDialog {
     /// it.
     /// </summary>
     void OnMagicShop() {
-		var cd = (ControlDialogMagicShop)magicShopPrefab.CreateInstance(gameObject);
-		magicShop = cd;
-		cd.Init(Model.ShopProviders.magicShop());
+		var shopDialog = (ControlDialogMagicShop)magicShopPrefab.CreateInstance(gameObject);
+		magicShop = shopDialog;
+		shopDialog.Init(Model.ShopProviders.magicShop());
 		
-		Utils.SetParent(cd.transform, transform);
-		cd.transform.localPosition = new Vector3(0, 0, -20);
-		cd.handler = gameObject;
+		Utils.SetParent(shopDialog.transform, transform);
+		shopDialog.transform.localPosition = new Vector3(0, 0, -20);
+		shopDialog.handler = gameObject;
     }
 
     void OnReturn() {

@@ -155,11 +155,11 @@ public class ControlDialogPrizeGameServer : ControlDialog
 	private void ShowAbilityAdvise()
 	{
         bool noLeftAbilities = true;
-        foreach (Model.Abilities.Ability a in CD.player.abilities)
+        foreach (Model.Abilities.Ability ability in CD.player.abilities)
         {
             // Only abilities whose slot is below maxAbilities count, so unused abilities in slots
             // past that limit still trigger the advice.
-            if (a.position < CD.player.knight.maxAbilities && a.amount != 0)
+            if (ability.position < CD.player.knight.maxAbilities && ability.amount != 0)
             {
                 noLeftAbilities = false;
                 break;
@@ -168,8 +168,8 @@ public class ControlDialogPrizeGameServer : ControlDialog
 
         if (noLeftAbilities)
         {
-            IngameNotification ngn = new IngameNotification(Locale.T("ability_ends_advise"), string.Empty, IngameNotification.Type.EMPTY_MAGIC, string.Empty, IngameNotification.Action.MagicShop);
-            IngameNotifications.Instance.AddToQueue(ngn);
+            IngameNotification notification = new IngameNotification(Locale.T("ability_ends_advise"), string.Empty, IngameNotification.Type.EMPTY_MAGIC, string.Empty, IngameNotification.Action.MagicShop);
+            IngameNotifications.Instance.AddToQueue(notification);
         }
 	}
 
@@ -276,18 +276,18 @@ public class ControlDialogPrizeGameServer : ControlDialog
 		int.TryParse(LoadSetting("loseTime"), out count);
 		
 		// Range with int bounds excludes the maximum, so this picks hints 1 to 13.
-		int i = UnityEngine.Random.Range(1, 14);
+		int hintId = UnityEngine.Random.Range(1, 14);
 		
 		// The first ten losses show hints 15 to 18 and count toward the stored loseTime; after
 		// that the random pick from 1 to 13 is used.
 		if (count < 10)
 		{
-			i = UnityEngine.Random.Range(15, 19);
+			hintId = UnityEngine.Random.Range(15, 19);
 			count++;
 			SaveSetting("loseTime", count.ToString());
 		}
 
-		hint.Text = Locale.T("hint_" + i);
+		hint.Text = Locale.T("hint_" + hintId);
 
         // The second check runs after the first, so texts longer than 50 end up at size 12 and
         // then size 10.

@@ -161,7 +161,7 @@ public class ControlDialogPrizeOfflineList : ControlDialog
     /// <summary>
     /// Fills the shared text label with one "Label: value" line per stat.
     /// </summary>
-    private void GetStatistics()
+    private void ShowStatistics()
     {
         // The label is built from the values Statistics.Instance holds at this moment; if the load
         // is asynchronous, the figures shown may be the previous ones.
@@ -278,7 +278,7 @@ public class ControlDialogPrizeOfflineList : ControlDialog
                 RefreshTable();
                 break;
             case Type.Statistics:
-                GetStatistics();
+                ShowStatistics();
                 break;
         }
         // Saved on every refresh, including the forced friend tab from Init(List), so that tab is
@@ -297,7 +297,7 @@ public class ControlDialogPrizeOfflineList : ControlDialog
 		if (results == null) return;
 		
 		// Rows are numbered from 1 in list order.
-		int num = 1;
+		int rowNumber = 1;
 		
 		if (results != null && results.Count != 0)
 		{
@@ -306,8 +306,8 @@ public class ControlDialogPrizeOfflineList : ControlDialog
 		
 		foreach(Model.OfflineResult result in results)
 		{
-			AddItem(result, num);
-			num++;
+			AddItem(result, rowNumber);
+			rowNumber++;
 		}
 	}
 
@@ -342,7 +342,7 @@ public class ControlDialogPrizeOfflineList : ControlDialog
         scrollRanking.gameObject.SetActive(false);
 	}
 	
-	private void AddItem(Model.OfflineResult result, int num)
+	private void AddItem(Model.OfflineResult result, int rowNumber)
 	{
 		// Online results use their own cell prefab; every other list uses the friend-battle cell.
 		ControlPrizeOfflineItem item = (ControlPrizeOfflineItem)Instantiate(type == Type.OnlineResults ? cellOnlinePrefab : cellPrefab);
@@ -351,7 +351,7 @@ public class ControlDialogPrizeOfflineList : ControlDialog
 		// The child count before adding gives a running index for the row name, e.g. "0", "1",
 		// "2".
 		item.gameObject.name = scroll.transform.GetChildCount().ToString();
-        item.Init(result, num);
+        item.Init(result, rowNumber);
 		scroll.AddItem(item.gameObject);
     }
 
@@ -368,16 +368,16 @@ public class ControlDialogPrizeOfflineList : ControlDialog
 	/// </summary>
 	new public static void SaveTab(int _index)
 	{
-		Preferences      madden     = CD.player.personalSettings.GetPrefs();
-		Preferences		 lib     = madden.GetNode("DialogOfflineList");
-		lib.SetInt("Tab", _index);
+		Preferences      prefs     = CD.player.personalSettings.GetPrefs();
+		Preferences		 offlineListPrefs     = prefs.GetNode("DialogOfflineList");
+		offlineListPrefs.SetInt("Tab", _index);
 	}
 
     protected int LoadTab()
     {
-        Preferences madden = CD.player.personalSettings.GetPrefs();
-        Preferences lib = madden.GetNode("DialogOfflineList");
+        Preferences prefs = CD.player.personalSettings.GetPrefs();
+        Preferences offlineListPrefs = prefs.GetNode("DialogOfflineList");
         // With nothing stored, the dialog opens on online duels.
-        return lib.GetInt("Tab", (int)Type.OnlineResults);
+        return offlineListPrefs.GetInt("Tab", (int)Type.OnlineResults);
     }
 }

@@ -11,8 +11,7 @@ public class ControlDialogPrizeSurvival : ControlDialogPrize {
     /// </summary>
     public void InitSurvival(TournamentResultsSurvival results, Achievement[] achievements, float health) {
         base.Init(results, achievements);
-        float hpPercent = results.GetHealth();
-        this.healthBonus.Text = "+" + (hpPercent).ToString("P0");
+        this.healthBonus.Text = "+" + results.GetHealth().ToString("P0");
         // The return value is not passed to StartCoroutine, so this call does not run the star
         // animation body.
         ShowStars(results.tournament.GetStars(), 0);

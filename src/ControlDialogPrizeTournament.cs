@@ -39,10 +39,10 @@ public class ControlDialogPrizeTournament : ControlDialog {
 
         if(results != null && results.GetTitle() != null) {
 			title.SetActiveRecursively(true);
-			GameObject t = TitleItemButton.LoadTittle(results.GetTitle().icon, results.GetTitle().isAccessible);
-			if(t != null) {
-				t.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
-				Utils.SetParent(t.transform, title.transform);
+			GameObject titleIcon = TitleItemButton.LoadTittle(results.GetTitle().icon, results.GetTitle().isAccessible);
+			if(titleIcon != null) {
+				titleIcon.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
+				Utils.SetParent(titleIcon.transform, title.transform);
 			}
 			hasPrize = true;
 		} else {
@@ -68,8 +68,8 @@ public class ControlDialogPrizeTournament : ControlDialog {
 
 		StartCoroutine(PlayMusic());
 		TutorialManager.GetInstance().SetTournamentPrizeDialogShowing(false);
-		Tournament t2 = Tournament.GetTournament(CD.player.personalSettings.GetTournament());
-		int n = t2.GetLevel();
+		Tournament tournament = Tournament.GetTournament(CD.player.personalSettings.GetTournament());
+		int level = tournament.GetLevel();
 		share.SetActiveRecursively(false);
 	}
 

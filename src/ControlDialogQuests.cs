@@ -87,10 +87,10 @@ public class ControlDialogQuests : ControlDialogModal
     {
         for (int i=1; i <= preloadCount; i++)
         {
-            GameObject pref = (GameObject)Instantiate(entryPrefab, Vector3.zero, Quaternion.identity);
-            pref.transform.parent = this.transform;
-            pref.transform.localPosition = new Vector3(pref.transform.localPosition.x, pref.transform.localPosition.y + 12, -1);
-            QuestEntry entry = pref.GetComponent<QuestEntry>();
+            GameObject entryObject = (GameObject)Instantiate(entryPrefab, Vector3.zero, Quaternion.identity);
+            entryObject.transform.parent = this.transform;
+            entryObject.transform.localPosition = new Vector3(entryObject.transform.localPosition.x, entryObject.transform.localPosition.y + 12, -1);
+            QuestEntry entry = entryObject.GetComponent<QuestEntry>();
             entry.abandonAction = AdandonQuest;
             entries.Add(entry);
         }
@@ -204,9 +204,9 @@ public class ControlDialogQuests : ControlDialogModal
             // corner.
             float offset = 14f;
             Vector3 bottomRight = progressDescriptionLabel.spriteText.BottomRight;
-            Transform canonTransform = progressPrizeLabel.transform.parent;
-            Vector3 initialPos = canonTransform.transform.position;
-            canonTransform.transform.position = new Vector3(bottomRight.x + offset, initialPos.y, initialPos.z);
+            Transform prizeGroupTransform = progressPrizeLabel.transform.parent;
+            Vector3 prizeGroupPos = prizeGroupTransform.transform.position;
+            prizeGroupTransform.transform.position = new Vector3(bottomRight.x + offset, prizeGroupPos.y, prizeGroupPos.z);
             
             // Only crystals are shown; a prize of gold, a buff or an item leaves the label
             // unchanged.

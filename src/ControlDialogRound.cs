@@ -98,23 +98,23 @@ public class ControlDialogRound : ControlDialog
     /// </summary>
     public static IEnumerator SetupAmulets(MonoBehaviour owner, Layout layout, Sprite amuletPrefab, List<string> amulets)
     {
-        foreach (var pl in amulets)
+        foreach (var amulet in amulets)
         {
             // Each entry is a ';'-separated string whose second field is the icon; an entry
             // without ';' throws here.
-            var strs = pl.Split(';');
-            string icon = strs[1];
+            var fields = amulet.Split(';');
+            string icon = fields[1];
             var sprite = ResourcesCache.instance.Load(icon);
 
-            var obj = (GameObject)GameObject.Instantiate(amuletPrefab.gameObject);
-            var control = obj.GetComponent<Sprite>();
+            var amuletObject = (GameObject)GameObject.Instantiate(amuletPrefab.gameObject);
+            var control = amuletObject.GetComponent<Sprite>();
             control.SetTexture((Texture)sprite);
             var url = new CachedUrl(icon);
             // Amulets are added one by one, each after its image finishes loading.
             yield return url.Load(Utils.SmallestSpriteSize);
             control.block = url;
             yield return owner.StartCoroutine(control.Load());
-            layout.AddControl(obj);
+            layout.AddControl(amuletObject);
         }
     }
     
@@ -128,36 +128,36 @@ public class ControlDialogRound : ControlDialog
             return;
         }
         
-        GameObject go = null;
+        GameObject countdownObject = null;
         if (countdownTutorial != null)
         {
-            go = (GameObject)Instantiate(countdownTutorial);
+            countdownObject = (GameObject)Instantiate(countdownTutorial);
             // The tutorial countdown plays only once; clearing the field makes later calls use the
             // normal countdown.
             countdownTutorial = null;
         }
         else
         {
-            go = (GameObject)Instantiate(countdown);
+            countdownObject = (GameObject)Instantiate(countdown);
         }
-        go.SetActive(true);
-        var src = go.GetComponent<AudioSource>();
+        countdownObject.SetActive(true);
+        var src = countdownObject.GetComponent<AudioSource>();
         if (src != null)
         {
             src.volume *= Music.volume;
             src.Play();
         }
         
-        Utils.SetParent(go.transform,
+        Utils.SetParent(countdownObject.transform,
                         gameObject.transform);
 
-        var script = go.GetComponent<AnimatedTexture>();
-        if (script != null)
+        var animatedTexture = countdownObject.GetComponent<AnimatedTexture>();
+        if (animatedTexture != null)
         {
-            Destroy(go, script.length);
+            Destroy(countdownObject, animatedTexture.length);
             // The fight begins when the countdown animation ends, 2 seconds later when either
             // knight still has a pending enhancement.
-            StartCoroutine(OnStartFight(script.length + ((player.knight.enhanced && !player.knight.isEnhanced || rival.knight.enhanced && !rival.knight.isEnhanced) ? 2 : 0)));
+            StartCoroutine(OnStartFight(animatedTexture.length + ((player.knight.enhanced && !player.knight.isEnhanced || rival.knight.enhanced && !rival.knight.isEnhanced) ? 2 : 0)));
         }
     }
 

@@ -8,7 +8,7 @@ public class ControlDialogRoundPVP : ControlDialogRound
     public Sprite pausedBg;
 
     private AnimatedTexture hornsAnimation;
-    private int knights;
+    private int runningKnightCount;
 
     public ControlDialogRoundPVP() : base()
     {
@@ -16,7 +16,7 @@ public class ControlDialogRoundPVP : ControlDialogRound
     public virtual void InitPVP(Model.BattleKnight player, Model.BattleKnight rival, StrategyKnight leftStrategy, StrategyKnight rightStrategy, int leftScores, int rightScores, string career, bool salut, bool logBattle)
     {
         // Counter of knights that started running; the round start is sent when both have.
-        this.knights = 0;
+        this.runningKnightCount = 0;
         // Both strategies must start in the pre-salute idle state or one knight skips the salute.
         if (salut) {
             leftStrategy.initialState = new Knight.States(leftStrategy.StateIdleBeforeSalut);
@@ -58,10 +58,10 @@ public class ControlDialogRoundPVP : ControlDialogRound
 
     private void RunKnight()
     {
-        this.knights++;
+        this.runningKnightCount++;
         // Both knights must be running; a third call or later never resends because the count
         // passes 2.
-        if (this.knights == 2 && !Match.Instance.IsDisconected) {
+        if (this.runningKnightCount == 2 && !Match.Instance.IsDisconected) {
             Match.Instance.RoundStartState.RoundStart();
         }
     }
@@ -132,10 +132,10 @@ public class ControlDialogRoundPVP : ControlDialogRound
         } else {
             this.HidePauseDialog();
             // During a fight, resume waits for the horns countdown to finish.
-            GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.countdown);
-            Utils.SetParent(gameObject.transform, base.transform);
+            GameObject hornsObject = (GameObject)UnityEngine.Object.Instantiate(this.countdown);
+            Utils.SetParent(hornsObject.transform, base.transform);
             this.StopHornsAnimation();
-            this.hornsAnimation = gameObject.GetComponent <AnimatedTexture>();
+            this.hornsAnimation = hornsObject.GetComponent <AnimatedTexture>();
             this.hornsAnimation.ignoreTimeScale = true;
             if (this.hornsAnimation) {
                 this.hornsAnimation.Play();
@@ -144,12 +144,12 @@ public class ControlDialogRoundPVP : ControlDialogRound
         }
         this.OnPauseStatusPVP();
     }
-    private System.Collections.IEnumerator OnResumePVPRoutine(AnimatedTexture t)
+    private System.Collections.IEnumerator OnResumePVPRoutine(AnimatedTexture horns)
     {
-        while (t.Playing) {
+        while (horns.Playing) {
             yield return 0;
         }
-        UnityEngine.Object.Destroy(t.gameObject);
+        UnityEngine.Object.Destroy(horns.gameObject);
         // Real resume happens only after the horns finish playing.
         base.OnResume();
         yield break;

@@ -210,15 +210,15 @@ public class ControlDialogServerGameBase : ControlDialogSingleDialogController
         {
             yield break;
         }
-        GameObject go = new GameObject();
-        var text = go.AddComponent<SpriteText>();
+        GameObject dotsObject = new GameObject();
+        var text = dotsObject.AddComponent<SpriteText>();
         text.transform.parent = label.transform;
         text.text = string.Empty;
         text.SetFont(label.fontNormal, label.materialNormal);
         text.anchor = SpriteText.Anchor_Pos.Middle_Left;
         text.SetCharacterSize(label.spriteText.characterSize);
         text.transform.position = label.transform.position + new Vector3(label.spriteText.BottomRight.x, 0, 0);
-        Utils.ChangeLayersRecursively(go.transform.parent, "EZGui");
+        Utils.ChangeLayersRecursively(dotsObject.transform.parent, "EZGui");
         while (text != null)
         {
             // The order matters: "..." must be tested before ".." and ".". Otherwise a shorter
@@ -310,8 +310,7 @@ public class ControlDialogServerGameBase : ControlDialogSingleDialogController
     public void OnMultiplayerGameConfigured()
     {
         CancelInvoke("ForceUnReady");
-        MatchReadyState state = Match.Instance.ReadyState;
-        state.Ready();
+        Match.Instance.ReadyState.Ready();
         MatchConfigureStateServerProtocol configure = Match.Instance.ConfigureState as MatchConfigureStateServerProtocol;
         OnlineBattleHandler.StartBattle(configure.TournamentId, configure.opponent.memberNo);
        
@@ -532,7 +531,7 @@ public class ControlDialogServerGameBase : ControlDialogSingleDialogController
         {
             if (dialog != null && dialog is DialogLobbyPrizePVP && (dialog as DialogLobbyPrizePVP).GetPrize() != null)
             {
-                Lobby.Prize prize = (dialog as DialogLobbyPrizePVP).GetPrize() as Lobby.Prize;
+                Lobby.Prize prize = (dialog as DialogLobbyPrizePVP).GetPrize();
                 if (prize.feedCaption != null)
                     if (prize.feedCaption.Contains("tournament_mortal_combat"))
                     {
@@ -578,7 +577,7 @@ public class ControlDialogServerGameBase : ControlDialogSingleDialogController
             Vector3 pos = dialog.gameObject.transform.position;
             dialog.gameObject.transform.position = new Vector3(pos.x, pos.y, 1000f);
         }
-        Vector3 cpos = popupDialogs[popupDialogs.Count - 1].gameObject.transform.position;
+        Vector3 topPosition = popupDialogs[popupDialogs.Count - 1].gameObject.transform.position;
         float top_z = -1f;
         if (popupDialogs[popupDialogs.Count - 1] is DialogLobbyPrizePVP)
         {
@@ -588,7 +587,7 @@ public class ControlDialogServerGameBase : ControlDialogSingleDialogController
         {
             top_z = -80f;
         }
-        popupDialogs[popupDialogs.Count - 1].transform.position = new Vector3(cpos.x, cpos.y, top_z);
+        popupDialogs[popupDialogs.Count - 1].transform.position = new Vector3(topPosition.x, topPosition.y, top_z);
         popupDialogs[popupDialogs.Count - 1].SendMessage("StartSounds", name, SendMessageOptions.DontRequireReceiver);
 
         if (animate)
@@ -645,8 +644,7 @@ public class ControlDialogServerGameBase : ControlDialogSingleDialogController
         popupDialog = DialogMessageBox.ShowMessage("Gui/Dialogs/DialogCancel", gameObject, Locale.T("pvp_waiting_for_opponent"));
         popupDialog.eventNameCancel = "OnDialogPrizeClosing";
 
-        MatchRematchState state = Match.Instance.RematchState;
-        state.Rematch();
+        Match.Instance.RematchState.Rematch();
     }
 
     private  void OnOpponentLeavesGame()
@@ -675,21 +673,21 @@ public class ControlDialogServerGameBase : ControlDialogSingleDialogController
         CD.player.ShowPrizes();
     }
 
-    public void ShowPrize(Lobby.Prize p)
+    public void ShowPrize(Lobby.Prize prize)
     {
-        if (p == null)
+        if (prize == null)
         {
             return;
         }
 
-        if (!p.isValid())
+        if (!prize.isValid())
         {
             return;
         }
 
         DialogLobbyPrizePVP dlg = (DialogLobbyPrizePVP)lobbyPrizePrefab.CreateInstance(gameObject);
-        dlg.data = p.givenPrizeId.ToString();
-        dlg.Init(p);
+        dlg.data = prize.givenPrizeId.ToString();
+        dlg.Init(prize);
         PushDialog(dlg);
     }
 }

@@ -355,21 +355,21 @@ public class ControlDialogServerStatisticsView : ControlDialog
     {
         yield return new WaitForSeconds(0.5f);
         int ind = 0;
-        foreach (GameObject sh in shine)
+        foreach (GameObject shineObject in shine)
         {
-            iTween.MoveTo(sh, iTween.Hash("x", startShinePos[ind] + 15f, "time", 1f,
+            iTween.MoveTo(shineObject, iTween.Hash("x", startShinePos[ind] + 15f, "time", 1f,
                                           "easeType", iTween.EaseType.linear, "islocal", true, "loopType", iTween.LoopType.none));
 
-            iTween.ScaleTo(sh, iTween.Hash("x", 2, "y", 2, "time", 2f,
+            iTween.ScaleTo(shineObject, iTween.Hash("x", 2, "y", 2, "time", 2f,
                                            "easeType", iTween.EaseType.linear, "loopType", iTween.LoopType.none));
 
-            iTween.ScaleTo(sh, iTween.Hash("x", 3, "y", 4, "time", 0.3f, 
+            iTween.ScaleTo(shineObject, iTween.Hash("x", 3, "y", 4, "time", 0.3f, 
                                            "easeType", iTween.EaseType.easeInExpo, "loopType", iTween.LoopType.none, "delay", 2));
 
-            iTween.RotateTo(sh, iTween.Hash("z", 180, "time", 0.3f, 
+            iTween.RotateTo(shineObject, iTween.Hash("z", 180, "time", 0.3f, 
                                              "easeType", iTween.EaseType.easeInExpo, "loopType", iTween.LoopType.none, "delay", 2));
 
-            iTween.ScaleTo(sh, iTween.Hash("x", 0, "y", 0, "time", 0.1f,
+            iTween.ScaleTo(shineObject, iTween.Hash("x", 0, "y", 0, "time", 0.1f,
                                            "easeType", iTween.EaseType.easeInExpo, "loopType", iTween.LoopType.none, "delay", 2.3f));
 
 
@@ -389,11 +389,11 @@ public class ControlDialogServerStatisticsView : ControlDialog
         iTween.Stop(fightButtonCenter);
         iTween.Stop(sword[0]);
         iTween.Stop(sword[1]);
-        foreach (GameObject sh in shine)
+        foreach (GameObject shineObject in shine)
         {
-            iTween.Stop(sh);
-            iTween.MoveTo(sh, iTween.Hash("x", -5.412753f, "time", 0f, "islocal", true));
-            iTween.ScaleTo(sh, iTween.Hash("x", 0, "y", 0, "time", 0.0f));
+            iTween.Stop(shineObject);
+            iTween.MoveTo(shineObject, iTween.Hash("x", -5.412753f, "time", 0f, "islocal", true));
+            iTween.ScaleTo(shineObject, iTween.Hash("x", 0, "y", 0, "time", 0.0f));
         }
 
         iTween.RotateTo(fightButtonCenter, iTween.Hash("z", 40, "time", 0.0f, "easeType", iTween.EaseType.linear, "delay", 0));
@@ -415,11 +415,10 @@ public class ControlDialogServerStatisticsView : ControlDialog
                 return;
             }
             
-            string tempText1 = text.Replace("#", string.Empty);
-            string[] lines = tempText1.Split('\n');
+            string plainText = text.Replace("#", string.Empty);
+            string[] lines = plainText.Split('\n');
             // Replace removes every occurrence of the first line, not just the first one.
-            string tempText2 = tempText1.Replace(lines[0], string.Empty);
-            string desc = tempText2;
+            string desc = plainText.Replace(lines[0], string.Empty);
             string caption = lines[0];
             
             

@@ -208,9 +208,9 @@ public class ControlDialogShieldMaster : ControlDialogMaster
                             var confirmBuyItem = FindObjectOfType(typeof(ControlConfirmBuyItem)) as ControlConfirmBuyItem;
                             if (confirmBuyItem != null)
                             {
-                                // State 3 is applied to the cancel button of an open buy
+                                // The disabled state is applied to the cancel button of an open buy
                                 // confirmation, leaving the player to confirm the purchase.
-                                confirmBuyItem.cancelButton.SetControlState((UIButton.CONTROL_STATE)3);
+                                confirmBuyItem.cancelButton.SetControlState(UIButton.CONTROL_STATE.DISABLED);
                             }
 
                             StartCoroutine(MasterSpeaks(Locale.T("master_of_shield_line2"), false, () =>

@@ -170,7 +170,7 @@ public class ControlDialogSpearMaster : ControlDialogMaster
                             var confirmBuyItem = FindObjectOfType(typeof(ControlConfirmBuyItem)) as ControlConfirmBuyItem;
                             if (confirmBuyItem != null)
                             {
-                                confirmBuyItem.cancelButton.SetControlState((UIButton.CONTROL_STATE)3);
+                                confirmBuyItem.cancelButton.SetControlState(UIButton.CONTROL_STATE.DISABLED);
                             }
 
                             StartCoroutine(MasterSpeaks(Locale.T("master_of_spear_line3"), false, () =>

@@ -27,10 +27,10 @@ public class ControlDialogStatistics : ControlDialog
 	protected void LoadObjects (Achievement.Achievements achievements, Layout grid)
 	{
 		foreach (Achievement achievement in achievements) {
-			ControlCheckBox obj = (ControlCheckBox)Instantiate (titlePrefab);
-			obj.controlEnabled = false;
-			obj.controlChecked = achievement.IsAchieved ();
-			obj.transform.parent = grid.transform;
+			ControlCheckBox checkBox = (ControlCheckBox)Instantiate (titlePrefab);
+			checkBox.controlEnabled = false;
+			checkBox.controlChecked = achievement.IsAchieved ();
+			checkBox.transform.parent = grid.transform;
 		}
 		// A single refresh after all children are added keeps the layout to one pass.
 		grid.Refresh ();

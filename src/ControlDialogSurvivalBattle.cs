@@ -11,13 +11,13 @@ public class ControlDialogSurvivalBattle : ControlDialogBattle
 	{
 		this.battleIndex = battleIndex;
 		// The knight's stored hit-point fraction carries over from the previous survival battle.
-		float temp = CD.player.personalSettings.GetHitPointPercent();
-		results = new BattleResultsSurvival(tournamentLevel, temp);
+		float hitPointPercent = CD.player.personalSettings.GetHitPointPercent();
+		results = new BattleResultsSurvival(tournamentLevel, hitPointPercent);
 		this.leftKnight = new BattleKnight(leftKnight);
 		this.rightKnight = new BattleKnight(rightKnight);
 		career = background.career;
 		
-		SetHitPointPercent(this.leftKnight, temp);
+		SetHitPointPercent(this.leftKnight, hitPointPercent);
 		CreateWeather(background.weather);
 		ShowRoundDialog();
 	}
@@ -36,9 +36,9 @@ public class ControlDialogSurvivalBattle : ControlDialogBattle
 	{
 		// Effects are started around the read so that effect modifiers count in the percentage.
 		leftKnight.StartEffects();
-		float temp = leftKnight.GetHitPointsPerCent();
+		float hitPointsPercent = leftKnight.GetHitPointsPerCent();
 		leftKnight.StopEffects();
-		return temp;
+		return hitPointsPercent;
 	}
 	
 	void SetHitPointPercent(BattleKnight knightModel, float hitPointsPercent)

@@ -12,7 +12,7 @@ public class ControlDialogTitles : ControlDialogModal
 {
     public TitleBar titleBarPrefab;
     public LayoutGrid grid;
-    public UIButtonCustom[] tabs = new UIButtonCustom[4];
+    public UIButtonCustom[] tabs = new UIButtonCustom[rarityCount];
 
     public GameObject backgroungTitles;
     public SpriteText title;
@@ -32,7 +32,7 @@ public class ControlDialogTitles : ControlDialogModal
 
         base.Start();
         
-        ServerQuery.SuccessAction<Response> sa =
+        ServerQuery.SuccessAction<Response> onTitlesLoaded =
             (response, caller) =>
         {
             titles = response.titles;
@@ -66,7 +66,7 @@ public class ControlDialogTitles : ControlDialogModal
             title.gameObject.SetActive(title.GetDisplayLineCount() <= 2);
 
         string downloadUrl = ServerGameSettings.getTitlesUrl();
-        StartCoroutine(CD.serverQuery.GetResponse(downloadUrl, sa));
+        StartCoroutine(CD.serverQuery.GetResponse(downloadUrl, onTitlesLoaded));
     }
 
     private void InitBtnTitles(int rarity)

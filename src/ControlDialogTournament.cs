@@ -236,18 +236,18 @@ public class ControlDialogTournament : ControlDialog
                 // "normal" and "normal_player" share the knight objective.
                 if (normalizedCareerObjective == null)
                 {
-                    Dictionary<string, int> dictionary = new Dictionary<string, int>(5);
-                    dictionary.Add("normal", 0);
-                    dictionary.Add("normal_player", 0);
-                    dictionary.Add("paropank", 1);
-                    dictionary.Add("alchemist", 2);
-                    dictionary.Add("warlock", 3);
-                    normalizedCareerObjective = dictionary;
+                    Dictionary<string, int> careerObjectives = new Dictionary<string, int>(5);
+                    careerObjectives.Add("normal", 0);
+                    careerObjectives.Add("normal_player", 0);
+                    careerObjectives.Add("paropank", 1);
+                    careerObjectives.Add("alchemist", 2);
+                    careerObjectives.Add("warlock", 3);
+                    normalizedCareerObjective = careerObjectives;
                 }
-                int num;
-                if (normalizedCareerObjective.TryGetValue(careerName, out num))
+                int careerIndex;
+                if (normalizedCareerObjective.TryGetValue(careerName, out careerIndex))
                 {
-                    switch (num)
+                    switch (careerIndex)
                     {
                     case 0:
                         careerObjectiveId = QuestObjectives.AsKnightWinCount;
@@ -277,8 +277,7 @@ public class ControlDialogTournament : ControlDialog
             if (battleResult.GetLeftDamageGot() <= leftKnight.GetHitPoints() * 0.3f && battleIndex == 4)
             {
                 string progressObjectiveId = string.Empty;
-                int level = tournament.GetLevel();
-                switch (level)
+                switch (tournament.GetLevel())
                 {
                 case 5:
                     progressObjectiveId = QuestObjectives.DefeatSirPlumeWithHpPercentRemaining;
@@ -556,7 +555,7 @@ public class ControlDialogTournament : ControlDialog
         // default branch.
         if (localResults.IsTournamentComplete() || hasTitle)
         {
-            if (localResults.GetTournament().GetLevel() == 60)
+            if (localResults.GetTournament().GetLevel() == Tournament.NumberOfTournaments)
             {
                 ReportAchievements();
                 CameraFade.Instance.FadeOutTime(1.5f, CloseDialogsLoadOutro);
@@ -577,11 +576,11 @@ public class ControlDialogTournament : ControlDialog
             {
                 CameraFade.Instance.FadeOutTime(1.5f, CloseDialogLoadStealing);
             }
-            else if (localResults.GetTournament().GetLevel() == 30)
+            else if (localResults.GetTournament().GetLevel() == Tournament.VampireStartTournament)
             {
                 CameraFade.Instance.FadeOutTime(1.5f, CloseDialogLoadVampiresLands);
             }
-            else if (localResults.GetTournament().GetLevel() == 40)
+            else if (localResults.GetTournament().GetLevel() == Tournament.VampireEndTournament)
             {
                 CameraFade.Instance.FadeOutTime(1.5f, CloseDialogLoadPortal);
             }
@@ -826,8 +825,8 @@ public class ControlDialogTournament : ControlDialog
             popupDialogs[i].gameObject.transform.position = new Vector3(pos.x, pos.y, 1000.0f);
         }
 
-        Vector3 pos1 = popupDialogs[popupDialogs.Count - 1].gameObject.transform.position;
-        popupDialogs[popupDialogs.Count - 1].transform.position = new Vector3(pos1.x, pos1.y, -2.0f);
+        Vector3 topPosition = popupDialogs[popupDialogs.Count - 1].gameObject.transform.position;
+        popupDialogs[popupDialogs.Count - 1].transform.position = new Vector3(topPosition.x, topPosition.y, -2.0f);
 
         popupDialogs[popupDialogs.Count - 1].SendMessage("StartSounds", name , SendMessageOptions.DontRequireReceiver);
         // Only the top popup receives StartSounds and the scale-in animation, from zero to its

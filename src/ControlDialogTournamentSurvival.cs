@@ -216,9 +216,9 @@ public class ControlDialogTournamentSurvival : ControlDialog
         // without a win.
         if (!tournamentResults.IsLeftKnightWin())
         {
-            DialogMessageBox mess = DialogMessageBox.ShowMessage(gameObject, string.Empty);
-            mess.SetText(Locale.T("survival__end_message", CD.player.personalSettings.GetSurvivalLevel()));
-            mess.eventName = "OnMainMenu";
+            DialogMessageBox messageBox = DialogMessageBox.ShowMessage(gameObject, string.Empty);
+            messageBox.SetText(Locale.T("survival__end_message", CD.player.personalSettings.GetSurvivalLevel()));
+            messageBox.eventName = "OnMainMenu";
 
             ClosePrizeDialog();
         }

@@ -82,8 +82,7 @@ public class ControlDialogTournamentSurvivalView : ControlDialog
 		Utils.SetParent(rightKnight.transform, transform);
 		rightKnight.transform.localScale = rightKnightScale;
 		
-		Weather weather = new Weather();
-		StrategyKnight strategyPlayer = new StrategyKnightPlayerTarget(weather);
+		StrategyKnight strategyPlayer = new StrategyKnightPlayerTarget(new Weather());
 		StrategyKnight strategyAI = new StrategyKnightAI();
 
 		BattleKnight leftKnightModel = new BattleKnight(Model.Knight.GetKnight());

@@ -96,8 +96,8 @@ public class ControlDialogTournamentView : ControlDialog
 			
 			// Each button shows one more than the previous, e.g. base 2 at the first cycle gives
 			// 2, 3, 4 across three buttons.
-			foreach(var x in abilityButtons) {
-				x.SetAbility(ability);
+			foreach(var button in abilityButtons) {
+				button.SetAbility(ability);
 				ability.amount++;
 			}
 			
@@ -129,7 +129,7 @@ public class ControlDialogTournamentView : ControlDialog
 	/// <summary>
 	/// Returns the index of the next rival to fight: the stored win count plus one.
 	/// </summary>
-	int GetBattleWin(){
+	int GetNextRivalIndex(){
 		var settings = CD.player.personalSettings;
 		return settings.GetBattleWin(tournament.GetLevel()) + 1;
 	}
@@ -150,7 +150,7 @@ public class ControlDialogTournamentView : ControlDialog
         var rivals = tournament.GetRivals();
 		
 		var settings = CD.player.personalSettings;
-		var rivalIndex = GetBattleWin();	
+		var rivalIndex = GetNextRivalIndex();	
 		
 		// The masters tutorial at level 2 shifts the grid and widens the step to 120 to fit the
 		// renamed shields.

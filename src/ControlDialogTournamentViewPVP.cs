@@ -65,27 +65,26 @@ public class ControlDialogTournamentViewPVP : ControlDialog
 			UnityEngine.Object.Destroy(this.rightKnight.gameObject);
 			this.rightKnight = null;
 		}
-		// Note the order: battleKnight is the enemy and battleKnight2 is the player.
-		BattleKnight battleKnight = new BattleKnight(Match.Instance.enemyKnight);
-		BattleKnight battleKnight2 = new BattleKnight(Match.Instance.playerKnight);
+		// Note the order: the enemy is built first, then the player.
+		BattleKnight enemyBattleKnight = new BattleKnight(Match.Instance.enemyKnight);
+		BattleKnight playerBattleKnight = new BattleKnight(Match.Instance.playerKnight);
 		if (this.leftKnight == null) {
 			this.leftKnight = (Knight)UnityEngine.Object.Instantiate(this.knightPrefab, leftKnightPos, leftKnightRotation);
 			Utils.SetParent(this.leftKnight.transform, base.transform);
 			this.leftKnight.transform.localScale = leftKnightScale;
-			Model.Weather weather = new Model.Weather();
 			// Weather here is a default instance, because this view only shows the knight.
-			StrategyKnight stateStrategyAI = new StrategyKnightPlayerTarget(weather);
-			this.leftKnight.Init(battleKnight2, null, stateStrategyAI, this.leftKnight, false);
+			StrategyKnight leftStrategy = new StrategyKnightPlayerTarget(new Model.Weather());
+			this.leftKnight.Init(playerBattleKnight, null, leftStrategy, this.leftKnight, false);
 		}
 		if (this.rightKnight == null) {
 			this.rightKnight = (Knight)UnityEngine.Object.Instantiate(this.knightPrefab, rightKnightPos, rightKnightRotation);
 			Utils.SetParent(this.rightKnight.transform, base.transform);
 			this.rightKnight.transform.localScale = rightKnightScale;
 			// The enemy preview is driven by the AI strategy, not by network input.
-			StrategyKnight stateStrategyAI2 = new StrategyKnightAI();
-			this.rightKnight.Init(battleKnight, null, stateStrategyAI2, this.rightKnight, false);
+			StrategyKnight rightStrategy = new StrategyKnightAI();
+			this.rightKnight.Init(enemyBattleKnight, null, rightStrategy, this.rightKnight, false);
 		}
-		this.InitControls(battleKnight2, battleKnight);
+		this.InitControls(playerBattleKnight, enemyBattleKnight);
 	}
 	protected void InitControls(BattleKnight leftKnightModel, BattleKnight rightKnightModel)
 	{
@@ -107,8 +106,7 @@ public class ControlDialogTournamentViewPVP : ControlDialog
 	private void UnReady()
 	{
 		// If un-ready is refused, the waiting prompt is shown again and the player stays ready.
-		bool flag = Match.Instance.ReadyState.UnReady();
-		if (flag) {
+		if (Match.Instance.ReadyState.UnReady()) {
 			this.popupDialog = null;
 		} else {
 			this.OnReady();

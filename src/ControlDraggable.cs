@@ -172,14 +172,14 @@ public class ControlDraggable : Control
 	
 	public virtual void OnReset(){
 		
-		var replace = TryFindDefaultLocation();
+		var defaultLocation = TryFindDefaultLocation();
         // With no default location the object stays where the drag left it.
-        if(replace == null) {
+        if(defaultLocation == null) {
             return;
         }
 		Debug.Log("OnReset");
 		AnimateScale(normalScale);
-		transform.parent = replace.transform;
+		transform.parent = defaultLocation.transform;
 		MoveToHolder(gameObject, new Vector3(0,0,-10), true, 0.7f);
 	}
 	
@@ -216,8 +216,8 @@ public class ControlDraggable : Control
 		MoveToHolder(gameObject, new Vector3(dragOver.transform.position.x, dragOver.transform.position.y,-10),false, 0.5f);	
 	}
 	
-	protected static void MoveToHolder(GameObject obj, Vector3 position, bool local, float time = 0.5f){
-		iTween.MoveTo(obj, iTween.Hash(
+	protected static void MoveToHolder(GameObject target, Vector3 position, bool local, float time = 0.5f){
+		iTween.MoveTo(target, iTween.Hash(
 			"time",time,
 			"position", position,
 			"isLocal", local

@@ -47,19 +47,19 @@ public class ControlDraggableAbility : ControlDraggable
 		
 		string path = "Prefabs/Effects/" + name;
 			
-		GameObject abilityPrefab = (GameObject)Instantiate(Resources.Load(path));	
-		abilityPrefab.transform.localScale = iconScale;
+		GameObject abilityIcon = (GameObject)Instantiate(Resources.Load(path));	
+		abilityIcon.transform.localScale = iconScale;
 		
-		Utils.SetParent(abilityPrefab.transform, transform);
-		sprite = abilityPrefab.transform.GetComponent<Sprite>();			
-		mesh = abilityPrefab.GetComponent<MeshFilter>();
+		Utils.SetParent(abilityIcon.transform, transform);
+		sprite = abilityIcon.transform.GetComponent<Sprite>();			
+		mesh = abilityIcon.GetComponent<MeshFilter>();
 		if(sprite)
 		{
 			sprite.LateUpdate();
 		}			
 					
 		amount.Text = ability.amount.ToString();	
-		amount.gameObject.SetActiveRecursively(ability.position != 8);
+		amount.gameObject.SetActiveRecursively(ability.position != Model.Abilities.Position.InventoryIndex);
 	}	
 	
 	public override void OnDragBegin (Touch touch)
@@ -126,11 +126,11 @@ public class ControlDraggableAbility : ControlDraggable
 		
 		// Moving a slotted ability back to storage sets position 8 and refreshes the container so
 		// its group shows it again.
-		if(abilityToWork.position != 8)
+		if(abilityToWork.position != Model.Abilities.Position.InventoryIndex)
 		{
 			amount.gameObject.SetActiveRecursively(false);
 				
-			abilityToWork.position = 8;
+			abilityToWork.position = Model.Abilities.Position.InventoryIndex;
 				
 			groupConteiner = (ControlDialogAbilitiesGroupContainer)FindObjectOfType(typeof(ControlDialogAbilitiesGroupContainer));
 			if( groupConteiner != null )
@@ -147,7 +147,7 @@ public class ControlDraggableAbility : ControlDraggable
 	{		
 		base.OnDragEnd(touch);
 		
-		amount.gameObject.SetActiveRecursively(ability.position < 8);
+		amount.gameObject.SetActiveRecursively(ability.position < Model.Abilities.Position.InventoryIndex);
 		amount.Text = ability.amount.ToString();
 		
 		groupConteiner = (ControlDialogAbilitiesGroupContainer)FindObjectOfType(typeof(ControlDialogAbilitiesGroupContainer));
@@ -184,7 +184,7 @@ public class ControlDraggableAbility : ControlDraggable
 	{
 		base.OnDragEnd(touch);
 		
-		amount.gameObject.SetActiveRecursively(ability.position < 8);
+		amount.gameObject.SetActiveRecursively(ability.position < Model.Abilities.Position.InventoryIndex);
 		amount.Text = ability.amount.ToString();
 		
 		groupConteiner = (ControlDialogAbilitiesGroupContainer)FindObjectOfType(typeof(ControlDialogAbilitiesGroupContainer));

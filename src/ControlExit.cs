@@ -3,13 +3,13 @@ using UnityEngine;
 public class ControlExit : MonoBehaviour
 {	
 
-	private ControlDialog exit = null;
+	private ControlDialog exitConfirmation = null;
 	
 	private void OnExit()
 	{
-		// While a confirmation is open, repeated exit requests do nothing; exit is never reset
+		// While a confirmation is open, repeated exit requests do nothing; exitConfirmation is never reset
 		// here.
-		if (exit != null)
+		if (exitConfirmation != null)
 			return;
 
 		var ctrl = DialogMessageBox.ShowConfirmation(null, Locale.T("main_menu__on_quit_confirm")) as ControlDialog;
@@ -18,7 +18,7 @@ public class ControlExit : MonoBehaviour
 		ctrl.eventName = "OnExitConfirm";
 		ctrl.eventNameCancel = "OnExitCancel";
 
-		exit = ctrl;
+		exitConfirmation = ctrl;
 	}
 
 	private void OnExitConfirm()

@@ -170,8 +170,8 @@ public class ControlFriendsLine : Control
 	private void CreateHead(Transform parentTransform)
 	{
 		var knightHeadPrefab = Resources.Load("Models/Knights/faces/KnightHead", typeof(GameObject));
-		var go = Instantiate (knightHeadPrefab) as GameObject;
-		knightHead = go.GetComponent<KnightHead> ();
+		var headObject = Instantiate (knightHeadPrefab) as GameObject;
+		knightHead = headObject.GetComponent<KnightHead> ();
 			knightHead.PutHelm(false);
 		knightHead.SetFace ((KnightHead.FaceType) friend.face, true);
 		Utils.ChangeLayersRecursively(knightHead.transform, "Gui");
@@ -209,8 +209,8 @@ public class ControlFriendsLine : Control
 	{
 		if (league != null) {
 			string prefix = "Textures/Icons/Leagues/";
-			string res = "league_" + leagueNumber;
-			SetSprite (league, res, prefix); 
+			string resourceName = "league_" + leagueNumber;
+			SetSprite (league, resourceName, prefix); 
 		}
 		// Keeps only the icon for leagueNumber (1-based) and destroys the rest, so a second call
 		// with another league cannot restore it.
@@ -240,8 +240,8 @@ public class ControlFriendsLine : Control
         {
 				if (energyBar != null)
 					energyBar.transform.localPosition = iconStaminaPos + moveBackPos;
-            var elapsedTime = new TimeSpan(remainTime * 10000L);
-            endTime = DateTime.Now + elapsedTime;
+            var remaining = new TimeSpan(remainTime * 10000L);
+            endTime = DateTime.Now + remaining;
 
             // Stops any earlier clock so two loops never update the same label.
             StopAllCoroutines();
@@ -282,7 +282,7 @@ public class ControlFriendsLine : Control
 	private void ClockUpdateView()
 	{
         if (remainTime == null) return;
-        var remainTld = endTime - DateTime.Now;
+        var timeLeft = endTime - DateTime.Now;
         
 
         string hours = Locale.T("hours_as_h");
@@ -290,10 +290,10 @@ public class ControlFriendsLine : Control
 
         // Format hours then two-digit minutes, e.g. 1 h 5 m gives "1" + hours + "05" + min; under
         // an hour only minutes are shown.
-        remainTime.Text = string.Format("{0:0}{2}{1:00}{3}", remainTld.Hours, remainTld.Minutes, hours, min);
-        if (remainTld.Hours == 0)
+        remainTime.Text = string.Format("{0:0}{2}{1:00}{3}", timeLeft.Hours, timeLeft.Minutes, hours, min);
+        if (timeLeft.Hours == 0)
         {
-            remainTime.Text = string.Format("{1:0}{3}", remainTld.Hours, remainTld.Minutes,  hours, min);
+            remainTime.Text = string.Format("{1:0}{3}", timeLeft.Hours, timeLeft.Minutes,  hours, min);
         }
 
     }
@@ -312,12 +312,11 @@ public class ControlFriendsLine : Control
 	/// Clones the material before changing its texture so other sprites sharing it keep their
 	/// texture. A missing resource leaves the sprite unchanged.
 	/// </summary>
-	private void SetSprite(Sprite sprite, string res, string prefix)
+	private void SetSprite(Sprite sprite, string resourceName, string prefix)
 	{
-		var tex = (Texture2D)Resources.Load(prefix+res);
+		var tex = (Texture2D)Resources.Load(prefix+resourceName);
 		if(tex == null) return;
-		var mat = (Material) Instantiate(sprite.material);
-		sprite.material = mat;
+		sprite.material = (Material) Instantiate(sprite.material);
 		sprite.material.mainTexture = tex;
 		sprite.LateUpdate();
 	}

@@ -42,13 +42,13 @@ public class ControlFriendsLineInvite : Control
 	}
 	
 	/// <summary>
-	/// Already invited rows lose the invite button for good; num is shown as "num.".
+	/// Already invited rows lose the invite button for good; rowNumber is shown as "rowNumber.".
 	/// </summary>
-	public void Init(string name, bool isIvited, int num)
+	public void Init(string name, bool isIvited, int rowNumber)
 	{
 		price.SetPrice(CD.player.friends.inviteReward.gold, CD.player.friends.inviteReward.crystals);
 		SetName (name);
-		number.Text = num + ".";
+		number.Text = rowNumber + ".";
 		if (isIvited) {
 						DestroyImmediate (inviteButton);
 				}

@@ -20,7 +20,7 @@ public class ControlGatchaPrizeItem : MonoBehaviour
 	public void Init(Model.Armor item, string Name) {
 		this.item = item;
 		
-		Transform m_model = ControlShopItem.CreateArmorModelWithParent(item, view);
+		Transform model = ControlShopItem.CreateArmorModelWithParent(item, view);
 		// Scales by 1.4 on every call, so calling Init twice on the same instance compounds the
 		// scale.
 		view.localScale *= 1.4f;
@@ -56,8 +56,7 @@ public class ControlGatchaPrizeItem : MonoBehaviour
 		stats.critDisabled = (item.crit < 1);
 		
 		// Layout must be refreshed after the stat values change so the rows reflow.
-		Layout layout = stats.GetComponent<Layout>();
-		layout.Refresh();
+		stats.GetComponent<Layout>().Refresh();
 		
 		name.Text = Name;
 

@@ -78,11 +78,11 @@ public class ControlNavigationDialog : ControlDialog
 		if (prefab == null) {
 			return null;
 		}
-		ControlDialog d2 = UnityEngine.Object.Instantiate(prefab) as ControlDialog;
-		d2.data = type.ToString();
-		scenes.Add(d2);
-		Utils.SetParent(d2.transform, this.transform);
-		return d2;
+		ControlDialog scene = UnityEngine.Object.Instantiate(prefab) as ControlDialog;
+		scene.data = type.ToString();
+		scenes.Add(scene);
+		Utils.SetParent(scene.transform, this.transform);
+		return scene;
 	}
 
 	public void OnLastScene() {

@@ -35,10 +35,10 @@ public class ControlPrizeOfflineItem : Control {
   private bool isRevenaged = false;
 
   /// <summary>
-  /// Fills one offline battle row. num is the 1-based index shown before the name. Set handled
+  /// Fills one offline battle row. rowNumber is the 1-based index shown before the name. Set handled
   /// before calling, because it decides which attack buttons survive.
   /// </summary>
-  public void Init(Model.OfflineResult result, int num) {
+  public void Init(Model.OfflineResult result, int rowNumber) {
     this.result = result;
 
     // A tournament carrying only the result's id is enough for the revenge battle request.
@@ -49,7 +49,7 @@ public class ControlPrizeOfflineItem : Control {
     Model.TournamentResultsServerGame res = new Model.TournamentResultsServerGame(result.result);
     bool won = res.IsLeftKnightWin();
 
-    number.Text = num.ToString() + ".";
+    number.Text = rowNumber.ToString() + ".";
     rating.Text = (res.GetRating()).ToString() + "(";
     // A non-negative delta gets a "+" sign and a non-negative arrow state, so a delta of 0 shows
     // "+0)".

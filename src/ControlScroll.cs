@@ -196,23 +196,23 @@ public class ControlScroll : Control
         int id1 = touch1.fingerId;
         int id2 = touch2.fingerId;
 
-        float action = Vector2.Distance(touch1.position, touch2.position);
-        float old;
+        float distance = Vector2.Distance(touch1.position, touch2.position);
+        float oldDistance;
         // A new finger pair starts from the current distance, so the first frame gives no jump.
         if (fingerHash != ((id1 << 16) + id2))
         {
             fingerHash = (id1 << 16) + id2;
-            old = action;
+            oldDistance = distance;
         }
         else
         {
-            old = Vector2.Distance(touch1.position - touch1.deltaPosition, touch2.position - touch2.deltaPosition);
+            oldDistance = Vector2.Distance(touch1.position - touch1.deltaPosition, touch2.position - touch2.deltaPosition);
         }
         // A zero old distance would divide by zero, and equal distances mean no change.
-        if (old != 0 && old != action)
+        if (oldDistance != 0 && oldDistance != distance)
         {
             // Fingers moving from 100 to 120 apart give delta 1.2, so SCALE 1 becomes 1.2.
-            float delta = action/old;
+            float delta = distance/oldDistance;
             float oldScale = SCALE;
             SCALE *= delta;
             if (SCALE != oldScale)
@@ -235,20 +235,20 @@ public class ControlScroll : Control
 		int id1 = touch1.fingerId;
 		int id2 = touch2.fingerId;
 		
-		float action = Vector2.Distance(touch1.position, touch2.position);
-		float old;
+		float distance = Vector2.Distance(touch1.position, touch2.position);
+		float oldDistance;
 		if (fingerHash != ((id1 << 16) + id2))
 		{
 			fingerHash = (id1 << 16) + id2;
-			old = action;
+			oldDistance = distance;
 		}
 		else
 		{
-			old = Vector2.Distance(touch1.position - touch1.positionDelta, touch2.position - touch2.positionDelta);
+			oldDistance = Vector2.Distance(touch1.position - touch1.positionDelta, touch2.position - touch2.positionDelta);
 		}
-		if (old != 0 && old != action)
+		if (oldDistance != 0 && oldDistance != distance)
 		{
-			float delta = action/old;
+			float delta = distance/oldDistance;
 			float oldScale = SCALE;
 			SCALE *= delta;
 			if (SCALE != oldScale)
@@ -297,8 +297,8 @@ public class ControlScroll : Control
         }
 
         Vector2 currentPosition = Camera.main.ScreenPointToRay(touch.position).origin;
-        Vector2 deltaPosition = Camera.main.ScreenPointToRay(touch.position - touch.deltaPosition).origin;
-        Vector2 delta = currentPosition - deltaPosition;
+        Vector2 prevPosition = Camera.main.ScreenPointToRay(touch.position - touch.deltaPosition).origin;
+        Vector2 delta = currentPosition - prevPosition;
         float deltaTime = touch.deltaTime;
 
         eventTime = Time.time;
@@ -385,8 +385,8 @@ public class ControlScroll : Control
 
 		
 		Vector2 currentPosition = Camera.main.ScreenPointToRay(touch.position).origin;
-		Vector2 deltaPosition = Camera.main.ScreenPointToRay(touch.position - touch.positionDelta).origin;
-		Vector2 delta = currentPosition - deltaPosition;
+		Vector2 prevPosition = Camera.main.ScreenPointToRay(touch.position - touch.positionDelta).origin;
+		Vector2 delta = currentPosition - prevPosition;
 		float deltaTime = touch.timeDelta;
 		
 		eventTime = Time.time;

@@ -34,9 +34,9 @@ public class ControlServerShopItemLabel : MonoBehaviour
 			// On the Gold tab the description is split at the first blank line: the first part
 			// goes in the middle label and the second in the bottom one. With no blank line the
 			// bottom label is hidden.
-			string[] description = item.description.Split(new[]{"\n\n"}, StringSplitOptions.None);
+			string[] descriptionParts = item.description.Split(new[]{"\n\n"}, StringSplitOptions.None);
 			descriptionTop.Text = "{cr}" + item.amount;
-			descriptionMidle.Text = description[0];
+			descriptionMidle.Text = descriptionParts[0];
 			// The top line shows the crystal icon by default and switches to the gold icon only
 			// when the item costs crystals.
 			if (!item.priceCrystals.Equals(0))
@@ -47,8 +47,8 @@ public class ControlServerShopItemLabel : MonoBehaviour
 				CheckIcons("{gd}", goldIconsPrefab, descriptionMidle, 0.5f);
 				CheckIcons("{cr}", crystalIconsPrefab, descriptionMidle, 0.5f);
 			}
-			if (description.Length >= 2) {
-				descriptionBottom.Text = description[1];
+			if (descriptionParts.Length >= 2) {
+				descriptionBottom.Text = descriptionParts[1];
 				if (isAvailible) {
 					CheckIcons("{gd}", goldIconsPrefab, descriptionBottom, 0.5f);
 					CheckIcons("{cr}", crystalIconsPrefab, descriptionBottom, 0.5f);
@@ -94,35 +94,35 @@ public class ControlServerShopItemLabel : MonoBehaviour
 
 	void CheckIcons(string prefix, GameObject prefab, SpriteLabel label, float scaleFactor = 0.8f)
 	{
-		// Large fonts (over 12) shift the icon 2 units on x and 6 on y, using the hor/ver names
-		// swapped. The "th" locale replaces the x shift with -2 or -4.
-		int smallMoveHor = label.spriteText.characterSize > 12f ? 2 : 0;
-		int smallMoveVer = label.spriteText.characterSize > 12f ? 6: 0;
+		// Large fonts (over 12) shift the icon 6 units on x and 2 on y. The "th" locale replaces the
+		// y shift with -2 or -4.
+		int smallMoveY = label.spriteText.characterSize > 12f ? 2 : 0;
+		int smallMoveX = label.spriteText.characterSize > 12f ? 6: 0;
 		string desc = label.Text;
-		string buffDesc = desc;
+		string originalText = desc;
 		// The search scans from the end and removes each found tag from a working copy, so earlier
 		// indexes stay valid. The label text is then set once, with every tag replaced by nine
 		// spaces that the icons cover.
 		int pos = desc.LastIndexOf(prefix);
 		while (pos >= 0) {
-			GameObject gold = (GameObject)Instantiate(prefab);
+			GameObject icon = (GameObject)Instantiate(prefab);
 
-			Utils.SetParent(gold.transform, this.gameObject.transform);
-			if (Locale.GetLocaleId() == "th") smallMoveHor = label.spriteText.characterSize > 12f ? -2 : -4;
-			gold.transform.position = new Vector3(9 + smallMoveVer, 4.63f + smallMoveHor, 0f) + label.spriteText.GetInsertionPointPos(label.spriteText.PlainIndexToDisplayIndex(pos));
-			gold.transform.localScale = new Vector3(scaleFactor, scaleFactor, scaleFactor);
+			Utils.SetParent(icon.transform, this.gameObject.transform);
+			if (Locale.GetLocaleId() == "th") smallMoveY = label.spriteText.characterSize > 12f ? -2 : -4;
+			icon.transform.position = new Vector3(9 + smallMoveX, 4.63f + smallMoveY, 0f) + label.spriteText.GetInsertionPointPos(label.spriteText.PlainIndexToDisplayIndex(pos));
+			icon.transform.localScale = new Vector3(scaleFactor, scaleFactor, scaleFactor);
 			desc = desc.Remove(pos, prefix.Length);
 			pos = desc.LastIndexOf(prefix);
 		}
-		label.Text = buffDesc.Replace(prefix, "         " );
+		label.Text = originalText.Replace(prefix, "         " );
 	}
 
 	private void StartClock(int sec)
 	{
-		DateTime fresh = DateTime.Now;
+		DateTime now = DateTime.Now;
 		// A 90000 s timer gives 1 day and 1 hour, shown as "1d 1h ".
 		timeleft = new TimeSpan(0, 0, 0, sec);
-		finishTime = fresh + timeleft; 
+		finishTime = now + timeleft; 
 		ClockUpdateView();
 		// Stopping the coroutines cancels any clock still running from an earlier Init before a
 		// new one starts.
@@ -143,8 +143,7 @@ public class ControlServerShopItemLabel : MonoBehaviour
 
 	void ClockUpdateView()
 	{
-		DateTime now  = DateTime.Now;
-		timeleft = finishTime - now;
+		timeleft = finishTime - DateTime.Now;
 		string resulttext = string.Empty;
 		// Days are shown only when nonzero, hours when there are days or nonzero hours, and
 		// minutes only when there are no days.

@@ -58,8 +58,7 @@ public class ControlServerStatistics : Control {
       return;
     }
     using (StreamReader sr = new StreamReader(SavePath)) {
-      string jstring = sr.ReadToEnd();
-      Hashtable statistics = MiniJSON.JsonDecode(jstring) as Hashtable;
+      Hashtable statistics = MiniJSON.JsonDecode(sr.ReadToEnd()) as Hashtable;
       UpdateStatistics(statistics);
     }
   }
