@@ -87,9 +87,9 @@ public class ControlShieldButton : Control
 		RaiseEvent();
 	}
 	
-	public void SetEnabled(bool b) {
-		isEnabled = b;
-		fighButton.gameObject.SetActiveRecursively(b);
+	public void SetEnabled(bool enable) {
+		isEnabled = enable;
+		fighButton.gameObject.SetActiveRecursively(enable);
 	}
 	
 	public static Texture GetShieldTexture(Model.Knight knight) {

@@ -84,12 +84,11 @@ public class ControlShopItem : MonoBehaviour
 
 	    // Shows the average of the attack range, with integer division, e.g. 7 and 10 give 8.
 	    stats.attackDestroyed   = (item.armor.attackMin + item.armor.attackMax)/2;
-        stats.healthDestroyed   = (int)item.armor.hpBonus;
-        stats.blockDestroyed    = (int)item.armor.block;
-        stats.critDestroyed     = (int)item.armor.crit;
+        stats.healthDestroyed   = item.armor.hpBonus;
+        stats.blockDestroyed    = item.armor.block;
+        stats.critDestroyed     = item.armor.crit;
 
-        var layout_ = stats.GetComponent<LayoutGridSorted>();
-        layout_.Refresh();
+        stats.GetComponent<LayoutGridSorted>().Refresh();
 
         // Epic and both named sets share the unique skin and the epic name colour; the set cases
         // also show a localised set title.
@@ -166,13 +165,13 @@ public class ControlShopItem : MonoBehaviour
         }
 	}
 
-    private void ChangeNameColor(Color32 c)
+    private void ChangeNameColor(Color32 color)
     {
         // Start is called both before and after the colour is set; the second call applies the new
         // colour.
         ColorChanger changer = name.gameObject.GetComponent(typeof(ColorChanger)) as ColorChanger;
         (name.gameObject.GetComponent(typeof(ColorChanger)) as ColorChanger).Start();
-        changer.color = c;
+        changer.color = color;
         changer.Start();
     }
 
@@ -224,9 +223,9 @@ public class ControlShopItem : MonoBehaviour
     private static void MoveToLayer(Transform root, int layer)
     {
         root.gameObject.layer = layer;
-        foreach (Transform t in root)
+        foreach (Transform child in root)
         {
-            MoveToLayer(t, layer);
+            MoveToLayer(child, layer);
         }
     }
 	
@@ -384,9 +383,9 @@ public class ControlShopItem : MonoBehaviour
 		Utils.SetParent(backgroundSelected.transform, transform);
 		transform.parent.parent.parent.SendMessage("OnItemSelected", item);
 		
-		ControlDialogProfileView dp = (ControlDialogProfileView)FindObjectOfType(typeof(ControlDialogProfileView));
+		ControlDialogProfileView profileView = (ControlDialogProfileView)FindObjectOfType(typeof(ControlDialogProfileView));
 		// Throws if no profile view exists in the scene.
-		dp.SendMessage("TryOnArmor", item.armor);
+		profileView.SendMessage("TryOnArmor", item.armor);
 	}
     public void SetStatsSize(float size)
     {

@@ -34,8 +34,8 @@ public class ControlShopItemComparer : MonoBehaviour
 
         InitStatsCompare(statsCompare, CompareItems(item, newItem));
 
-        Layout ll = statsCompare.GetComponent<Layout>();
-        if(ll != null)  ll.Refresh();
+        Layout layout = statsCompare.GetComponent<Layout>();
+        if(layout != null)  layout.Refresh();
 
         statsCompare.Level.transform.localPosition = new Vector3(-1000f, 5.6f, -2f);   // hiding of level
     }
@@ -46,13 +46,13 @@ public class ControlShopItemComparer : MonoBehaviour
     /// </summary>
     private GoodsProvider.Item CompareItems(GoodsProvider.Item item, GoodsProvider.Item newItem)
     {
-        GoodsProvider.Item i = new GoodsProvider.Item();
+        GoodsProvider.Item difference = new GoodsProvider.Item();
 
-        i.armor = new Model.Armor();
+        difference.armor = new Model.Armor();
 
-        i.armor.armorSet = newItem.armor.armorSet;
-        i.armor.armorType = newItem.armor.armorType;
-        i.armor.career = newItem.armor.career;
+        difference.armor.armorSet = newItem.armor.armorSet;
+        difference.armor.armorType = newItem.armor.armorType;
+        difference.armor.career = newItem.armor.career;
         
         if (item == null)
         {
@@ -60,7 +60,7 @@ public class ControlShopItemComparer : MonoBehaviour
             item.armor = new Model.Armor();
         }
         
-        i.armor.level = newItem.armor.level - item.armor.level;
+        difference.armor.level = newItem.armor.level - item.armor.level;
 
         // Takes the set-bonus percentage off the player's attack, swaps the two items' raw attack,
         // then applies the bonus again. Example: bonus 10%, min+max 44, old item 10+10, new 12+14.
@@ -71,24 +71,24 @@ public class ControlShopItemComparer : MonoBehaviour
         oldAttack = oldAttack / setBonusAttackMod;
 
         float newBonusAttack = oldAttack - item.armor.attackMax - item.armor.attackMin + newItem.armor.attackMax + newItem.armor.attackMin;
-        var ats = setBonusAttackMod * (newBonusAttack - oldAttack)/2f;
-        var ats_rounded = Convert.ToInt32(Math.Round(ats, 0, MidpointRounding.AwayFromZero));
+        var attackDelta = setBonusAttackMod * (newBonusAttack - oldAttack)/2f;
+        var attackDeltaRounded = Convert.ToInt32(Math.Round(attackDelta, 0, MidpointRounding.AwayFromZero));
 
-        i.armor.attackMin = 0;
+        difference.armor.attackMin = 0;
         // attackMin is 0, so InitStatsCompare's max-min gives the rounded delta as it is.
-        i.armor.attackMax = ats_rounded;
+        difference.armor.attackMax = attackDeltaRounded;
 
         float setBonusHP = 1f + CD.player.stats.setBonus.hp / 100f;
         // Example: hp bonus 20% and hp 50 to 60 gives 10*1.2 = 12.
         var hp = (newItem.armor.hpBonus - item.armor.hpBonus) * setBonusHP;
 
-        i.armor.hpBonus = Convert.ToInt32(Math.Round(hp, 0, MidpointRounding.AwayFromZero));
-        i.armor.durability = newItem.armor.durability - item.armor.durability;
-        i.armor.endurance = newItem.armor.endurance - item.armor.endurance;
-        i.armor.block = newItem.armor.block - item.armor.block;
-        i.armor.crit = newItem.armor.crit - item.armor.crit;
+        difference.armor.hpBonus = Convert.ToInt32(Math.Round(hp, 0, MidpointRounding.AwayFromZero));
+        difference.armor.durability = newItem.armor.durability - item.armor.durability;
+        difference.armor.endurance = newItem.armor.endurance - item.armor.endurance;
+        difference.armor.block = newItem.armor.block - item.armor.block;
+        difference.armor.crit = newItem.armor.crit - item.armor.crit;
 
-        return i;
+        return difference;
     }
     
     private void InitStatsCompare(StatsCompare stats, GoodsProvider.Item item)
@@ -96,10 +96,10 @@ public class ControlShopItemComparer : MonoBehaviour
         stats.level = item.armor.level;
 
         stats.attack = item.armor.attackMax - item.armor.attackMin;
-        stats.hp = (int)item.armor.hpBonus;
+        stats.hp = item.armor.hpBonus;
         stats.durability = 0;
         stats.Durability.gameObject.SetActiveRecursively(false);
-        stats.block = (int)item.armor.block;
-        stats.crit  = (int)item.armor.crit;
+        stats.block = item.armor.block;
+        stats.crit  = item.armor.crit;
     }
 }

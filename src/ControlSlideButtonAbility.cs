@@ -51,8 +51,8 @@ public class ControlSlideButtonAbility : ControlButtonDialogEvent
     {
         foreach (var button in buttons)
         {
-            RaycastHit hit1 = new RaycastHit();
-            if (MouseInput.FindControlHit(button, touch, out hit1))
+            RaycastHit buttonHit = new RaycastHit();
+            if (MouseInput.FindControlHit(button, touch, out buttonHit))
             {
                 if (currentButton != button)
                 {
@@ -73,8 +73,8 @@ public class ControlSlideButtonAbility : ControlButtonDialogEvent
     {
         foreach (var button in buttons)
         {
-            RaycastHit hit1 = new RaycastHit();
-            if (MouseInput.FindControlHit(button, touch, out hit1))
+            RaycastHit buttonHit = new RaycastHit();
+            if (MouseInput.FindControlHit(button, touch, out buttonHit))
             {
                 if (currentButton != button)
                 {

@@ -48,7 +48,7 @@ public class ControlStatisticsLine : MonoBehaviour {
     yield return StartCoroutine(imageNormal.LoadCachedUrl(url));
     Utils.UpdateSpriteFromCachedUrl(avatarIcon, imageNormal);
     // Scales the avatar so its width becomes 21 units; a 42-wide sprite is halved.
-    avatarIcon.transform.localScale *= 21 / (float)avatarIcon.xy_width;
+    avatarIcon.transform.localScale *= 21 / avatarIcon.xy_width;
   }
 
   public void Init(int pos, string name, int level, int rating,
@@ -105,16 +105,14 @@ public class ControlStatisticsLine : MonoBehaviour {
     if (!string.IsNullOrEmpty(klass)) {
       klass = klass.ToLower();
     }
-    string path = "Textures/Icons/Classes/"; 
-    SetSprite(this.klass, klass + "_brown", path);
+    SetSprite(this.klass, klass + "_brown", "Textures/Icons/Classes/");
   }
 
   void SetCountry(string country) {
     if (!string.IsNullOrEmpty(country)) {
       country = country.ToLower();
     }
-    string path = "Textures/flags_icons/";
-    SetSprite(flag, country, path);
+    SetSprite(flag, country, "Textures/flags_icons/");
   }
 
   /// <summary>
@@ -122,13 +120,12 @@ public class ControlStatisticsLine : MonoBehaviour {
   /// prefab material isn't changed.
   /// </summary>
   private void SetSprite(Sprite sprite, string res, string prefix) {
-    Texture clanTexture = (Texture2D)Resources.Load(prefix + res);
-    if (clanTexture == null) {
+    Texture texture = (Texture2D)Resources.Load(prefix + res);
+    if (texture == null) {
       return;
     }
-    Material clanMaterial = (Material)Instantiate(sprite.material);
-    sprite.material = clanMaterial;
-    sprite.material.mainTexture = clanTexture;
+    sprite.material = (Material)Instantiate(sprite.material);
+    sprite.material.mainTexture = texture;
     sprite.LateUpdate();
   }
 }

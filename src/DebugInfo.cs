@@ -27,8 +27,7 @@ public class DebugInfo : MonoBehaviour
         if (timeleft <= 0.0)
         {
             fps = string.Empty + (accum / frames).ToString("f0");
-            string text = "MemberNo: " + CD.core.memberNo + "\nFPS: " + fps + "\n" + DalroLiaLauncher.CONNECT_DOMAIN.Split(":"[0])[0];
-            label.Text = text;
+            label.Text = "MemberNo: " + CD.core.memberNo + "\nFPS: " + fps + "\n" + DalroLiaLauncher.CONNECT_DOMAIN.Split(":"[0])[0];
 
             timeleft = updateInterval;
             accum = 0.0f;

@@ -9,12 +9,12 @@ public class DialogBestArmorNotification : DialogIngameNotification {
 	/// Fills the base notification fields, then the shop item preview, before loading the image and
 	/// animating.
 	/// </summary>
-	public void Init(string msg, string iurl, IngameNotification.Action a, Model.GoodsProvider.Item item) 
+	public void Init(string msg, string imageUrl, IngameNotification.Action notificationAction, Model.GoodsProvider.Item item) 
 	{
 		armorItem = item;
 		label.Text = msg;
-		imgUrl = iurl;
-		action = a;
+		imgUrl = imageUrl;
+		action = notificationAction;
 		
 		shopItem.Init(item, true);
 		

@@ -10,24 +10,23 @@ public class DialogBestShopItemBuyNotification : DialogIngameNotification {
 	
 	private Vector3 iconScale = new Vector3(0.7f, 0.7f, 0.7f);
 	
-	public void Init(string msg, string iurl, IngameNotification.Action a, Model.MagicShopProvider.Item item) 
+	public void Init(string msg, string imageUrl, IngameNotification.Action notificationAction, Model.MagicShopProvider.Item item) 
 	{			
 		magicItem = item;
 		// Newlines are flattened so the message fits on one line.
 		label.Text = msg.Replace("\n", " ");
-		imgUrl = iurl;
-		action = a;
+		imgUrl = imageUrl;
+		action = notificationAction;
 		
 		// The effect prefab path is built from the ability name, so a prefab must exist under that
 		// name.
-		var prefabStr = "Prefabs/Effects/" + item.ability;
-		GameObject obj = (GameObject)Instantiate((GameObject)Resources.Load(prefabStr));
-		obj.transform.localScale = iconScale;
-		Utils.SetParent(obj.transform, this.transform);
-		obj.transform.position = this.defaultImage.transform.position;
+		GameObject effect = (GameObject)Instantiate((GameObject)Resources.Load("Prefabs/Effects/" + item.ability));
+		effect.transform.localScale = iconScale;
+		Utils.SetParent(effect.transform, this.transform);
+		effect.transform.position = this.defaultImage.transform.position;
 		
-		sprite = obj.transform.GetComponent<Sprite>();	
-		mesh = obj.GetComponent<MeshFilter>();
+		sprite = effect.transform.GetComponent<Sprite>();	
+		mesh = effect.GetComponent<MeshFilter>();
 		
 		if(sprite) {
 			// Forces an update so the sprite is drawn correctly before the first frame.
@@ -40,12 +39,12 @@ public class DialogBestShopItemBuyNotification : DialogIngameNotification {
 		Animate();
 	}
 	
-	public void Init(string msg, string iurl, IngameNotification.Action a, ServerShopProvider.Item item) 
+	public void Init(string msg, string imageUrl, IngameNotification.Action notificationAction, ServerShopProvider.Item item) 
 	{		
 		amuletItem = item;
 		label.Text = msg.Replace("\n", " ");
-		imgUrl = iurl;
-		action = a;
+		imgUrl = imageUrl;
+		action = notificationAction;
 				
 		LoadImg();
 		Animate();

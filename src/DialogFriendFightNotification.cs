@@ -24,10 +24,10 @@ public class DialogFriendFightNotification : DialogIngameNotification {
 
 	void CreateHead(int face)
 	{
-		UnityEngine.Object myPrefab = Resources.Load("Models/Knights/faces/KnightHead", typeof(GameObject));
-		var obj = Instantiate(myPrefab) as GameObject;		        
+		UnityEngine.Object headPrefab = Resources.Load("Models/Knights/faces/KnightHead", typeof(GameObject));
+		var headObject = Instantiate(headPrefab) as GameObject;		        
 
-        knightHead = obj.GetComponent<KnightHead>();
+        knightHead = headObject.GetComponent<KnightHead>();
         knightHead.PutHelm(false);						
         
         knightHead.SetFace((KnightHead.FaceType)face, true);		                    
@@ -42,8 +42,8 @@ public class DialogFriendFightNotification : DialogIngameNotification {
         noAvatar.SetActive(false);
     }
 
-	public void Init(string msg, string iurl, IngameNotification.Action a, ControlDialogServerGameRoot.MatchMaker matchInfo) {
-		action = a;
+	public void Init(string msg, string imageUrl, IngameNotification.Action notificationAction, ControlDialogServerGameRoot.MatchMaker matchInfo) {
+		action = notificationAction;
         // Picks whichever side of the match is not the local player.
         this.friendMemberNo = (CD.core.memberNo == matchInfo.playerId) ? matchInfo.friendId : matchInfo.playerId;
         
@@ -51,10 +51,10 @@ public class DialogFriendFightNotification : DialogIngameNotification {
 
         // Looks up playerId, not friendMemberNo, so the shown name is always the match's player
         // side.
-        FriendInfo f = CD.player.friends.friends.Find(f1 => f1.memberNo == match.playerId);
-        if (f != null) {
-            label.Text = f.name + ": " + Locale.T("friendsFightInvitation");            
-            CreateHead(f.face);
+        FriendInfo friend = CD.player.friends.friends.Find(f => f.memberNo == match.playerId);
+        if (friend != null) {
+            label.Text = friend.name + ": " + Locale.T("friendsFightInvitation");            
+            CreateHead(friend.face);
             noAvatar.SetActive(false);
         } else {
             noAvatar.SetActive(true);

@@ -32,10 +32,10 @@ public class DialogFriendsInvitationNotification : DialogIngameNotification {
 
 	void CreateHead(int face)
 	{
-		UnityEngine.Object myPrefab = Resources.Load("Models/Knights/faces/KnightHead", typeof(GameObject));
-		var obj = Instantiate(myPrefab) as GameObject;		        
+		UnityEngine.Object headPrefab = Resources.Load("Models/Knights/faces/KnightHead", typeof(GameObject));
+		var headObject = Instantiate(headPrefab) as GameObject;		        
 
-        knightHead = obj.GetComponent<KnightHead>();
+        knightHead = headObject.GetComponent<KnightHead>();
         knightHead.PutHelm(false);						
         
         knightHead.SetFace((KnightHead.FaceType)face, true);		                    
@@ -49,8 +49,8 @@ public class DialogFriendsInvitationNotification : DialogIngameNotification {
 	/// <summary>
 	/// Applies the inviter's profile even when the notice is suppressed during a battle.
 	/// </summary>
-	public void InitInvitation(string msg, IngameNotification.Action a, InviteInfo inviteInfo) {
-		action = a;
+	public void InitInvitation(string msg, IngameNotification.Action notificationAction, InviteInfo inviteInfo) {
+		action = notificationAction;
 		this.friendMemberNo = inviteInfo.memberNo;
 
         CreateHead(inviteInfo.face);
@@ -68,8 +68,8 @@ public class DialogFriendsInvitationNotification : DialogIngameNotification {
         CD.OnUpdatePlayer(inviteInfo.playerProfile);
 	}
 
-	public void InitAddition(string msg, IngameNotification.Action a, InviteInfo inviteInfo) {
-		action = a;
+	public void InitAddition(string msg, IngameNotification.Action notificationAction, InviteInfo inviteInfo) {
+		action = notificationAction;
 		this.friendMemberNo = inviteInfo.memberNo;
 
         CreateHead(inviteInfo.face);

@@ -90,11 +90,11 @@ public class DialogIngameNotification : MonoBehaviour
         StartCoroutine(PoisonPill());
 
         // Move up
-        float x = Camera.main.orthographicSize;
+        float screenTop = Camera.main.orthographicSize;
 
         // Callbacks are resolved by name, so renaming OnShow or HideDelayed silently breaks the
         // show and auto-hide chain.
-        iTween.MoveTo(gameObject, iTween.Hash("y", x, "speed", notificationAppearSpeed,
+        iTween.MoveTo(gameObject, iTween.Hash("y", screenTop, "speed", notificationAppearSpeed,
             "easeType", "linear", "onStart", "OnShow", 
             "onComplete", "HideDelayed"));
     }
@@ -112,11 +112,11 @@ public class DialogIngameNotification : MonoBehaviour
         iTween.Stop(gameObject);
 
         // Move out
-        float x = Camera.main.orthographicSize;
+        float screenTop = Camera.main.orthographicSize;
 
         // Moves 100 units above the top edge so the toast is fully off-screen before it is
         // destroyed.
-        iTween.MoveTo(gameObject, iTween.Hash("y", x + 100f, "speed", notificationAppearSpeed,
+        iTween.MoveTo(gameObject, iTween.Hash("y", screenTop + 100f, "speed", notificationAppearSpeed,
             "delay", delay, "easeType", "linear", "onStart", "OnHide",
             "onComplete", "DestroyNotification"));
     }
@@ -170,8 +170,7 @@ public class DialogIngameNotification : MonoBehaviour
     {
 		// Disabled first so a second tap cannot run the action twice while the hide tween is
 		// moving.
-		BoxCollider collider = actionButton.GetComponent<BoxCollider>();
-		collider.enabled = false;
+		actionButton.GetComponent<BoxCollider>().enabled = false;
 
 		Debug.Log("Notification action");
 		
@@ -200,10 +199,10 @@ public class DialogIngameNotification : MonoBehaviour
 			break;
 			case IngameNotification.Action.MagicShop:
                 CD.OnProfile();
-                ControlDialogProfileSelector p2 = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));
-                if (p2 != null)
+                ControlDialogProfileSelector magicProfileSelector = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));
+                if (magicProfileSelector != null)
                 {
-                    p2.ShowShopsDialog(s => 
+                    magicProfileSelector.ShowShopsDialog(s => 
                         {   
                             s.OnMagicShop();
                         });
@@ -222,10 +221,10 @@ public class DialogIngameNotification : MonoBehaviour
 				int index = Model.ShopProviders.ServerProvider.tabs.FindIndex(tab=>tab.items.Exists(item=>item.productId ==amuletItem.productId));
 				DialogServerShopModal.SaveTab(TopMenuMODE.Buff, index);
 
-                ControlDialogProfileSelector p = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));
-                if (p != null)
+                ControlDialogProfileSelector buffProfileSelector = (ControlDialogProfileSelector)FindObjectOfType(typeof(ControlDialogProfileSelector));
+                if (buffProfileSelector != null)
                 {
-                    p.ShowShopsDialog(s =>
+                    buffProfileSelector.ShowShopsDialog(s =>
                     {
                         s.OnBuffShop();
                     });

@@ -45,8 +45,8 @@ public class DialogServerShop : ControlDialog
 
 	void ClearPanels()
 	{
-		foreach (var pan in panels) {
-			pan.transform.DestroyAllChildren();
+		foreach (var panel in panels) {
+			panel.transform.DestroyAllChildren();
 		}
 		foreach (var tab in tabs) {
 			tab.Text = string.Empty;
@@ -67,21 +67,21 @@ public class DialogServerShop : ControlDialog
 				SpriteLabel descr;
 				// A tab description label is reused when it already exists, so refetching after a
 				// purchase does not make duplicates.
-				Transform fnd = panels[i].transform.parent.FindChild("TabDecription" + (i+1));
-				if (fnd == null) {
+				Transform found = panels[i].transform.parent.FindChild("TabDecription" + (i+1));
+				if (found == null) {
 					descr = MonoBeahaviourExtension.Instantiate<SpriteLabel>(tabDescriptionPrefab);
 					descr.name = "TabDecription" + (i+1);
 					descr.transform.parent = panels[i].transform.parent;
 					descr.transform.localPosition = descr.transform.position;
 				} else {
-					descr = fnd.GetComponent<SpriteLabel>();
+					descr = found.GetComponent<SpriteLabel>();
 				}
 				descr.Text = provider.tabs[i].description;
-				Vector3 descrPosition = panels[i].transform.parent.localPosition;
+				Vector3 panelPosition = panels[i].transform.parent.localPosition;
 				// Each tab panel is placed one screen width to the right of the one before.
 				// SelectTab slides the parent by the same step.
-				descrPosition.x = (Screen.width * i) / Utils.unitSize;
-				panels[i].transform.parent.localPosition = descrPosition;
+				panelPosition.x = (Screen.width * i) / Utils.unitSize;
+				panels[i].transform.parent.localPosition = panelPosition;
 			}
 			topMenu.UpdateMoney();
 			for (int i = 0; i < tabs.Length; i++) {
@@ -106,10 +106,10 @@ public class DialogServerShop : ControlDialog
 	private void RequestProductPrice()
 	{
 		List<string> productIds = new List<string>();
-		foreach (ServerShopProvider.ShopTab t in provider.tabs)
-			foreach (var i in t.items)
-				if (!string.IsNullOrEmpty(i.priceReal))
-					productIds.Add(i.productId);
+		foreach (ServerShopProvider.ShopTab tab in provider.tabs)
+			foreach (var item in tab.items)
+				if (!string.IsNullOrEmpty(item.priceReal))
+					productIds.Add(item.productId);
 		// Only real-money items are sent to the store. An empty list skips the store request.
 		if (productIds.Count>0)
 			StoreKit.LoadProductList(productIds.ToArray());
@@ -146,7 +146,7 @@ public class DialogServerShop : ControlDialog
 
 		float priceRealYmin = 300f;
 		float priceGameYmin = 300f;
-		float corockMinY = 300f;
+		float clockYmin = 300f;
 
 		// Labels are initialised again here so their sizes are final before the price and clock
 		// rows are lined up.
@@ -158,7 +158,7 @@ public class DialogServerShop : ControlDialog
 		foreach (ControlServerShopItem control in sortedItems) {			
 			priceRealYmin = Mathf.Min(priceRealYmin, control.label.priceReal.transform.localPosition.y);
 			priceGameYmin = Mathf.Min(priceGameYmin, control.label.priceGame.transform.localPosition.y);
-			corockMinY = Mathf.Min(corockMinY, control.label.clock.transform.localPosition.y);
+			clockYmin = Mathf.Min(clockYmin, control.label.clock.transform.localPosition.y);
 		}
 		foreach (ControlServerShopItem control in sortedItems) {
 			pos = control.label.priceGame.transform.localPosition;
@@ -170,11 +170,10 @@ public class DialogServerShop : ControlDialog
 			control.label.priceReal.transform.localPosition = pos;
 
 			pos = control.label.clock.transform.localPosition;
-			pos.y = corockMinY;
+			pos.y = clockYmin;
 			control.label.clock.transform.localPosition = pos;
 		}
-		Layout ul = panel.GetComponent<Layout>();
-		ul.Refresh();
+		panel.GetComponent<Layout>().Refresh();
 
 		Bounds bounds = new Bounds(Vector3.zero, Vector3.zero);
 		
@@ -183,21 +182,21 @@ public class DialogServerShop : ControlDialog
 			bounds.Encapsulate(r.bounds.max);
 		}
 		float down = bounds.min.y;
-		float unitSize = Camera.mainCamera.orthographicSize;
-		float up = -unitSize;
+		float orthographicSize = Camera.mainCamera.orthographicSize;
+		float up = -orthographicSize;
 		float center = (up - down) / 2;
 
 		pos = panel.transform.localPosition;
 		// The panel offset is the larger of a quarter of the span from the bottom edge and the
 		// value that lifts the content bottom to half the screen height.
-		pos.y = Mathf.Max(center / 2, -unitSize / 2 - down);
+		pos.y = Mathf.Max(center / 2, -orthographicSize / 2 - down);
 		panel.transform.localPosition = pos;
 	}
 	
 	private void OnItemSelected(Control ctrl)
 	{
-		ControlServerShopItem itm = ctrl as ControlServerShopItem;
-		currentItem = itm.item;
+		ControlServerShopItem shopItem = ctrl as ControlServerShopItem;
+		currentItem = shopItem.item;
 		// This product id raises the "OnBurstly" event instead of making a purchase.
 		if(currentItem.productId == "[OfferBurstly]")
 		{
@@ -207,10 +206,9 @@ public class DialogServerShop : ControlDialog
 			if (!string.IsNullOrEmpty(currentItem.priceReal)) {
 				BuyRoutine(currentItem);
 		} else {
-			PlayerProfile pp = CD.player;
 			// Game-currency items ask for confirmation only when the player has enough money; the
 			// confirmation then calls OnBuyConfirm.
-			bool enough = Model.Price.checkEnoughMoney(pp, new Model.Price(currentItem.priceGold, currentItem.priceCrystals), -65f);
+			bool enough = Model.Price.checkEnoughMoney(CD.player, new Model.Price(currentItem.priceGold, currentItem.priceCrystals), -65f);
 			if (enough) {
 				DialogMessageBox dialog = DialogMessageBox.ShowConfirmation(gameObject, Locale.T("armor_confirm_buy_item"));
 				dialog.eventName = "OnBuyConfirm";
@@ -264,15 +262,15 @@ public class DialogServerShop : ControlDialog
 	public static void SaveTab(TopMenuMODE _shopType, int _index)
 	{
 		Preferences prefs = CD.player.personalSettings.GetPrefs();
-		Preferences n1 = prefs.GetNode("ServerShopTab");
-		n1.SetInt(_shopType.ToString(), _index);
+		Preferences tabNode = prefs.GetNode("ServerShopTab");
+		tabNode.SetInt(_shopType.ToString(), _index);
 	}
 
 	int LoadTab()
 	{
 		Preferences prefs = CD.player.personalSettings.GetPrefs();
-		Preferences n1 = prefs.GetNode("ServerShopTab");
-		return n1.GetInt(shopType.ToString(), 0);
+		Preferences tabNode = prefs.GetNode("ServerShopTab");
+		return tabNode.GetInt(shopType.ToString(), 0);
 	}
 
 	private void SelectTab(int _index)
@@ -281,12 +279,12 @@ public class DialogServerShop : ControlDialog
 		Debug.Log("Tab selected: " + index);
 		index = _index;
 		SaveTab(shopType, _index);
-		float take = Screen.width * index / Utils.unitSize;
+		float panelsOffsetX = Screen.width * index / Utils.unitSize;
 		for (int i = 0; i != panels.Length; i++) {
 			if (i == index) tabs[i].SetToggleState("Active");
 			else tabs[i].SetToggleState("Normal");
 		}
-		iTween.MoveTo(panels[0].transform.parent.parent.gameObject, new Vector3(-take, 0f, 0f), 0.6f);
+		iTween.MoveTo(panels[0].transform.parent.parent.gameObject, new Vector3(-panelsOffsetX, 0f, 0f), 0.6f);
 	}
 
 	private void OnTab1()

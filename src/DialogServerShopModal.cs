@@ -122,14 +122,14 @@ public class DialogServerShopModal : ControlDialogModal
 				CreateGoods(panels[i], provider.tabs[i].items);
 				tabs[i].Text = provider.tabs[i].name;
 
-				var tabDescriptionOffset = new Vector3(92, 0, 0);
-				var tabPosition = panels[i].GetComponent<LayoutCentered>();
+				var columnStep = new Vector3(92, 0, 0);
+				var tabLayout = panels[i].GetComponent<LayoutCentered>();
 				// Tabs with fewer than 5 goods get a wider column step.
 				if (provider.tabs[i].items.Count < 5)
-					tabDescriptionOffset = new Vector3(100, 0, 0);
+					columnStep = new Vector3(100, 0, 0);
 
-				tabPosition.columnStep = tabDescriptionOffset;
-				tabPosition.Refresh();
+				tabLayout.columnStep = columnStep;
+				tabLayout.Refresh();
 				
 				
 				SpriteLabel tabDescription;
@@ -225,8 +225,8 @@ public class DialogServerShopModal : ControlDialogModal
 	void OnUpdateProducts()
 	{
 		if(this != null)
-			foreach(var beef in GetComponentsInChildren<ControlServerShopItem>())
-				beef.UpdateProductPrice();
+			foreach(var shopItem in GetComponentsInChildren<ControlServerShopItem>())
+				shopItem.UpdateProductPrice();
 	}
 	
 	ServerShopProvider.Item currentItem;
@@ -249,8 +249,7 @@ public class DialogServerShopModal : ControlDialogModal
 
 	void PositionGoods(GameObject panel)
 	{
-		Layout layout = panel.GetComponent<Layout>();
-		layout.Refresh();
+		panel.GetComponent<Layout>().Refresh();
 	}
 	
 	void BuyAmulet()
@@ -262,10 +261,9 @@ public class DialogServerShopModal : ControlDialogModal
 			BuyRoutine(currentItem);
 		else
 		{
-			var player = CD.player;
 			// The gold and crystal check must pass before a confirmation appears. If it fails,
 			// nothing happens here.
-			var playerEnoughMoney = Model.Price.checkEnoughMoney(player, new Model.Price(currentItem.priceGold, currentItem.priceCrystals), -85f);
+			var playerEnoughMoney = Model.Price.checkEnoughMoney(CD.player, new Model.Price(currentItem.priceGold, currentItem.priceCrystals), -85f);
 			if(playerEnoughMoney)
 			{
 				var confirmationDialog = DialogMessageBox.ShowConfirmation(gameObject, Locale.T("armor_confirm_buy_item"));
@@ -304,8 +302,7 @@ public class DialogServerShopModal : ControlDialogModal
 		}
 		else
 		{
-			var player = CD.player;
-			var playerEnoughMoney = Model.Price.checkEnoughMoney(player, new Model.Price(currentItem.priceGold, currentItem.priceCrystals), -85f);
+			var playerEnoughMoney = Model.Price.checkEnoughMoney(CD.player, new Model.Price(currentItem.priceGold, currentItem.priceCrystals), -85f);
 			if(playerEnoughMoney)
 			{
 				var confirmationDialog = DialogMessageBox.ShowConfirmation(gameObject, 
@@ -427,8 +424,8 @@ public class DialogServerShopModal : ControlDialogModal
 			tabs[i].spriteText.gameObject.SetActiveRecursively(i == index);
 			if(tab.GetType() == typeof(UIStateToggleBtn))
 			{
-				var stb = tab as UIStateToggleBtn;
-				stb.SetToggleState(i == index ? "Active" : "Normal");
+				var toggleButton = tab as UIStateToggleBtn;
+				toggleButton.SetToggleState(i == index ? "Active" : "Normal");
 			}
 			else if(tab.GetType() == typeof(UIButtonCustomTiledCenter))
 			{

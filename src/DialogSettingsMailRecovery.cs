@@ -11,8 +11,8 @@ public class DialogSettingsMailRecovery : DialogSettingsMailRegister
 	{
 		var dialog = (DialogMessageBox)enterMailDialogPrefab.CreateInstance(gameObject);
 		dialog.SetText(Locale.T("mail__recovery_request"));
-		var t = dialog.GetComponentInChildren<UITextField>();
-		var t1 = dialog.GetComponentInChildren<SpriteText>();
+		var textField = dialog.GetComponentInChildren<UITextField>();
+		var spriteText = dialog.GetComponentInChildren<SpriteText>();
 		dialog.eventName = "OnEnterEmailConfirm";
 		dialog.eventNameCancel = "OnDialogCancel";
 

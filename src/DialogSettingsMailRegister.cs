@@ -38,8 +38,8 @@ public class DialogSettingsMailRegister : ControlDialog
 	{
 		var dialog = (DialogMessageBox)enterMailDialogPrefab.CreateInstance(gameObject);
 		dialog.SetText(Locale.T("mail__enter_mail"));
-		var t = dialog.GetComponentInChildren<UITextField>();
-		var t1 = dialog.GetComponentInChildren<SpriteText>();
+		var textField = dialog.GetComponentInChildren<UITextField>();
+		var spriteText = dialog.GetComponentInChildren<SpriteText>();
 		// The event names are method names called on this object by the message box.
 		dialog.eventName = "OnEnterEmailConfirm";
 		dialog.eventNameCancel = "OnDialogCancel";
@@ -124,9 +124,7 @@ public class DialogSettingsMailRegister : ControlDialog
 		// The pattern accepts a quoted local part or one of dot-separated allowed characters with
 		// no double dots, and a domain that is an IPv4 literal in brackets or labels ending in a 2
 		// to 6 letter TLD.
-		bool emailOk = Regex.IsMatch(strIn, @"^(?("")("".+?""@)|(([0-9a-zA-Z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-zA-Z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,6}))$");
-
-		return emailOk;
+		return Regex.IsMatch(strIn, @"^(?("")("".+?""@)|(([0-9a-zA-Z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-zA-Z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-zA-Z][-\w]*[0-9a-zA-Z]\.)+[a-zA-Z]{2,6}))$");
 	}
 
 	#endregion

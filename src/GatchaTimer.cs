@@ -53,8 +53,7 @@ public class GatchaTimer : Control
     {
         // Cycles through six icon sets by play count. Example: count 7 loads cubes_2.
         string gatchaSpriteName = "Textures/Icons/Gatcha/cubes_" + (CD.player.gatchaInfo.playingCount % 6 + 1).ToString();
-        UnityEngine.Sprite[] s = Resources.LoadAll<UnityEngine.Sprite>(gatchaSpriteName);
-        return s[0];
+        return Resources.LoadAll<UnityEngine.Sprite>(gatchaSpriteName)[0];
     }
 
     private void SetGatchaPriceFree()

@@ -43,8 +43,7 @@ public class GoodsAdviser : MonoBehaviour
             if (playerProfile.crystals < prevPlayerCrystals)
                 return;
 
-            float curTime = Time.realtimeSinceStartup;
-            float deltaTime = curTime - lastUpdateTime;
+            float deltaTime = Time.realtimeSinceStartup - lastUpdateTime;
             if (deltaTime < periodNotification)
                 return;
 
@@ -143,7 +142,7 @@ public class GoodsAdviser : MonoBehaviour
             {
                 // Items with a real-money price are skipped; the product ID must be in the given
                 // list.
-                if (string.IsNullOrEmpty(item.priceReal) && player.crystals >= item.priceCrystals && item.priceCrystals > 0 && player.gold >= item.priceGold && inNames.Exists(pa => pa == item.productId))
+                if (string.IsNullOrEmpty(item.priceReal) && player.crystals >= item.priceCrystals && item.priceCrystals > 0 && player.gold >= item.priceGold && inNames.Exists(name => name == item.productId))
                 {
                     bestBuys.Add(item);
                 }
@@ -171,7 +170,7 @@ public class GoodsAdviser : MonoBehaviour
         if (bestAmulet != null)
         {
             // Upgrade products get the upgrade message; the others get the plain amulet message.
-            string msg = shortProductNameList.Exists(pa => pa == bestAmulet.productId) ? Locale.T("best_amulet_upgrade_enough_money", bestAmulet.description) : Locale.T("best_amulet_enough_money", bestAmulet.description);
+            string msg = shortProductNameList.Exists(name => name == bestAmulet.productId) ? Locale.T("best_amulet_upgrade_enough_money", bestAmulet.description) : Locale.T("best_amulet_enough_money", bestAmulet.description);
             return new IngameNotification(msg, string.Empty, IngameNotification.Type.BEST_AMULET, MiniJSON.JsonEncode(bestAmulet), IngameNotification.Action.None);
         }
         return null;

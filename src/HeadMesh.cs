@@ -9,9 +9,9 @@ public class HeadMesh : BodyMesh
 	}
 
 
-	public override void WearArmor(bool b)
+	public override void WearArmor(bool wear)
 	{
-		helmOn = b;
+		helmOn = wear;
 		// Refreshes the mesh right away so the new texture shows.
 		UpdateBody(knight);
 	}

@@ -10,7 +10,7 @@ public class IntroCameraAnimation : CameraAnimation {
     /// Set by whichever comes first, skip or end of animation, so OnIntroComplete is raised only
     /// once.
     /// </summary>
-    bool animationSkipped;
+    bool introFinished;
 
     protected override void DefineInitCameraPosition() {
         initOrthSize = 85;
@@ -35,11 +35,11 @@ public class IntroCameraAnimation : CameraAnimation {
 
     protected override void OnAnimationPlayed()
     {
-        if (animationSkipped)
+        if (introFinished)
         {
             return;
         }
-        animationSkipped = true;
+        introFinished = true;
         RaiseEvent(this, "OnIntroComplete");
     }
 
@@ -51,11 +51,11 @@ public class IntroCameraAnimation : CameraAnimation {
 
     public void OnIntroSkip(Control ctrl)
     {
-        if (animationSkipped)
+        if (introFinished)
         {
             return;
         }
-        animationSkipped = true;
+        introFinished = true;
         RaiseEvent(this, "OnIntroComplete");
     }
 

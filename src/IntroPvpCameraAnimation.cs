@@ -11,7 +11,7 @@ public class IntroPvpCameraAnimation : CameraAnimation
     /// Ensures OnIntroPvpComplete is raised and the dialog closed only once, whether by skip or by
     /// the end.
     /// </summary>
-    bool animationSkipped;
+    bool introFinished;
 
 
     protected override void DefineInitCameraPosition() {
@@ -57,11 +57,11 @@ public class IntroPvpCameraAnimation : CameraAnimation
 
     protected override void OnAnimationPlayed()
     {
-        if (animationSkipped)
+        if (introFinished)
         {
             return;
         }
-        animationSkipped = true;
+        introFinished = true;
         RaiseEvent(this, "OnIntroPvpComplete");
         CloseDialog();
     }
@@ -71,11 +71,11 @@ public class IntroPvpCameraAnimation : CameraAnimation
 
     public void OnIntroSkip(Control ctrl)
     {
-        if (animationSkipped)
+        if (introFinished)
         {
             return;
         }
-        animationSkipped = true;
+        introFinished = true;
         RaiseEvent(this, "OnIntroPvpComplete");
         CloseDialog();
     }

@@ -157,12 +157,12 @@ public class Knight : MonoBehaviour {
     private void Awake() {
  		// Indexes follow the Model.Armor.Type values cast to int; slots 6 and 7 stay null, and
  		// RemoveArmor returns early for those types without spawning a falling piece.
- 		armorPrefabs[3] = removeHelmPrefab;
- 		armorPrefabs[4] = removeShoulderPrefab;
- 		armorPrefabs[2] = removeChestPrefab;
- 		armorPrefabs[1] = removeLegsPrefab;
- 		armorPrefabs[0] = removeShieldPrefab;
- 		armorPrefabs[5] = removeLancePrefab;
+ 		armorPrefabs[(int)Model.Armor.Type.Helm] = removeHelmPrefab;
+ 		armorPrefabs[(int)Model.Armor.Type.Shoulder] = removeShoulderPrefab;
+ 		armorPrefabs[(int)Model.Armor.Type.Chest] = removeChestPrefab;
+ 		armorPrefabs[(int)Model.Armor.Type.Legs] = removeLegsPrefab;
+ 		armorPrefabs[(int)Model.Armor.Type.Shield] = removeShieldPrefab;
+ 		armorPrefabs[(int)Model.Armor.Type.Lance] = removeLancePrefab;
     }
 
     protected GameObject GetAudioPrefab() {
@@ -308,17 +308,17 @@ public class Knight : MonoBehaviour {
         // on the same body part.
         float dir = transform.localScale.z > 0 ? 1 : -1;
 
-        GameObject obj = (GameObject)UnityEngine.Object.Instantiate (prefab);
-        obj.name = name;
-        obj.transform.parent = parent;
-        obj.transform.localPosition = new Vector3(pos.x * dir, pos.y, pos.z);
-        obj.transform.localRotation = Quaternion.Euler (0, 90, 0);
-        SphereCollider sphere = obj.GetComponent<SphereCollider>();
+        GameObject collisionObject = (GameObject)UnityEngine.Object.Instantiate (prefab);
+        collisionObject.name = name;
+        collisionObject.transform.parent = parent;
+        collisionObject.transform.localPosition = new Vector3(pos.x * dir, pos.y, pos.z);
+        collisionObject.transform.localRotation = Quaternion.Euler (0, 90, 0);
+        SphereCollider sphere = collisionObject.GetComponent<SphereCollider>();
         if (sphere != null)
         {
             sphere.radius = radius;
         }
-        CapsuleCollider capsule = obj.GetComponent<CapsuleCollider>();
+        CapsuleCollider capsule = collisionObject.GetComponent<CapsuleCollider>();
         if (capsule != null)
         {
             capsule.radius = radius;
@@ -665,8 +665,7 @@ public class Knight : MonoBehaviour {
         // Mirrors the angle about the middle of the allowed range: with range {270, 235} the
         // middle is 252.5, so 260 becomes 245. The clamp keeps the result inside the range after
         // EffectDisplaceRightHand has shifted it.
-        var value = middle - (this.lanceAngle - middle);
-        return Mathf.Clamp(value, this.lanceAngleRange[1], this.lanceAngleRange[0]);
+        return Mathf.Clamp(middle - (this.lanceAngle - middle), this.lanceAngleRange[1], this.lanceAngleRange[0]);
 	}
 
     public void EffectSmokeBomb() {
@@ -822,29 +821,27 @@ public class Knight : MonoBehaviour {
     }
     
     protected void UpdateColor(Model.Armor.Type armor, Color c) {
-        foreach (var mesh in mesh.armorMeshes[armor]) {
-            mesh.UpdateColor(c);
+        foreach (var armorMesh in mesh.armorMeshes[armor]) {
+            armorMesh.UpdateColor(c);
         }
     }
 
     protected void SetMaterials() {
         for (int i = 0; i < 8; i++) {
-            Model.Armor armor = knight.knight.armors[i];
-            mesh.UpdateMaterial(armor, knight.isArmorRemoved((Model.Armor.Type)i));
+            mesh.UpdateMaterial(knight.knight.armors[i], knight.isArmorRemoved((Model.Armor.Type)i));
         }
     }
 
     protected AnimationState[] InitAdditionalAnimations(int layer, AnimationBlendMode blend, params string[] animationsNames) {
-        var res = new AnimationState[animationsNames.Length];
+        var states = new AnimationState[animationsNames.Length];
         for (int i = 0; i != animationsNames.Length; ++i) {
-            string animationName = animationsNames[i];
-            AnimationState state = view.animation[animationName];
+            AnimationState state = view.animation[animationsNames[i]];
             state.layer = layer;
             state.blendMode = blend;
-            res[i] = state;
+            states[i] = state;
         }
         
-        return res;
+        return states;
     }
     
     public void HighLightArmor(Model.Armor.Type type) {
@@ -889,11 +886,10 @@ public class Knight : MonoBehaviour {
         float toMove = target.y - lancePos.y;
         // Uses real elapsed time so the lance tracks the magnet at the same rate under slow
         // motion; the early return above already handles a zero time scale.
-        var diff = Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : 1f;
+        var realDeltaTime = Time.timeScale > 0 ? Time.deltaTime / Time.timeScale : 1f;
 	    // Rotates the lance in proportion to the height gap to the rival shield, 5 degrees per
 	    // unit per second, and clamps to the lance range so it cannot swing past its limits.
-	    float value = 5f * diff * toMove;
-	    lanceAngle -= value;
+	    lanceAngle -= 5f * realDeltaTime * toMove;
 	    lanceAngle = Mathf.Clamp (lanceAngle,        lanceAngleRange[1], lanceAngleRange[0]);
 	}
     internal void MoveLance (float val) {
@@ -991,8 +987,8 @@ public class Knight : MonoBehaviour {
 
 
         // The stub is hung on the attacker's lance so the victim is carried with it.
-        Transform hit = attackerView.view.transform.FindChild("joint_MAN_Bodi/joint_lance/joint_MAN_Hand_R/joint_weapon2/joint_weapon1/polySurface1");
-        stub.parent = hit;
+        Transform attackerLance = attackerView.view.transform.FindChild("joint_MAN_Bodi/joint_lance/joint_MAN_Hand_R/joint_weapon2/joint_weapon1/polySurface1");
+        stub.parent = attackerLance;
 
         var armorScale = body.parent.localScale;
         if (transform.localScale.z < 0)
@@ -1029,8 +1025,7 @@ public class Knight : MonoBehaviour {
     public void FinishHim() {
         if (fatalityVictim != null) {
             // The helm comes from the victim's rival, the attacker itself, not from the victim.
-            var helmTransform = fatalityVictim.rival.mesh.GetTransform(Model.Armor.Type.Helm);
-            GameObject helm = helmTransform.gameObject;
+            GameObject helm = fatalityVictim.rival.mesh.GetTransform(Model.Armor.Type.Helm).gameObject;
             
             // One day we'll die. Fly away, little knight, fly...
             iTween.MoveAdd(helm, new Vector3(0, 500f, 0), 2f);
@@ -1100,8 +1095,7 @@ public class Knight : MonoBehaviour {
         // Runs only while the view still has the small pre-enhance scale, so a second call after
         // the growth does nothing.
         if (view.transform.localScale == smallKnightScale) {
-            string path = "Prefabs/Effects/Enhance";
-            GameObject prefab = (GameObject)Resources.Load(path);
+            GameObject prefab = (GameObject)Resources.Load("Prefabs/Effects/Enhance");
             enhanceIcon = (GameObject)UnityEngine.Object.Instantiate(prefab);
 
             var sprite = enhanceIcon.GetComponent<Sprite>();
@@ -1109,8 +1103,7 @@ public class Knight : MonoBehaviour {
                 sprite.LateUpdate();
             }
             
-            var mesh = enhanceIcon.GetComponent<MeshFilter>().mesh;
-            Utils.UpdateColor(mesh, new Color(1f, 1f, 1f, 1f));
+            Utils.UpdateColor(enhanceIcon.GetComponent<MeshFilter>().mesh, new Color(1f, 1f, 1f, 1f));
             
             Utils.SetParent(enhanceIcon.transform, this.transform);
             enhanceIcon.transform.localPosition = new Vector3(0, 85f, 10);
@@ -1223,9 +1216,9 @@ public class Knight : MonoBehaviour {
         return knight.knight.IsMale ();
     }
 
-    public void SetLanceSize(float ls)
+    public void SetLanceSize(float size)
     {
         // Scales all three axes evenly, so any earlier per-axis lance scale is overwritten.
-        lance.localScale = new Vector3(ls, ls, ls);
+        lance.localScale = new Vector3(size, size, size);
     }
 }

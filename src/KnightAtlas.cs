@@ -19,8 +19,7 @@ public class KnightAtlas
     /// </summary>
     public Rect GetRect(Model.Armor.Type type, int part)
     {
-        var name = GetName(type, part);
-        return atlas.GetNamedRect(name, "empty");
+        return atlas.GetNamedRect(GetName(type, part), "empty");
     }
 
     private string GetName(Model.Armor.Type type, int part)

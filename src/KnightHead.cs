@@ -181,16 +181,16 @@ public class KnightHead : MonoBehaviour
     /// </summary>
     public void AttachToBody(KnightMesh body)
     {
-        Transform head = body.armorMeshes[Model.Armor.Type.Helm][0].transform;
-        transform.rotation = head.rotation;
-        transform.localScale = new Vector3(-1.0f / head.lossyScale.x, 1.0f / head.lossyScale.y, 1.0f / head.lossyScale.z);
+        Transform helm = body.armorMeshes[Model.Armor.Type.Helm][0].transform;
+        transform.rotation = helm.rotation;
+        transform.localScale = new Vector3(-1.0f / helm.lossyScale.x, 1.0f / helm.lossyScale.y, 1.0f / helm.lossyScale.z);
         transform.localPosition = GetHeadPosition(body.GetCareer(Model.Armor.Type.Helm));
 
-        Utils.SetParent(transform, head);
+        Utils.SetParent(transform, helm);
 
         // Puts the head half a unit behind the helm in z after parenting, so depth is taken from
         // the helm's world position.
-        transform.position = new Vector3(transform.position.x, transform.position.y, head.position.z + 0.5f);
+        transform.position = new Vector3(transform.position.x, transform.position.y, helm.position.z + 0.5f);
     }
 
     /// <summary>

@@ -101,8 +101,8 @@ public class KnightMesh
 
 	protected void InitBodyTransforms()
 	{
-	    var buffer = view.GetComponentsInChildren<BodyMesh>();
-	    foreach (var body in buffer)
+	    var bodies = view.GetComponentsInChildren<BodyMesh>();
+	    foreach (var body in bodies)
 	    {
             if (!bodyMeshes.ContainsKey(body.type))
                 bodyMeshes.Add(body.type, new List<BodyMesh>());
@@ -133,11 +133,11 @@ public class KnightMesh
 
     public void UpdateMaterial(Model.Armor armor, bool isDismaounted = false)
     {
-        List<ArmorMesh> buffer = armorMeshes[armor.armorType];
+        List<ArmorMesh> meshes = armorMeshes[armor.armorType];
 
-        foreach (var a in buffer)
+        foreach (var mesh in meshes)
         {
-            a.UpdateArmor(isDismaounted ? null : armor);
+            mesh.UpdateArmor(isDismaounted ? null : armor);
         }
 
         // Chest armour also dresses the Arms meshes by temporarily switching the type, then
@@ -152,10 +152,10 @@ public class KnightMesh
 
     public void UpdateMaterial(BodyType type, Model.Knight knight)
     {
-        List<BodyMesh> buffer = bodyMeshes[type];
-        foreach(var a in buffer)
+        List<BodyMesh> meshes = bodyMeshes[type];
+        foreach(var mesh in meshes)
         {
-            a.UpdateBody(knight);
+            mesh.UpdateBody(knight);
         }
     }
 
@@ -172,8 +172,7 @@ public class KnightMesh
     {
         if (meshInstance == null)
         {
-            var prefab = GetPrefab();
-            var model = (GameObject)UnityEngine.Object.Instantiate(prefab);
+            var model = (GameObject)UnityEngine.Object.Instantiate(GetPrefab());
             model.transform.position = new Vector3(1000f, 1000f, -10000f);
             model.AddComponent<StayAlive>();
             meshInstance = new KnightMesh(model.transform, new Model.Knight("normal", 1));
@@ -214,8 +213,7 @@ public class KnightMesh
     /// </summary>
     public static Transform CreateArmorModel(Model.Armor armor, Transform parent)
     {
-        var model = GetModel();
-        var prefab = model.GetTransform(armor.armorType).gameObject;
+        var prefab = GetModel().GetTransform(armor.armorType).gameObject;
         var createdArmor = (GameObject)UnityEngine.Object.Instantiate(prefab);
 
         var armorMeshes = createdArmor.GetComponentsInChildren<ArmorMesh>();

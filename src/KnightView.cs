@@ -23,8 +23,7 @@ public class KnightView : MonoBehaviour {
   }
 
   public void Create(string career, int level) {
-    Model.Knight knight = new Model.Knight(career, level);
-    Create(knight);
+    Create(new Model.Knight(career, level));
   }
 
   public Transform GetKnight() {
@@ -32,8 +31,7 @@ public class KnightView : MonoBehaviour {
   }
 
   protected Transform GetArmorModel() {
-    GameObject prefab = KnightMesh.GetPrefab();
-    GameObject go = (GameObject)Instantiate(prefab);
+    GameObject go = (GameObject)Instantiate(KnightMesh.GetPrefab());
     go.transform.localPosition = Vector3.zero;
     // The negative x scale mirrors the model, and the 90° yaw turns it sideways.
     go.transform.localScale = new Vector3(-12, 12, 12);
@@ -65,17 +63,14 @@ public class KnightView : MonoBehaviour {
 
   public void PutHelm(bool on) {
     helmOn = on;
-    Model.Armor.Type type = Model.Armor.Type.Helm;
-    Model.Armor armor = knight.armors[(int)type];
+    Model.Armor armor = knight.armors[(int)Model.Armor.Type.Helm];
     // The helm material is shown bare when the helm is off or its armour level is 0.
     mesh.UpdateMaterial(armor, !on || armor.level == 0);
     mesh.UpdateHead(on);
   }
   
   public void RemoveArmor(Model.Armor.Type type) {
-    int i = (int)type;
-    Model.Armor armor = knight.armors[i];
-    mesh.UpdateMaterial(armor, true);
+    mesh.UpdateMaterial(knight.armors[(int)type], true);
   }
 
   public void TryOnArmor(Model.Armor armor) {

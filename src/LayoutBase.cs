@@ -17,13 +17,11 @@ public abstract class LayoutBase : Control, ILayout, ILayoutItem
 	{
 		get
 		{
-			LayoutItem layoutItem = GetComponent<LayoutItem>();
-			return layoutItem.parentLayout;
+			return GetComponent<LayoutItem>().parentLayout;
 		}
 		set
 		{
-			LayoutItem layoutItem = GetComponent<LayoutItem>();
-			layoutItem.parentLayout = value;
+			GetComponent<LayoutItem>().parentLayout = value;
 		}
 	}
 
@@ -65,8 +63,7 @@ public abstract class LayoutBase : Control, ILayout, ILayoutItem
 		{
 			if (item.gameObject.GetComponent<LayoutBase>())
 			{
-				LayoutBase childLayout = item.gameObject.GetComponent<LayoutBase>();
-				childLayout.Refresh();
+				item.gameObject.GetComponent<LayoutBase>().Refresh();
 			}
 		}
 	}

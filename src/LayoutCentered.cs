@@ -23,8 +23,7 @@ public class LayoutCentered : Layout
 			{
 				continue;
 			}
-			Vector3 position = columnStep * (index - activeCount * 0.5f + 0.5f);
-			child.localPosition = position;
+			child.localPosition = columnStep * (index - activeCount * 0.5f + 0.5f);
 			index++;
 		}
 	}

@@ -20,8 +20,7 @@ public class LayoutGrid : Layout
 			}
 			float row = index / columnCount;
 			float column = index % columnCount;
-			Vector3 position = rowStep * row + columnStep * (column - columnCount * 0.5f + 0.5f);
-			child.localPosition = position + offset;
+			child.localPosition = rowStep * row + columnStep * (column - columnCount * 0.5f + 0.5f) + offset;
 			if (scaleChildren)
 			{
 				child.localScale = Vector3.one;

@@ -18,8 +18,7 @@ public class LayoutGridDirection : Layout
 			{
 				continue;
 			}
-			Vector3 position = rowStep * (float)row + columnStep * (column - itemsInDirectionCount * 0.5f + 0.5f);
-			child.localPosition = position + offset;
+			child.localPosition = rowStep * (float)row + columnStep * (column - itemsInDirectionCount * 0.5f + 0.5f) + offset;
 			if (isVertical)
 			{
 				column++;

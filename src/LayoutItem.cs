@@ -41,8 +41,7 @@ public class LayoutItem : Control, ILayoutItem
 		{
 			if (GetComponent<LayoutBase>())
 			{
-				LayoutBase layout = GetComponent<LayoutBase>();
-				return layout.size;
+				return GetComponent<LayoutBase>().size;
 			}
 			if (!renderer || !renderer.enabled)
 			{

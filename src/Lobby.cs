@@ -54,8 +54,7 @@ public class Lobby : ControlNavigationDialogItem
 		public bool IsEnded()
 		{
 			// For example, 3600 seconds means it ends an hour after this object was created.
-			TimeSpan timespan = TimeSpan.FromSeconds(description.tournamentEndsInSec);
-			DateTime endTime = time + timespan;
+			DateTime endTime = time + TimeSpan.FromSeconds(description.tournamentEndsInSec);
 			
 			if(endTime < System.DateTime.Now)
 				return true;

@@ -4,12 +4,12 @@ using Model;
 public class LocalNotificationsListener : MonoBehaviour
 {
 	/// <summary>
-	/// Despite its name, the flag is true when the game is paused: reminders are scheduled while
-	/// away and removed on return.
+	/// The flag is true when the game is paused: reminders are scheduled while away and removed on
+	/// return.
 	/// </summary>
-	protected void OnApplicationPause(bool focus)
+	protected void OnApplicationPause(bool paused)
 	{
-		if (focus)
+		if (paused)
 		{
 			LocalNotificationManager.GetInstance().CancelAll();
 			LocalNotificationManager.GetInstance().PushAll();

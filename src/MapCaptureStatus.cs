@@ -10,7 +10,7 @@ public class MapCaptureStatus
 	/// </summary>
 	private static readonly float randomCaptureProbability = 0.05f;
 
-	private Dictionary<int, bool> dict = new Dictionary<int, bool>();
+	private Dictionary<int, bool> captured = new Dictionary<int, bool>();
 
 	public MapCaptureStatus(int tournamentIndex)
 	{
@@ -19,7 +19,7 @@ public class MapCaptureStatus
 		// Only tournaments after VampireStartTournament, up to VampireEndTournament, are tracked.
 		// Any other index reads as not captured.
 		for (int i = Tournament.VampireStartTournament + 1; i <= Tournament.VampireEndTournament; i++)
-			dict.Add(i, helper.GetCaptureStatus(i));
+			captured.Add(i, helper.GetCaptureStatus(i));
 
 		DoRandomCapture(tournamentIndex);
 	}
@@ -27,7 +27,7 @@ public class MapCaptureStatus
 	public bool GetStatus(int tournamentIndex)
 	{
 		bool status = false;
-		dict.TryGetValue(tournamentIndex, out status);
+		captured.TryGetValue(tournamentIndex, out status);
 		return status;
 	}
 
@@ -35,15 +35,15 @@ public class MapCaptureStatus
 	{
 		CaptureStatusHelper helper = CaptureStatusHelper.Instance;
 
-		foreach (int key in dict.Keys.ToList())
+		foreach (int key in captured.Keys.ToList())
 		{
 			// Never captures the current tournament or the one before it, and never re-rolls a
 			// castle already captured.
-			bool setCapture = !dict[key] && tournamentIndex != key && !(tournamentIndex - 1 == key);
+			bool setCapture = !captured[key] && tournamentIndex != key && !(tournamentIndex - 1 == key);
 
 			if (setCapture && Roll())
 			{
-				dict[key] = true;
+				captured[key] = true;
 				helper.SetCaptureStatus(key, true);
 			}
 		}
