@@ -169,11 +169,11 @@ public class MatchRoundState : MatchStateBase
         OnPlayerUsedAbility(ability, index);
     }
 
-    private void AbilityReceived(string str)
+    private void AbilityReceived(string json)
     {
         CheckCurrentState();
 
-        Hashtable data = ProtocolUtils.StringToHash(str);
+        Hashtable data = ProtocolUtils.StringToHash(json);
 
         // index arrives as a double from JSON, so it is unboxed as double before becoming an int.
         OnEnemyUsedAbility((string)data["ability"], (int)(double)data["index"]);
@@ -197,11 +197,11 @@ public class MatchRoundState : MatchStateBase
         match.protocol.SendMessage("HIT", data, true);
     }
 
-    void HitReceived(string str)
+    void HitReceived(string json)
     {
         // Decoding comes before the state check, so a bad payload throws even when this is the
         // wrong state.
-        Hashtable data = ProtocolUtils.StringToHash(str);
+        Hashtable data = ProtocolUtils.StringToHash(json);
 
         CheckCurrentState();
 

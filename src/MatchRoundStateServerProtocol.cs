@@ -109,10 +109,10 @@ public static class IProtocolExtension
     {
         // Generic payloads are encoded as a two-item array of name then data, which is not the
         // EncodeMessage format.
-        ArrayList a= new ArrayList();
-        a.Add(message);
-        a.Add(data);
-        string encodedMessage =  MiniJSON.JsonEncode(a);
+        ArrayList messageAndData= new ArrayList();
+        messageAndData.Add(message);
+        messageAndData.Add(data);
+        string encodedMessage =  MiniJSON.JsonEncode(messageAndData);
         return protocol.SendMessage(encodedMessage, reliably);
     }
 }

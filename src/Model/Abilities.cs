@@ -250,13 +250,13 @@ namespace Model
 		
 		public static string GetAbilityCareerByName(string name)
 		{
-			foreach (string type in abilitiesByCareer.Keys)
+			foreach (string careerName in abilitiesByCareer.Keys)
 			{
-				foreach (string innerName in abilitiesByCareer[type])
+				foreach (string innerName in abilitiesByCareer[careerName])
 				{
 					if (innerName == name)
 					{
-						return type;
+						return careerName;
 					}
 				}
 			}

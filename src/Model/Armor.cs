@@ -110,8 +110,7 @@ namespace Model
 
 
 		public Armor Clone() {
-			Armor armorClone = (Armor)this.MemberwiseClone();
-			return armorClone;
+			return (Armor)this.MemberwiseClone();
 		}
 
 		public static Armor Find(string career, Type type, int level) {

@@ -23,10 +23,10 @@ namespace Model {
         /// Indexed by (int)Armor.Type. Damage effects add to and subtract from these slots, so the
         /// array must have a slot for every armour type the knight has.
         /// </summary>
-        internal float[] damages = new float[8];
+        internal float[] damages = new float[(int)Armor.Type.Count];
 
         public Knight knight;
-        protected bool[] armorRemoved = new bool[8];
+        protected bool[] armorRemoved = new bool[(int)Armor.Type.Count];
         private bool blockAbilitiesUsage;
         internal bool applyTeleport;
 
@@ -93,8 +93,7 @@ namespace Model {
             // stale sums in damage and damages.
             StopEffects();
 
-            object[] objects = ((ArrayList) data["armorRemoved"]).ToArray();
-            bool[] removeArmors = Array.ConvertAll(objects, x => (bool) x);
+            bool[] removeArmors = Array.ConvertAll(((ArrayList) data["armorRemoved"]).ToArray(), x => (bool) x);
             // Merging only ever sets the removed flag. An armour removed on either side stays
             // removed.
             for (int i = 0; i < removeArmors.Length; i++) if (removeArmors[i]) armorRemoved[i] = true;
@@ -340,16 +339,16 @@ namespace Model {
         }
 
         public Abilities.Ability StoleAbility() {
-            List<Abilities.Ability> abilities = new List<Abilities.Ability>();
+            List<Abilities.Ability> usableAbilities = new List<Abilities.Ability>();
             for (int i = 0; i < this.abilities.Count; i++) {
                 if (this.abilities[i].CanUse()) {
-                    abilities.Add(this.abilities[i]);
+                    usableAbilities.Add(this.abilities[i]);
                 }
             }
-            if (abilities.Count == 0) return null;
+            if (usableAbilities.Count == 0) return null;
             // Random.Range with int arguments excludes the upper bound, so every usable ability
             // can be picked.
-            Abilities.Ability ability = abilities[Random.Range(0, abilities.Count)];
+            Abilities.Ability ability = usableAbilities[Random.Range(0, usableAbilities.Count)];
             stealSuccess = true;
             this.abilities.RemoveAbility(ability);
             return ability;

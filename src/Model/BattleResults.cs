@@ -76,9 +76,9 @@ namespace Model {
             return GetDamageMade(rightRoundCalculators);
         }
 
-        private int GetDamageMade(List<RoundCalculator> cals) {
+        private int GetDamageMade(List<RoundCalculator> calculators) {
             int damage = 0;
-            cals.ForEach(c => damage += c.GetDamageMade());
+            calculators.ForEach(c => damage += c.GetDamageMade());
             return damage;
         }
 

@@ -241,8 +241,7 @@ namespace Model
 			GoodsList items = new GoodsList();
 			for (int i = 0; i < 6; i++) 
 			{
-				Armor armor = GenerateItem();
-				var newItem = new GoodsProvider.Item() { armor = armor };
+				var newItem = new GoodsProvider.Item() { armor = GenerateItem() };
 				SetArmorPrice(ref newItem, career);
 				items.Add(newItem);
 			}
@@ -278,9 +277,7 @@ namespace Model
 			{
 				Knight.Career careerInfo = Knight.careers[career];
 
-				Armor result = Armor.GenerateItem(armor, careerInfo, level);
-
-                return result;
+				return Armor.GenerateItem(armor, careerInfo, level);
 			}
 			else
 			{
@@ -336,7 +333,7 @@ namespace Model
 			}
 			else if (armor.armorType != Armor.Type.Lance && armor.armorType != Armor.Type.Horse)
 			{
-				personCoef *= (float)armor.block / (float)career.armorAbsorbPerCent * 0.01f;
+				personCoef *= (float)armor.block / career.armorAbsorbPerCent * 0.01f;
 			}
 			price *= personCoef;
 			item.priceGold = UnityEngine.Mathf.RoundToInt(price);

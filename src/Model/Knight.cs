@@ -125,7 +125,7 @@ namespace Model
 
         public Bonus bonus = new Bonus();
 
-        public Armor[] armors = new Armor[8];
+        public Armor[] armors = new Armor[(int)Armor.Type.Count];
 
         public bool boss;
         public bool giant;
@@ -218,13 +218,13 @@ namespace Model
 
         public static string[] GetCareersNamesExclude(string exclude)
         {
-            var careers = GetCareersNames();
-            careers = careers.Where(val => val != exclude).ToArray();
+            var careerNames = GetCareersNames();
+            careerNames = careerNames.Where(val => val != exclude).ToArray();
 
             // The order is random on each call.
-            Utils.Shuffle(careers, 0, careers.Length - 1);
+            Utils.Shuffle(careerNames, 0, careerNames.Length - 1);
 
-            return careers;
+            return careerNames;
         }
 
         /// <summary>
@@ -235,20 +235,20 @@ namespace Model
             if (GetAbilityCrystalPrice(ability) != 0)
                 return 0;
 
-            int[] pricesN = { 500, 1000, 10000, 50000};
-            int[] pricesP = { 100, 500, 2000, 10000 };
+            int[] otherCareerPrices = { 500, 1000, 10000, 50000};
+            int[] ownCareerPrices = { 100, 500, 2000, 10000 };
             // The index is the ability's position in its career list (0 to 3). Abilities of the
             // player's own career use the cheaper table, for example position 2 costs 2000 instead
             // of 10000.
-            return IsPlayerCareerAbility(ability) ? pricesP[GetAbilityLevel(ability)] : pricesN[GetAbilityLevel(ability)];
+            return IsPlayerCareerAbility(ability) ? ownCareerPrices[GetAbilityLevel(ability)] : otherCareerPrices[GetAbilityLevel(ability)];
         }
 
         public static int GetAbilityCrystalPrice(string ability)
         {
-            int[] pricesN = { 0, 0, 5, 10};
-            int[] pricesP = { 0, 0, 2, 4 };
+            int[] otherCareerPrices = { 0, 0, 5, 10};
+            int[] ownCareerPrices = { 0, 0, 2, 4 };
             // Positions 0 and 1 cost no crystals, so they are paid in coins.
-            return IsPlayerCareerAbility(ability) ? pricesP[GetAbilityLevel(ability)] : pricesN[GetAbilityLevel(ability)];
+            return IsPlayerCareerAbility(ability) ? ownCareerPrices[GetAbilityLevel(ability)] : otherCareerPrices[GetAbilityLevel(ability)];
         }
 
         public static Price GetArmorPrice(int level)
@@ -371,13 +371,12 @@ namespace Model
         public void UpdateArmorSet()
         {
             // Slot 7 always holds the same item as slot 2; run this after any change to slot 2.
-            armors[7] = armors[2];
+            armors[(int)Armor.Type.Arms] = armors[(int)Armor.Type.Chest];
         }
 
         public float GetHorseSpeed()
         {
-            float speed = 1;
-            return speed;
+            return 1;
         }
 
         public bool IsEquipped(Armor item)
@@ -402,8 +401,7 @@ namespace Model
 
         public bool IsCriticalHit()
         {
-            float rnd = Random.value;
-            return rnd < GetCriticalChance();
+            return Random.value < GetCriticalChance();
         }
 
         private float GetCriticalChance()
@@ -415,8 +413,7 @@ namespace Model
             {
                 total += armors[t].crit;
             }
-            float chance = total / 100f;
-            return chance;
+            return total / 100f;
 
         }
         #endregion
@@ -437,10 +434,10 @@ namespace Model
             List<Abilities.Ability> list = new List<Abilities.Ability>();
             // Only abilities with position below maxAbilities are returned. With the default of -1
             // the list is empty until maxAbilities is set.
-            for (int a = 0; a < abilities.Count; a++)
+            for (int i = 0; i < abilities.Count; i++)
             {
-                if (abilities[a] != null && abilities[a].position < maxAbilities)
-                    list.Add(abilities[a]);
+                if (abilities[i] != null && abilities[i].position < maxAbilities)
+                    list.Add(abilities[i]);
             }
             list.Sort(delegate(Abilities.Ability l, Abilities.Ability r) { return l.position - r.position; });
             List<string> sortedNames = new List<string>();

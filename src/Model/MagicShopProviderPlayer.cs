@@ -26,9 +26,9 @@ namespace Model
 
 			PlayerProfile player = CD.player;
 
-			foreach (string item in careersWithAbilities)
+			foreach (string careerName in careersWithAbilities)
 			{
-				Knight.Career info = Knight.careers[item];
+				Knight.Career info = Knight.careers[careerName];
 				foreach (string ability in info.abilities)
 				{					
 					abilitiesToBuy.Add (new Item() {

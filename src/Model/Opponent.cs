@@ -59,23 +59,22 @@ public class Opponent {
 
 	public Knight GetKnight() {
 		int i = 0;
-		Armor[] l = new Armor[armors.Count];
-		foreach(Armor p in armors)
+		Armor[] armorCopies = new Armor[armors.Count];
+		foreach(Armor armor in armors)
 		{
-			l[i] = p.Clone();
+			armorCopies[i] = armor.Clone();
 			i++;
 		}
-		Knight result = new Knight(career, level, l);
+		Knight result = new Knight(career, level, armorCopies);
 		result.displayName = this.name;
 		
 		List<Abilities.Ability> newAbilities = new List<Abilities.Ability>();
-		foreach (Abilities.Ability a in abilities)
+		foreach (Abilities.Ability ability in abilities)
 		{
 			// Only abilities placed in the first maxAbilities slots are copied to the knight.
-			if (a.position < maxAbilities)
+			if (ability.position < maxAbilities)
 			{
-				Abilities.Ability newA = new Abilities.Ability(a.name, a.amount, a.position);
-				newAbilities.Add(newA);
+				newAbilities.Add(new Abilities.Ability(ability.name, ability.amount, ability.position));
 			}
 		}
 		Abilities newAbilitiesContainer = new Abilities(this.career, newAbilities);

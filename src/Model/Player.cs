@@ -108,7 +108,7 @@ namespace Model
 			this.slot = slot;
 
 			// Writes the stored crystal count back, or 2 on a new slot, so the key always exists.
-			prefs.SetInt("Crystals", prefs.GetInt("Crystals", 2));
+			prefs.SetInt("Crystals", prefs.GetInt("Crystals", START_CRYSTALS_AMOUNT));
 		}
 		
 		public long GetMemberNo()
@@ -177,12 +177,10 @@ namespace Model
 		/// </summary>
 		public void SetSurvivalLevel(int tournament)
 		{
-			int _tournament = tournament;
+			prefs.SetInt("SurvivalLevel", tournament);
 			
-			prefs.SetInt("SurvivalLevel", _tournament);
-			
-			if(_tournament > prefs.GetInt("MaxSurvivalLevel", 0))
-				prefs.SetInt("MaxSurvivalLevel", _tournament);
+			if(tournament > prefs.GetInt("MaxSurvivalLevel", 0))
+				prefs.SetInt("MaxSurvivalLevel", tournament);
 
 		}
 		
@@ -223,11 +221,11 @@ namespace Model
 			prefs.GetNode("SurvivalTournaments").Clear();
 			
 			SetTournamentSurvival(0);
-			Preferences knight = prefs.GetNode("SurvivalKnight");
-			knight.Clear();
+			Preferences node = prefs.GetNode("SurvivalKnight");
+			node.Clear();
 			
-			knight = prefs.GetNode("SurvivalAbilities");
-			knight.Clear();
+			node = prefs.GetNode("SurvivalAbilities");
+			node.Clear();
 			
 			// Subtracting the cap clamps gold to 0, whatever the balance.
 			AddGold(-MAX_MONEY);
@@ -554,9 +552,9 @@ namespace Model
 			return true;
 		}
 		
-		protected bool UseHealthBottle(Preferences p, string name)
+		protected bool UseHealthBottle(Preferences node, string name)
 		{
-			int amount = p.GetInt(name);
+			int amount = node.GetInt(name);
 			
 			// Fails without change when the count is zero or below.
 			if (amount <= 0)
@@ -564,7 +562,7 @@ namespace Model
 				return false;
 			}
 
-			p.SetInt(name, amount - 1);
+			node.SetInt(name, amount - 1);
 			
 			return true;
 		}

@@ -374,17 +374,17 @@ namespace Model {
 		}
 
 		/// <summary>
-		/// Each entry in ci.stars is one stage, given as comma-separated star counts per battle.
+		/// Each entry in campaignInfo.stars is one stage, given as comma-separated star counts per battle.
 		/// For example "3,0,2" sets stage 1 parts 0..2 to 3, 0 and 2 stars, and marks parts 0 and 2
 		/// as won. Text that does not parse counts as 0.
 		/// </summary>
 		private void SyncCampaing() {
-			CampaignInfo ci = sync.campaign;
-			if ( ci == null)
+			CampaignInfo campaignInfo = sync.campaign;
+			if ( campaignInfo == null)
 				return;
 
 			int stage = 1;
-			foreach (string map in ci.stars)
+			foreach (string map in campaignInfo.stars)
 			{
 				int part = 0;
 				string[] mapresults = map.Split(',');
@@ -406,7 +406,7 @@ namespace Model {
 			// stage is marked won. Stage 1 part 0 is always set to 3 stars.
 			personalSettings.SetBattleWin(stage, -1);
 			personalSettings.SetBattleStars(1, 0, 3);
-			personalSettings.WinTournament(ci.level);
+			personalSettings.WinTournament(campaignInfo.level);
 		}
 		
 		public Events events {
@@ -448,7 +448,7 @@ namespace Model {
 				foreach (Ability ab2 in abilities) {
 					if (ab != ab2 && ab.position == ab2.position && ab.position < knight.maxAbilities) {
 						UnityEngine.Debug.LogError("Abilit has the same position " + ab.name + " pos " + ab.position + " " + ab2.name + " pos " + ab2.position);
-						ab2.position = 8;
+						ab2.position = Abilities.Position.InventoryIndex;
 					}
 				}
 			}
@@ -512,7 +512,7 @@ namespace Model {
 			}
 		}
 
-		private static Player ps = null;
+		private static Player sharedPersonalSettings = null;
 
 		/// <summary>
 		/// Keeps one Player per member number in a static field. The old one is saved before
@@ -523,16 +523,16 @@ namespace Model {
 			if (CD.Get == null)
 			{
 				UnityEngine.Debug.LogWarning ("CD not initialized");
-				ps = new Player(0L);
+				sharedPersonalSettings = new Player(0L);
 			}
-			else if (ps == null || ps.GetMemberNo() != CD.core.memberNo) {
-				if (ps != null)
-					ps.Save();
+			else if (sharedPersonalSettings == null || sharedPersonalSettings.GetMemberNo() != CD.core.memberNo) {
+				if (sharedPersonalSettings != null)
+					sharedPersonalSettings.Save();
 
-				ps = new Player(CD.core.memberNo);
+				sharedPersonalSettings = new Player(CD.core.memberNo);
 			}
 
-			_personalSettings = ps;
+			_personalSettings = sharedPersonalSettings;
 		}
 
 		protected Player _personalSettings;
@@ -551,9 +551,9 @@ namespace Model {
 		private int _crystals;
 		public static readonly Price zero = new Price(0, 0);
 
-		public Price(int g, int c) {
-			_gold = g;
-			_crystals = c;
+		public Price(int gold, int crystals) {
+			_gold = gold;
+			_crystals = crystals;
 		}
 
 		public int gold {
@@ -586,8 +586,8 @@ namespace Model {
 
 			string message = string.Empty;
 			bool enoughGold = playerMoney.gold >= itemPrice.gold;
-			bool enoughCryistaks = playerMoney.crystals >= itemPrice.crystals;
-			if (!enoughCryistaks)
+			bool enoughCrystals = playerMoney.crystals >= itemPrice.crystals;
+			if (!enoughCrystals)
 			{
 				message = Locale.T("shop__not_enough_rubys_would_you_like_to_buy_rubys");
 				saveTabFunction.Invoke(TopMenuMODE.Gold, 1);

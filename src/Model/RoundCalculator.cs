@@ -31,7 +31,7 @@ namespace Model
 		protected float attackPower; 
 		protected bool knightDsimounted = false;
 		protected float damageMade;
-		protected int[] brokenArmorList = new int[8];
+		protected int[] brokenArmorList = new int[(int)Armor.Type.Count];
 
 		internal bool miss
 		{

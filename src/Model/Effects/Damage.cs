@@ -39,15 +39,14 @@ namespace Model.Effects {
 
         public override void Construct(Hashtable data) {
             // Synced numbers arrive as double and must be cast through double before narrowing.
-            Armor.Type level = (Armor.Type)(int)(double)data["armor"];
-            armor = level;
+            armor = (Armor.Type)(int)(double)data["armor"];
             base.Construct(data);
         }
 
         public override bool Load(Hashtable data) {
             if (!base.Load(data)) return false;
-            Armor.Type level = (Armor.Type)(int)(double)data["armor"];
-            if (level != armor) return false;
+            Armor.Type savedArmor = (Armor.Type)(int)(double)data["armor"];
+            if (savedArmor != armor) return false;
             amount = (float)(double)data["amount"];
             return true;
         }
