@@ -46,9 +46,9 @@ public class MouseInput : MonoBehaviour
     {
         // There is a single focus, so a touch beginning later in the same frame replaces an
         // earlier touch's focus.
-        for (int num = 0; num != Input.touchCount; num++)
+        for (int i = 0; i != Input.touchCount; i++)
         {
-            Touch touch = Input.GetTouch(num);
+            Touch touch = Input.GetTouch(i);
             switch (touch.phase)
             {
                 case TouchPhase.Began:
@@ -128,40 +128,40 @@ public class MouseInput : MonoBehaviour
 	protected static T FindCollidedControl<T> (RaycastHit[] hits, Touch touch, out RaycastHit focusHit) where T : Component
 	{
 		focusHit = default(RaycastHit);
-		T r = (T)null;
-		float d = float.PositiveInfinity;
+		T nearest = null;
+		float nearestDistance = float.PositiveInfinity;
 		for (int i = 0; i != hits.Length; i++)
 		{
-			RaycastHit h = hits[i];
-			T t = h.collider.transform.GetComponent<T>();
+			RaycastHit hit = hits[i];
+			T control = hit.collider.transform.GetComponent<T>();
 			// Strict comparison: on equal distance the earlier hit is kept.
-			if (t != null && d > h.distance)
+			if (control != null && nearestDistance > hit.distance)
 			{
-				r = t;
-				d = h.distance;
-				focusHit = h;
+				nearest = control;
+				nearestDistance = hit.distance;
+				focusHit = hit;
 			}
 		}
-		return r;
+		return nearest;
 	}
 	
 	protected static T FindCollidedControl<T> (RaycastHit[] hits, iPhoneTouch touch, out RaycastHit focusHit) where T : Component
 	{
 		focusHit = default(RaycastHit);
-		T r = (T)null;
-		float d = float.PositiveInfinity;
+		T nearest = null;
+		float nearestDistance = float.PositiveInfinity;
 		for (int i = 0; i != hits.Length; i++)
 		{
-			RaycastHit h = hits[i];
-			T t = h.collider.transform.GetComponent<T>();
-			if (t != null && d > h.distance)
+			RaycastHit hit = hits[i];
+			T control = hit.collider.transform.GetComponent<T>();
+			if (control != null && nearestDistance > hit.distance)
 			{
-				r = t;
-				d = h.distance;
-				focusHit = h;
+				nearest = control;
+				nearestDistance = hit.distance;
+				focusHit = hit;
 			}
 		}
-		return r;
+		return nearest;
 	}
 	
 	/// <summary>
@@ -174,8 +174,8 @@ public class MouseInput : MonoBehaviour
 		RaycastHit[] hits = Physics.RaycastAll(ray);
 		for (int i = 0; i != hits.Length; i++)
 		{
-			Control c = (Control)hits[i].collider.transform.GetComponent(typeof(Control));
-			if (c == ctrl)
+			Control control = (Control)hits[i].collider.transform.GetComponent(typeof(Control));
+			if (control == ctrl)
 			{
 				hit = hits[i];
 				return true;
@@ -191,8 +191,8 @@ public class MouseInput : MonoBehaviour
 		RaycastHit[] hits = Physics.RaycastAll(ray);
 		for (int i = 0; i != hits.Length; i++)
 		{
-			Control c = (Control)hits[i].collider.transform.GetComponent(typeof(Control));
-			if (c == ctrl)
+			Control control = (Control)hits[i].collider.transform.GetComponent(typeof(Control));
+			if (control == ctrl)
 			{
 				hit = hits[i];
 				return true;

@@ -149,9 +149,9 @@ public class Music : MonoBehaviour
         StartCoroutine(SwitchMusicRoutine());
     }
 
-    protected void OnApplicationPause(bool focus)
+    protected void OnApplicationPause(bool paused)
     {
-        if (!focus)
+        if (!paused)
         {
             isPlayingMusicAlready = isMusicPlaying();
             if (isPlayingMusicAlready)

@@ -62,8 +62,7 @@ public class OutroCameraAnimation : CameraAnimation {
             isTextShown = true;
             Utils.SetAlpha(outroText, 0.0f, true);
             outroText.GetComponent<SpriteText>().Hide(false);
-            GameObject outroScreen = gameObject;
-            iTween.ColorTo(outroScreen, iTween.Hash("a", 0.3f, "time", 0.7f));            
+            iTween.ColorTo(gameObject, iTween.Hash("a", 0.3f, "time", 0.7f));            
             iTween.ColorTo(outroText, iTween.Hash("a", 1f, "time", 0.7f));
         } else {
             // Stops all running tweens before fading out, not just this object's.

@@ -59,7 +59,7 @@ public class PhoenixHorseGuide: MonoBehaviour
 	
 	private void OpenProfile() {
 		CD.OnProfile();
-		ControlDialogArmorShopModal.SaveTab(6);
+		ControlDialogArmorShopModal.SaveTab((int)Model.Armor.Type.Horse);
 		
 		var profileSelector = FindObjectOfType(typeof(ControlDialogProfileSelector)) as ControlDialogProfileSelector;
 		if(profileSelector != null) {

@@ -20,9 +20,9 @@ public class Price : MonoBehaviour {
 	{
 	}
 	
-	public void SetPrice(Model.Price p)
+	public void SetPrice(Model.Price newPrice)
 	{
-		price = p;
+		price = newPrice;
 		// The "N0" format adds group separators and no decimals, for example 12345 becomes
 		// "12,345" under an English culture.
 		crystalsLabel.Text = price.crystals.ToString("N0");
@@ -85,18 +85,18 @@ public class Price : MonoBehaviour {
 		}
 		
 		// The layout is refreshed last, after all visibility and position changes.
-		var l = GetComponent<LayoutBase>();
-		if (l != null)
-			l.Refresh();
+		var layout = GetComponent<LayoutBase>();
+		if (layout != null)
+			layout.Refresh();
 	}
 	
-	public void SetPrice(int g, int c)
+	public void SetPrice(int goldAmount, int crystalsAmount)
 	{
-		SetPrice(new Model.Price(g,c));
+		SetPrice(new Model.Price(goldAmount,crystalsAmount));
 	}
 	
-	public void SetPrice(Lobby.Reward r)
+	public void SetPrice(Lobby.Reward reward)
 	{
-		SetPrice(new Model.Price(r.gold,r.crystals));
+		SetPrice(new Model.Price(reward.gold,reward.crystals));
 	}
 }

@@ -25,8 +25,7 @@ public class ProtocolSsl : MonoBehaviour, IProtocolBase, IProtocolBinary
     /// </summary>
     void Awake()
     {
-        string ping = "PING";
-        PING = Encoding.UTF8.GetBytes(ping);
+        PING = Encoding.UTF8.GetBytes("PING");
     }
 
     public void Connect(string protocolType)

@@ -58,8 +58,7 @@ class ProtocolUtils
 	{
 		// Starts two levels deep, eight spaces, and each nested table or list adds four more
 		// spaces.
-		string str = HashToStr (data, kLevelPrefix + kLevelPrefix);
-		Debug.Log (str);
+		Debug.Log (HashToStr (data, kLevelPrefix + kLevelPrefix));
 	}
 
 	private static string HashToStr(Hashtable data, string prefix)

@@ -10,18 +10,18 @@ public class StatBonus : MonoBehaviour {
 				
 			
 			
-			var l = transform.Find("(").GetComponent<SpriteLabel>();
-			var lVal = transform.Find("val)").GetComponent<SpriteLabel>();
+			var bracketLabel = transform.Find("(").GetComponent<SpriteLabel>();
+			var valueLabel = transform.Find("val)").GetComponent<SpriteLabel>();
 			var icon = transform.Find("icon").gameObject;
 			icon.SetActiveRecursively(false);
 			// The condition is always false, so the labels are always cleared.
 			if( false && value != 0) {
-				l.Text = " (";
-				string s = value > 0 ? "+" : "";
-				lVal.Text = s + value.ToString() + "%)";
+				bracketLabel.Text = " (";
+				string sign = value > 0 ? "+" : "";
+				valueLabel.Text = sign + value.ToString() + "%)";
 			} else {
-				l.Text = string.Empty;
-				lVal.Text = string.Empty;
+				bracketLabel.Text = string.Empty;
+				valueLabel.Text = string.Empty;
 			}
 		}
 	}

@@ -81,13 +81,13 @@ public class Stats : MonoBehaviour {
 	public void SetAttack(int min, int max)
 	{
 		string prefix = "×";
-		string sVal = min.ToString() + "-" + max.ToString();
+		string range = min.ToString() + "-" + max.ToString();
 		
 		if (shortFormat) {
 			// Integer division rounds the average down, for example a range of 3 to 6 shows 4.
 			Attack.Text = prefix + ((max + min)/2).ToString();
 		} else {
-			Attack.Text =  prefix + sVal;
+			Attack.Text =  prefix + range;
 		}
 	}
 	
@@ -157,8 +157,8 @@ public class Stats : MonoBehaviour {
 		critDisabled = critDisabled;
 	}
 	
-	void SetActiveState(GameObject g, bool b)
+	void SetActiveState(GameObject target, bool active)
 	{
-		g.SetActiveRecursively(b);
+		target.SetActiveRecursively(active);
 	}
 }

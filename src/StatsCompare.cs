@@ -45,52 +45,52 @@ public class StatsCompare : MonoBehaviour {
 	
 	public int level {
 		set { 
-		int ll = value;
+		int levelChange = value;
 			// The value is overwritten with 0, so the level label is always cleared and its arrow
 			// hidden.
-			ll = 0;
-			string s = "+×";
-			Level.Text = s + ll.ToString(); 
-			SetArrow(Level, LevelUp, ll);
+			levelChange = 0;
+			string prefix = "+×";
+			Level.Text = prefix + levelChange.ToString(); 
+			SetArrow(Level, LevelUp, levelChange);
 		}
 	}
 	
 	public int attack {
 		set { 
-			string s = "+×";
-			Attack.Text = s + Mathf.Abs(value).ToString(); 
+			string prefix = "+×";
+			Attack.Text = prefix + Mathf.Abs(value).ToString(); 
 			SetArrow(Attack, AttackUp, value);
 		}
 	}
 	
 	public int block {
 		set { 
-			string s = "+×";
-			Block.Text = s + Mathf.Abs(value).ToString(); 
+			string prefix = "+×";
+			Block.Text = prefix + Mathf.Abs(value).ToString(); 
 			SetArrow(Block, BlockUp, value);
 		}
 	}
 
 	public int hp {
 	   set  { 
-			string s = "+×";
-	       Hp.Text = s + Mathf.Abs(value).ToString();
+			string prefix = "+×";
+	       Hp.Text = prefix + Mathf.Abs(value).ToString();
 			SetArrow(Hp, HpUp, value);
 		}
 	}
 
 	public int durability {
 		set { 
-			string s = "+×";
-			Durability.Text = s + Mathf.Abs(value).ToString(); 
+			string prefix = "+×";
+			Durability.Text = prefix + Mathf.Abs(value).ToString(); 
 			SetArrow(Durability, DurabilityUp, value);
 		}
 	}
 	
 	public int crit {
 		set { 
-			string s = "+×";
-			Crit.Text = s + Mathf.Abs(value).ToString(); 
+			string prefix = "+×";
+			Crit.Text = prefix + Mathf.Abs(value).ToString(); 
 			SetArrow(Crit, CritUp, value);
 		}
 	}	

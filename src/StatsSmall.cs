@@ -35,9 +35,9 @@ public class StatsSmall : Stats
     /// Any value below 1 removes the stat object at once, so setting that stat again afterwards
     /// would touch a destroyed object.
     /// </summary>
-    public void DestroyStat(GameObject g,int b){
-		if(b<1){
-			DestroyImmediate(g);
+    public void DestroyStat(GameObject stat,int amount){
+		if(amount<1){
+			DestroyImmediate(stat);
 		}
 	}
 

@@ -176,19 +176,19 @@ public class StrategyKnightAI : StrategyKnight
     protected void MakeDecisions()
     {
 		// Special case for tutorial
-		float tt = Time.timeScale;
+		float timeScale = Time.timeScale;
 		// A timeScale of 0 would divide by zero below; it is treated as 0.1.
-		if (tt==0f)
-			tt = 0.1f;
+		if (timeScale==0f)
+			timeScale = 0.1f;
 		// Doubling and capping at 1 keeps decisions at their real-time pace at normal speed, while
 		// at slow motion they come no faster than twice the game time.
-		tt *= 2f;
+		timeScale *= 2f;
 		// allow higher time acceleration
-		if (tt > 1f)
-			tt = 1f;
+		if (timeScale > 1f)
+			timeScale = 1f;
 
 
-        lanceDecisionDelay -= Time.deltaTime/tt;
+        lanceDecisionDelay -= Time.deltaTime/timeScale;
 		if (lanceDecisionDelay < 0f)
 		{
             MakeDecisionLance();
@@ -197,14 +197,14 @@ public class StrategyKnightAI : StrategyKnight
 			lanceDecisionDelay = Random.value * lanceDecisionPeriod + minLanceDecisionDelay + lanceRainDelay;
         }
 
-        shieldDecisionDelay -= Time.deltaTime/tt;
+        shieldDecisionDelay -= Time.deltaTime/timeScale;
 		if (shieldDecisionDelay < 0f)
 		{
             MakeDecisionShield();
 			shieldDecisionDelay = Random.value * shieldDecisionPeriod + minShieldDecisionDelay + shieldRainDelay;
         }
 
-        abilityDecisionDelay -= Time.deltaTime/tt;
+        abilityDecisionDelay -= Time.deltaTime/timeScale;
 		if (abilityDecisionDelay < 0f)
 		{
             MakeDecisionAbility();
@@ -555,9 +555,9 @@ public class StrategyKnightAI : StrategyKnight
 
     private bool IsLastChanceToUseAbility()
     {
-        float ourKnight = knight.knight.GetHitPointsPerCent();
-        float rivKnight = knight.rival.knight.GetHitPointsPerCent();
-        float hp = 1f - Mathf.Min(ourKnight, rivKnight);
+        float ourHealth = knight.knight.GetHitPointsPerCent();
+        float rivalHealth = knight.rival.knight.GetHitPointsPerCent();
+        float hp = 1f - Mathf.Min(ourHealth, rivalHealth);
         // With the lower health at 30%, hp is 0.7 and the check always passes; with both at full
         // health it never does.
         return Random.value * 0.5f - hp < 0f;
@@ -683,8 +683,7 @@ public class StrategyKnightAI : StrategyKnight
 
     protected bool BotCanUseThisAbilityNow(Effect effect)
     {
-        string abilityName = effect.GetType().Name;
-        return BotCanUseThisAbilityNow(abilityName);
+        return BotCanUseThisAbilityNow(effect.GetType().Name);
     }
 
     protected bool BotCanUseThisAbilityNow(string abilityName)

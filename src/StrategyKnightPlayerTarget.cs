@@ -120,10 +120,10 @@ public class StrategyKnightPlayerTarget : StrategyKnight {
 				val = Mathf.Clamp01(val + Mathf.Sign(force)*0.003f*inertia);
                 moveWeapon(val);
 
-                // With inertia 1/3 at 60fps x is about 0.85, so force never resets and drift
+                // With inertia 1/3 at 60fps damping is about 0.85, so force never resets and drift
                 // continues until a swipe reverses its sign.
-                float x = 1.2f - (inertia > 1 ? inertia/9f :inertia ) - Time.deltaTime;
-                if (x < 0.01f)
+                float damping = 1.2f - (inertia > 1 ? inertia/9f :inertia ) - Time.deltaTime;
+                if (damping < 0.01f)
                     force = 0f;
             }
 

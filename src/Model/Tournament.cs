@@ -130,7 +130,7 @@ namespace Model
 
         private bool IsFutureLands()
         {
-            return level > 40;
+            return level > VampireEndTournament;
         }
         
         public void CheckCastleFreed()
@@ -264,7 +264,7 @@ namespace Model
             // The last entry, "vampire", is a choice only above castle 30 with new maps.
             int length = Tournament.Careers.Length - 1;
             
-            if(FeatureUpdateManager.NewMaps && level > 30) 
+            if(FeatureUpdateManager.NewMaps && level > VampireStartTournament) 
                 length = Tournament.Careers.Length;
         
             switch (opponentLevel)

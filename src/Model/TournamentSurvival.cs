@@ -156,7 +156,7 @@ namespace Model
                 stars += player.GetBattleStarsSurvival(GetLevel(), i);
             }
             // Rounds to the nearest whole star; the 0.01 makes an exact .5 round up.
-            return Mathf.RoundToInt((float)(stars + 0.01f) / numRivals);
+            return Mathf.RoundToInt((stars + 0.01f) / numRivals);
         }
     }
 }
