@@ -54,27 +54,27 @@ public class TitleBar : Control
 		}
 	}
 
-    void OnSelectTitle(TitleItemButton ctr)
+    void OnSelectTitle(TitleItemButton button)
     {
-        RaiseEvent(ctr, "OnSelectTitle");
+        RaiseEvent(button, "OnSelectTitle");
     }
 
-    void OnUseTitle(TitleItemButton ctr)
+    void OnUseTitle(TitleItemButton button)
     {
-        RaiseEvent(ctr, "OnUseTitle");
+        RaiseEvent(button, "OnUseTitle");
         
     }
 
-    void OnUnUseTitle(TitleItemButton ctr)
+    void OnUnUseTitle(TitleItemButton button)
     {
-        RaiseEvent(ctr, "OnUnUseTitle");
+        RaiseEvent(button, "OnUnUseTitle");
     }
 
     public void SetInactiveAll()
     {
-        foreach (TitleItemButton titleItemAnimate in titleButtons)
+        foreach (TitleItemButton titleButton in titleButtons)
         {
-            titleItemAnimate.SetActive(false);
+            titleButton.SetActive(false);
         }
     }
 }

@@ -78,8 +78,7 @@ public class TitleItemButton : Control
         
         UpdateState();
         
-        LayoutGridSorted layout = stats.GetComponent<LayoutGridSorted>();
-        layout.Refresh();
+        stats.GetComponent<LayoutGridSorted>().Refresh();
         
         Utils.SetMaterialColor(activeBackground, new Color(0, 0.64705882352941f, 0, 0), false);
     }
@@ -92,8 +91,7 @@ public class TitleItemButton : Control
             {
                 // Pressing a row clears the highlight on every row in the bar first, so only one
                 // row is highlighted.
-                TitleBar titleBar = handler.GetComponent<TitleBar>();
-                titleBar.SetInactiveAll();
+                handler.GetComponent<TitleBar>().SetInactiveAll();
 
                 itemSelected = (GameObject)Instantiate(itemSelectedPrefab);
                 itemSelected.transform.parent = transform;
@@ -108,23 +106,23 @@ public class TitleItemButton : Control
 
     public static GameObject LoadTittle(string name, bool isAccessible)
     {
-        string strIsAccessible = name;
+        string iconName = name;
         // A locked title loads the icon with the "_disabled" suffix at half alpha. If no prefab is
         // found, null is returned and no icon is shown.
         if (!isAccessible)
         {
-            strIsAccessible = name + "_disabled";
+            iconName = name + "_disabled";
         }
 
-        Object go = Resources.Load("Prefabs/TitleIcons/" + strIsAccessible);
-        if (go)
+        Object prefab = Resources.Load("Prefabs/TitleIcons/" + iconName);
+        if (prefab)
         {
-            GameObject o = (GameObject)Instantiate(go);
+            GameObject iconObject = (GameObject)Instantiate(prefab);
             if (!isAccessible)
             {
-                Utils.SetMaterialColor(o, new Color(1, 1, 1, 0.5f), false);
+                Utils.SetMaterialColor(iconObject, new Color(1, 1, 1, 0.5f), false);
             }
-            return o;
+            return iconObject;
         }
 
         return null;
@@ -240,7 +238,7 @@ public class TitleItemButton : Control
 
     public void OnUseTitle()
     {
-        ServerQuery.SuccessAction<SelectTitleResponse> sa = (response, caller) =>
+        ServerQuery.SuccessAction<SelectTitleResponse> onSuccess = (response, caller) =>
         {
 			TutorialManager.SetTitleOnce();
 
@@ -248,14 +246,14 @@ public class TitleItemButton : Control
             // the title.
             if (response.reward.crystals != 0 || response.reward.gold != 0)
             {
-                DialogMessageBox mess = DialogMessageBox.ShowRewardMessage(CD.Get.gameObject, 
+                DialogMessageBox messageBox = DialogMessageBox.ShowRewardMessage(CD.Get.gameObject, 
                     Locale.T("title_reward_message"), 
                     new Model.Price(response.reward.gold, response.reward.crystals),
                     Locale.T("prize_reward_caption"));
-                mess.transform.position = new Vector3(mess.transform.position.x, mess.transform.position.y, -70);
-                iTween.ScaleFrom(mess.gameObject, new Vector3(0.01f, 0.01f, 0.01f), 1);
-                mess.eventName = string.Empty;
-                mess.eventNameCancel = string.Empty;
+                messageBox.transform.position = new Vector3(messageBox.transform.position.x, messageBox.transform.position.y, -70);
+                iTween.ScaleFrom(messageBox.gameObject, new Vector3(0.01f, 0.01f, 0.01f), 1);
+                messageBox.eventName = string.Empty;
+                messageBox.eventNameCancel = string.Empty;
             }
 
             // Local state is only changed after the server replies. If the request fails, the row
@@ -269,18 +267,17 @@ public class TitleItemButton : Control
 			// Equipping or removing these two titles resets the magic shop's contents.
 			if( title.name == "SpecialSet1" || title.name == "SpecialSet2")
 			{
-				MagicShopProvider magicShop = ShopProviders.magicShop();
-				magicShop.Reset();
+				ShopProviders.magicShop().Reset();
 			}
         };
 
         string downloadUrl = ServerGameSettings.getTitleSelectUrl(title.name);
-        CD.Get.StartCoroutine(CD.serverQuery.GetResponse(downloadUrl, sa));
+        CD.Get.StartCoroutine(CD.serverQuery.GetResponse(downloadUrl, onSuccess));
     }
 
     private void UnUseTitle()
     {
-        ServerQuery.SuccessAction<SelectTitleResponse> sa = (response, caller) =>
+        ServerQuery.SuccessAction<SelectTitleResponse> onSuccess = (response, caller) =>
         {
             title.isUsed = false;
             RaiseEvent(this, "OnUnUseTitle");
@@ -288,14 +285,13 @@ public class TitleItemButton : Control
             
 			if( title.name == "SpecialSet1" || title.name == "SpecialSet2")
 			{
-				MagicShopProvider magicShop = ShopProviders.magicShop();
-				magicShop.Reset();
+				ShopProviders.magicShop().Reset();
 			}
         };
 
         // Removing a title is sent as a select request for the "empty_title" name.
         string downloadUrl = ServerGameSettings.getTitleSelectUrl("empty_title");
-        CD.Get.StartCoroutine(CD.serverQuery.GetResponse(downloadUrl, sa));
+        CD.Get.StartCoroutine(CD.serverQuery.GetResponse(downloadUrl, onSuccess));
     }
 
     private void OnClickEmpty()

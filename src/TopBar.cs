@@ -61,19 +61,19 @@ public class TopBar : ControlDialog
 	/// </summary>
 	public void SelectTabButton(ScreenType scene)
 	{
-		UIButtonCustom[] array = tabButtons;
-		for (int i = 0; i < array.Length; i++)
+		UIButtonCustom[] buttons = tabButtons;
+		for (int i = 0; i < buttons.Length; i++)
 		{
-			UIButtonCustom uIButtonCustom = array[i];
-			if (uIButtonCustom.data == scene.ToString())
+			UIButtonCustom tabButton = buttons[i];
+			if (tabButton.data == scene.ToString())
 			{
-				uIButtonCustom.defaultControlState = UIButton.CONTROL_STATE.DISABLED;
-				uIButtonCustom.SetControlState(UIButton.CONTROL_STATE.DISABLED);
+				tabButton.defaultControlState = UIButton.CONTROL_STATE.DISABLED;
+				tabButton.SetControlState(UIButton.CONTROL_STATE.DISABLED);
 			}
 			else
 			{
-				uIButtonCustom.defaultControlState = UIButton.CONTROL_STATE.NORMAL;
-				uIButtonCustom.SetControlState(UIButton.CONTROL_STATE.NORMAL);
+				tabButton.defaultControlState = UIButton.CONTROL_STATE.NORMAL;
+				tabButton.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 			}
 		}
 	}
@@ -125,7 +125,7 @@ public class TopBar : ControlDialog
 			iTween.MoveTo(upPart, iTween.Hash(new object[]
 			{
 				"position",
-				upPartPosition + new Vector3(0f, 70f, 0f),
+				upPartPosition + new Vector3(0f, offset, 0f),
 				"time",
 				1f,
 				"oncompletetarget",
@@ -136,14 +136,14 @@ public class TopBar : ControlDialog
 			iTween.MoveTo(rightPart, iTween.Hash(new object[]
 			{
 				"position",
-				rightPartPosition + new Vector3(70f, 0f, 0f),
+				rightPartPosition + new Vector3(offset, 0f, 0f),
 				"time",
 				1f
 			}));
 			iTween.MoveTo(downPart, iTween.Hash(new object[]
 			{
 				"position",
-				downPartPosition + new Vector3(-70f, 0f, 0f),
+				downPartPosition + new Vector3(-offset, 0f, 0f),
 				"time",
 				1f
 			}));
@@ -152,20 +152,20 @@ public class TopBar : ControlDialog
 
 	private void ClearFromITween()
 	{
-		iTween component = upPart.GetComponent<iTween>();
-		if (component != null)
+		iTween tween = upPart.GetComponent<iTween>();
+		if (tween != null)
 		{
-			UnityEngine.Object.Destroy(component);
+			UnityEngine.Object.Destroy(tween);
 		}
-		component = rightPart.GetComponent<iTween>();
-		if (component != null)
+		tween = rightPart.GetComponent<iTween>();
+		if (tween != null)
 		{
-			UnityEngine.Object.Destroy(component);
+			UnityEngine.Object.Destroy(tween);
 		}
-		component = downPart.GetComponent<iTween>();
-		if (component != null)
+		tween = downPart.GetComponent<iTween>();
+		if (tween != null)
 		{
-			UnityEngine.Object.Destroy(component);
+			UnityEngine.Object.Destroy(tween);
 		}
 	}
 
@@ -175,9 +175,9 @@ public class TopBar : ControlDialog
 	public void HideImmediatly()
 	{
 		ClearFromITween();
-		upPart.transform.position = upPartPosition + new Vector3(0f, 70f, 0f);
-		rightPart.transform.position = rightPartPosition + new Vector3(70f, 0f, 0f);
-		downPart.transform.position = downPartPosition + new Vector3(-70f, 0f, 0f);
+		upPart.transform.position = upPartPosition + new Vector3(0f, offset, 0f);
+		rightPart.transform.position = rightPartPosition + new Vector3(offset, 0f, 0f);
+		downPart.transform.position = downPartPosition + new Vector3(-offset, 0f, 0f);
 	}
 
 	private void OnAnimationComplete()

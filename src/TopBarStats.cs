@@ -22,8 +22,8 @@ public class TopBarStats : MonoBehaviour
 		PlayerProfile player = CD.player;
 		level.Text = player.experience.level.ToString();
 		// At 100000 total xp and above the text is smaller and the " xp" suffix is dropped.
-		bool flag = player.experience.total >= SIZE_CHANGE_THRESOLD;
-		if (flag)
+		bool isLargeTotal = player.experience.total >= SIZE_CHANGE_THRESOLD;
+		if (isLargeTotal)
 		{
 			sliderXp.spriteText.characterSize = 10f;
 		}
@@ -32,18 +32,18 @@ public class TopBarStats : MonoBehaviour
 		if (player.experience.total > 0)
 		{
 			sliderXp.Value = (float)player.experience.current / (float)player.experience.total;
-			string text = XpToString((float)player.experience.current);
-			string text2 = Locale.T("max_capacity", new object[]
+			string currentText = XpToString((float)player.experience.current);
+			string totalText = Locale.T("max_capacity", new object[]
 			{
 				XpToString((float)player.experience.total)
 			});
-			if (!flag)
+			if (!isLargeTotal)
 			{
-				text += XP_TAG;
-				text2 += XP_TAG;
+				currentText += XP_TAG;
+				totalText += XP_TAG;
 			}
-			sliderXp.Text = text;
-			expirience.Text = text2;
+			sliderXp.Text = currentText;
+			expirience.Text = totalText;
 		}
 		else
 		{

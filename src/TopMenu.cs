@@ -28,7 +28,7 @@ public class TopMenu : AbstractTopMenu
 	{
 		Utils.SetParent(base.transform, parent);
 		handler = eventHandler.gameObject;
-		bool flag = false;
+		bool isHealthShop = false;
 		goldShopButton.gameObject.SetActiveRecursively(License.IsFull());
 		healthShopButton.gameObject.SetActiveRecursively(License.IsFull());
 		armorShopButtonSelected.gameObject.SetActiveRecursively(false);
@@ -55,7 +55,7 @@ public class TopMenu : AbstractTopMenu
 			healthShopButton.gameObject.SetActiveRecursively(false);
 			healthShopButtonSelected.gameObject.SetActiveRecursively(true);
 			// Only the health shop shows the bottle count; every other mode hides it below.
-			flag = true;
+			isHealthShop = true;
 		}
 		else if (mode == TopMenuMODE.NoShops)
 		{
@@ -66,7 +66,7 @@ public class TopMenu : AbstractTopMenu
 			bottleLabel.gameObject.SetActiveRecursively(false);
 			bottleImage.gameObject.SetActiveRecursively(false);
 		}
-		if (flag)
+		if (isHealthShop)
 		{
 			moneySmallLabel.gameObject.SetActiveRecursively(true);
 			goldSmallImage.gameObject.SetActiveRecursively(true);

@@ -64,22 +64,22 @@ public class TopMenuShopsNew : AbstractTopMenu
 			Debug.Log("TopMenu controller: cannot disable BACK button");
 			return;
 		}
-		UIButtonCustom uIButtonCustom = buttons.Find((UIButtonCustom b) => b.methodToInvoke == buttonMethod);
-		if (uIButtonCustom == null)
+		UIButtonCustom button = buttons.Find((UIButtonCustom b) => b.methodToInvoke == buttonMethod);
+		if (button == null)
 		{
 			Debug.Log("TopMenu controller: could not find button with methodToInvoke named '" + buttonMethod + "'");
 			return;
 		}
-		uIButtonCustom.defaultControlState = UIButton.CONTROL_STATE.DISABLED;
-		uIButtonCustom.SetControlState(UIButton.CONTROL_STATE.DISABLED);
+		button.defaultControlState = UIButton.CONTROL_STATE.DISABLED;
+		button.SetControlState(UIButton.CONTROL_STATE.DISABLED);
 	}
 
 	public void ReleaseButtons()
 	{
-		foreach (UIButtonCustom current in buttons)
+		foreach (UIButtonCustom button in buttons)
 		{
-			current.defaultControlState = UIButton.CONTROL_STATE.NORMAL;
-			current.SetControlState(UIButton.CONTROL_STATE.NORMAL);
+			button.defaultControlState = UIButton.CONTROL_STATE.NORMAL;
+			button.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 		}
 	}
 

@@ -63,15 +63,15 @@ public class TutorialAttack : TutorialBase
 
         // A move counts when the lance angle differs from the last counted angle by more than 10
         // degrees.
-        float startLancePosition = fighters.GetLeftKnight().lanceAngle;
+        float lastLanceAngle = fighters.GetLeftKnight().lanceAngle;
         bool odd = false;
         int movesCount = 0;
         yield return StartCoroutine(StartTutorPart(() =>
         {
-            if (Mathf.Abs(fighters.GetLeftKnight().lanceAngle - startLancePosition) > 10)
+            if (Mathf.Abs(fighters.GetLeftKnight().lanceAngle - lastLanceAngle) > 10)
             {
                 movesCount++;
-                startLancePosition = fighters.GetLeftKnight().lanceAngle;
+                lastLanceAngle = fighters.GetLeftKnight().lanceAngle;
             }
             // The predicate runs every animationDelay seconds and flips the hand between y 100 and
             // -100 each time, until three moves are counted or waiting ends.

@@ -53,11 +53,11 @@ public class TutorialBase : ControlDialog
         targetObjects = new Dictionary<string, TutorialTarget>();
         // Only the first target found for each key in tutorKeys is kept; with no keys the
         // dictionary stays empty.
-        Object[] p = FindObjectsOfType(typeof(TutorialTarget));
-        foreach (TutorialTarget o in p)
+        Object[] foundTargets = FindObjectsOfType(typeof(TutorialTarget));
+        foreach (TutorialTarget foundTarget in foundTargets)
         {
             if (tutorKeys == null || tutorKeys.Length == 0) break;
-            var target = o.GetComponent<TutorialTarget>();
+            var target = foundTarget.GetComponent<TutorialTarget>();
             if (target != null &&
                 System.Array.Exists(tutorKeys, x => x == target.tutorKey) &&
                 !targetObjects.ContainsKey(target.tutorKey))
@@ -234,8 +234,8 @@ public class TutorialBase : ControlDialog
         if (frameTiled != null) frameTiled.gameObject.active = true;
         // Converts world units to pixels for the orthographic camera; for example height 768 and
         // size 384 give 1 pixel per unit.
-        Camera c = Camera.mainCamera;
-        float unitPixelSize = Screen.height/(2*c.orthographicSize);
+        Camera mainCamera = Camera.mainCamera;
+        float unitPixelSize = Screen.height/(2*mainCamera.orthographicSize);
         Rect r = new Rect(Screen.width*0.5f + (x - width*0.5f)*unitPixelSize, Screen.height*0.5f + (y - height*0.5f)*unitPixelSize,
             width*unitPixelSize, height*unitPixelSize);
         frame.pixelInset = r;
@@ -323,12 +323,12 @@ public class TutorialBase : ControlDialog
         // Plays the countdown and waits for its full length before the fight starts.
         if (countdown != null)
         {
-            GameObject go = (GameObject)Instantiate(countdown);
-            Utils.SetParent(go.transform, transform);
-            var texture = go.GetComponent<AnimatedTexture>();
+            GameObject countdownObject = (GameObject)Instantiate(countdown);
+            Utils.SetParent(countdownObject.transform, transform);
+            var texture = countdownObject.GetComponent<AnimatedTexture>();
             if (texture != null)
             {
-                Destroy(go, texture.length);
+                Destroy(countdownObject, texture.length);
                 yield return new WaitForSeconds(texture.length);
             }
         }
@@ -344,11 +344,11 @@ public class TutorialBase : ControlDialog
         yield return 0;
     }
 
-    public void SetTutorialShown(string key, bool val)
+    public void SetTutorialShown(string key, bool shown)
     {
         Preferences prefs = CD.player.personalSettings.GetPrefs();
         // Stored as 1 or 0 under "IsTutorialShown_" plus the key, and saved at once.
-        prefs.SetInt("IsTutorialShown_" + key, val ? 1 : 0);
+        prefs.SetInt("IsTutorialShown_" + key, shown ? 1 : 0);
         prefs.Save();
     }
 
@@ -378,7 +378,7 @@ public class TutorialBase : ControlDialog
     /// <summary>
     /// With no predicate the step waits for a click or for the delay to pass.
     /// </summary>
-    protected IEnumerator ShowTutorialIndexed(int ind, int x, int y, WaitingPredicate predicate = null)
+    protected IEnumerator ShowTutorialIndexed(int index, int x, int y, WaitingPredicate predicate = null)
     {        
         if (predicate == null)
         {
@@ -386,11 +386,11 @@ public class TutorialBase : ControlDialog
             startTime = Time.time;
            predicate = () => IsWaitingForConfirmation();
         }
-        ShowMessage(x, y, tutorKeys[ind]);
+        ShowMessage(x, y, tutorKeys[index]);
         yield return StartCoroutine(StartTutorPart(predicate));
     }
 
-    protected IEnumerator ShowTutorialIndexedWithPostAction(int ind, int x, int y, System.Action postAction, WaitingPredicate predicate = null)
+    protected IEnumerator ShowTutorialIndexedWithPostAction(int index, int x, int y, System.Action postAction, WaitingPredicate predicate = null)
     {        
         if (predicate == null)
         {
@@ -398,7 +398,7 @@ public class TutorialBase : ControlDialog
             startTime = Time.time;
             predicate = () => IsWaitingForConfirmation();
         }
-        ShowMessage(x, y, tutorKeys[ind], postAction);
+        ShowMessage(x, y, tutorKeys[index], postAction);
         yield return StartCoroutine(StartTutorPart(predicate));
     }
 }

@@ -44,17 +44,17 @@ public class TutorialDefence : TutorialBase
         ShowMessage("tutorial__move_hand_to_defence", 0, -100);
         waitingForConfirmation = true;
 
-        float startShieldPosition = fighters.GetLeftKnight().shieldAngle;
+        float lastShieldAngle = fighters.GetLeftKnight().shieldAngle;
         bool odd = false;
         int movesCount = 0;
         yield return StartCoroutine(StartTutorPart(() =>
         {
             // Any change in the shield angle counts as a move, unlike the 10-degree threshold for
             // the lance.
-            if (fighters.GetLeftKnight().shieldAngle != startShieldPosition)
+            if (fighters.GetLeftKnight().shieldAngle != lastShieldAngle)
             {
                 movesCount++;
-                startShieldPosition = fighters.GetLeftKnight().shieldAngle;
+                lastShieldAngle = fighters.GetLeftKnight().shieldAngle;
             }
             if (movesCount < 3 && waitingForConfirmation)
             {

@@ -153,8 +153,8 @@ public class TutorialManager : MonoBehaviour
                delegate()
                {
                    // The friend reward hint waits until no message box is open.
-                   DialogMessageBox[] dlgs = FindObjectsOfType(typeof(DialogMessageBox)) as DialogMessageBox[];
-                   return (dlgs.Length == 0);
+                   DialogMessageBox[] messageBoxes = FindObjectsOfType(typeof(DialogMessageBox)) as DialogMessageBox[];
+                   return (messageBoxes.Length == 0);
                }      
         ));         
         prizeConditions.Add(new TutorialCondition(2, 2, false, pvpMapTutorPrefab, CheckPvpMapTutorial));    
@@ -247,10 +247,10 @@ public class TutorialManager : MonoBehaviour
 	/// <summary>
 	/// Keys are "IsDialogVisited_" plus the name, and Check passes the full type name.
 	/// </summary>
-	public static void SetDialogVisited(string name, bool val)
+	public static void SetDialogVisited(string name, bool visited)
 	{
 		Preferences pref = CD.player.personalSettings.GetPrefs();
-		pref.SetInt("IsDialogVisited_" + name, val?1:0);
+		pref.SetInt("IsDialogVisited_" + name, visited?1:0);
 		pref.Save();
 	}
 	
@@ -503,18 +503,18 @@ public class TutorialManager : MonoBehaviour
 	{
 		// The tutorial is created from the prefab and recorded as active before parenting, so
 		// TutorShown becomes true at once.
-		var tut = (TutorialBase)Instantiate(tc.tutorPrefab);
-		activeTutorial = tut;
+		var tutorial = (TutorialBase)Instantiate(tc.tutorPrefab);
+		activeTutorial = tutorial;
 		// friendBattleTutorPrefab is parented to the CD object and gets no handler; every other
 		// tutorial is parented to currentDialog, which must be set before this call.
 		if (tc.tutorPrefab != this.friendBattleTutorPrefab)
 		{
-			tut.handler = currentDialog.gameObject;
-			Utils.SetParent(tut.transform, currentDialog.transform);
+			tutorial.handler = currentDialog.gameObject;
+			Utils.SetParent(tutorial.transform, currentDialog.transform);
 		}
 		else
 		{
-			Utils.SetParent(tut.transform, CD.Get.transform);
+			Utils.SetParent(tutorial.transform, CD.Get.transform);
 		}
 		
 		// Action runs after the tutorial is instantiated and parented.
@@ -539,13 +539,13 @@ public class TutorialManager : MonoBehaviour
 	private bool tournamentPrizeDialogIsShowing = true;
 	private bool isAmuletShopClosed = true;
 	
-	public void SetTournamentPrizeDialogShowing(bool b)
+	public void SetTournamentPrizeDialogShowing(bool showing)
 	{
-		tournamentPrizeDialogIsShowing = b;
+		tournamentPrizeDialogIsShowing = showing;
 	}
-	public void SetAmuletShopClosed(bool b)
+	public void SetAmuletShopClosed(bool closed)
 	{
-		isAmuletShopClosed = b;
+		isAmuletShopClosed = closed;
 	}
 	
 
@@ -579,21 +579,21 @@ public class TutorialManager : MonoBehaviour
 
 	private bool CheckPvpMapTutorial()
 	{
-		var obj = FindObjectOfType(typeof(DialogMessageBox)) as DialogMessageBox;
+		var messageBox = FindObjectOfType(typeof(DialogMessageBox)) as DialogMessageBox;
 		var popup = FindObjectOfType(typeof(ControlDialogPrizeOfflineList)) as ControlDialogPrizeOfflineList;
 		var profileSelector = FindObjectOfType(typeof(ControlDialogProfileSelector)) as ControlDialogProfileSelector;
 		// A profile selector counts as an open popup only while its local z is above -500.
-		bool hasPopups = (obj != null || popup != null || (profileSelector != null && profileSelector.transform.localPosition.z > -500f));
+		bool hasPopups = (messageBox != null || popup != null || (profileSelector != null && profileSelector.transform.localPosition.z > -500f));
 		// Unlike CheckPvpMapTutorial2, this also needs the tournament-prize flag.
 		return (CD.player.personalSettings.GetWonTournament() >= 3 && !hasPopups && CheckMapViewHasPrizePopup());
 	}
 
 	private bool CheckPvpMapTutorial2()
 	{
-		var obj = FindObjectOfType(typeof(DialogMessageBox)) as DialogMessageBox;
+		var messageBox = FindObjectOfType(typeof(DialogMessageBox)) as DialogMessageBox;
 		var popup = FindObjectOfType(typeof(ControlDialogPrizeOfflineList)) as ControlDialogPrizeOfflineList;
 		var profileSelector = FindObjectOfType(typeof(ControlDialogProfileSelector)) as ControlDialogProfileSelector;
-		bool hasPopups = (obj != null || popup != null || (profileSelector != null && profileSelector.transform.localPosition.z > -500f));
+		bool hasPopups = (messageBox != null || popup != null || (profileSelector != null && profileSelector.transform.localPosition.z > -500f));
 		// The logged value tests exactly 6 wins, while the returned value needs 3 or more.
 		Debug.LogWarning("CheckPvpMapTutorial2: " + (CD.player.personalSettings.GetWonTournament() == 6 && !hasPopups));
 		return (CD.player.personalSettings.GetWonTournament() >= 3 && !hasPopups);
@@ -606,11 +606,11 @@ public class TutorialManager : MonoBehaviour
 
 	private bool CheckMagicShop()
 	{
-		bool rules = !IsMagicBougthOnce();
+		bool neverBought = !IsMagicBougthOnce();
 		// When the shop is never bought from and the container is open, this also selects group 0
 		// and ability 0 so the hint points at them.
 		ControlDialogAbilitiesGroupContainer dlg = (ControlDialogAbilitiesGroupContainer)FindObjectOfType(typeof(ControlDialogAbilitiesGroupContainer));
-		if (rules && (dlg != null))
+		if (neverBought && (dlg != null))
 		{
 			dlg.SetActiveGroup(0);
 			dlg.SelectAbility(0);
@@ -629,13 +629,13 @@ public class TutorialManager : MonoBehaviour
 	private bool CheckMagicSlotEmty()
 	{
 		return  IsMagicBougthOnce() &&
-            CD.player.abilities.Exists(obj => (obj.name == "MagicShield" && obj.position > 7));
+            CD.player.abilities.Exists(ability => (ability.name == "MagicShield" && ability.position > 7));
 	}
 
 	private bool CheckMagicAddMagicTutorial()
 	{
-		bool b = IsAmuletBougthOnce() && CheckAbilityShopContainsAll() && CD.player.knight.maxAbilities >= 2;
-		if (b)
+		bool canShow = IsAmuletBougthOnce() && CheckAbilityShopContainsAll() && CD.player.knight.maxAbilities >= 2;
+		if (canShow)
 		{
 			// The UsingAddMagic preference is saved as soon as the condition holds, before the
 			// tutorial is shown.
@@ -647,10 +647,10 @@ public class TutorialManager : MonoBehaviour
 
 	private bool CheckMagicDragTutorial()
     {
-        var lst = CD.player.abilities;
+        var abilities = CD.player.abilities;
 		return ((CD.player.knight.maxAbilities >= 2) && 
-			lst.Exists((x) => x.position == 0 && x.amount >= 0) &&
-    		lst.Exists((x) => x.position == 1 && x.amount >= 0));
+			abilities.Exists((x) => x.position == 0 && x.amount >= 0) &&
+    		abilities.Exists((x) => x.position == 1 && x.amount >= 0));
     }
 
 	private bool CheckFriendsMapTutorial()
@@ -700,13 +700,13 @@ public class TutorialManager : MonoBehaviour
 
 	private bool CheckMagicSlotTutorial()
 	{
-		bool b = CD.player.knight.maxAbilities > 1 && IsAmuletBougthOnce() && IsProfileTutorialShown() && CheckFirstTournamentWin();
-		if (b)
+		bool canShow = CD.player.knight.maxAbilities > 1 && IsAmuletBougthOnce() && IsProfileTutorialShown() && CheckFirstTournamentWin();
+		if (canShow)
 		{
 			// Saving tab 1 prepares the abilities container before that tutorial points at it.
 			ControlDialogAbilitiesGroupContainer. SaveTab(1);
 		}
-		return b;
+		return canShow;
 	}	
 
 	private bool CheckAbilityShopOpen()
@@ -744,7 +744,6 @@ public class TutorialManager : MonoBehaviour
 	
 	private bool CheckIsThisFirstTournament()
 	{
-    	var player = CD.player.personalSettings;
-    	return player.GetWonTournament() == 0;
+    	return CD.player.personalSettings.GetWonTournament() == 0;
 	}
 }

@@ -79,17 +79,17 @@ public class TutorialPart1 : TutorialBase
         waitingForConfirmation = true;
         // Counts changes of the lance angle; the hand keeps pointing up and down until two changes
         // are seen or waitingForConfirmation is cleared.
-        float startLancePosition = fighters.GetLeftKnight().lanceAngle;
+        float lastLanceAngle = fighters.GetLeftKnight().lanceAngle;
         bool odd = false;
         int movesCount = 0;
         // This delegate runs again while it returns true, and each run flips the hand target so it
         // swings between y -100 and 100.
         yield return StartCoroutine(ShowFrame(780, 60, -800, -150f, delegate
             {
-                if (fighters.GetLeftKnight().lanceAngle != startLancePosition)
+                if (fighters.GetLeftKnight().lanceAngle != lastLanceAngle)
                 {
                     movesCount++;
-                    startLancePosition = fighters.GetLeftKnight().lanceAngle;
+                    lastLanceAngle = fighters.GetLeftKnight().lanceAngle;
                 }
                 if (movesCount < 2 && waitingForConfirmation)
                 {
@@ -122,15 +122,15 @@ public class TutorialPart1 : TutorialBase
         hand.transform.localScale = new Vector3(-defaultHandScale.x, defaultHandScale.y, defaultHandScale.z);
         ShowMessage("tutorial__move_hand_to_defence", -43, 65);
         waitingForConfirmation = true;
-        float startShieldPosition = fighters.GetLeftKnight().shieldAngle;
+        float lastShieldAngle = fighters.GetLeftKnight().shieldAngle;
         bool odd = false;
         int movesCount = 0;
         yield return StartCoroutine(ShowFrame(20, 60, -800, -150f, delegate
             {
-                if (fighters.GetLeftKnight().shieldAngle != startShieldPosition)
+                if (fighters.GetLeftKnight().shieldAngle != lastShieldAngle)
                 {
                     movesCount++;
-                    startShieldPosition = fighters.GetLeftKnight().shieldAngle;
+                    lastShieldAngle = fighters.GetLeftKnight().shieldAngle;
                 }
                 if (movesCount < 2 && waitingForConfirmation)
                 {

@@ -90,17 +90,17 @@ public class TutorialTarget : MonoBehaviour
         {
             dropButton = gameObject.transform.parent.GetComponentsInChildren<ControlDroppable>();
             if (dropButton != null && dropButton.Length > 0){
-                foreach (ControlDroppable dbutton in dropButton)
+                foreach (ControlDroppable droppable in dropButton)
                 {
-                    dbutton.OnDragDropFinal += OnUsedByDrop;
+                    droppable.OnDragDropFinal += OnUsedByDrop;
                 }
                 isUsed = false;
             }
             dragButton = gameObject.transform.parent.GetComponentsInChildren<ControlDraggable>();
             if (dragButton != null && dragButton.Length > 0){
-                foreach (ControlDraggable d in dragButton)
+                foreach (ControlDraggable draggable in dragButton)
                 {
-                    d.OnDragDropFinal += OnUsedByDrag;
+                    draggable.OnDragDropFinal += OnUsedByDrag;
                 }
                 isUsed = false;
             }
@@ -111,9 +111,9 @@ public class TutorialTarget : MonoBehaviour
     /// FindParent must come before ShowFrame, because ShowFrame reads parentTutorial and may build
     /// blocks from it.
     /// </summary>
-    public void SetTutorial(TutorialBase _parentTutorial)
+    public void SetTutorial(TutorialBase parentTutorial)
     {
-        this.parentTutorial = _parentTutorial;
+        this.parentTutorial = parentTutorial;
         FindParent();
         ShowFrame();
     }
@@ -134,8 +134,8 @@ public class TutorialTarget : MonoBehaviour
 
         if (frame == null)
         {
-            GameObject obj = (GameObject)Instantiate(Resources.Load("Gui/Controls/BlinkFrame"));
-            frame = obj.GetComponent<SpriteTiledCenter>();
+            GameObject frameObject = (GameObject)Instantiate(Resources.Load("Gui/Controls/BlinkFrame"));
+            frame = frameObject.GetComponent<SpriteTiledCenter>();
             Utils.SetParent(frame.transform, transform);
         }
 
@@ -311,15 +311,15 @@ public class TutorialTarget : MonoBehaviour
         }
         if (dropButton != null)
         {
-            foreach (ControlDroppable dbutton in dropButton)
+            foreach (ControlDroppable droppable in dropButton)
             {
-                dbutton.OnDragDropFinal -= OnUsedByDrop;
+                droppable.OnDragDropFinal -= OnUsedByDrop;
             }
         }               
         if (dragButton != null){
-            foreach (ControlDraggable d in dragButton)
+            foreach (ControlDraggable draggable in dragButton)
             {
-                d.OnDragDropFinal -= OnUsedByDrag;
+                draggable.OnDragDropFinal -= OnUsedByDrag;
             }
         }
         if (altButton != null)
@@ -391,32 +391,28 @@ public class TutorialTarget : MonoBehaviour
 
         // Each block is offset by half its size plus half the target size, so its edge lines up
         // with the target edge. For a target 200 high at y 0, the top block centre is at y 600.
-        GameObject block = CreateBlock(new Vector3(blockSideSize, blockSideSize, 1f), new Vector3(0, (blockSideSize + size.y) / 2f + pos.y, blockZ), "b_top");
-        blocks.Add(block);
-        GameObject block1 = CreateBlock(new Vector3(blockSideSize, blockSideSize, 1f), new Vector3(0, -(size.y + blockSideSize) / 2f + pos.y, blockZ), "b_bottom");
-        blocks.Add(block1);
-        GameObject block2 = CreateBlock(new Vector3(blockSideSize, blockSideSize, 1f), new Vector3(-(size.x + blockSideSize) / 2f + pos.x, 0, blockZ), "b_left");
-        blocks.Add(block2);
-        GameObject block3 = CreateBlock(new Vector3(blockSideSize, blockSideSize, 1f), new Vector3((blockSideSize + size.x) / 2f + pos.x, 0, blockZ), "b_right");
-        blocks.Add(block3);
+        blocks.Add(CreateBlock(new Vector3(blockSideSize, blockSideSize, 1f), new Vector3(0, (blockSideSize + size.y) / 2f + pos.y, blockZ), "b_top"));
+        blocks.Add(CreateBlock(new Vector3(blockSideSize, blockSideSize, 1f), new Vector3(0, -(size.y + blockSideSize) / 2f + pos.y, blockZ), "b_bottom"));
+        blocks.Add(CreateBlock(new Vector3(blockSideSize, blockSideSize, 1f), new Vector3(-(size.x + blockSideSize) / 2f + pos.x, 0, blockZ), "b_left"));
+        blocks.Add(CreateBlock(new Vector3(blockSideSize, blockSideSize, 1f), new Vector3((blockSideSize + size.x) / 2f + pos.x, 0, blockZ), "b_right"));
     }
 
     private GameObject CreateBlock(Vector3 size, Vector3 center, string caption = "block")
     {
-        GameObject go = new GameObject(caption);
-        Utils.SetParent(go.transform, transform);
+        GameObject block = new GameObject(caption);
+        Utils.SetParent(block.transform, transform);
 
         // The object stays at x,y 0 and the collider centre carries the offset, so blocks are
         // placed in world x,y as long as the parent has no scale or rotation.
-        go.transform.position = new Vector3(0, 0, center.z);
-        BoxCollider col = go.AddComponent<BoxCollider>();
-        col.size = size;
-        col.center = new Vector3(center.x, center.y, 0);
+        block.transform.position = new Vector3(0, 0, center.z);
+        BoxCollider blockCollider = block.AddComponent<BoxCollider>();
+        blockCollider.size = size;
+        blockCollider.center = new Vector3(center.x, center.y, 0);
         // The Control component and the EZGui layer let the blocks take EZ GUI input, so clicks
         // around the target stop there.
-        go.AddComponent<Control>();
-        go.layer = LayerMask.NameToLayer("EZGui");
-        return go;
+        block.AddComponent<Control>();
+        block.layer = LayerMask.NameToLayer("EZGui");
+        return block;
     }
 
     public enum HandDirection
@@ -435,10 +431,10 @@ public class TutorialTarget : MonoBehaviour
         return prefs.GetInt("IsTutorTargetUsed_" + key) == 1;
     }
 
-    static public void SetTutorTargetUsed(string key, bool val)
+    static public void SetTutorTargetUsed(string key, bool used)
     {
         Preferences prefs = CD.player.personalSettings.GetPrefs();
-        prefs.SetInt("IsTutorTargetUsed_" + key, val ? 1 : 0);
+        prefs.SetInt("IsTutorTargetUsed_" + key, used ? 1 : 0);
         prefs.Save();
     }
 }

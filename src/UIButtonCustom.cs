@@ -29,26 +29,25 @@ public class UIButtonCustom : UIButton
 		base.Start();
 		if (defaultClickSound && !soundOnClick && Application.isPlaying)
 		{
-			GameObject go = GameObject.Find("Click");
-			AudioSource audioSrc = go ? go.GetComponent<AudioSource>() : null;
+			GameObject clickObject = GameObject.Find("Click");
+			AudioSource audioSrc = clickObject ? clickObject.GetComponent<AudioSource>() : null;
 			if (audioSrc) audioSrc.volume = 1;
 			
-			if (go && go.audio)
-				soundOnClick = go.audio;
+			if (clickObject && clickObject.audio)
+				soundOnClick = clickObject.audio;
 		}
 		SetControlState(defaultControlState);
-		// Fills the click target only when none is assigned; invokeDialog != 0 means anything
-		// other than DEFAULT.
-		if (scriptWithMethodToInvoke == null && Application.isPlaying && invokeDialog != 0)
+		// Fills the click target only when none is assigned.
+		if (scriptWithMethodToInvoke == null && Application.isPlaying && invokeDialog != INVOKE_DIALOG.DEFAULT)
 		{
-			ControlDialog cd = FindDialog(transform);
+			ControlDialog dialog = FindDialog(transform);
 			if (invokeDialog == INVOKE_DIALOG.PARENT)
 			{
-				scriptWithMethodToInvoke = cd;
+				scriptWithMethodToInvoke = dialog;
 			}
 			else if (invokeDialog == INVOKE_DIALOG.PARENT_OF_PARENT)
 			{
-				scriptWithMethodToInvoke = FindDialog(cd.transform.parent);
+				scriptWithMethodToInvoke = FindDialog(dialog.transform.parent);
 			}
 		}
 	}
@@ -60,10 +59,10 @@ public class UIButtonCustom : UIButton
 	{
 		while (p != null)
 		{
-			ControlDialog t = (ControlDialog)p.GetComponent(typeof(ControlDialog));
-			if (t != null)
+			ControlDialog dialog = (ControlDialog)p.GetComponent(typeof(ControlDialog));
+			if (dialog != null)
 			{
-				return t;
+				return dialog;
 			}
 			p = p.parent;
 		}
@@ -116,8 +115,8 @@ public class UIButtonCustom : UIButton
 		}
 		if (animations[(int)s].GetFrameCount() > 0)
 		{
-			SPRITE_FRAME f = animations[(int)s].GetFrame(0);
-			return (f.uvs.height == 0);
+			SPRITE_FRAME frame = animations[(int)s].GetFrame(0);
+			return (frame.uvs.height == 0);
 		}
 		return false;
 	}

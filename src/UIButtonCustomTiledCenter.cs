@@ -43,10 +43,10 @@ public class UIButtonCustomTiledCenter : UIButtonCustom
 	
 	public virtual void GenerateMesh ()
 	{
-		MeshFilter mf = GetComponent<MeshFilter>();
+		MeshFilter meshFilter = GetComponent<MeshFilter>();
 		
 		mesh = new Mesh();
-		mf.sharedMesh = mesh;
+		meshFilter.sharedMesh = mesh;
 		texture = renderer.sharedMaterial.GetTexture("_MainTex");
 		if (texture == null)
 		{

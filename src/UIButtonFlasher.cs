@@ -7,7 +7,7 @@ public class UIButtonFlasher : MonoBehaviour {
 	public float minLength = 0.8f;
 	public float maxLength = 1.2f;
 	public float len, assym, delay;
-	protected UIButton zis;
+	protected UIButton button;
 	protected Sprite sprite;
 
 	
@@ -17,13 +17,13 @@ public class UIButtonFlasher : MonoBehaviour {
 
 	// Simple proc to activate OVER state
 	private void setOVER() {
-		zis.SetControlState(UIButton.CONTROL_STATE.OVER);
+		button.SetControlState(UIButton.CONTROL_STATE.OVER);
 	}
 	
 	// Simple proc to activate NORMAL state
 	private void setNORMAL() { 
-		if(zis.controlState == UIButton.CONTROL_STATE.OVER) { // Check this, we don't want to scream for NORMAL every frame
-			zis.SetControlState(UIButton.CONTROL_STATE.NORMAL);
+		if(button.controlState == UIButton.CONTROL_STATE.OVER) { // Check this, we don't want to scream for NORMAL every frame
+			button.SetControlState(UIButton.CONTROL_STATE.NORMAL);
 		}
 	}
 	
@@ -38,25 +38,25 @@ public class UIButtonFlasher : MonoBehaviour {
 		
 		isFlashing = true;
 		float running = delay;
-		float delX = len*assym;
+		float fadeTime = len*assym;
 		
-		Color color = zis.renderer.material.color;
+		Color color = button.renderer.material.color;
 		color.a = 0f;
-		zis.renderer.material.color = color;
+		button.renderer.material.color = color;
 		setOVER();
 		
-		iTween.FadeTo(zis.gameObject, iTween.Hash(
+		iTween.FadeTo(button.gameObject, iTween.Hash(
 			"alpha", 1f,
-			"time", delX,
+			"time", fadeTime,
 			"delay", running,
 			"easetype", iTween.EaseType.easeInOutSine));
 		
-		running += delX;
-		delX = len*(1-assym);
-		iTween.FadeTo(zis.gameObject, iTween.Hash(
+		running += fadeTime;
+		fadeTime = len*(1-assym);
+		iTween.FadeTo(button.gameObject, iTween.Hash(
 			"alpha", 0f,
 			"oncomplete", "StopUpdate",
-			"time", delX,
+			"time", fadeTime,
 			"delay", running,
 			"easetype", iTween.EaseType.easeInOutSine));
 		
@@ -71,14 +71,14 @@ public class UIButtonFlasher : MonoBehaviour {
 	{
 		isFlashing = false;
 		setNORMAL();
-		iTween.FadeTo(zis.gameObject, 1f, 0.2f);
+		iTween.FadeTo(button.gameObject, 1f, 0.2f);
 		return isFlashing;
 	}
 
 	// Use this for initialization
 	void Awake () 
 	{
-		zis = GetComponent<UIButton>();
+		button = GetComponent<UIButton>();
 	}
 		
 	// Update is called once per frame

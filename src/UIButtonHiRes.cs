@@ -13,9 +13,9 @@ public class UIButtonHiRes : UIButton
 		base.Awake();
 		if (!soundOnClick && Application.isPlaying)
 		{
-			GameObject go = GameObject.Find("Click");
-			if (go && go.audio)
-				soundOnClick = go.audio;
+			GameObject clickObject = GameObject.Find("Click");
+			if (clickObject && clickObject.audio)
+				soundOnClick = clickObject.audio;
 		}
 		if (Application.isPlaying && disableOnStart)
 		{

@@ -22,10 +22,10 @@ public class UIButtonHiResDialogEvent : UIButtonHiRes
 	{
 		while (p != null)
 		{
-			ControlDialog t = (ControlDialog)p.GetComponent(typeof(ControlDialog));
-			if (t != null)
+			ControlDialog dialog = (ControlDialog)p.GetComponent(typeof(ControlDialog));
+			if (dialog != null)
 			{
-				return t;
+				return dialog;
 			}
 			p = p.parent;
 		}

@@ -7,10 +7,10 @@ public class UIButtonHiResParentEvent : UIButtonHiResDialogEvent
 		// Runs before base.Start so the handler's dialog takes priority over the nearest dialog.
 		if (scriptWithMethodToInvoke == null && Application.isPlaying)
 		{
-			ControlDialog cd = FindDialog();
-			if (cd != null && cd.handler != null)
+			ControlDialog dialog = FindDialog();
+			if (dialog != null && dialog.handler != null)
 			{
-				scriptWithMethodToInvoke = cd.handler.GetComponent<ControlDialog>();
+				scriptWithMethodToInvoke = dialog.handler.GetComponent<ControlDialog>();
 			}
 			
 		}

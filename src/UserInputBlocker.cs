@@ -15,9 +15,9 @@ public class UserInputBlocker : MonoBehaviour
 		get {
 			if (instance == null)
 			{
-				GameObject go = new GameObject("UserInputBlocker");
-				DontDestroyOnLoad(go);
-				instance = go.AddComponent<UserInputBlocker>();
+				GameObject blockerObject = new GameObject("UserInputBlocker");
+				DontDestroyOnLoad(blockerObject);
+				instance = blockerObject.AddComponent<UserInputBlocker>();
 			}
 			return instance;
 		}

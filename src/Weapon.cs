@@ -48,8 +48,8 @@ public class Weapon : MonoBehaviour {
 	void LateUpdate () {	
 		// Stops at the first armor the knight accepts as a hit, so one weapon lands at most one
 		// hit.
-		foreach(Armor a in armors) {
-			if (knight.Hit(a, this)) {
+		foreach(Armor armor in armors) {
+			if (knight.Hit(armor, this)) {
 				collided = true;
 				break;
 			}

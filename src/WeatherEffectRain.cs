@@ -48,9 +48,9 @@ public class WeatherEffectRain : WeatherEffect
 		base.Init(weather);
 		// Makes the thunder overlay fully transparent at once so it only appears during flashes.
 		iTween.FadeTo(thunder, 0f, 0.001f);
-		// Wind sign: direction 0 pushes rain toward negative x; any other direction pushes it
+		// Wind sign: LEFT pushes rain toward negative x; any other direction pushes it
 		// toward positive x.
-		int num = (weather.direction != 0) ? 1 : -1;
+		int windSign = (weather.direction != Model.Weather.Direction.LEFT) ? 1 : -1;
 		switch (weather.strength)
 		{
 		case Model.Weather.Strength.LOW:
@@ -71,7 +71,7 @@ public class WeatherEffectRain : WeatherEffect
 			particleEmmiterRain.minEmission = (particleEmmiterRain.maxEmission = 50f);
 			particleEmmiterRain.minEnergy = (particleEmmiterRain.maxEnergy = 3f);
 			particleEmmiterRain.angularVelocity = 10f;
-			particleEmmiterRain.localVelocity = new Vector3((float)(10 * num), -180f, 0f);
+			particleEmmiterRain.localVelocity = new Vector3((float)(10 * windSign), -180f, 0f);
 			break;
 		case Model.Weather.Strength.HARD:
 			rainDrop.minEmission = (rainDrop.maxEmission = 70f);
@@ -81,7 +81,7 @@ public class WeatherEffectRain : WeatherEffect
 			particleEmmiterRain.minEnergy = (particleEmmiterRain.maxEnergy = 1.8f);
 			// HARD does not set angularVelocity, so it keeps whatever value the emitter already
 			// had.
-			particleEmmiterRain.localVelocity = new Vector3((float)(70 * num), -200f, 0f);
+			particleEmmiterRain.localVelocity = new Vector3((float)(70 * windSign), -200f, 0f);
 			break;
 		}
 	}
@@ -123,32 +123,32 @@ public class WeatherEffectRain : WeatherEffect
 	{
 		for (int i = 0; i < countOfClouds; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(cloud) as GameObject;
-			Utils.SetParent(gameObject.transform, base.transform);
-			iTween.FadeTo(gameObject, iTween.Hash(new object[]
+			GameObject cloudObject = UnityEngine.Object.Instantiate(cloud) as GameObject;
+			Utils.SetParent(cloudObject.transform, base.transform);
+			iTween.FadeTo(cloudObject, iTween.Hash(new object[]
 			{
 				"alpha",
 				0.1f * UnityEngine.Random.Range(7, 10),
 				"time",
 				0
 			}));
-			float num = 0.1f * UnityEngine.Random.Range(6, 9);
-			iTween.ScaleTo(gameObject, iTween.Hash(new object[]
+			float scale = 0.1f * UnityEngine.Random.Range(6, 9);
+			iTween.ScaleTo(cloudObject, iTween.Hash(new object[]
 			{
 				"x",
-				num,
+				scale,
 				"y",
-				num,
+				scale,
 				"time",
 				0
 			}));
-			gameObject.transform.position = new Vector3((float)UnityEngine.Random.Range(-400, 400), (float)(120 + 10 * UnityEngine.Random.Range(0, 4)), 95f);
+			cloudObject.transform.position = new Vector3((float)UnityEngine.Random.Range(-400, 400), (float)(120 + 10 * UnityEngine.Random.Range(0, 4)), 95f);
 			// The target is the edge opposite the cloud's spawn side, and speed is 10 to 40; a
 			// cloud spawned at x = 0 gets sign +1 and heads to 400.
-			iTween.MoveTo(gameObject, iTween.Hash(new object[]
+			iTween.MoveTo(cloudObject, iTween.Hash(new object[]
 			{
 				"x",
-				400f * Mathf.Sign(-gameObject.transform.position.x),
+				400f * Mathf.Sign(-cloudObject.transform.position.x),
 				"speed",
 				10 + 10 * UnityEngine.Random.Range(0, 4),
 				"loopType",

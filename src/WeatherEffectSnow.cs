@@ -15,8 +15,8 @@ public class WeatherEffectSnow : WeatherEffect
 	{
 		base.Init(weather);
 
-		ParticleAnimator pa = GetComponentInChildren<ParticleAnimator>();
-		ParticleEmitter em  = GetComponentInChildren<ParticleEmitter>();
+		ParticleAnimator animator = GetComponentInChildren<ParticleAnimator>();
+		ParticleEmitter emitter  = GetComponentInChildren<ParticleEmitter>();
 
 		float blizzardTime = 7f;
 		// Mirrors horizontal positions and velocities so the blizzard travels with the wind
@@ -26,17 +26,17 @@ public class WeatherEffectSnow : WeatherEffect
 		switch (weather.strength)
 		{
 			case Model.Weather.Strength.LOW:
-				em.maxEmission = em.minEmission = 20f;
-				em.maxEnergy = em.minEnergy = 8f;
+				emitter.maxEmission = emitter.minEmission = 20f;
+				emitter.maxEnergy = emitter.minEnergy = 8f;
 				// LOW has no blizzard sprites and no particle rotation, only slow falling snow.
-				pa.worldRotationAxis = Vector3.zero;
-				em.localVelocity = new Vector3(0, -50, 0);
+				animator.worldRotationAxis = Vector3.zero;
+				emitter.localVelocity = new Vector3(0, -50, 0);
 				break;
 			case Model.Weather.Strength.MEDIUM:
-				em.maxEmission = em.minEmission = 80f;
-				em.maxEnergy = em.minEnergy = 5f;
-				em.localVelocity = new Vector3(0, -80, 0);
-				pa.worldRotationAxis = new Vector3(0, 0, -0.1f);
+				emitter.maxEmission = emitter.minEmission = 80f;
+				emitter.maxEnergy = emitter.minEnergy = 5f;
+				emitter.localVelocity = new Vector3(0, -80, 0);
+				animator.worldRotationAxis = new Vector3(0, 0, -0.1f);
 
 				blizzard.gameObject.transform.position = new Vector3(flip * 500, -140, 0);
 				blizzard.gameObject.transform.localScale = new Vector3(0.5f, 0.5f, 1);
@@ -67,11 +67,11 @@ public class WeatherEffectSnow : WeatherEffect
 				));
 				break;
 			case Model.Weather.Strength.HARD:
-				em.maxEmission = em.minEmission = 80f;
-				em.maxEnergy = em.minEnergy = 2f;
+				emitter.maxEmission = emitter.minEmission = 80f;
+				emitter.maxEnergy = emitter.minEnergy = 2f;
 				// HARD adds a sideways drift against the flip direction on top of the faster fall.
-				em.localVelocity = new Vector3(-30 * flip, -200, 0);
-				pa.worldRotationAxis = new Vector3(0, 0, -0.2f);
+				emitter.localVelocity = new Vector3(-30 * flip, -200, 0);
+				animator.worldRotationAxis = new Vector3(0, 0, -0.2f);
 
 				blizzard.gameObject.transform.position = new Vector3(450 * flip, -140, 0);
 				blizzardSmall.gameObject.transform.position = new Vector3(590 * flip, -140, 0);
