@@ -24,36 +24,38 @@ public class BattleJobsTests
 		return battle;
 	}
 
-	internal static ControlDialogFighters Meet(ControlDialogBattle battle)
+	static ControlDialogFighters Meet(ControlDialogBattle battle)
 	{
 		ControlDialogFighters fighters = battle.GetComponentInChildren<ControlDialogFighters>();
 		Assert.True(Frames.RunUntil(() => fighters.GetDistanceBettwenKnights() < 150));
 		return fighters;
 	}
 
-	internal static void EndRound(ControlDialogBattle battle, int rounds)
+	static void EndRound(ControlDialogBattle battle, int rounds)
 	{
 		Assert.True(Frames.RunUntil(() => battle.GetResults().GetRoundsCount() > rounds));
 	}
 
 	/// <summary>
 	/// Rides the rounds until the battle is over: where the riders meet, the player's lance
-	/// strikes the rival's given part, and the rival's lance the player's shield when asked.
+	/// strikes the rival's given part, and the rival's lance the player's part when one is given
+	/// (no part: that lance strikes nothing).
 	/// </summary>
-	internal static void Ride(ControlDialogBattle battle, string part, bool struck = false)
+	internal static void Ride(ControlDialogBattle battle, string part, string struck = null)
 	{
 		while (!battle.GetResults().IsBattleFinished())
 		{
 			int rounds = battle.GetResults().GetRoundsCount();
 			ControlDialogFighters fighters = Meet(battle);
-			Strike(fighters.GetLeftKnight(), fighters.GetRightKnight(), part);
-			if (struck)
-				Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), "Shield");
+			if (part != null)
+				Strike(fighters.GetLeftKnight(), fighters.GetRightKnight(), part);
+			if (struck != null)
+				Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), struck);
 			EndRound(battle, rounds);
 		}
 	}
 
-	internal static void Strike(Knight attacker, Knight defender, string part)
+	static void Strike(Knight attacker, Knight defender, string part)
 	{
 		Armor armor = defender.GetComponentsInChildren<Armor>().First(a => a.name == part);
 		armor.OnTriggerEnter(attacker.GetComponentInChildren<Weapon>().collider);
@@ -81,7 +83,7 @@ public class BattleJobsTests
 		PlayerProfile player = Scene.Profile(5);
 		ControlDialogSurvivalBattle battle = FirstWave(out ControlDialogTournamentSurvival tournament);
 
-		Ride(battle, "Body", true);
+		Ride(battle, "Body", "Shield");
 
 		float health = battle.GetPlayerHitPointsPerCent();
 		Assert.True(health < 1);
@@ -212,13 +214,7 @@ public partial class ServerJobsTests
 		TutorialManager.SetAllTutorialShown();
 		Castle(1, 5, 0);
 		ControlDialogBattle battle = Scene.Loaded<ControlDialogBattle>("battle");
-		while (!battle.GetResults().IsBattleFinished())
-		{
-			int rounds = battle.GetResults().GetRoundsCount();
-			ControlDialogFighters fighters = BattleJobsTests.Meet(battle);
-			BattleJobsTests.Strike(fighters.GetRightKnight(), fighters.GetLeftKnight(), "Body");
-			BattleJobsTests.EndRound(battle, rounds);
-		}
+		BattleJobsTests.Ride(battle, null, "Body");
 
 		Assert.True(battle.GetResults().IsRightKnightWin());
 		ControlDialogPrizeCampaign prize = Opened<ControlDialogPrizeCampaign>();
