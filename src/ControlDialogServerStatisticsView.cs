@@ -108,16 +108,14 @@ public class ControlDialogServerStatisticsView : ControlDialog
     {
         eventMode = true;
         Init();
-        if (GetTournament() != null)
-            statistics.UpdateStatistics(GetTournament().tournament.id);
+        UpdateStatistics();
     }
     
     public void InitCountryMode()
     {
         countryMode = true;
         Init();
-        if (GetTournament() != null)
-            statistics.UpdateStatistics(GetTournament().tournament.id);
+        UpdateStatistics();
     }
     
     
