@@ -29,8 +29,9 @@ public class ControlButtonAbility : ControlButtonDialogEvent
 	public Color colorPressed 	= new Color(0.5f, 0.5f, 0.5f, 1.0f);
 	public Color colorPassive 	= new Color(0.5f, 0.5f, 0.5f, 0.5f);
 	
-	void Awake()
+	public override void Awake()
 	{
+		base.Awake();
 		if(amountLabel != null) amountLabel.gameObject.SetActiveRecursively(false);
 	}
 	

@@ -21,8 +21,7 @@ public abstract class ControlMultistate : Label
 	protected abstract GameObject GetCurrentView();
 
 	/// <summary>
-	/// Without a view manager (a control without views, or a subclass that hides Awake) the views
-	/// stay as they are.
+	/// Without a view manager (a control without views) the views stay as they are.
 	/// </summary>
 	protected virtual void OnStateChanged()
 	{
