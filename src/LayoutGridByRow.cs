@@ -36,7 +36,7 @@ public class LayoutGridByRow : Layout
 		}
 	}
 
-	public new void Clear()
+	public override void Clear()
 	{
 		Utils.DestroyAllChildrenImmediate(transform);
 	}
