@@ -41,10 +41,11 @@ namespace Model
 		public Debuff debuff = new Debuff();
 
 		/// <summary>
-		/// Throws unless knight has been assigned first; GenerateWeather never sets it.
+		/// Wraps the given knight, itself and not a copy, as the weather's battle knight.
 		/// </summary>
 		public void Init(Knight knight)
 		{
+			this.knight = new BattleKnight(knight);
 			this.knight.knight = knight;
 		}
 
