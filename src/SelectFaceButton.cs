@@ -25,8 +25,8 @@ public class SelectFaceButton : ControlButtonDialogEvent
         this.hair = hair;
         view.PutHelm(false);
         view.SetFace(face);
-        // The scale is multiplied, so each Init call shrinks the head by another 10 percent.
-        view.transform.localScale *= 0.9f;
+        // The preview is 90 percent of the head prefab's scale, however often Init is called.
+        view.transform.localScale = head.transform.localScale * 0.9f;
         Utils.ChangeLayersRecursively(view.transform, "EZGui");
     }
 
