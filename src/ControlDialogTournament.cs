@@ -711,8 +711,7 @@ public class ControlDialogTournament : ControlDialog
 
     void CloseDialogLoadVampiresLands()
     {
-        // Uses the same cutscene index as the level-20 scene.
-        int index = 3;
+        int index = 5;
         CloseTournamentDialog();
         CloseBattleDialog();
         ClosePrizeDialog();

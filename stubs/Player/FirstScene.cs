@@ -27,6 +27,7 @@ namespace Player
 			{ "cutScene2", typeof(CutSceneSandyCastleCameraAnimation) },
 			{ "cutScene3", typeof(CutSceneThief) },
 			{ "cutScene4", typeof(CutScenePortal) },
+			{ "cutScene5", typeof(CutSceneVampires) },
 			{ "outro", typeof(OutroCameraAnimation) },
 			{ "tournamentSurvival", typeof(ControlDialogTournamentSurvival) },
 			{ "survivalBattle", typeof(ControlDialogSurvivalBattle) },
