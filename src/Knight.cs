@@ -1024,7 +1024,8 @@ public class Knight : MonoBehaviour {
 
     public void FinishHim() {
         if (fatalityVictim != null) {
-            // The helm comes from the victim's rival, the attacker itself, not from the victim.
+            // ShowEffect hands the attacker itself to Fatality, so fatalityVictim's rival is the victim,
+            // whose helm flies.
             GameObject helm = fatalityVictim.rival.mesh.GetTransform(Model.Armor.Type.Helm).gameObject;
             
             // One day we'll die. Fly away, little knight, fly...
