@@ -391,8 +391,9 @@ public class ControlDialogFighters : ControlDialog
             defenderRoundCalculator = this.leftRoundCalculator;
         }
 
-        // Reads the calculator of the side opposite the attacker; once that side has dismounted,
-        // further hits are ignored.
+        // Reads the calculator of the side opposite the attacker; once that side has dismounted the
+        // attacker, the attacker's later hits are ignored. A lance that has landed a hit touches
+        // nothing more (Weapon.collided).
         if (defenderRoundCalculator.IsKnightDismounted())
         {
             return null; // Avoid Double HIT!
